@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class ConvertSettingsLanguageToString : MonoBehaviour
+{
+    void Start()
+    {
+        var settings = SettingsSerialization.Read();
+        // A stored language of one character or less becomes "English" and is saved.
+        if(settings.language.Length <= 1)
+        {
+            settings.language = "English";
+            SettingsSerialization.Write(settings);
+        }
+    }
+}

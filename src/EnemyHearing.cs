@@ -1,0 +1,26 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Remembers where the last sound came from
+/// </summary>
+public class EnemyHearing : MonoBehaviour
+{
+	[NonSerialized]
+	public Vector3 lastSoundPosition = Vector3.zero;
+	private BaseNpcController baseBaseNpcController;
+
+	public void Init(BaseNpcController baseBaseNpcController)
+	{
+		this.baseBaseNpcController = baseBaseNpcController;
+	}
+
+	private void OnTriggerEnter(Collider other)
+	{
+		// Sounds are ignored until Init has set the controller.
+		if (!baseBaseNpcController) return;
+		
+		// Stores the position of whatever entered the trigger, with no check on what it is.
+		lastSoundPosition = other.transform.position;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the base projectile behaviour.
+/// </summary>
+public class GatlingGunProjectile : Projectile
+{
+}

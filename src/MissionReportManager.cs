@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component that holds no logic.
+/// </summary>
+public class MissionReportManager : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No behaviour beyond InteractableItem.
+/// </summary>
+public class RocketEndButton : InteractableItem
+{
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Shrinks any NPC under the hit root, then always destroys itself, unlike the base class.
+/// </summary>
+public class ShrinkRayProjectile : Projectile
+{
+	protected override void OnImpact(Transform hitTransform, Vector3 hitPoint, Vector3 hitNormal)
+	{
+		// The lookup goes through root, so hitting any child collider still finds the NPC.
+		BaseNpcController ebController = hitTransform.root.GetComponentInChildren<BaseNpcController>();
+
+		if (ebController != null)
+		{
+			ebController.OnWasHitWithShrinkRay();
+		}
+
+        if (impactEffect != null)
+		{
+            Transform impactParticle = Instantiate(impactEffect);
+            impactParticle.position = hitPoint;
+            impactParticle.forward = hitNormal;
+        }
+
+		Destroy(gameObject);
+	}
+}

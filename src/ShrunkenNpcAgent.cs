@@ -1,0 +1,14 @@
+/// <summary>
+/// Starts shrunken in the panic state and goes limp without any push.
+/// </summary>
+public class ShrunkenNpcAgent : BaseNpcController
+{
+    public override void Activate()
+    {
+        base.Activate();
+
+        // Start the state machine
+        ChangeState<ShrinkPanicState>();
+        RagdollWithoutForce();
+    }
+}

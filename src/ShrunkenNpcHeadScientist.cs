@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Starts shrunken in the panic state and goes limp without any push.
+/// </summary>
+public class ShrunkenNpcHeadScientist : BaseNpcController
+{
+    public override void Activate()
+    {
+        base.Activate();
+
+        // Start the state machine
+        ChangeState<ShrinkPanicState>();
+        RagdollWithoutForce();
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty marker component with no behaviour.
+/// </summary>
+public class SingularLaserMovement : MonoBehaviour
+{}
