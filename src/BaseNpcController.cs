@@ -8,47 +8,6 @@ using RootMotion.FinalIK;
 using UnityEngine;
 using UnityEngine.Events;
 
-public enum MovementType
-{
-    Walking,
-    Running,
-    RunningPanic,
-    Searching,
-}
-
-public enum StateName
-{
-    AlertGuard,
-    Chase,
-    Coffee,
-    Combat,
-    Confused,
-    EatInTrain,
-    FloatInToilet,
-    GetUpFromRagdoll,
-    Grabbed,
-    HolsterWeapon,
-    InitiateAlarm,
-    KnockedDown,
-    Patrol,
-    RunAroundInPanic,
-    Search,
-    ShrinkPanic,
-    Shrink,
-    Smoking,
-    TakeDown,
-    Toilet,
-    UnholsterWeapon,
-    Unshink,
-    Work,
-    CivilianPanic,
-    None,
-    TestoChase,
-    TestoSearch,
-    TestoAttack,
-    IdleSit
-}
-
 /// <summary>
 /// Drives one NPC: finds its parts under the root object, runs a cached state machine each frame
 /// and maps path speed onto the animator.

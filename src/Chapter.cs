@@ -1,4 +1,3 @@
-using FacepunchInventory;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

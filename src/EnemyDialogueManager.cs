@@ -52,7 +52,7 @@ public class EnemyDialogueManager : MonoBehaviour
     }
 
     // He said something
-    public void PlayAudioClipForEvent(string eventName, bool important)
+    public void PlayAudioClipForEvent(string eventName, bool important = false)
     {
         // Not important and I'm playing
         if (!important && playing) return;

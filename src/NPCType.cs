@@ -5,5 +5,5 @@ public enum NpcType
 {
 	None, Agent, Soldier, Scientist, Worker,
 	HeadScientist, General, Conductor, TrainGeneral,
-	TrainHeadScientist, Testo, OfficeManager, Hacker, Stasi
+	TrainHeadScientist, Testo, OfficeManager, Hacker, Stasi, Player
 }

@@ -94,14 +94,14 @@ public class NewTeleporter : MonoBehaviour
         // we cast a ray along player look direction and if we find an obstacle, then move next position to that obstacle...
         if (!Physics.Raycast(transform.position, transform.forward, out var hit, currentMaxDistance, collisionLayers, QueryTriggerInteraction.Ignore)) {
             // ..otherwise move the full distance as we found no collision
-            Vector3 teleportPos = transform.position + transform.forward * currentMaxDistance;
+            Vector3 fullDistancePos = transform.position + transform.forward * currentMaxDistance;
             float yChange = 0f;
-            if(Physics.Raycast(teleportPos, Vector3.up, out RaycastHit floorHit, 1.5f, collisionLayers, QueryTriggerInteraction.Ignore))
+            if(Physics.Raycast(fullDistancePos, Vector3.up, out RaycastHit floorHit, 1.5f, collisionLayers, QueryTriggerInteraction.Ignore))
             {
                 // Lowers the target so there are 1.5 units below a ceiling, e.g. a hit at 0.4
                 // lowers it by 1.1.
                 yChange = 1.5f - floorHit.distance;
-                Vector3 afterTeleportation = teleportPos;
+                Vector3 afterTeleportation = fullDistancePos;
                 afterTeleportation.y -= yChange;
                 return afterTeleportation;
             }

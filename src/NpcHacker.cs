@@ -14,7 +14,7 @@ public class NpcHacker : BaseNpcController
         // Start the state machine
         if (currentState != null)
             currentState.StateStart(this);
-        else if (StartingState != NpcAIState.Idle)
+        else if (StartingState != StateName.None)
             ChangeToStartingState();
     }
 

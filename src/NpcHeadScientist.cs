@@ -13,7 +13,7 @@ public class NpcHeadScientist : BaseNpcController
         // Start the state machine
         if (currentState != null)
             currentState.StateStart(this);
-        else if (StartingState != NpcAIState.Idle)
+        else if (StartingState != StateName.None)
             ChangeToStartingState();
     }
 

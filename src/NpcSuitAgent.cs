@@ -10,7 +10,7 @@ public class NpcSuitAgent : BaseNpcController
         {
             currentState.StateStart(this);
         }
-        else if (StartingState != StartingStates.None)
+        else if (StartingState != StateName.None)
         {
             ChangeToStartingState();
         }

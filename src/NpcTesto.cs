@@ -10,7 +10,7 @@ public class NpcTesto : BaseNpcController
         base.Activate();
         
         // Start from what ever state it was configured
-        if (StartingState != StartingStates.None)
+        if (StartingState != StateName.None)
         {
             ChangeToStartingState();
         }

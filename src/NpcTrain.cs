@@ -14,7 +14,7 @@ public class NpcTrain : BaseNpcController
         {
             currentState.StateStart(this);
         }
-        else if (StartingState != StartingStates.None)
+        else if (StartingState != StateName.None)
         {
             ChangeToStartingState();
         }

@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Linq;
-using Steamworks;
 
 /// <summary>
 /// Drives this mission's scripted sequence: door animations, laser grid states, the objective

@@ -67,7 +67,7 @@ public static class OptionsSimpleDataSerialization
             return GetDefaultOptions();
         }
 
-        OptionsSimpleData data = null;
+        OptionsSimpleData? data = null;
         try
         {
             data = JsonConvert.DeserializeObject<OptionsSimpleData>(File.ReadAllText(string.Format("{0}/settings.conf", Application.persistentDataPath)));
@@ -78,7 +78,7 @@ public static class OptionsSimpleDataSerialization
 
         if (data == null) return GetDefaultOptions();
 
-        return data;
+        return data.Value;
     }
 
     public static OptionsSimpleData GetDefaultOptions()

@@ -252,7 +252,7 @@ public class Player : MonoBehaviour, IShrinkable
         // Chosen from isShrunken before the coroutine flips it, so the state being left selects
         // the profile.
         postProcessingManager.FadeToNewVolume(shrinkDuration,
-            isShrunken ? PostProcessStyle.NormalSize : PostProcessStyle.Shrunken);
+            isShrunken ? PostProcessStyle.Normal : PostProcessStyle.Shrunken);
     }
 
     public bool CanUnshrink()

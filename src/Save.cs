@@ -93,7 +93,7 @@ public class Save
 
                 pickables = UnityEngine.Object.FindObjectsOfType<PickableItem>().Where(x => x.picked).ToDictionary(x => x.saveID, x => new SaveData.PickableSaveData { position = x.transform.position, rotation = x.transform.rotation, isHeld = x.isHeld}),
 
-                openedDoors = UnityEngine.Object.FindObjectsOfType<ManualDoor>().Select(x => x.transform.position.GetHashCode()).ToList(),
+                openedDoors = UnityEngine.Object.FindObjectsOfType<ManualDoorAnim>().Where(x => x.isOn).Select(x => x.transform.position.GetHashCode()).ToList(),
                 alarmData = new SaveData.AlarmData
                 {
                     alarmActive = AIDirector.instance.AlarmSystem.AlarmActive,

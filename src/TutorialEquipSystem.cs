@@ -44,7 +44,7 @@ public class TutorialEquipSystem : MonoBehaviour
         carriageShrinkRayDoor.LockDoor(true,false);
         carriageToiletDoor.LockDoor(true,false);
         // Reports WeaponType.None to the player canvas, matching the holstered state.
-        PlayerCanvas.instance.WeaponChangedEvent(new FacepunchInventory.Weapons{
+        PlayerCanvas.instance.WeaponChangedEvent(new Weapons{
             weaponType = WeaponType.None
         });
     }

@@ -1,0 +1,40 @@
+// The example host: starts the game in MenuScene as Unity would and runs the player loop. Each typed line is
+// input: the name of a Rewired action presses it for one frame, the name of a button clicks it. "wait N" runs
+// N seconds, "quit" (or the end of input) stops.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Example
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            Engine.Reset(args.Length > 0 ? args[0] : null);
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.Menu);
+            Engine.Run(1f);
+            PrintState();
+
+            for (string line; (line = Console.ReadLine()) != null;)
+            {
+                line = line.Trim();
+                if (line == "quit") break;
+                if (line.StartsWith("wait ") && float.TryParse(line.Substring(5), out float seconds)) Engine.Run(seconds);
+                else if (line.Length > 0 && !Scenes.Click(line)) Scenes.Press(line);
+                Engine.Run(0.5f);
+                PrintState();
+            }
+        }
+
+        static void PrintState()
+        {
+            string buttons = string.Join(", ", UnityEngine.Object.FindObjectsOfType<Button>()
+                .Where(b => b.IsInteractable()).Select(b => b.name).Distinct());
+            Console.WriteLine("[" + SceneManager.GetActiveScene().name + "] buttons: " + buttons);
+        }
+    }
+}

@@ -1,0 +1,39 @@
+// The example host's scene registry: what Unity's build settings and scene files would hold.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Example
+{
+    public static class Scenes
+    {
+        public const string Menu = "MenuScene";
+        public const string Loading = "LoadingScreenScene";
+        public const string NewGame = "NewGameScene";
+        public const string Level = "TrainScene";
+
+        /// <summary>Registers the scenes and the Resources assets, as a build of the game holds them.</summary>
+        public static void Register()
+        {
+            Assets.Register();
+            SceneManager.RegisterScene(Menu, MenuScene.Build);
+            SceneManager.RegisterScene(Loading, MenuScene.BuildLoading);
+            SceneManager.RegisterScene(NewGame, MenuScene.BuildNewGame);
+            SceneManager.RegisterScene(Level, LevelScene.Build);
+        }
+
+        /// <summary>Clicks the active, interactable button of that name; false when there is none.</summary>
+        public static bool Click(string buttonName)
+        {
+            Button button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == buttonName && b.IsInteractable());
+            if (button == null) return false;
+            button.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+            return true;
+        }
+
+        /// <summary>Presses a Rewired action for one frame.</summary>
+        public static void Press(string action) => Rewired.ReInput.PressButton(action);
+    }
+}
