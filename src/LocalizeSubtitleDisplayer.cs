@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Assets.SimpleLocalization;
+using TMPro;
 using UnityEngine;
 
 /// <summary>
@@ -12,26 +13,18 @@ public class LocalizeSubtitleDisplayer : MonoBehaviour
     public SubtitleDisplayer subDisplayer;
 
     bool localizationRunning;
+    TMP_FontAsset defaultFont, defaultFont2;
 
     /// <summary>
-    /// Swaps in the shadowed fallback font for non-English languages, then loads the subtitle file
-    /// for the current language.
+    /// Keeps the fonts from the editor for English, then loads the subtitle file for the current
+    /// language.
     /// </summary>
     public void Awake()
     {
         if (!subDisplayer)
             subDisplayer = GetComponent<SubtitleDisplayer>();
-
-        // Change font
-        if (LocalizationManager.Language != "English")
-        {
-            // Without the input singleton the default font stays.
-            if (InputSystem.instance)
-            {
-                subDisplayer.Text.font = InputSystem.instance.fallbackFontShadowed;
-                subDisplayer.Text2.font = InputSystem.instance.fallbackFontShadowed;
-            }
-        }
+        defaultFont = subDisplayer.Text.font;
+        defaultFont2 = subDisplayer.Text2.font;
 
         Localize();
         LocalizationManager.LocalizationChanged += Localize;
@@ -44,6 +37,22 @@ public class LocalizeSubtitleDisplayer : MonoBehaviour
 
     private void Localize()
     {
+        // Change font
+        if (LocalizationManager.Language != "English")
+        {
+            // Without the input singleton the default font stays.
+            if (InputSystem.instance)
+            {
+                subDisplayer.Text.font = InputSystem.instance.fallbackFontShadowed;
+                subDisplayer.Text2.font = InputSystem.instance.fallbackFontShadowed;
+            }
+        }
+        else
+        {
+            subDisplayer.Text.font = defaultFont;
+            subDisplayer.Text2.font = defaultFont2;
+        }
+
         // Translation files are read only after the Steam query finishes; until then the coroutine
         // below waits and loads them.
         if (SteamworksManager.QueryCompleted)
@@ -64,6 +73,7 @@ public class LocalizeSubtitleDisplayer : MonoBehaviour
 
             var subtitle = System.IO.File.ReadAllText(path + "/" + fileName, System.Text.Encoding.UTF8);
             subDisplayer.Subtitle = subtitle;
+            return;
         }
         
         // The flag stops a second waiting coroutine from starting when the language changes while
