@@ -107,7 +107,9 @@ namespace UnityEngine
                 {
                     Component[] list = batched.ToArray();
                     batched.Clear();
-                    foreach (GameObject go in list.Select(c => c.go).Distinct().ToArray()) Activate(go, false);
+                    var gos = new HashSet<GameObject>(list.Select(c => c.go));
+                    foreach (GameObject go in gos.ToArray())
+                        if (go.transform.parent == null || !gos.Contains(go.transform.parent.gameObject)) Activate(go, false);
                 }
             }
         }
