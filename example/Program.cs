@@ -1,6 +1,6 @@
 // The example host: starts the game in MenuScene as Unity would and runs the player loop. Each typed line is
 // input: the name of a Rewired action presses it for one frame, the name of a button clicks it. "wait N" runs
-// N seconds, "quit" (or the end of input) stops.
+// N seconds, "quit", the Quit button or the end of input stops.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -27,6 +27,7 @@ namespace Example
                 else if (line.Length > 0 && !Scenes.Click(line)) Scenes.Press(line);
                 Engine.Run(0.5f);
                 PrintState();
+                if (Application.quitRequested) break;
             }
         }
 

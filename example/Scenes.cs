@@ -29,7 +29,12 @@ namespace Example
         {
             Button button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == buttonName && b.IsInteractable());
             if (button == null) return false;
-            button.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+            // As a mouse click: the pointer enters, presses (which selects the button), releases and clicks.
+            var pointer = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            ExecuteEvents.Execute(button.gameObject, pointer, ExecuteEvents.pointerEnterHandler);
+            ExecuteEvents.Execute(button.gameObject, pointer, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(button.gameObject, pointer, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.Execute(button.gameObject, pointer, ExecuteEvents.pointerClickHandler);
             return true;
         }
 

@@ -133,8 +133,10 @@ public class OptionsTabbedMenu : SimpleMenu<OptionsTabbedMenu>
         if (int.TryParse(currentSettings.language, out int _) || !Array.Exists(displayLanguageStrings, s => s == currentSettings.language))
         {
             currentSettings.language = "English";
-            // This also runs OnBackPressed, which hides the menu.
-            ApplySettingsButton();
+            // Saved and applied here; ApplySettingsButton would read the sliders before they show the
+            // settings and close this menu in its own Start.
+            SettingsSerialization.SaveSettingsData(currentSettings);
+            LocalizationManager.Language = currentSettings.language;
         }
 
         // If no entry matches, currentLanguage keeps its previous value, 0 on first run.

@@ -146,7 +146,7 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IMoveHandler> moveHandler { get; } = (h, e) => h.OnMove((AxisEventData)e);
 
         /// <summary>Calls the handler on each component of the target that implements T and is active and enabled;
-        /// returns whether any did.</summary>
+        /// returns whether any did. A handler's exception is logged, as in Unity.</summary>
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
             if (target == null) return false;
@@ -154,7 +154,9 @@ namespace UnityEngine.EventSystems
             foreach (T handler in target.GetComponents<T>())
             {
                 if (handler is Behaviour b && !b.isActiveAndEnabled) continue;
-                functor(handler, eventData);
+                // As in Unity, an exception in a handler is logged and the event goes on.
+                try { functor(handler, eventData); }
+                catch (System.Exception e) { Debug.LogException(e); }
                 any = true;
             }
             return any;
