@@ -1,4 +1,4 @@
-// The example host's menu scenes: MenuScene, LoadingScreenScene and NewGameScene, built as Unity would load them.
+// The example host's menu scenes: MenuScene, LoadingScreenScene, NewGameScene and MenuCreditsScene, built as Unity would load them.
 using Rewired.Integration.UnityUI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -62,6 +62,14 @@ namespace Example
             change.timeToWait = 5f;
             change.sceneToLoad = Scenes.Level;
             change.useAsync = true;
+        }
+
+        /// <summary>The credits: they scroll up, then the main menu comes back.</summary>
+        public static void BuildCredits()
+        {
+            CreateInputSystem();
+            CreditsScroller credits = Node("Credits", null, typeof(RectTransform), typeof(Canvas)).AddComponent<CreditsScroller>();
+            credits.credits = (RectTransform)Text("Credits Text", credits.transform).transform;
         }
 
         static void Fader()

@@ -13,6 +13,7 @@ namespace Example
         public const string Loading = "LoadingScreenScene";
         public const string NewGame = "NewGameScene";
         public const string Level = "TrainScene";
+        public const string Credits = "MenuCreditsScene";
 
         /// <summary>Registers the scenes and the Resources assets, as a build of the game holds them.</summary>
         public static void Register()
@@ -22,6 +23,7 @@ namespace Example
             SceneManager.RegisterScene(Loading, MenuScene.BuildLoading);
             SceneManager.RegisterScene(NewGame, MenuScene.BuildNewGame);
             SceneManager.RegisterScene(Level, LevelScene.Build);
+            SceneManager.RegisterScene(Credits, MenuScene.BuildCredits);
         }
 
         /// <summary>Clicks the active, interactable button of that name; false when there is none.</summary>

@@ -156,4 +156,22 @@ public class MenuTests : GameTest
         Assert.Equal(300f, office.bestTime);
         Assert.Equal(80f, office.bestScore);
     }
+
+    [Fact]
+    public void CreditsScrollAndGoBackToTheMainMenuAtTheirEndOrOnBack()
+    {
+        StartGame();
+        Click("Credits");
+        Assert.Equal(Scenes.Credits, ActiveScene);
+        Vector3 start = CreditsScroller.instance.credits.localPosition;
+        Engine.Run(1f);
+        Assert.True(CreditsScroller.instance.credits.localPosition.y > start.y);
+
+        Press("Back");
+        Assert.Equal(Scenes.Menu, ActiveScene);
+        Assert.Null(CreditsScroller.instance);
+
+        Click("Credits");
+        Engine.RunUntil(() => ActiveScene == Scenes.Menu, 3000f / 60f + 2f);
+    }
 }
