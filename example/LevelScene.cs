@@ -1,8 +1,399 @@
-// The example host's level scene, built as Unity would load it.
+// The example host's level scene, "TrainScene", built as Unity would load it: the GameManager that starts the level,
+// the player with its systems and cameras, the HUD canvases the player reads, post-processing, the AI director with
+// its A* graph, one guard per difficulty group spawned from an NpcSpawn on a patrol route, objectives, dialogue,
+// music, the mission report tracker, the menus and the train's mission script.
+using Pathfinding;
+using RootMotion.Dynamics;
+using RootMotion.FinalIK;
+using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
+using UnityEngine.UI;
+
 namespace Example
 {
     public static class LevelScene
     {
-        public static void Build() { }
+        // The project's layers (Tags and Layers settings): the names src/ looks up, and one for NPCs.
+        public const int PlayerLayer = 8, EnemyLayer = 9, FloorLayer = 10, VehicleLayer = 11;
+
+        public static void Build()
+        {
+            LayerMask.SetLayerName(PlayerLayer, "Player");
+            LayerMask.SetLayerName(EnemyLayer, "Enemy");
+            LayerMask.SetLayerName(FloorLayer, "Floor");
+            LayerMask.SetLayerName(VehicleLayer, "Vehicle");
+
+            Menus.CreateInputSystem();
+            Menus.CreateMenuManager();
+
+            var game = Add<GameManager>("GameManager");
+            game.difficultySettings = new[]
+            {
+                new GameManager.DifficultySettings { difficulty = Difficulty.Easy, detectionTimeMultiplier = 1.5f },
+                new GameManager.DifficultySettings { difficulty = Difficulty.Normal, detectionTimeMultiplier = 1f },
+                new GameManager.DifficultySettings { difficulty = Difficulty.Hard, detectionTimeMultiplier = 0.75f },
+            };
+
+            var floor = Add<BoxCollider>("Floor", null, new Vector3(0, -0.52f, 10));
+            floor.size = new Vector3(60, 1, 60);
+            floor.gameObject.layer = FloorLayer;
+            // A row of seats that hides part of the carriage: cover for searching guards.
+            Add<BoxCollider>("Seats", null, new Vector3(-6, 1, 6)).size = new Vector3(6, 2, 0.5f);
+
+            game.player = BuildPlayer();
+            BuildCanvases();
+            BuildPostProcessing();
+            game.aiDirectorInstance = BuildAIDirector();
+            BuildGuards();
+            BuildObjectives();
+
+            var dialogue = Add<DialogueManager>("DialogueManager");
+            dialogue.gameObject.AddComponent<AudioSource>();
+            dialogue.dialogueData = DialogueData();
+
+            var music = Add<MusicManager>("MusicManager");
+            music.normalAudioSource = music.gameObject.AddComponent<AudioSource>();
+            music.alternativeAudioSource = music.gameObject.AddComponent<AudioSource>();
+            music.alertedAudioSource = music.gameObject.AddComponent<AudioSource>();
+            music.gameOverAudioSource = music.gameObject.AddComponent<AudioSource>();
+            music.gameOverAudioSource.clip = Clip("GameOver", 5);
+
+            Add<MissionReportTracker>("MissionReportTracker");
+        }
+
+        // ----- player -----
+
+        static Player BuildPlayer()
+        {
+            var player = Add<Player>("Player");
+            GameObject root = player.gameObject;
+            root.tag = "Player";
+            root.layer = PlayerLayer;
+            var controller = root.AddComponent<CharacterController>();
+            controller.center = new Vector3(0, 0.9f, 0);
+            controller.height = 1.8f;
+            controller.radius = 0.4f;
+
+            var movement = root.AddComponent<PlayerMovement>();
+            Menus.SetField(movement, "groundCheckLayers", (LayerMask)(1 << FloorLayer));
+            Menus.SetField(movement, "groundCheckPos", Child("GroundCheck", root.transform, new Vector3(0, 0.1f, 0)));
+            Menus.SetField(movement, "groundCheckPos2", Child("GroundCheck2", root.transform, new Vector3(0, -0.2f, 0)));
+            movement.gravity = -20f;
+            movement.antiBumbFactor = 0.75f;
+
+            var health = root.AddComponent<PlayerHealth>();
+            health.regenWaitTime = 5;
+            health.regenPerSecond = 5;
+
+            var footsteps = root.AddComponent<PlayerFootsteps>();
+            footsteps.footStepAudioSource = root.AddComponent<AudioSource>();
+            footsteps.footStepSounds = new[] { Clip("Step", 0.3f) };
+            footsteps.landingSounds = new[] { Clip("Land", 0.3f) };
+
+            Transform head = Child("Head", root.transform, new Vector3(0, 1.6f, 0));
+            Transform center = Child("CenterOfBody", root.transform, new Vector3(0, 1f, 0));
+            player.headTransform = head;
+            player.centerOfBodyTransform = center;
+            Menus.SetField(player, "detectionTransforms", new[] { head, center });
+            player.unshrinkBlockingLayers = 1;
+            player.shrinkDuration = 1f;
+            player.normalScale = Vector3.one;
+            player.shrunkenScale = Vector3.one * 0.2f;
+            player.viewModelNormalScale = Vector3.one;
+            player.viewModelShrunkenScale = Vector3.one * 0.2f;
+
+            var extra = Add<PlayerExtraMovement>("CameraHolder", root.transform, new Vector3(0, 1.6f, 0));
+            extra.detectionTransform = head;
+            extra.detectionTransformStandingYPos = 1.6f;
+            extra.detectionTransformCrouchingYPos = 0.8f;
+            extra.leanCheckLeft = Child("LeanCheckLeft", extra.transform, Vector3.zero, Quaternion.Euler(0, -90, 0));
+            extra.leanCheckRight = Child("LeanCheckRight", extra.transform, Vector3.zero, Quaternion.Euler(0, 90, 0));
+            extra.obstacleLayers = 1;
+            extra.crouchBlockingLayers = 1;
+
+            var camera = Add<Camera>("MainCamera", extra.transform, Vector3.zero);
+            camera.fieldOfView = 60;
+            player.normalCamera = camera;
+            player.weaponCamera = Add<Camera>("WeaponCamera", camera.transform, Vector3.zero);
+            camera.gameObject.AddComponent<SmoothMouseLook>().characterBody = root;
+
+            var weaponSystem = camera.gameObject.AddComponent<PlayerWeaponSystem>();
+            weaponSystem.teleporterCooldown = 3;
+            var viewModels = Add<Bob>("ViewModels", camera.transform, new Vector3(0.2f, -0.2f, 0.4f));
+            weaponSystem.viewModels = viewModels.gameObject;
+            weaponSystem.weapons = new[]
+            {
+                Weapon<ShrinkRay>(viewModels.transform, WeaponType.ShrinkRay, "ShrinkRay", true, 3, ("Fire", "Reload"), ("AltFire", "Reload")),
+                Weapon<AirbagMine>(viewModels.transform, WeaponType.AirbagMine, "Mine", false, 0),
+                Weapon<Banana>(viewModels.transform, WeaponType.Banana, "Banana", false, 0),
+                Weapon<Teleporter>(viewModels.transform, WeaponType.Teleporter, "Teleporter", false, 1),
+                Weapon<Stopwatch>(viewModels.transform, WeaponType.Stopwatch, "Stopwatch", false, 0),
+                Weapon<Spytacles>(viewModels.transform, WeaponType.Spytacles, "Spytacles", false, 0),
+                Weapon<NpcDangle>(viewModels.transform, WeaponType.GuardDangle, "GuardDangle", false, 1),
+            };
+            var shrinkRay = (ShrinkRay)weaponSystem.weapons[0].viewModel.GetComponent<Gadget>();
+            shrinkRay.muzzleFlashPrefab = Prefab<ParticleSystem>("MuzzleFlash");
+            shrinkRay.muzzleFlashPosition = Child("Muzzle", shrinkRay.transform, new Vector3(0, 0, 0.3f));
+            shrinkRay.projectilePrefab = Prefab<Transform>("ShrinkRayProjectile").gameObject;
+            shrinkRay.reloadDuration = 1f;
+            weaponSystem.weapons[0].viewModel.SetActive(true);
+
+            var targeting = camera.gameObject.AddComponent<PlayerTargetingSystem>();
+            targeting.playerCamera = camera.transform;
+            targeting.carryParent = Child("CarryParent", camera.transform, new Vector3(0, 0, 1.2f));
+            targeting.interactTargetLayers = 1;
+            targeting.interactDistance = 2.5f;
+            Menus.SetField(targeting, "crosshairDefault", new Sprite());
+            Menus.SetField(targeting, "crosshairInteractable", new Sprite());
+            return player;
+        }
+
+        /// <summary>One gadget slot of PlayerWeaponSystem: its view model (inactive until selected) with the
+        /// gadget, the animator its waits read and the states its triggers start.</summary>
+        static Weapons Weapon<T>(Transform parent, WeaponType type, string name, bool enabled, int ammo,
+            params (string trigger, string state)[] triggers) where T : Gadget
+        {
+            var viewModel = new GameObject(name + "ViewModel");
+            viewModel.SetActive(false);
+            viewModel.transform.SetParent(parent, false);
+            var animations = new RuntimeAnimatorController();
+            foreach (string state in new[] { "Equip", "Holster", "Reload", "Fire", "FireDone" }) animations.SetStateLength(state, 0.5f);
+            foreach (var (trigger, state) in triggers) animations.MapTrigger(trigger, state);
+            viewModel.AddComponent<Animator>().runtimeAnimatorController = animations;
+            viewModel.AddComponent<AudioSource>();
+            viewModel.AddComponent<T>();
+            return new Weapons { name = name, weaponType = type, viewModel = viewModel, isEnabled = enabled, ammo = ammo };
+        }
+
+        static void BuildCanvases()
+        {
+            var crosshair = Add<CrosshairCanvas>("CrosshairCanvas");
+            crosshair.gameObject.AddComponent<Canvas>();
+            crosshair.crosshair = Add<Image>("Crosshair", crosshair.transform, Vector3.zero);
+
+            var tutorials = Add<VideoTutorialCanvas>("VideoTutorialCanvas");
+            tutorials.gameObject.AddComponent<Canvas>();
+            tutorials.gameObject.AddComponent<CanvasGroup>();
+        }
+
+        static void BuildPostProcessing()
+        {
+            var manager = Add<PostProcessingManager>("PostProcessingManager");
+            manager.normalVolume = Add<PostProcessVolume>("NormalVolume", manager.transform, Vector3.zero);
+            manager.shrunkenVolume = Add<PostProcessVolume>("ShrunkenVolume", manager.transform, Vector3.zero);
+            manager.stopwatchVolume = Add<PostProcessVolume>("StopwatchVolume", manager.transform, Vector3.zero);
+            manager.stopwatchVolume.sharedProfile = Profile();
+            foreach (var volume in new[] { manager.normalVolume, manager.shrunkenVolume, manager.stopwatchVolume }) volume.isGlobal = true;
+        }
+
+        // ----- AI -----
+
+        static AIDirector BuildAIDirector()
+        {
+            var director = Add<AIDirector>("AIDirector");
+            GameObject go = director.gameObject;
+            var alarm = go.AddComponent<AlarmSystem>();
+            alarm.audioSource = go.AddComponent<AudioSource>();
+            alarm.audioSource.clip = Clip("AlarmJingle", 2);
+            alarm.latestPlayerPositionEffectPrefab = Prefab<Transform>("LatestPlayerPositionEffect");
+            go.AddComponent<ItemFinder>();
+            go.AddComponent<EnemyNavigationHelper>().sightBlockingLayers = 1;
+            director.npcAgentPrefabs = new[] { AgentPrefab() };
+
+            var alarmBox = Add<AlarmBox>("AlarmBox", null, new Vector3(8, 0, 16));
+            alarmBox.npcPosition = Child("NpcPosition", alarmBox.transform, new Vector3(0, 0, -0.8f));
+
+            var astar = Add<AstarPath>("A*");
+            for (int x = -8; x <= 8; x += 4)
+                for (int z = 0; z <= 20; z += 4)
+                    astar.data.pointGraph.AddNode(new Vector3(x, 0, z));
+            return director;
+        }
+
+        /// <summary>The guard prefab: an NpcAgent with the parts BaseNpcController looks up under its root.</summary>
+        static GameObject AgentPrefab()
+        {
+            var agent = Add<NpcAgent>("NpcAgent");
+            GameObject root = agent.gameObject;
+            root.tag = "Enemy";
+            root.layer = EnemyLayer;
+            agent.npcType = NpcType.Agent;
+            agent.characterName = "Agent";
+            agent.enemySettings = ScriptableObject.CreateInstance<EnemySettingsSO>();
+            agent.spotStatusIndicatorPrefab = SpotStatusIndicatorPrefab();
+            var controller = root.AddComponent<CharacterController>();
+            controller.center = new Vector3(0, 0.9f, 0);
+            controller.height = 1.8f;
+            controller.radius = 0.4f;
+            root.AddComponent<AIPath>();
+            root.AddComponent<Seeker>();
+            // Layer 1 holds the upper-body clips that the weapon and alarm code wait on.
+            var animations = new RuntimeAnimatorController();
+            foreach (string clip in new[] { "holster", "unholster", "shoot", "reload", "activateAlarm" })
+            {
+                animations.MapTrigger(clip, clip, 1);
+                animations.SetStateLength(clip, 0.6f);
+            }
+            root.AddComponent<Animator>().runtimeAnimatorController = animations;
+            root.AddComponent<AimIK>();
+            root.AddComponent<WeaponManager>().weaponPrefab = RiflePrefab();
+            Add<WeaponPosition>("WeaponPosition", root.transform, new Vector3(0.3f, 1.3f, 0.3f));
+            Add<HolsterPosition>("HolsterPosition", root.transform, new Vector3(0.3f, 1f, -0.2f));
+            agent.combatCollider = Child("CombatCollider", root.transform, Vector3.zero).gameObject;
+            root.AddComponent<LookAtIK>();
+            root.AddComponent<Status>();
+            var eyes = Add<EnemySight>("Eyes", root.transform, new Vector3(0, 1.6f, 0));
+            eyes.raycastLayers = (1 << 0) | (1 << PlayerLayer) | (1 << FloorLayer);
+            root.AddComponent<EnemySpotting>();
+            var proximity = Add<EnemyProximity>("Proximity", root.transform, Vector3.zero);
+            var trigger = proximity.gameObject.AddComponent<CapsuleCollider>();
+            trigger.isTrigger = true;
+            trigger.center = new Vector3(0, 0.9f, 0);
+            proximity.gameObject.layer = EnemyLayer;
+            var voice = root.AddComponent<EnemyDialogueManager>();
+            voice.dialogueAudioSource = root.AddComponent<AudioSource>();
+            var puppet = Add<PuppetMaster>("PuppetMaster", root.transform, Vector3.zero);
+            agent.puppetMasterHip = Add<Rigidbody>("Hip", puppet.transform, new Vector3(0, 1, 0));
+            agent.humanoidHip = Child("HumanoidHip", root.transform, new Vector3(0, 1, 0));
+            return Engine.MakePrefab(root);
+        }
+
+        /// <summary>The guard's rifle: its shots are projectiles that hurt the player.</summary>
+        static AssaultRifle RiflePrefab()
+        {
+            var rifle = Add<AssaultRifle>("AssaultRifle");
+            rifle.gameObject.AddComponent<AudioSource>();
+            rifle.muzzlePosition = Child("Muzzle", rifle.transform, new Vector3(0, 0, 0.6f));
+            rifle.muzzleFlashPrefab = Prefab<ParticleSystem>("RifleMuzzleFlash").transform;
+            var bullet = Prefab<Projectile>("Bullet");
+            bullet.movementSpeed = 40f;
+            bullet.damageAmount = 25f;
+            bullet.collisionLayers = (1 << 0) | (1 << PlayerLayer) | (1 << FloorLayer);
+            rifle.projectilePrefab = bullet.transform;
+            rifle.fireFreq = 1f;
+            rifle.maxAmmo = 5;
+            return Engine.MakePrefab(rifle);
+        }
+
+        static SpotStatusIndicator SpotStatusIndicatorPrefab()
+        {
+            var indicator = Add<SpotStatusIndicator>("SpotStatusIndicator");
+            var material = new Material(new Shader("Unlit/Color", "_Color"));
+            indicator.questionMark = Add<MeshRenderer>("QuestionMark", indicator.transform, Vector3.zero).transform;
+            indicator.exclamationMark = Add<MeshRenderer>("ExclamationMark", indicator.transform, Vector3.zero).transform;
+            indicator.questionMark.GetComponent<Renderer>().material = material;
+            indicator.exclamationMark.GetComponent<Renderer>().material = material;
+            indicator.cubeMaxScale = new Vector3(0.3f, 0.3f, 0.3f);
+            indicator.startColor = Color.yellow;
+            indicator.endColor = Color.red;
+            return Engine.MakePrefab(indicator);
+        }
+
+        /// <summary>One guard group per difficulty, each with a spawn on the carriage's patrol route;
+        /// TrainManager (Manager.Awake) turns on the chosen difficulty's group.</summary>
+        static void BuildGuards()
+        {
+            var route = Add<PatrolRoute>("PatrolRoute", null, new Vector3(0, 0, 12));
+            route.loop = true;
+            foreach (float x in new[] { -6f, 6f })
+            {
+                var point = Add<PatrolPoint>("PatrolPoint", route.transform, new Vector3(x, 0, 0));
+                point.waitTime = 1f;
+                route.patrolPoints.Add(point);
+            }
+
+            var train = Add<TrainManager>("TrainManager");
+            train.levelId = (int)SceneNameAsEnum.Train;
+            train.youGotCaughtCanvas = Add<CanvasGroup>("YouGotCaughtCanvas").gameObject;
+            train.youGotCaughtCanvas.AddComponent<Canvas>();
+            var difficulties = new[] { Difficulty.Easy, Difficulty.Normal, Difficulty.Hard };
+            train.difficultyVariables = new DifficultyVariables[difficulties.Length];
+            for (int i = 0; i < difficulties.Length; i++)
+            {
+                var guards = new GameObject("Guards" + difficulties[i]);
+                var spawn = Add<NpcSpawn>("NpcSpawn", guards.transform, new Vector3(2 * i - 2, 0, 12));
+                spawn.patrolRoute = route;
+                train.difficultyVariables[i] = new DifficultyVariables { difficulty = difficulties[i], guardsParent = guards };
+            }
+        }
+
+        // ----- objectives, dialogue -----
+
+        static void BuildObjectives()
+        {
+            var objectives = Add<ObjectiveSystem>("ObjectiveSystem");
+            objectives.gameObject.AddComponent<ObjectiveMarkerManager>();
+            objectives.objectiveData = Resources.Load<ObjectiveDataSO>("ObjectiveData");
+
+            // The first objective is given by a trigger around the player's start; its marker shows the bananas.
+            var trigger = Add<BoxCollider>("StartObjectiveTrigger", null, new Vector3(0, 1, 0));
+            trigger.isTrigger = true;
+            trigger.size = new Vector3(3, 2, 3);
+            trigger.gameObject.AddComponent<ObjectiveTrigger>().objectiveId = Assets.TrainObjectives[0];
+            var marker = Add<ObjectiveMarker>("BananasMarker");
+            marker.objectiveId = Assets.TrainObjectives[0];
+            marker.followTarget = Child("Bananas", null, new Vector3(-3, 1, 4));
+        }
+
+        static DialogueSO DialogueData()
+        {
+            var data = ScriptableObject.CreateInstance<DialogueSO>();
+            data.sceneDialogue = new[]
+            {
+                new SceneDialogue
+                {
+                    sceneName = Scenes.Level,
+                    dialogue = new[] { new Dialogue { id = "train.grab_bananas_entry", dialogueLines = new[] { Clip("Audrey_GrabBananas", 2) } } }
+                }
+            };
+            data.characterOneLiners = new[]
+            {
+                new CharacterOneLiners
+                {
+                    characterName = "Audrey",
+                    oneLiners = new[]
+                    {
+                        new OneLiner { eventName = "TakeDamage", dialogueLines = new[] { Clip("Audrey_Ouch", 1) } },
+                        new OneLiner { eventName = "Detected", dialogueLines = new[] { Clip("Audrey_Detected", 1) } },
+                    }
+                },
+                new CharacterOneLiners
+                {
+                    characterName = "Agent",
+                    oneLiners = new[] { new OneLiner { eventName = "Spot", dialogueLines = new[] { Clip("Agent_Huh", 1) } } }
+                },
+            };
+            return data;
+        }
+
+        // ----- helpers -----
+
+        static T Add<T>(string name, Transform parent = null, Vector3 localPosition = default) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            go.transform.localPosition = localPosition;
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+
+        static Transform Child(string name, Transform parent, Vector3 localPosition, Quaternion? localRotation = null)
+        {
+            Transform t = Add<Transform>(name, parent, localPosition);
+            t.localRotation = localRotation ?? Quaternion.identity;
+            return t;
+        }
+
+        static T Prefab<T>(string name) where T : Component => Engine.MakePrefab(Add<T>(name));
+
+        static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+
+        static PostProcessProfile Profile()
+        {
+            var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+            profile.AddSettings<Vignette>();
+            profile.AddSettings<Bloom>();
+            profile.AddSettings<AmbientOcclusion>();
+            return profile;
+        }
     }
 }

@@ -27,6 +27,7 @@ public class TrainManager : Manager
 
 	public override void Awake()
 	{
+		base.Awake();
 		instance = this;
 	}
 
