@@ -50,8 +50,7 @@ public class Codex : SimpleMenu<Codex>
 
     private void Start()
     {
-        // Subtracting one drops the None entry, e.g. 11 names give a total of 10.
-        int totalCollectibles = Enum.GetNames(typeof(HiddenCollectible)).Length - 1; //all collectibles minus None value
+        int totalCollectibles = Enum.GetNames(typeof(HiddenCollectible)).Length;
         int unlockedCollectibles = CollectibleSerialization.CountUnlockedCollectibles();
         collectiblesText.text = unlockedCollectibles.ToString() + "/" + totalCollectibles.ToString();
 

@@ -196,6 +196,7 @@ public class InputSystem : MonoBehaviour
             // pressed.
             joystick = playerRewired.controllers.Joysticks[0];
             print("Controller GUID: " + joystick.hardwareTypeGuid);
+            PlayerPrefs.SetString("Controller", joystick.hardwareTypeGuid.ToString());
             currentControllerStyle = GetControllerStyle();
         }
         else

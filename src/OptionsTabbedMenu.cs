@@ -139,18 +139,6 @@ public class OptionsTabbedMenu : SimpleMenu<OptionsTabbedMenu>
             LocalizationManager.Language = currentSettings.language;
         }
 
-        // If no entry matches, currentLanguage keeps its previous value, 0 on first run.
-        for (int i = 0; i < displayLanguageStrings.Length; i++)
-        {
-            if (!displayLanguageStrings[i].Equals(currentSettings.language))
-                continue;
-            else
-            {
-                currentLanguage = i;
-                break;
-            }
-        }
-
         // Get localized names
         displayModeStrings[0] = LocalizationManager.Localize("Menu.Windowed");
         displayModeStrings[1] = LocalizationManager.Localize("Menu.Fullscreen");
@@ -204,6 +192,11 @@ public class OptionsTabbedMenu : SimpleMenu<OptionsTabbedMenu>
 
         // Display options
         languageText.text = currentSettings.language;
+        // The rows step from the shown values, and Apply takes the language from its index.
+        currentLanguage = Array.IndexOf(displayLanguageStrings, currentSettings.language);
+        currentResolution = Array.FindIndex(supportedResolutions, r => r.width == currentSettings.resolutionWidth && r.height == currentSettings.resolutionHeight);
+        currentDisplayMode = currentSettings.displayMode;
+        currentDetailLevel = currentSettings.detailLevel;
         resolutionText.text = $"{currentSettings.resolutionWidth} X {currentSettings.resolutionHeight}";
         // displayMode and detailLevel index the string arrays directly, so a saved value outside
         // 0-2 or 0-5 throws here.
@@ -576,8 +569,7 @@ public class OptionsTabbedMenu : SimpleMenu<OptionsTabbedMenu>
                 return;
         }
 
-        // currentResolution starts at 0 and is never aligned with the saved size, so the first
-        // step goes to index 1 or the last entry, not to the neighbour of the saved resolution.
+        // A saved size not in the list (index -1) steps to the first or the last entry.
         currentResolution += dir;
 
         if (currentResolution >= supportedResolutions.Length)
@@ -680,7 +672,7 @@ public class OptionsTabbedMenu : SimpleMenu<OptionsTabbedMenu>
             GameManager.instance.UpdatePostProcessing(currentSettings.vignette, currentSettings.bloom, currentSettings.ssao);
         }
 
-        // Closing after apply means every apply, including the one from Start, hides this menu.
+        // Closing after apply means every apply, including the one from Defaults, hides this menu.
         OnBackPressed();
     }
 
@@ -751,15 +743,15 @@ public class OptionsTabbedMenu : SimpleMenu<OptionsTabbedMenu>
     }
 
     /// <summary>
-    /// Replaces the working copy with defaults and updates the UI but does not save; the defaults
-    /// are lost unless Apply is pressed later.
+    /// Replaces the working copy with defaults (GetDefaultSettings also saves them), shows them and
+    /// applies them as Apply does, which closes the menu.
     /// </summary>
     public void DefaultSettings()
     {
         Debug.Log("Default settings");
         currentSettings = SettingsSerialization.GetDefaultSettings();
         ApplyCurrentSettingsToUI();
-        OnBackPressed();
+        ApplySettingsButton();
     }
 
     protected override void OnOpen()

@@ -13,6 +13,9 @@ namespace UnityEngine
 
         /// <summary>Called once when the component's GameObject first becomes active in a scene (a stand-in's Awake).</summary>
         internal virtual void Awoken() { }
+        /// <summary>Called each time the component comes into a scene active: after Awoken, and whenever its
+        /// GameObject becomes active again (a stand-in's OnEnable).</summary>
+        internal virtual void Activated() { }
         public GameObject gameObject => go;
         public Transform transform => go?.transform;
         public override string name { get => go?.name; set { if (go != null) go.name = value; } }

@@ -42,6 +42,7 @@ namespace UnityEngine
             Input.ResetInputAxes();
             Resources.Clear();
             Application.quitRequested = false;
+            Screen.Reset();
             if (persistentDataPath != null) Application.SetPersistentDataPath(persistentDataPath);
         }
 
@@ -187,9 +188,8 @@ namespace UnityEngine
             }
             else
             {
-                if (c.awokenComponent) return;
-                c.awokenComponent = true;
-                c.Awoken();
+                if (!c.awokenComponent) { c.awokenComponent = true; c.Awoken(); }
+                c.Activated();
             }
         }
 

@@ -34,6 +34,17 @@ namespace UnityEngine
         /// <summary>The sizes the display offers, smallest first.</summary>
         public static Resolution[] resolutions => (Resolution[])available.Clone();
 
+        // Called by the stand-in engine's Reset: the screen, cursor and quality of a fresh start.
+        internal static void Reset()
+        {
+            width = 1920; height = 1080;
+            fullScreenMode = FullScreenMode.FullScreenWindow;
+            Cursor.visible = true;
+            Cursor.lockState = CursorLockMode.None;
+            QualitySettings.vSyncCount = 1;
+            QualitySettings.SetQualityLevel(0);
+        }
+
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
         {
             Screen.width = width;
