@@ -14,6 +14,7 @@ namespace Example
         public const string NewGame = "NewGameScene";
         public const string Level = "TrainScene";
         public const string Credits = "MenuCreditsScene";
+        public const string Report = "MissionReportScene";
 
         /// <summary>Registers the scenes and the Resources assets, as a build of the game holds them.</summary>
         public static void Register()
@@ -24,6 +25,7 @@ namespace Example
             SceneManager.RegisterScene(NewGame, MenuScene.BuildNewGame);
             SceneManager.RegisterScene(Level, LevelScene.Build);
             SceneManager.RegisterScene(Credits, MenuScene.BuildCredits);
+            SceneManager.RegisterScene(Report, ReportScene.Build);
         }
 
         /// <summary>Clicks the active, interactable button of that name; false when there is none.</summary>

@@ -60,7 +60,7 @@ public class MissionReportCanvas : MonoBehaviour
 
         sceneData = Resources.Load("SceneData", typeof(SceneDataSO)) as SceneDataSO;
 
-        // With no finished mission saved, setup stops here and data stays null.
+        // With no finished mission saved, setup stops here, data stays empty and Start fills nothing in.
         if (PlayerPrefs.GetString("LastSceneName").Length < 1)
         {
             Debug.LogError("No MissionReportData");
@@ -92,6 +92,7 @@ public class MissionReportCanvas : MonoBehaviour
     void Start()
     {
         defaultSelectable.Select();
+        if (string.IsNullOrEmpty(sceneName)) return;
 
         // Level
         levelPreTitle.localizationKey = string.Format("Menu.{0}Top", data.sceneName);
@@ -110,10 +111,10 @@ public class MissionReportCanvas : MonoBehaviour
         retries.text = data.retries.ToString("F0");
 
         // Example: 125.6 seconds gives 2 minutes and 6 seconds, shown as 2:06.
-        float minutes = Mathf.Floor(data.time / 60);
-        float seconds = Mathf.RoundToInt(data.time % 60);
+        float minutes = Mathf.Floor(Mathf.Round(data.time) / 60);
+        float seconds = Mathf.Round(data.time) % 60;
         string secondString = seconds.ToString("F0");
-        // Pads single-digit seconds; 59.6 rounds to 60 and shows as :60.
+        // Pads single-digit seconds; 119.7 rounds to 120 and shows as 2:00.
         if (seconds < 10)
         {
             secondString = "0" + Mathf.RoundToInt(seconds);

@@ -54,10 +54,11 @@ public static class MissionReportDataSerialization
     {
         SceneDataSO sceneData = Resources.Load("SceneData", typeof(SceneDataSO)) as SceneDataSO;
 
-        // The logs only report a problem; execution goes on into the next line.
+        // Without the scene data there is no previous level: an empty report, as for a missing file.
         if (!sceneData)
         {
             Debug.LogError("SceneData not found form Resources folder");
+            return new MissionReportData();
         }
 
         string previousLevelName = sceneData.GetPreviousLevelName(currentLevelName);

@@ -140,7 +140,8 @@ public class MusicManager : MonoBehaviour
         // The flag stops Update from fading back to calm or alarm music afterwards.
         gameOverMusicPlaying = true;
 
-        if (normalAudioSource.isPlaying)
+        if (alternativeMusic) StartCoroutine(Fade(alternativeAudioSource, gameOverAudioSource));
+        else if (normalAudioSource.isPlaying)
         {
             StartCoroutine(Fade(normalAudioSource, gameOverAudioSource));
         }

@@ -185,10 +185,11 @@ public class TrainManager : Manager
 
 		Player.instance.isDisabled = false;
 
-		// Being caught mid-eavesdrop fails the objective and re-adds it; the timer itself restarts
-		// only when the player reaches the position again.
+		// Being caught mid-eavesdrop fails the objective and re-adds it; the timer stops and
+		// restarts only when the player reaches the position again.
 		if (gotToEavesdropPosition && !eavesdropCompleted)
 		{
+			EavesdropStarted = false;
 			ObjectiveSystem.instance.FailObjective("train.eavesdrop");
 			ObjectiveSystem.instance.AddObjective("train.eavesdrop");
 		}

@@ -55,9 +55,9 @@ public class VinylRecordPlayer : MonoBehaviour
         if (other.GetComponent<VinylRecord>() is var vinylRecord && vinylRecord != null)
         {
             currentRecord = vinylRecord.transform;
-            // The record must be released from the player before it is reparented under the
-            // player.
-            PlayerTargetingSystem.instance.Drop();
+            // A record in the player's hand must be released before it is reparented under the
+            // record player.
+            if (vinylRecord.isHeld) PlayerTargetingSystem.instance.Drop();
             vinylRecord.OnDrop();
             MusicManager.instance.StartAlternativeMusic(vinylRecord.audioClip);
             isPlaying = true;

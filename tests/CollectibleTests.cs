@@ -1,0 +1,235 @@
+// Job 13, collectibles (CollectableItem, CollectibleStory, CollectibleSerialization, CollectiblePopup) and job 18,
+// music (MusicManager, VinylRecordPlayer), played in the example's level with the level's collectibles, popup and
+// record player added by a small builder, as a level scene would hold them.
+using System.IO;
+using System.Linq;
+using Example;
+using Newtonsoft.Json;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static ReportJobsGame;
+using Object = UnityEngine.Object;
+
+public class CollectibleTests : GameTest
+{
+    public CollectibleTests()
+    {
+        SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
+        // A fresh program start: the game's static read cache of collectibles.json is empty.
+        typeof(CollectibleSerialization).GetField("collectibleDataCache", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+            .SetValue(null, null);
+    }
+
+    CollectiblePopup popup;
+    CollectableItem discoBall;
+    CollectibleStory bananaNote;
+    EquippableItem bananas;
+
+    /// <summary>The popup that names what was found, a hidden collectible, the banana crate that gives the
+    /// bananas (and their story page) and the story item that shows once that page is found.</summary>
+    void Collectibles()
+    {
+        popup = Add<CollectiblePopup>("CollectiblePopup", Vector3.zero);
+        popup.gameObject.AddComponent<Canvas>();
+        var data = ScriptableObject.CreateInstance<CollectibleDataSO>();
+        data.hiddenCollectibles = new[] { new HiddenCollectibleInfo { name = "Disco Ball", hiddenCollectible = HiddenCollectible.DiscoBall } };
+        data.storyCollectibles = new[] { new StoryCollectibleInfo { name = "Bananas", storyCollectible = StoryCollectible.Banana } };
+        popup.collectibleDataSO = data;
+        SetField(popup, "showPopupDuration", 3f);
+        foreach (string kind in new[] { "hidden", "story" })
+        {
+            var canvas = Add<Transform>(kind + "CollectibleCanvas", Vector3.zero, popup.transform).gameObject;
+            SetField(popup, kind + "CollectibleCanvas", canvas);
+            SetField(popup, kind + "CollectibleNameText", Add<TextMeshProUGUI>("Name", Vector3.zero, canvas.transform));
+        }
+        var animations = new RuntimeAnimatorController();
+        foreach (string state in new[] { "HiddenCollectiblePopupOpen", "HiddenCollectiblePopupClose", "StoryCollectiblePopupOpen", "StoryCollectiblePopupClose" })
+            animations.SetStateLength(state, 0.5f);
+        var animator = popup.gameObject.AddComponent<Animator>();
+        animator.runtimeAnimatorController = animations;
+        SetField(popup, "animator", animator);
+
+        discoBall = Item<CollectableItem>("DiscoBall", "Interactable", new Vector3(3, 0.2f, 3));
+        SetField(discoBall, "hiddenCollectible", HiddenCollectible.DiscoBall);
+        SetField(discoBall, "pickupSound", Clip("Pickup", 0.5f));
+        bananaNote = Item<CollectibleStory>("BananaNote", "Interactable", new Vector3(4, 0.2f, 3));
+        SetField(bananaNote, "storyCollectible", StoryCollectible.Banana);
+
+        TrainManager train = Object.FindObjectOfType<TrainManager>(true);
+        bananas = Item<EquippableItem>("Bananas", "Equippable", new Vector3(5, 0.2f, 3));
+        bananas.gadgetName = "Banana";
+        bananas.equipEvent.AddPersistentListener(train.BananaEquipped);
+        var tutorials = Object.FindObjectOfType<VideoTutorialCanvas>(true);
+        tutorials.tutorials = new[] { new GameObjectToTutorialName { tutorialName = "bananas", tutorialGameObject = Add<Transform>("BananasTutorial", Vector3.zero, tutorials.transform).gameObject } };
+    }
+
+    static CollectibleData Saved => JsonConvert.DeserializeObject<CollectibleData>(File.ReadAllText(Path.Combine(Application.persistentDataPath, "collectibles.json")));
+
+    static bool InState(Animator animator, int layer, string state) => animator.GetCurrentAnimatorStateInfo(layer).IsName(state);
+
+    [Fact]
+    public void FindingCollectiblesSavesThemShowsThePopupAndUnlocksAllCollectibles()
+    {
+        // The other ten hidden collectibles were found in earlier levels.
+        var earlier = new CollectibleData();
+        earlier.hiddenCollectibleData.AddRange(System.Enum.GetValues(typeof(HiddenCollectible)).Cast<HiddenCollectible>().Where(c => c != HiddenCollectible.DiscoBall));
+        File.WriteAllText(Path.Combine(dataPath, "collectibles.json"), JsonConvert.SerializeObject(earlier));
+        StartGame();
+        StartLevel(Collectibles);
+        Animator animator = popup.GetComponent<Animator>();
+        Transform hiddenCanvas = popup.transform.Find("hiddenCollectibleCanvas"), storyCanvas = popup.transform.Find("storyCollectibleCanvas");
+        Assert.True(discoBall.gameObject.activeSelf);
+        Assert.False(bananaNote.gameObject.activeSelf, "its story page is not found yet");
+        Assert.False(hiddenCanvas.gameObject.activeSelf || storyCanvas.gameObject.activeSelf);
+
+        AimAt(discoBall);
+        Press("Use");
+        Assert.False(discoBall.gameObject.activeSelf);
+        Assert.Contains(HiddenCollectible.DiscoBall, Saved.hiddenCollectibleData);
+        Assert.True(hiddenCanvas.gameObject.activeSelf);
+        Assert.Equal("Disco Ball", hiddenCanvas.GetComponentInChildren<TextMeshProUGUI>().text);
+        Assert.True(InState(animator, 1, "HiddenCollectiblePopupOpen"));
+        Assert.True(AchievementUnlocked("COLLECTIBLE_FOUND"));
+        Assert.True(AchievementUnlocked("ALL_COLLECTIBLES"));
+
+        // The bananas' story page, found while the first popup is still open, takes its place.
+        Engine.Run(1f);
+        AimAt(bananas);
+        Press("Use");
+        Assert.Contains(StoryCollectible.Banana, Saved.storyCollectibleData);
+        Assert.True(storyCanvas.gameObject.activeSelf);
+        Assert.Equal("Bananas", storyCanvas.GetComponentInChildren<TextMeshProUGUI>().text);
+        Assert.True(InState(animator, 2, "StoryCollectiblePopupOpen"));
+        Assert.True(InState(animator, 1, "HiddenCollectiblePopupClose"));
+        Engine.Run(3.5f);
+        Assert.True(InState(animator, 2, "StoryCollectiblePopupClose"));
+
+        Engine.Run(3f);
+        SceneManager.LoadScene(Scenes.Level);
+        Engine.Step();
+        Engine.RunUntil(() => GameManager.instance && GameManager.instance.initialized);
+        Assert.False(discoBall.gameObject.activeSelf, "a found collectible stays found");
+        Assert.True(bananaNote.gameObject.activeSelf);
+        Assert.Empty(Debug.errors);
+    }
+}
+
+public class MusicTests : GameTest
+{
+    public MusicTests() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
+
+    VinylRecordPlayer recordPlayer;
+    VinylRecord record;
+    PickableItem crate;
+
+    /// <summary>A record player on a table whose trigger takes a record brought to it, a record and a crate.</summary>
+    void RecordPlayer()
+    {
+        // The game-over music waits for the player's death (the inspector's Play On Awake is off).
+        Object.FindObjectOfType<MusicManager>(true).gameOverAudioSource.playOnAwake = false;
+
+        var box = Add<BoxCollider>("VinylRecordPlayer", InReach + new Vector3(0, -0.4f, 0));
+        box.isTrigger = true;
+        box.gameObject.layer = 2; // Ignore Raycast: the targeting ray reaches the record on it.
+        recordPlayer = box.gameObject.AddComponent<VinylRecordPlayer>();
+        SetField(recordPlayer, "audioSource", box.gameObject.AddComponent<AudioSource>());
+        SetField(recordPlayer, "recordSpinSpeed", 200f);
+        SetField(recordPlayer, "handle", Add<Transform>("Handle", new Vector3(0.2f, 0.1f, 0), box.transform));
+        SetField(recordPlayer, "handlePlayPos", 25f);
+        SetField(recordPlayer, "vinylRecordPos", Add<Transform>("RecordPosition", new Vector3(0, 0.4f, 0), box.transform));
+
+        record = Item<VinylRecord>("VinylRecord", "Pickable", new Vector3(3, 0.2f, 3));
+        record.gameObject.AddComponent<Rigidbody>();
+        record.audioClip = Clip("Record", 180);
+        crate = Item<PickableItem>("Crate", "Pickable", new Vector3(4, 0.2f, 3));
+        crate.gameObject.AddComponent<Rigidbody>();
+    }
+
+    static MusicManager Music => MusicManager.instance;
+
+    static string Playing => string.Join(",", new[] { ("normal", Music.normalAudioSource), ("alternative", Music.alternativeAudioSource),
+        ("alerted", Music.alertedAudioSource), ("gameover", Music.gameOverAudioSource) }.Where(s => s.Item2.isPlaying).Select(s => s.Item1));
+
+    void StartLevelWithRecordPlayer()
+    {
+        StartGame();
+        StartLevel(RecordPlayer);
+    }
+
+    /// <summary>The record the player brings to the record player enters its trigger: physics sends this.</summary>
+    void RecordEnters() => recordPlayer.SendMessage("OnTriggerEnter", record.GetComponent<Collider>());
+
+    void PutOnRecord()
+    {
+        AimAt(record);
+        Press("Use");
+        RecordEnters();
+        Engine.Step();
+    }
+
+    [Fact]
+    public void MusicFollowsTheAlarmTheRecordPlayerAndGameOver()
+    {
+        StartLevelWithRecordPlayer();
+        SceneDataSO scenes = Resources.Load<SceneDataSO>("SceneData");
+        Assert.Equal("normal", Playing);
+        Assert.Same(scenes.GetSceneData(Scenes.Level).normalMusic, Music.normalAudioSource.clip);
+
+        PutOnRecord();
+        Assert.Equal("alternative", Playing);
+        Assert.Same(record.audioClip, Music.alternativeAudioSource.clip);
+        Assert.True(recordPlayer.isPlaying);
+        Assert.Same(recordPlayer.transform.Find("RecordPosition"), record.transform.parent);
+        Assert.False(PlayerTargetingSystem.instance.carrying);
+
+        Engine.Run(0.5f);
+        Press("Use");
+        Assert.True(PlayerTargetingSystem.instance.carrying && record.isHeld);
+        Assert.False(recordPlayer.isPlaying);
+        Assert.Equal("normal", Playing);
+
+        BaseNpcController guard = AIDirector.instance.npcs.Single();
+        Player.instance.transform.position = guard.transform.position + guard.transform.forward * 6f;
+        Engine.RunUntil(() => AIDirector.instance.AlarmSystem.AlarmActive, 30f);
+        Engine.Run(1.1f);
+        Assert.Equal("alerted", Playing);
+
+        Player.instance.playerHealthSystem.TakeDamage(200);
+        Engine.Run(1.1f);
+        Assert.True(GameOverMenu.Instance);
+        Assert.Equal("gameover", Playing);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void GameOverDuringRecordMusicPlaysOnlyTheGameOverMusic()
+    {
+        StartLevelWithRecordPlayer();
+        PutOnRecord();
+        Assert.Equal("alternative", Playing);
+
+        Player.instance.playerHealthSystem.TakeDamage(200);
+        Engine.Run(1.1f);
+        Assert.Equal("gameover", Playing);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void ARecordReachingThePlayerOnItsOwnLeavesWhatThePlayerCarriesInHand()
+    {
+        StartLevelWithRecordPlayer();
+        AimAt(crate);
+        Press("Use");
+        Assert.True(crate.isHeld);
+
+        // A record knocked onto the record player.
+        RecordEnters();
+        Engine.Step();
+        Assert.True(recordPlayer.isPlaying);
+        Assert.Equal("alternative", Playing);
+        Assert.True(PlayerTargetingSystem.instance.carrying && crate.isHeld, "the carried crate was dropped");
+        Assert.Empty(Debug.errors);
+    }
+}

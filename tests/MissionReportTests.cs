@@ -1,0 +1,317 @@
+// Job 12, mission end and report: the train's end (eavesdrop, hide, TrainManager's hand-off) through
+// Manager.LevelFinished and MissionReportTracker into the example's MissionReportScene, whose MissionReportCanvas
+// shows the run, ranks it (SpyRankCalculator) and records progress, best scores and the finished difficulty.
+using System;
+using System.IO;
+using System.Linq;
+using Example;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>The game run from its menu into the example's level, with what a test's builder adds to the level
+/// (again at each reload), as a level scene would hold it.</summary>
+static class ReportJobsGame
+{
+    /// <summary>The title screen first: it starts Steam, which stays for the whole program.</summary>
+    public static void StartGame()
+    {
+        SceneManager.LoadScene(Scenes.Menu);
+        Engine.Run(1f);
+    }
+
+    public static void StartLevel(Action extra)
+    {
+        SceneManager.RegisterScene(Scenes.Level, () => { LevelScene.Build(); extra(); });
+        SceneManager.LoadScene(Scenes.Level);
+        Engine.Step();
+        Engine.RunUntil(() => GameManager.instance && GameManager.instance.initialized);
+        Engine.RunUntil(() => !Player.instance.isDisabled);
+    }
+
+    public static T Add<T>(string name, Vector3 position, Transform parent = null) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.transform.localPosition = position;
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    /// <summary>A trigger box that calls the method when the player enters it, as wired in the inspector.</summary>
+    public static PlayerTriggerEvent PlayerTrigger(string name, Vector3 position, UnityEngine.Events.UnityAction onEnter)
+    {
+        var box = Add<BoxCollider>(name, position);
+        box.isTrigger = true;
+        box.size = new Vector3(2, 2, 2);
+        var trigger = box.gameObject.AddComponent<PlayerTriggerEvent>();
+        trigger.onTriggerEnterEvent.AddPersistentListener(onEnter);
+        return trigger;
+    }
+
+    /// <summary>The player walks into a trigger: physics sends this.</summary>
+    public static void Enter(Component trigger) => trigger.SendMessage("OnTriggerEnter", Player.instance.GetComponent<Collider>());
+
+    public static bool AchievementUnlocked(string id) => SteamworksManager.Instance.AchievementIsUnlocked(id);
+
+    /// <summary>A small box that the player's targeting ray can hit, with the tag the targeting sorts by.</summary>
+    public static T Item<T>(string name, string tag, Vector3 position) where T : Component
+    {
+        var box = Add<BoxCollider>(name, position);
+        box.size = Vector3.one * 0.4f;
+        box.gameObject.tag = tag;
+        return box.gameObject.AddComponent<T>();
+    }
+
+    /// <summary>What the player looks at from the start, in reach: 1.8 m ahead of the eyes.</summary>
+    public static readonly Vector3 InReach = new Vector3(0, 1.6f, 1.8f);
+
+    /// <summary>Puts the item in reach (the player stays put) and aims at it for a few frames.</summary>
+    public static void AimAt(Component item)
+    {
+        item.transform.position = InReach;
+        Engine.Run(0.2f);
+    }
+
+    /// <summary>Presses a Rewired action; the frame that reads it and one more run.</summary>
+    public static void Press(string action)
+    {
+        Rewired.ReInput.PressButton(action);
+        Engine.Step();
+        Engine.Step();
+    }
+
+    /// <summary>What the inspector sets on a private [SerializeField].</summary>
+    public static void SetField(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
+
+    public static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+
+    public static string ActiveScene => SceneManager.GetActiveScene().name;
+}
+
+public class MissionReportTests : GameTest
+{
+    /// <summary>The game has been started before: its settings file exists.</summary>
+    public MissionReportTests() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
+
+    PlayerTriggerEvent eavesdropTrigger;
+    PlayerTriggerEvent hideTrigger;
+    TrainCheckpoint checkpoint;
+
+    /// <summary>The train's end as the level holds it: the screen fader, the eavesdrop spot, the hiding place
+    /// that the eavesdrop opens, and a checkpoint; the last carriages, out of the guard's sight.</summary>
+    void TrainEnd()
+    {
+        var fader = ReportJobsGame.Add<FaderCanvas>("FaderCanvas", Vector3.zero);
+        fader.gameObject.AddComponent<Canvas>();
+        fader.fadeImage = ReportJobsGame.Add<Image>("FadeImage", Vector3.zero, fader.transform);
+
+        TrainManager train = Object.FindObjectOfType<TrainManager>(true);
+        eavesdropTrigger = ReportJobsGame.PlayerTrigger("EavesdropPosition", new Vector3(0, 1, -10), train.AtEavesdropPosition);
+        hideTrigger = ReportJobsGame.PlayerTrigger("HidingPlace", new Vector3(6, 1, -10), train.Hide);
+        hideTrigger.gameObject.SetActive(false);
+        train.hideCompleteTrigger = hideTrigger.gameObject;
+
+        checkpoint = ReportJobsGame.Add<BoxCollider>("Checkpoint", new Vector3(-6, 0, -15)).gameObject.AddComponent<TrainCheckpoint>();
+        checkpoint.GetComponent<BoxCollider>().isTrigger = true;
+    }
+
+    /// <summary>The player walks to the eavesdrop spot.</summary>
+    void Eavesdrop()
+    {
+        Player.instance.transform.position = eavesdropTrigger.transform.position + Vector3.down;
+        ReportJobsGame.Enter(eavesdropTrigger);
+    }
+
+    static MissionReportCanvas Report => MissionReportCanvas.instance;
+
+    static string Text(TMP_Text text) => text.text;
+
+    static LevelProgress Progress(string scene)
+        => LevelProgressSerialization.GetLevelProgressData().levelProgressData.Single(p => p.levelName == scene);
+
+    /// <summary>The report scene on its own, for a report saved before.</summary>
+    static void OpenReport()
+    {
+        SceneManager.LoadScene(Scenes.Report);
+        Engine.Run(0.5f);
+    }
+
+    [Fact]
+    public void FinishingTheTrainShowsTheReportAndRecordsTheRun()
+    {
+        DifficultyHelper.SetDifficulty(Difficulty.Hard);
+        LevelProgressSerialization.UnlockLevel(Scenes.Level);
+        ReportJobsGame.StartGame();
+        ReportJobsGame.StartLevel(TrainEnd);
+        GameManager.instance.SaveQuickSave();
+
+        Eavesdrop();
+        Assert.Contains(ObjectiveSystem.instance.currentObjectives, o => o.id == "train.eavesdrop");
+        Engine.Run(59f);
+        Assert.False(hideTrigger.gameObject.activeSelf, "the eavesdrop lasts a minute");
+        Engine.Run(1.5f);
+        Assert.Contains(ObjectiveSystem.instance.completedObjectives, o => o.id == "train.eavesdrop");
+        Assert.True(hideTrigger.gameObject.activeSelf);
+
+        float time = MissionReportTracker.instance.time;
+        Player.instance.transform.position = hideTrigger.transform.position + Vector3.down;
+        ReportJobsGame.Enter(hideTrigger);
+        Assert.True(FaderCanvas.instance.isFading);
+        Engine.RunUntil(() => ReportJobsGame.ActiveScene == Scenes.Report, 5f);
+        Engine.Run(0.5f);
+
+        MissionReportData data = MissionReportDataSerialization.GetMissionReportDataOfLatestCompletedMission();
+        Assert.Equal(Scenes.Level, data.sceneName);
+        Assert.Equal(time, data.time);
+        Assert.Equal(new[] { "train.eavesdrop", "train.hide" }, data.objectives.Select(o => o.id));
+        Assert.Equal("Chapter 1", Text(Report.levelPreTitle.TmpText));
+        Assert.Equal("\"The Night Train\"", Text(Report.levelTitle.TmpText));
+        Assert.Equal("Train Report", Report.backgroundImage.sprite.name);
+        int seconds = (int)Math.Round(data.time);
+        Assert.Equal($"{seconds / 60}:{seconds % 60:00}", Text(Report.time));
+        Assert.Equal(new[] { "0", "0", "0" }, new[] { Report.alarms, Report.kills, Report.retries }.Select(Text));
+        Assert.True(Report.ghostSuccess.activeSelf && !Report.ghostFail.activeSelf);
+        Assert.True(Report.pacifistSuccess.activeSelf && !Report.pacifistFail.activeSelf);
+        // Two of the train's three report objectives done: 100 - 40 * 1/3.
+        Assert.Equal("A", Text(Report.spyScoreRank));
+        Assert.Equal("A very good mission.", Text(Report.spyScoreDescription.TmpText));
+        Assert.Equal(new[] { true, true, false, false, false }, Report.objectiveHolders.Select(h => h.activeSelf));
+        Assert.Equal(new[] { "Eavesdropped", "Hid" }, Report.objectiveTitles.Take(2).Select(t => Text(t.TmpText)));
+
+        LevelProgress train = Progress(Scenes.Level);
+        Assert.True(train.cleared && train.ghostAchieved && train.pacifistAchieved);
+        Assert.Equal(data.time, train.bestTime);
+        Assert.Equal(100f - 40f / 3f, train.bestScore, 3);
+        Assert.True(Progress("OfficeScene").unlocked);
+        Assert.Equal("OfficeScene", PlayerPrefs.GetString("NextLevel"));
+        Assert.Equal(2, DifficultySerialization.GetData()[(int)SceneNameAsEnum.Train]);
+        Assert.True(ReportJobsGame.AchievementUnlocked("TRAIN_COMPLETE"));
+        Assert.False(File.Exists(Path.Combine(dataPath, Scenes.Level + "_save.json")));
+        Assert.Empty(Debug.errors);
+
+        Assert.True(Scenes.Click("Continue"));
+        Engine.Step();
+        Assert.Equal(Scenes.Loading, ReportJobsGame.ActiveScene);
+        Assert.Equal("OfficeScene", PlayerPrefs.GetString("SceneToLoad"));
+    }
+
+    [Fact]
+    public void CaughtWhileEavesdroppingStopsTheEavesdropUntilThePlayerIsBack()
+    {
+        ReportJobsGame.StartGame();
+        ReportJobsGame.StartLevel(() =>
+        {
+            TrainEnd();
+            // The train's guards send the player back to the checkpoint instead of raising the alarm.
+            foreach (NpcSpawn spawn in Object.FindObjectsOfType<NpcSpawn>(true)) spawn.isTutorial = true;
+        });
+        ReportJobsGame.Enter(checkpoint);
+        BaseNpcController guard = AIDirector.instance.npcs.Single();
+
+        Eavesdrop();
+        Engine.Run(20f);
+        Player.instance.transform.position = guard.transform.position + guard.transform.forward * 6f;
+        Engine.RunUntil(() => TrainManager.instance.youGotCaughtRoutine, 20f);
+        Engine.RunUntil(() => !TrainManager.instance.youGotCaughtRoutine, 10f);
+        Assert.Equal(checkpoint.transform.position, Player.instance.transform.position);
+        Assert.Contains(ObjectiveSystem.instance.currentObjectives, o => o.id == "train.eavesdrop");
+
+        Engine.Run(45f);
+        Assert.DoesNotContain(ObjectiveSystem.instance.completedObjectives, o => o.id == "train.eavesdrop");
+        Assert.False(hideTrigger.gameObject.activeSelf, "the eavesdrop went on while the player was away");
+
+        Eavesdrop();
+        Engine.Run(60.5f);
+        Assert.Contains(ObjectiveSystem.instance.completedObjectives, o => o.id == "train.eavesdrop");
+        Assert.True(hideTrigger.gameObject.activeSelf);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void ReportOfARunWithAlarmsAndKillsShowsThemAndKeepsTheBestRecords()
+    {
+        LevelProgressSerialization.UnlockLevel(Scenes.Level);
+        LevelProgressSerialization.ClearLevel(Scenes.Level);
+        LevelProgressSerialization.BestTime(Scenes.Level, 300f);
+        var objectives = Resources.Load<ObjectiveDataSO>("ObjectiveData").objectiveData[0].objectives;
+        // Seen, one alarm, one kill, over the target time of 600 s, every report objective done: 100 - 10 - 10 - 15 - 5.
+        MissionReportDataSerialization.SaveMissionReportData(new MissionReportData
+        {
+            sceneName = Scenes.Level, time = 719.7f, alarms = 1, kills = 1, retries = 2, detected = true,
+            objectives = objectives.Where(o => o.showOnMissionReport).ToList(),
+        });
+        OpenReport();
+
+        Assert.Equal("12:00", Text(Report.time));
+        Assert.Equal(new[] { "1", "1", "2" }, new[] { Report.alarms, Report.kills, Report.retries }.Select(Text));
+        Assert.True(Report.ghostFail.activeSelf && !Report.ghostSuccess.activeSelf);
+        Assert.True(Report.pacifistFail.activeSelf && !Report.pacifistSuccess.activeSelf);
+        Assert.Equal("B", Text(Report.spyScoreRank));
+        Assert.Equal(3, Report.objectiveHolders.Count(h => h.activeSelf));
+        LevelProgress train = Progress(Scenes.Level);
+        Assert.False(train.ghostAchieved || train.pacifistAchieved);
+        Assert.Equal(300f, train.bestTime);
+        Assert.Equal(60f, train.bestScore);
+        Assert.Empty(Debug.errors);
+
+        Assert.True(Scenes.Click("Restart"));
+        Engine.Step();
+        Assert.Equal(Scenes.Level, ReportJobsGame.ActiveScene);
+    }
+
+    [Fact]
+    public void ReportWithoutAFinishedMissionShowsNothingAndLeadsBackToTheMenu()
+    {
+        OpenReport();
+        Assert.Equal(new[] { "No MissionReportData" }, Debug.errors);
+        Assert.True(Scenes.Click("Back To Menu"));
+        Engine.Step();
+        Assert.Equal(Scenes.Menu, ReportJobsGame.ActiveScene);
+    }
+
+    [Fact]
+    public void PreviousMissionReportWithoutSceneDataIsEmpty()
+    {
+        MissionReportDataSerialization.SaveMissionReportData(new MissionReportData { sceneName = Scenes.Level, kills = 3 });
+        Assert.Equal(3, MissionReportDataSerialization.GetMissionReportDataOfPreviousMission("OfficeScene").kills);
+        Resources.Clear();
+        MissionReportData data = MissionReportDataSerialization.GetMissionReportDataOfPreviousMission("OfficeScene");
+        Assert.Null(data.sceneName);
+        Assert.Equal(new[] { "SceneData not found form Resources folder" }, Debug.errors);
+    }
+
+    [Fact]
+    public void FinishedDifficultyOnlyRisesAndUnlocksTheAchievementsUpToTheLowest()
+    {
+        ReportJobsGame.StartGame();
+        var levels = Enumerable.Range(0, 10).ToArray();
+        foreach (int level in levels.Skip(1))
+        {
+            DifficultyHelper.SetDifficulty(Difficulty.Hard);
+            DifficultySerialization.LevelFinished(level);
+        }
+        Assert.False(ReportJobsGame.AchievementUnlocked("DIFFICULTY_EASY"), "a level is not finished yet");
+
+        DifficultyHelper.SetDifficulty(Difficulty.Normal);
+        DifficultySerialization.LevelFinished(0);
+        DifficultyHelper.SetDifficulty(Difficulty.Easy);
+        DifficultySerialization.LevelFinished(0);
+        Assert.Equal(1, DifficultySerialization.GetData()[0]);
+        Assert.True(ReportJobsGame.AchievementUnlocked("DIFFICULTY_EASY"));
+        Assert.True(ReportJobsGame.AchievementUnlocked("DIFFICULTY_MEDIUM"));
+        Assert.False(ReportJobsGame.AchievementUnlocked("DIFFICULTY_HARD"));
+        Assert.Empty(Debug.errors);
+    }
+}
