@@ -131,11 +131,7 @@ namespace Example
                 Weapon<Spytacles>(viewModels.transform, WeaponType.Spytacles, "Spytacles", false, 0),
                 Weapon<NpcDangle>(viewModels.transform, WeaponType.GuardDangle, "GuardDangle", false, 1),
             };
-            var shrinkRay = (ShrinkRay)weaponSystem.weapons[0].viewModel.GetComponent<Gadget>();
-            shrinkRay.muzzleFlashPrefab = Prefab<ParticleSystem>("MuzzleFlash");
-            shrinkRay.muzzleFlashPosition = Child("Muzzle", shrinkRay.transform, new Vector3(0, 0, 0.3f));
-            shrinkRay.projectilePrefab = Prefab<Transform>("ShrinkRayProjectile").gameObject;
-            shrinkRay.reloadDuration = 1f;
+            BuildGadgets(weaponSystem.weapons, camera.transform);
             weaponSystem.weapons[0].viewModel.SetActive(true);
 
             var targeting = camera.gameObject.AddComponent<PlayerTargetingSystem>();
@@ -158,11 +154,74 @@ namespace Example
             viewModel.transform.SetParent(parent, false);
             var animations = new RuntimeAnimatorController();
             foreach (string state in new[] { "Equip", "Holster", "Reload", "Fire", "FireDone" }) animations.SetStateLength(state, 0.5f);
+            animations.SetDefaultState("Equip");
             foreach (var (trigger, state) in triggers) animations.MapTrigger(trigger, state);
             viewModel.AddComponent<Animator>().runtimeAnimatorController = animations;
             viewModel.AddComponent<AudioSource>();
-            viewModel.AddComponent<T>();
-            return new Weapons { name = name, weaponType = type, viewModel = viewModel, isEnabled = enabled, ammo = ammo };
+            return new Weapons { name = name, weaponType = type, viewModel = viewModel, gadget = viewModel.AddComponent<T>(), isEnabled = enabled, ammo = ammo };
+        }
+
+        /// <summary>The gadgets' inspector fields: what they spawn (projectile, mine, banana peel, teleport
+        /// marker, Spytacles overlay), where from and onto which layers.</summary>
+        static void BuildGadgets(Weapons[] weapons, Transform camera)
+        {
+            int solid = (1 << 0) | (1 << FloorLayer);
+            var shrinkRay = (ShrinkRay)weapons[0].gadget;
+            shrinkRay.muzzleFlashPrefab = Prefab<ParticleSystem>("MuzzleFlash");
+            shrinkRay.muzzleFlashPosition = Child("Muzzle", shrinkRay.transform, new Vector3(0, 0, 0.3f));
+            var ray = Prefab<ShrinkRayProjectile>("ShrinkRayProjectile");
+            ray.movementSpeed = 30f;
+            ray.collisionLayers = solid | (1 << EnemyLayer);
+            shrinkRay.projectilePrefab = ray.gameObject;
+            shrinkRay.reloadDuration = 1f;
+
+            var mineGadget = (AirbagMine)weapons[1].gadget;
+            mineGadget.playerCamera = camera;
+            mineGadget.validLayers = solid;
+            mineGadget.plantDistance = 3f;
+            mineGadget.viewmodelMine = Child("MineModel", mineGadget.transform, Vector3.zero).gameObject;
+            var mine = Add<Mine>("AirbagMine");
+            mine.gameObject.AddComponent<AudioSource>();
+            mine.rb = mine.gameObject.AddComponent<Rigidbody>();
+            var mineTrigger = mine.gameObject.AddComponent<SphereCollider>();
+            mineTrigger.isTrigger = true;
+            mine.redOrbMesh = Add<MeshRenderer>("RedOrb", mine.transform, Vector3.zero);
+            mine.activatedMaterial = new Material(new Shader("Unlit/Color", "_Color"));
+            mine.disabledMaterial = new Material(mine.activatedMaterial);
+            mine.knockbackSpherePosition = mine.transform;
+            mine.knockbackSphereRadius = 2f;
+            mine.forceAmount = 10f;
+            mine.affectedLayers = 1 << EnemyLayer;
+            mine.cushionObject = Child("Cushion", mine.transform, Vector3.zero);
+            mineGadget.projectilePrefab = Engine.MakePrefab(mine).gameObject;
+
+            var banana = (Banana)weapons[2].gadget;
+            banana.throwForce = 6f;
+            banana.viewmodelBanana = Child("BananaModel", banana.transform, Vector3.zero).gameObject;
+            banana.spawnPos = Child("BananaSpawn", banana.transform, new Vector3(0, 0, 0.5f));
+            var peel = Add<BananaTrap>("BananaPeel");
+            peel.gameObject.AddComponent<AudioSource>();
+            peel.gameObject.AddComponent<Rigidbody>();
+            peel.trigger = peel.gameObject.AddComponent<BoxCollider>();
+            peel.trigger.isTrigger = true;
+            banana.projectilePrefab = Engine.MakePrefab(peel).gameObject;
+
+            var teleporter = (Teleporter)weapons[3].gadget;
+            teleporter.teleporter = teleporter.gameObject.AddComponent<NewTeleporter>();
+            teleporter.teleporter.targetPositionEffectPrefab = Prefab<Transform>("TeleportTarget");
+            teleporter.teleporter.collisionLayers = solid;
+            teleporter.teleporter.maxDistance = 10f;
+
+            var stopwatch = weapons[4].gadget;
+            Menus.SetField(stopwatch, "stopTimeDuration", 5f);
+            Menus.SetField(stopwatch, "viewmodelMeshes", new[] { Child("StopwatchModel", stopwatch.transform, Vector3.zero).gameObject });
+
+            var effect = Add<SpytaclesEffect>("SpytaclesEffect");
+            effect.gameObject.AddComponent<Canvas>();
+            Menus.SetField(effect, "effectOverlayImg", Add<Image>("Overlay", effect.transform, Vector3.zero));
+            Menus.SetField(weapons[5].gadget, "spytaclesEffectPrefab", Engine.MakePrefab(effect));
+            Menus.SetField(weapons[5].gadget, "effectDistance", 20f);
+            Menus.SetField(weapons[5].gadget, "effectDuration", 5f);
         }
 
         static void BuildCanvases()

@@ -35,9 +35,8 @@ public class AmmoInfinite : InventoryItem
             Initialize();
         }
         
-        // weapon stays null until initialized and then also if no weapon matches, and this line
-        // reads it every frame.
-        if (weapon.ammo <= 0 && !ammoBox.activeSelf)
+        // weapon stays null if no weapon matches, and this line reads it every frame.
+        if (initialized && weapon.ammo <= 0 && !ammoBox.activeSelf)
         {
             Debug.Log("Spawning new ammo!");
             SpawnNewAmmo();

@@ -86,10 +86,8 @@ public class PlayerWeaponSystem : MonoBehaviour
 			return;
 		} else if (InputSystem.instance.playerRewired.GetButtonDown("Next Weapon")) {
 			ScrollWeapons(1);
-			WeaponChanged();
 		} else if (InputSystem.instance.playerRewired.GetButtonDown("Previous Weapon")) {
 			ScrollWeapons(-1);
-			WeaponChanged();
 		} else if (InputSystem.instance.playerRewired.GetButtonDown("Action1")) {
 			SetWeapon(0);
 		} else if (InputSystem.instance.playerRewired.GetButtonDown("Action2")) {

@@ -54,6 +54,11 @@ public class PostProcessingManager : MonoBehaviour
             // 0.033 per frame, so roughly 30 frames.
             while (t < 1f)
             {
+                // Unscaled time keeps the fade running while time is stopped or scaled; a duration
+                // of 0 makes t infinite and ends the loop after one frame. The last frame writes
+                // the weights at t of 1 or more, which Lerp clamps to the target.
+                t += Time.unscaledDeltaTime / duration;
+
                 // fade initially from left to right
                 // so, if you are going from normal to shrunken
                 // normal volume's weight goes from 1 to 0, and shrunken volume's weight goes 0 to 1
@@ -109,13 +114,7 @@ public class PostProcessingManager : MonoBehaviour
                 }
                     
 
-                // The weight is written before t advances, so the final frame ends with t just
-                // under 1 and the weights are not snapped to exactly 0 and 1.
                 yield return null;
-
-                // Unscaled time keeps the fade running while time is stopped or scaled; a duration
-                // of 0 makes t infinite and ends the loop after one frame.
-                t += Time.unscaledDeltaTime / duration;
             }
         }
 

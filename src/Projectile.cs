@@ -40,7 +40,6 @@ public class Projectile : MonoBehaviour
         if (hitTransform.CompareTag("Player"))
         {
             hitTransform.root.GetComponentInChildren<PlayerHealth>().TakeDamage(damageAmount);
-            Destroy(gameObject);
         }
         else if (impactEffect)
         {
@@ -49,7 +48,7 @@ public class Projectile : MonoBehaviour
             impactParticle.forward = hitNormal;
             // Nudges the particle 0.025 units off the surface along the normal.
             impactParticle.Translate((Vector3.forward) * 0.025f);
-            Destroy(gameObject);
         }
+        Destroy(gameObject);
     }
 }

@@ -45,12 +45,12 @@ public class SmoothMouseLook : MonoBehaviour {
 		// Input is multiplied by smoothing and then lerped by 1/smoothing, so with smoothing 3
 		// each frame moves a third of the way toward three times the input.
 		mouseDelta = Vector2.Scale(mouseDelta, new Vector2(sensitivity.x * smoothing.x, sensitivity.y * smoothing.y));
+
+		if(GameManager.instance && GameManager.instance.invertY)
+			mouseDelta.y *= -1;
 		
 		_smoothMouse.x = Mathf.Lerp (_smoothMouse.x, mouseDelta.x, 1f / smoothing.x);
 		_smoothMouse.y = Mathf.Lerp (_smoothMouse.y, mouseDelta.y, 1f / smoothing.y);
-
-		if(GameManager.instance && GameManager.instance.invertY)
-			_smoothMouse.y *= -1;
 		
 		_mouseAbsolute += _smoothMouse;
 

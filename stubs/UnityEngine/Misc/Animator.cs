@@ -1,6 +1,7 @@
 // Stand-in for Unity's Animator, AnimatorStateInfo and RuntimeAnimatorController: nothing is animated;
-// the Animator keeps its parameters, Play/SetTrigger make the named state current on a layer, and the
-// state's normalizedTime runs on with Time.time, so scripts that wait for a state move on.
+// the Animator keeps its parameters, enters its controller's default state when it becomes active,
+// Play/SetTrigger make the named state current on a layer, and the state's normalizedTime runs on with
+// Time.time, so scripts that wait for a state move on.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -14,6 +15,7 @@ namespace UnityEngine
     {
         Dictionary<int, float> stateLengths = new Dictionary<int, float>();
         Dictionary<int, (int state, int layer)> triggerTargets = new Dictionary<int, (int, int)>();
+        internal int defaultState;
 
         /// <summary>Host hook: Unity makes controllers from assets; the host makes one in code.</summary>
         public RuntimeAnimatorController() { }
@@ -25,6 +27,10 @@ namespace UnityEngine
         /// trigger starts no state (it stays set until reset).</summary>
         public void MapTrigger(string trigger, string state, int layer = 0)
             => triggerTargets[Animator.StringToHash(trigger)] = (state == null ? 0 : Animator.StringToHash(state), layer);
+
+        /// <summary>Host hook: the default state of the base layer, which an Animator enters when it starts
+        /// or its object is activated again.</summary>
+        public void SetDefaultState(string state) => defaultState = Animator.StringToHash(state);
 
         internal float LengthOf(int stateHash) => stateLengths.TryGetValue(stateHash, out float s) ? s : 1f;
 
@@ -97,6 +103,14 @@ namespace UnityEngine
         public void ResetTrigger(int id) => Parameters[id] = false;
 
         // ----- states -----
+
+        /// <summary>As Unity: an Animator that becomes active starts over in its controller's default state.</summary>
+        internal override void Activated()
+        {
+            layers = null;
+            if (runtimeAnimatorController != null && runtimeAnimatorController.defaultState != 0)
+                StartState(runtimeAnimatorController.defaultState, 0, 0f);
+        }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
             => Play(StringToHash(stateName), layer, normalizedTime);

@@ -1,5 +1,6 @@
 // Stand-in for Unity's CharacterController: a capsule collider along the transform's up axis that Move
-// carries along (no collision response: the move is taken whole).
+// carries along. The vertical part of a move stops at the solid colliders below or above the capsule, so it
+// stands on floors; the horizontal part is taken whole (no sliding along walls).
 namespace UnityEngine
 {
     [System.Flags]
@@ -22,9 +23,23 @@ namespace UnityEngine
 
         public CollisionFlags Move(Vector3 motion)
         {
+            var flags = CollisionFlags.None;
+            if (motion.y != 0f)
+            {
+                // The sphere at the capsule's end that leads the vertical move is swept (colliders it
+                // already touches, its own capsule among them, are skipped); it stops a skin width short.
+                Vector3 s = transform.lossyScale, dir = motion.y < 0f ? Vector3.down : Vector3.up;
+                float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.z)), half = Mathf.Max(height * Mathf.Abs(s.y) * 0.5f - r, 0f);
+                if (Physics.SphereCast(transform.TransformPoint(center) + dir * half, r, dir, out RaycastHit hit,
+                        Mathf.Abs(motion.y) + skinWidth, Physics.AllLayers, QueryTriggerInteraction.Ignore))
+                {
+                    motion.y = dir.y * Mathf.Max(hit.distance - skinWidth, 0f);
+                    flags = dir.y < 0f ? CollisionFlags.Below : CollisionFlags.Above;
+                }
+            }
             if (motion.sqrMagnitude >= minMoveDistance * minMoveDistance) transform.position += motion;
             lastVelocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
-            return motion.y <= 0f ? CollisionFlags.Below : CollisionFlags.None;
+            return flags;
         }
 
         internal override Shape WorldShape() => CapsuleAlong(center, radius, height, 1);

@@ -1,0 +1,357 @@
+// Job 20, weapons and gadgets, driven through the example's TrainScene: picking a gadget up, switching, firing
+// and ammo, and each gadget's effect on the player, the guard and the level.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GadgetTests : GameTest
+{
+    public GadgetTests() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
+
+    static void Press(string action) => PlayerTests.Press(action);
+
+    /// <summary>A small box in the level, eye high and some way ahead of the player's start, with the tag the
+    /// player's targeting sorts by.</summary>
+    static T Item<T>(string tag, float ahead = 1.5f) where T : Component
+    {
+        var box = new GameObject(typeof(T).Name).AddComponent<BoxCollider>();
+        box.size = Vector3.one * 0.4f;
+        box.transform.position = new Vector3(0, 1.6f, ahead);
+        box.tag = tag;
+        return box.gameObject.AddComponent<T>();
+    }
+
+    static PlayerWeaponSystem Weapons => PlayerWeaponSystem.instance;
+
+    static Weapons Slot(WeaponType type) => Weapons.weapons.Single(w => w.weaponType == type);
+
+    /// <summary>Selects a gadget with its number key and waits for the holster and equip animations.</summary>
+    static void Select(WeaponType type)
+    {
+        Press("Action" + (int)type);
+        Engine.Run(0.6f);
+        Assert.Same(Slot(type), Weapons.CurrentWeapon);
+    }
+
+    /// <summary>Gives the player a gadget with some ammo, as a pickup and ammo boxes would.</summary>
+    static Weapons Give(WeaponType type, int ammo)
+    {
+        Weapons slot = Slot(type);
+        slot.isEnabled = true;
+        slot.ammo = ammo;
+        return slot;
+    }
+
+    static BaseNpcController Guard => AIDirector.instance.npcs.Single();
+
+    [Fact]
+    public void GadgetsArePickedUpSwitchedFiredAndRunOutOfAmmo()
+    {
+        EquippableItem bananas = null;
+        PlayerTests.StartLevel(() =>
+        {
+            bananas = Item<EquippableItem>("Equippable");
+            bananas.gadgetName = "Banana";
+            PlayerTests.SetField(Item<Ammo>("Ammo", 2f), "weapon", WeaponType.Banana);
+        });
+        // The bananas lie ahead, a box of them behind: taking the bananas draws them, still without one to throw.
+        Weapons bananaSlot = Slot(WeaponType.Banana);
+        Engine.Run(0.2f);
+        Press("Use");
+        Assert.False(bananas.gameObject.activeSelf);
+        Assert.True(bananaSlot.isEnabled);
+        Assert.Same(bananaSlot, Weapons.CurrentWeapon);
+        Assert.True(bananaSlot.viewModel.activeSelf && !Slot(WeaponType.ShrinkRay).viewModel.activeSelf);
+        Engine.Run(0.6f);
+        Assert.Equal(WeaponState.Idle, Weapons.weaponState);
+        Press("Fire");
+        Engine.Run(1f);
+        Assert.Null(Object.FindObjectOfType<BananaTrap>());
+
+        Press("Use");
+        Assert.Equal(1, bananaSlot.ammo);
+
+        // A short press throws the peel once the wind-up has played; the last banana switches back to the ray.
+        Press("Fire");
+        Assert.Equal(0, bananaSlot.ammo);
+        Assert.Null(Object.FindObjectOfType<BananaTrap>());
+        Engine.Run(0.7f);
+        BananaTrap peel = Object.FindObjectOfType<BananaTrap>();
+        Assert.Equal(((Banana)bananaSlot.gadget).spawnPos.position, peel.transform.position);
+        Engine.Run(0.6f);
+        Assert.Same(Slot(WeaponType.ShrinkRay), Weapons.CurrentWeapon);
+        Press("Action3");
+        Engine.Run(0.6f);
+        Assert.Same(Slot(WeaponType.ShrinkRay), Weapons.CurrentWeapon);
+
+        // The ray fires a projectile from the weapon camera and reloads before the next shot.
+        Weapons ray = Slot(WeaponType.ShrinkRay);
+        Press("Fire");
+        Assert.Equal(2, ray.ammo);
+        Assert.Equal(WeaponState.Reload, Weapons.weaponState);
+        var projectile = Object.FindObjectOfType<ShrinkRayProjectile>();
+        Assert.Equal(Player.instance.weaponCamera.transform.forward, projectile.transform.forward);
+        Press("Fire");
+        Assert.Equal(2, ray.ammo);
+        Engine.Run(1f);
+        Assert.Equal(WeaponState.Idle, Weapons.weaponState);
+        Press("Fire");
+        Assert.Equal(1, ray.ammo);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void ScrollingSwitchesOnceToTheNextUsableGadgetAndNoFurther()
+    {
+        PlayerTests.StartLevel();
+        Give(WeaponType.Banana, 2);
+        int changed = 0, selected = 0;
+        Weapons.weaponChangedEvent.AddListener(_ => changed++);
+        Weapons.weaponSelectEvent.AddListener(_ => selected++);
+        Press("Next Weapon");
+        Engine.Run(0.6f);
+        Assert.Same(Slot(WeaponType.Banana), Weapons.CurrentWeapon);
+        Assert.Equal((1, 1), (changed, selected));
+
+        // The teleporter comes next but has not been found yet: the bananas stay out.
+        Press("Next Weapon");
+        Assert.Equal(WeaponState.Idle, Weapons.weaponState);
+        Engine.Run(0.6f);
+        Assert.Same(Slot(WeaponType.Banana), Weapons.CurrentWeapon);
+        Assert.Equal((1, 1), (changed, selected));
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void ShrinkRayOnSelfShrinksAndGrowsBackOnlyWhereThereIsRoom()
+    {
+        Player player = PlayerTests.StartLevel();
+        Weapons ray = Slot(WeaponType.ShrinkRay);
+        PostProcessingManager look = PostProcessingManager.instance;
+        Press("AltFire");
+        Engine.Run(2f);
+        Assert.True(player.isShrunken);
+        Assert.True(player.transform.localScale == Vector3.one * 0.2f);
+        Assert.Equal(60f * 1.2f, player.normalCamera.fieldOfView);
+        Assert.Equal((0f, 1f), (look.normalVolume.weight, look.shrunkenVolume.weight));
+        Assert.Equal(2, ray.ammo);
+        PlayerTests.HoldAxis("Move Vertical", 1f, 1f);
+        Assert.Equal(0.8f * 5f * 0.3f, player.transform.position.z, 1);
+
+        Engine.Batch(() =>
+        {
+            var table = new GameObject("Table").AddComponent<BoxCollider>();
+            table.transform.position = player.transform.position + new Vector3(0, 1.2f, 0);
+            table.size = new Vector3(1, 0.2f, 1);
+        });
+        Engine.Run(1f);
+        Press("AltFire");
+        Engine.Run(2f);
+        Assert.True(player.isShrunken);
+
+        PlayerTests.HoldAxis("Move Vertical", -1f, 1f);
+        Press("AltFire");
+        Engine.Run(2f);
+        Assert.False(player.isShrunken);
+        Assert.True(player.transform.localScale == Vector3.one);
+        Assert.Equal((1f, 0f), (look.normalVolume.weight, look.shrunkenVolume.weight));
+        Assert.Equal(2, ray.ammo);
+        Assert.Empty(Debug.errors);
+    }
+
+    /// <summary>Looks down at the floor some 1.6 m ahead.</summary>
+    static void LookDown()
+    {
+        PlayerTests.HoldAxis("Look Vertical", -0.5f, 0.5f);
+        Engine.Run(0.5f);
+    }
+
+    [Fact]
+    public void AHeldBananaIsThrownOnReleaseAndItsPeelTripsAGuard()
+    {
+        PlayerTests.StartLevel();
+        Weapons bananas = Give(WeaponType.Banana, 2);
+        Select(WeaponType.Banana);
+        Rewired.ReInput.HoldButton("Fire");
+        Engine.Run(1f);
+        Rewired.ReInput.ReleaseButton("Fire");
+        Engine.Step();
+        BananaTrap peel = Object.FindObjectOfType<BananaTrap>();
+        Assert.NotNull(peel);
+        Assert.Equal(1, bananas.ammo);
+        Engine.Run(1f);
+        Assert.Same(bananas, Weapons.CurrentWeapon);
+
+        peel.SendMessage("OnTriggerEnter", Guard.GetComponent<Collider>());
+        Assert.IsType<KnockedDownState>(Guard.currentState);
+        Assert.False(peel.trigger.enabled);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void AnAirbagMineIsPlantedOnlyOnASurfaceInReachAndThrowsAGuard()
+    {
+        PlayerTests.StartLevel();
+        Weapons mines = Give(WeaponType.AirbagMine, 2);
+        Select(WeaponType.AirbagMine);
+        Press("Fire");
+        Engine.Run(1f);
+        Assert.Null(Object.FindObjectOfType<Mine>());
+        Assert.Equal(2, mines.ammo);
+
+        LookDown();
+        Press("Fire");
+        Engine.Run(1f);
+        Mine mine = Object.FindObjectOfType<Mine>();
+        Assert.True(mine.armed);
+        Assert.Equal(0f, mine.transform.position.y, 2);
+        Assert.InRange(mine.transform.position.z, 1f, 2f);
+        Assert.Equal(1, mines.ammo);
+
+        Guard.transform.position = mine.transform.position + Vector3.forward;
+        mine.SendMessage("OnTriggerEnter", Guard.GetComponent<Collider>());
+        Assert.IsType<RagdollState>(Guard.currentState);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void StopwatchSlowsTimeUntilItRunsOutThenTheRayComesBack()
+    {
+        PlayerTests.StartLevel();
+        PostProcessingManager look = PostProcessingManager.instance;
+        Give(WeaponType.Stopwatch, 1);
+        Select(WeaponType.Stopwatch);
+        Press("Fire");
+        Assert.True(Weapons.isDisabled);
+        Engine.Run(1.5f);
+        Assert.Equal(0.01f, Time.timeScale);
+        Assert.Equal((0f, 1f), (look.normalVolume.weight, look.stopwatchVolume.weight));
+        Vector3 guardAt = Guard.transform.position;
+        Engine.Run(1f);
+        Assert.True(Vector3.Distance(guardAt, Guard.transform.position) < 0.05f, "the guard is all but frozen");
+
+        Engine.Run(5f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal((1f, 0f), (look.normalVolume.weight, look.stopwatchVolume.weight));
+        Assert.False(Weapons.isDisabled);
+        Assert.Same(Slot(WeaponType.ShrinkRay), Weapons.CurrentWeapon);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void SpytaclesShowTheGuardThroughWallsForAWhile()
+    {
+        PlayerTests.StartLevel(() =>
+        {
+            // The guard's body, whose shader has the see-through value that Spytacles fades in.
+            var body = new GameObject("Body").AddComponent<SkinnedMeshRenderer>();
+            body.transform.SetParent(Object.FindObjectOfType<AIDirector>().npcAgentPrefabs[0].transform, false);
+            body.sharedMaterial = new Material(new Shader("Npc/SeeThrough", "_SeeThroughTransparency"));
+        });
+        Give(WeaponType.Spytacles, 1);
+        Select(WeaponType.Spytacles);
+        Material body = Guard.MeshRenderer.material;
+        int seeThrough = Shader.PropertyToID("_SeeThroughTransparency");
+        Press("Fire");
+        Assert.True(Weapons.isDisabled && PlayerTargetingSystem.instance.carryingDisabled);
+        Engine.Run(1.2f);
+        Assert.False(Weapons.isDisabled || PlayerTargetingSystem.instance.carryingDisabled);
+        Assert.Same(Slot(WeaponType.ShrinkRay), Weapons.CurrentWeapon);
+
+        Engine.Run(1.6f);
+        Assert.True(body.GetFloat(seeThrough) >= 1f);
+        Engine.Run(3f);
+        Assert.Equal(0f, body.GetFloat(seeThrough));
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void TeleporterMovesThePlayerToTheMarkedFloorThenCoolsDown()
+    {
+        Player player = PlayerTests.StartLevel();
+        Give(WeaponType.Teleporter, 1);
+        Select(WeaponType.Teleporter);
+        Transform marker = ((Teleporter)Slot(WeaponType.Teleporter).gadget).teleporter.transform.Find("TeleportTarget(Clone)");
+        LookDown();
+        Rewired.ReInput.HoldButton("Fire");
+        Engine.Run(0.3f);
+        Assert.True(marker.gameObject.activeSelf);
+        Vector3 target = marker.position;
+        Assert.Equal(0.03f, target.y, 3);
+        Rewired.ReInput.ReleaseButton("Fire");
+        Engine.Run(0.5f);
+        Assert.False(marker.gameObject.activeSelf);
+        Assert.True(Vector3.Distance(target, player.transform.position) < 0.05f);
+
+        Rewired.ReInput.HoldButton("Fire");
+        Engine.Run(0.3f);
+        Assert.False(marker.gameObject.activeSelf);
+        Rewired.ReInput.ReleaseButton("Fire");
+        Engine.Run(0.5f);
+        Assert.True(Vector3.Distance(target, player.transform.position) < 0.05f);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void AnEndlessAmmoBoxComesBackWhenItsGadgetIsEmpty()
+    {
+        GameObject crate = null;
+        PlayerTests.StartLevel(() =>
+        {
+            var ammo = Item<AmmoInfinite>("Ammo");
+            PlayerTests.SetField(ammo, "ammoForWeapon", WeaponType.Banana);
+            PlayerTests.SetField(ammo, "ammoCount", 2);
+            PlayerTests.SetField(ammo, "pickupCollider", ammo.GetComponent<Collider>());
+            crate = new GameObject("BananaCrate");
+            crate.transform.SetParent(ammo.transform, false);
+            PlayerTests.SetField(ammo, "ammoBox", crate);
+        });
+        Weapons bananas = Give(WeaponType.Banana, 0);
+        Engine.Run(0.2f);
+        Assert.True(crate.activeSelf);
+
+        Press("Use");
+        Assert.Equal(2, bananas.ammo);
+        Assert.False(crate.activeSelf);
+        Select(WeaponType.Banana);
+        for (int i = 0; i < 2; i++)
+        {
+            Press("Fire");
+            Engine.Run(1.5f);
+        }
+        Assert.Equal(0, bananas.ammo);
+        Assert.True(crate.activeSelf);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void AHeldStaplerShootsItsStaplesThenIsThrownAway()
+    {
+        Stapler stapler = null;
+        PlayerTests.StartLevel(() =>
+        {
+            stapler = Item<Stapler>("Pickable");
+            stapler.gameObject.AddComponent<Rigidbody>();
+            stapler.isUsable = true;
+            stapler.ammo = 2;
+            stapler.firePos = new GameObject("FirePos").transform;
+            stapler.firePos.SetParent(stapler.transform, false);
+            stapler.staplePrefab = Engine.MakePrefab(new GameObject("Staple").AddComponent<Rigidbody>()).transform;
+        });
+        PlayerTargetingSystem hands = PlayerTargetingSystem.instance;
+        Engine.Run(0.2f);
+        Press("Use");
+        Assert.True(hands.carrying);
+        Assert.Equal(2, stapler.firePos.childCount);
+        Press("Fire");
+        Press("Fire");
+        Assert.Equal(0, stapler.ammo);
+        Assert.Equal(0, stapler.firePos.childCount);
+        Assert.True(hands.carrying);
+
+        Press("Fire");
+        Assert.False(hands.carrying);
+        Assert.False(stapler.isUsable);
+        Assert.Empty(Debug.errors);
+    }
+}
