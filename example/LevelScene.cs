@@ -57,6 +57,7 @@ namespace Example
             music.alertedAudioSource = music.gameObject.AddComponent<AudioSource>();
             music.gameOverAudioSource = music.gameObject.AddComponent<AudioSource>();
             music.gameOverAudioSource.clip = Clip("GameOver", 5);
+            music.gameOverAudioSource.playOnAwake = false;
 
             Add<MissionReportTracker>("MissionReportTracker");
         }

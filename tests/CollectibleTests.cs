@@ -127,9 +127,6 @@ public class MusicTests : GameTest
     /// <summary>A record player on a table whose trigger takes a record brought to it, a record and a crate.</summary>
     void RecordPlayer()
     {
-        // The game-over music waits for the player's death (the inspector's Play On Awake is off).
-        Object.FindObjectOfType<MusicManager>(true).gameOverAudioSource.playOnAwake = false;
-
         var box = Add<BoxCollider>("VinylRecordPlayer", InReach + new Vector3(0, -0.4f, 0));
         box.isTrigger = true;
         box.gameObject.layer = 2; // Ignore Raycast: the targeting ray reaches the record on it.
