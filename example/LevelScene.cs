@@ -18,6 +18,13 @@ namespace Example
 
         public static void Build()
         {
+            BuildLevel();
+            BuildTrain();
+        }
+
+        /// <summary>What every level scene holds; each level adds its mission script and its own objects.</summary>
+        public static void BuildLevel()
+        {
             LayerMask.SetLayerName(PlayerLayer, "Player");
             LayerMask.SetLayerName(EnemyLayer, "Enemy");
             LayerMask.SetLayerName(FloorLayer, "Floor");
@@ -44,7 +51,6 @@ namespace Example
             BuildCanvases();
             BuildPostProcessing();
             game.aiDirectorInstance = BuildAIDirector();
-            BuildGuards();
             BuildObjectives();
 
             var dialogue = Add<DialogueManager>("DialogueManager");
@@ -271,7 +277,7 @@ namespace Example
         }
 
         /// <summary>The guard prefab: an NpcAgent with the parts BaseNpcController looks up under its root.</summary>
-        static GameObject AgentPrefab()
+        public static GameObject AgentPrefab()
         {
             var agent = Add<NpcAgent>("NpcAgent");
             GameObject root = agent.gameObject;
@@ -349,10 +355,19 @@ namespace Example
             return Engine.MakePrefab(indicator);
         }
 
-        /// <summary>One guard group per difficulty, each with a spawn on the carriage's patrol route;
-        /// TrainManager (Manager.Awake) turns on the chosen difficulty's group.</summary>
-        static void BuildGuards()
+        /// <summary>The train's mission: its start objective, and one guard group per difficulty, each with a spawn on
+        /// the carriage's patrol route; TrainManager (Manager.Awake) turns on the chosen difficulty's group.</summary>
+        static void BuildTrain()
         {
+            // The first objective is given by a trigger around the player's start; its marker shows the bananas.
+            var trigger = Add<BoxCollider>("StartObjectiveTrigger", null, new Vector3(0, 1, 0));
+            trigger.isTrigger = true;
+            trigger.size = new Vector3(3, 2, 3);
+            trigger.gameObject.AddComponent<ObjectiveTrigger>().objectiveId = Assets.TrainObjectives[0];
+            var marker = Add<ObjectiveMarker>("BananasMarker");
+            marker.objectiveId = Assets.TrainObjectives[0];
+            marker.followTarget = Child("Bananas", null, new Vector3(-3, 1, 4));
+
             var route = Add<PatrolRoute>("PatrolRoute", null, new Vector3(0, 0, 12));
             route.loop = true;
             foreach (float x in new[] { -6f, 6f })
@@ -384,15 +399,6 @@ namespace Example
             var objectives = Add<ObjectiveSystem>("ObjectiveSystem");
             objectives.gameObject.AddComponent<ObjectiveMarkerManager>();
             objectives.objectiveData = Resources.Load<ObjectiveDataSO>("ObjectiveData");
-
-            // The first objective is given by a trigger around the player's start; its marker shows the bananas.
-            var trigger = Add<BoxCollider>("StartObjectiveTrigger", null, new Vector3(0, 1, 0));
-            trigger.isTrigger = true;
-            trigger.size = new Vector3(3, 2, 3);
-            trigger.gameObject.AddComponent<ObjectiveTrigger>().objectiveId = Assets.TrainObjectives[0];
-            var marker = Add<ObjectiveMarker>("BananasMarker");
-            marker.objectiveId = Assets.TrainObjectives[0];
-            marker.followTarget = Child("Bananas", null, new Vector3(-3, 1, 4));
         }
 
         static DialogueSO DialogueData()
@@ -428,7 +434,7 @@ namespace Example
 
         // ----- helpers -----
 
-        static T Add<T>(string name, Transform parent = null, Vector3 localPosition = default) where T : Component
+        public static T Add<T>(string name, Transform parent = null, Vector3 localPosition = default) where T : Component
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
@@ -436,18 +442,18 @@ namespace Example
             return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
-        static Transform Child(string name, Transform parent, Vector3 localPosition, Quaternion? localRotation = null)
+        public static Transform Child(string name, Transform parent, Vector3 localPosition, Quaternion? localRotation = null)
         {
             Transform t = Add<Transform>(name, parent, localPosition);
             t.localRotation = localRotation ?? Quaternion.identity;
             return t;
         }
 
-        static T Prefab<T>(string name) where T : Component => Engine.MakePrefab(Add<T>(name));
+        public static T Prefab<T>(string name) where T : Component => Engine.MakePrefab(Add<T>(name));
 
-        static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+        public static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
 
-        static PostProcessProfile Profile()
+        public static PostProcessProfile Profile()
         {
             var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
             profile.AddSettings<Vignette>();
