@@ -148,6 +148,8 @@ public class AIDirector : MonoBehaviour
             // The spawn id is copied onto the controller so the saved entry can be matched back to
             // this NPC below and when saving again.
             npc.spawnHash = npcSpawn.IdForSave;
+            npc.isTutorial |= npcSpawn.isTutorial;
+            npcSpawn.LinkedNpcGroup = npc.group;
 
             if (saveData != null && saveData.npcs.Count > 0)
             {
@@ -177,11 +179,7 @@ public class AIDirector : MonoBehaviour
             }
 
 
-            // Hackers are spawned and activated but kept out of the general npcs list.
-            if (npc.npcType != NpcType.Hacker)
-            {
-                npcs.Add(npc);
-            }
+            npcs.Add(npc);
         }
     }
 
@@ -476,14 +474,13 @@ public class AIDirector : MonoBehaviour
     }
 
     /// <summary>
-    /// The group is searched in active agents, scientists, the head scientist and the hacker; a
-    /// controller in none of these, or a group without a shrunken version, leads to a null
-    /// reference below.
+    /// The controller's own group is taken (the lists searched below hold the same groups); a group
+    /// without a shrunken version leads to a null reference below.
     /// </summary>
     public void ShrinkThisNpc(BaseNpcController npcController, Vector3 pos)
     {
         npcController.Deactivate();
-        NpcGroup npcGroup = null;
+        NpcGroup npcGroup = npcController.group;
         foreach (var npc in ActiveNpcAgents)
         {
             if (npc.normalNpc == npcController)
@@ -524,13 +521,12 @@ public class AIDirector : MonoBehaviour
     }
     
     /// <summary>
-    /// Immediate shrink used when restoring a save: no effect or delay. Unlike ShrinkThisNpc, the
-    /// hacker group is not searched here.
+    /// Immediate shrink used when restoring a save: no effect or delay.
     /// </summary>
     public void SetShrinkThisNpc(BaseNpcController npcController)
     {
         npcController.Deactivate();
-        NpcGroup npcGroup = null;
+        NpcGroup npcGroup = npcController.group;
         foreach (var npc in ActiveNpcAgents)
         {
             if (npc.normalNpc == npcController)
@@ -605,7 +601,7 @@ public class AIDirector : MonoBehaviour
     public void UnshrinkThisNpc(BaseNpcController npcController)
     {
         npcController.Deactivate();
-        NpcGroup npcGroup = null;
+        NpcGroup npcGroup = npcController.group;
         foreach (var npc in ActiveNpcAgents)
         {
             if(npc.shrunkenNpc == npcController)

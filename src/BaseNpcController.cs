@@ -381,6 +381,10 @@ public class BaseNpcController : MonoBehaviour, IShrinkable
         {
             return;
         }
+        if (Status)
+        {
+            Status.MyUpdate();
+        }
         // While ragdolled, senses, face and weapon stop updating, but the state itself still runs
         // below.
         if (!IsRagdoll)

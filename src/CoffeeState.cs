@@ -41,7 +41,8 @@ public class CoffeeState : State
         // Start the alarm if you see the player.
         if (controller.Sight.PlayerInSight)
         {
-            AIDirector.instance.AlarmSystem.PlayerLocationKnown = true;
+            AIDirector.instance.AlarmSystem.VerifyPlayerPosition();
+            AIDirector.instance.AlarmSystem.Alert();
             controller.ChangeState<ChaseState>();
         }
     }

@@ -8,9 +8,7 @@ public class EnemyProximity : MonoBehaviour
 {
 	private BaseNpcController baseBaseNpcController;
 	private CapsuleCollider capsuleCollider;
-	[NonSerialized]
 	public float colliderNormalRadius = 0.5f;
-	[NonSerialized]
 	public float colliderAlertedRadius = 0.5f;
 
 	public void Init(BaseNpcController baseBaseNpcController)
@@ -20,8 +18,8 @@ public class EnemyProximity : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Swaps the trigger radius by alert state; both radii default to 0.5 so nothing changes until
-	/// they are set.
+	/// Swaps the trigger radius by alert state; both radii default to 0.5 unless the prefab sets
+	/// them.
 	/// </summary>
 	public void MyUpdate(bool isAlerted)
 	{

@@ -78,6 +78,7 @@ public class EnemySight : MonoBehaviour
 					if (hit.collider.transform.root.CompareTag("Player"))
 					{
 						PlayerInSight = true;
+						return;
 					}
 					else
 					{

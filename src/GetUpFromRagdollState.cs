@@ -50,8 +50,7 @@ public class GetUpFromRagdollState : State
     }
     
     /// <summary>
-    /// Nothing shown moves from SnapPos to GetUpFromRagdoll, so the sub state must be changed from
-    /// outside.
+    /// Moves the root onto the ragdoll, then goes on to getting up.
     /// </summary>
     private void SnapPos(BaseNpcController controller)
     {
@@ -69,6 +68,7 @@ public class GetUpFromRagdollState : State
         controller.transform.position = puppetMasterAveragePosition;
         // Resets the first muscle's local offset after the root has moved onto the body's centre.
         controller.PuppetMaster.muscles[0].transform.localPosition = Vector3.zero;
+        currentSubState = GetUpFromRagdollSubState.GetUpFromRagdoll;
     }
     
     private void GetUpFromRagdoll(BaseNpcController controller)

@@ -21,8 +21,8 @@ public class HolsterWeaponState : State
         // This makes no sense since you can't holster a weapon if you don't have one.
         if (!controller.WeaponManager.WeaponEquipped)
         {
-            // Without a return the rest of this method still runs after the state change.
             controller.ChangeState<PatrolState>();
+            return;
         }
         
         currentSubState = HolsterWeaponSubState.HolsterWeapon;

@@ -45,6 +45,11 @@ public class NpcScientist : BaseNpcController
                 enemyStatusIndicator.UpdateIconProgress(Spotting.verifyPercentage);
             }
         }
+
+        if (!IsRagdoll && currentState.GetType() != typeof(ConfusedState) && Spotting && Sight)
+        {
+            Spotting.MyUpdate(IsAlerted, Sight.PlayerInSight);
+        }
     }
 
     /// <summary>

@@ -3,14 +3,18 @@ using UnityEngine;
 public class NpcTesto : BaseNpcController
 {
     /// <summary>
-    /// Unlike the other NPCs, an existing currentState is not restarted here.
+    /// Restarts an existing state, otherwise enters the configured starting state.
     /// </summary>
     public override void Activate()
     {
         base.Activate();
         
         // Start from what ever state it was configured
-        if (StartingState != StateName.None)
+        if (currentState != null)
+        {
+            currentState.StateStart(this);
+        }
+        else if (StartingState != StateName.None)
         {
             ChangeToStartingState();
         }

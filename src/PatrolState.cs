@@ -86,16 +86,18 @@ public class PatrolState : State
                     break;
                 case IdleAction.GoOrderCoffee:
                     if (controller.Status.NeedsCoffee){
-                            // Coffee points also lead to SmokingState.
-                            controller.ChangeState<SmokingState>();
+                            controller.ChangeState<CoffeeState>();
                             return;
                     }
                     break;
                 case IdleAction.TestoSearch:
                     controller.ChangeState<TestoSearchState>();
-                    // Unlike the toilet case there is no wraparound here; NextPatrolPoint later
-                    // only resets an index equal to or above Count.
+                    // As in the toilet case, the index advances after ChangeState and wraps at the
+                    // end.
                     controller.patrolIndex++;
+                    if (controller.patrolIndex > controller.patrolRoute.patrolPoints.Count-1) {
+                        controller.patrolIndex = 0;
+                    }
                     return;
                 case IdleAction.None:
                     // A waitTime of zero or less skips waiting entirely.

@@ -79,9 +79,8 @@ public class ShrinkState : State
         else
         {
             var currentAnimInfo = controller.Animator.GetCurrentAnimatorStateInfo(0);
-            // Accepts the clip as soon as it is current and below 0.95, so this moves on near the
-            // clip's start rather than its end.
-            if (currentAnimInfo.normalizedTime < 0.95f && currentAnimInfo.shortNameHash == AnimationInfo.GET_UP_AFTER_SHRINK)
+            // Moves on once the clip is 95% through.
+            if (currentAnimInfo.normalizedTime >= 0.95f && currentAnimInfo.shortNameHash == AnimationInfo.GET_UP_AFTER_SHRINK)
             {
                 animationStarted = false;
                 currentSubState = ShrinkSubState.Realization;
@@ -99,8 +98,8 @@ public class ShrinkState : State
         else
         {
             var currentAnimInfo = controller.Animator.GetCurrentAnimatorStateInfo(0);
-            // Like GetUp, this passes on the first frame the clip is current below 0.95.
-            if (currentAnimInfo.normalizedTime < 0.95f  && currentAnimInfo.shortNameHash == AnimationInfo.SHRINK_REALIZATION)
+            // Like GetUp, this waits until the clip is 95% through.
+            if (currentAnimInfo.normalizedTime >= 0.95f  && currentAnimInfo.shortNameHash == AnimationInfo.SHRINK_REALIZATION)
             {
                 animationStarted = false;
                 // The shrunken NPC's own position becomes the latest player position.

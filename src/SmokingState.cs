@@ -35,7 +35,8 @@ public class SmokingState : State
         else
         {
             if (controller.Sight.PlayerInSight) {
-                AIDirector.instance.AlarmSystem.PlayerLocationKnown = true;
+                AIDirector.instance.AlarmSystem.VerifyPlayerPosition();
+                AIDirector.instance.AlarmSystem.Alert();
                 controller.ChangeState<ChaseState>();
             }
         }

@@ -30,7 +30,7 @@ public class TakeDownState : State
 	}
 	public override void StateEnd(BaseNpcController controller)
 	{
-		controller.Animator.ResetTrigger(AnimationInfo.ACTIVATE_ALARM);
+		controller.Animator.ResetTrigger(AnimationInfo.SHRINK_REALIZATION);
 	}
 	public override void StateUpdate(BaseNpcController controller)
 	{

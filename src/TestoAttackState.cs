@@ -91,11 +91,6 @@ public class TestoAttackState : State
 
                 if (currentAnimatorStateInfo.shortNameHash != attackAnimType || !(currentAnimatorStateInfo.normalizedTime < 1.0f))
 				{
-                    if (Player.instance)
-                    {
-                        Player.instance.playerHealth.TakeDamage(150f);
-                    }
-
                     controller.ChangeState<TestoChaseState>();
 				}
 			}

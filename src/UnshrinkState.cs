@@ -76,9 +76,8 @@ public class UnshrinkState : State
 		else
 		{
 			AnimatorStateInfo currentInfo = controller.Animator.GetCurrentAnimatorStateInfo(0);
-			// Fires on any frame where the realization state is playing below 0.99 normalized
-			// time.
-			if (currentInfo.normalizedTime < 0.99f && currentInfo.shortNameHash == AnimationInfo.SHRINK_REALIZATION)
+			// Fires once the realization state is 99% through.
+			if (currentInfo.normalizedTime >= 0.99f && currentInfo.shortNameHash == AnimationInfo.SHRINK_REALIZATION)
 			{
                 animationStarted = false;
                 // The alarm target is the NPC's own position, not the player's.

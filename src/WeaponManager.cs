@@ -67,8 +67,8 @@ public class WeaponManager : MonoBehaviour
     {
         if (weaponPrefab)
         {
-            WeaponPositionInHand = GetComponentInChildren<WeaponPosition>().transform;
-            WeaponHolster = GetComponentInChildren<HolsterPosition>().transform;
+            WeaponPositionInHand = GetComponentInChildren<WeaponPosition>()?.transform;
+            WeaponHolster = GetComponentInChildren<HolsterPosition>()?.transform;
         }
 
         if (!weaponPrefab || !WeaponPositionInHand || !WeaponHolster)

@@ -1,0 +1,576 @@
+// The NPC jobs, driven through the example's TrainScene with extra NPC kinds and props built on top of it (NpcScene
+// below): spawning by type with shrink and unshrink swaps, the daily routines (patrol, work, smoking, coffee, toilet)
+// and the needs that drive them, and the save of every spawned NPC.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Example;
+using Pathfinding;
+using RootMotion.Dynamics;
+using RootMotion.FinalIK;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class NpcTests : GameTest
+{
+    public NpcTests() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
+
+    [Fact]
+    public void SpawnsEachKindInItsRoutineAndSwapsShrunkenCopies()
+    {
+        NpcSpawn agent = null, scientist = null, conductor = null, general = null, hacker = null;
+        WorkingRoute work = null;
+        NpcScene.Load(() =>
+        {
+            agent = NpcScene.Spawn(NpcType.Agent, new Vector3(0, 0, 5));
+            work = NpcScene.WorkRoute(new Vector3(10, 0, 26), new Vector3(14, 0, 26));
+            scientist = NpcScene.Spawn(NpcType.Scientist, new Vector3(12, 0, 24), start: StateName.Work, work: work);
+            conductor = NpcScene.Spawn(NpcType.Conductor, new Vector3(-12, 0, 24),
+                route: NpcScene.Route((new Vector3(-12, 0, 24), IdleAction.None, 1f), (new Vector3(-12, 0, 30), IdleAction.None, 1f)));
+            general = NpcScene.Spawn(NpcType.TrainGeneral, new Vector3(-4, 0, 30), start: StateName.EatInTrain);
+            hacker = NpcScene.Spawn(NpcType.Hacker, new Vector3(4, 0, 30), start: StateName.IdleSit);
+        });
+        NpcScene.WaitForPlayer();
+
+        BaseNpcController Of(NpcSpawn spawn) => NpcScene.Npc(spawn);
+        Assert.IsType<NpcAgent>(Of(agent));
+        Assert.IsType<NpcScientist>(Of(scientist));
+        Assert.IsType<NpcConductor>(Of(conductor));
+        Assert.IsType<NpcTrain>(Of(general));
+        Assert.IsType<NpcHacker>(Of(hacker));
+        foreach (NpcSpawn spawn in new[] { agent, scientist, conductor, general, hacker })
+        {
+            BaseNpcController npc = Of(spawn);
+            Assert.True(npc.IsActive && npc.gameObject.activeInHierarchy);
+            Assert.Equal(spawn.npcType, npc.npcType);
+        }
+        Assert.IsType<PatrolState>(Of(agent).currentState);
+        Assert.IsType<WorkState>(Of(scientist).currentState);
+        Assert.IsType<EatInTrainState>(Of(general).currentState);
+        Assert.True(Of(general).Animator.GetBool("eating"));
+        Assert.IsType<IdleSitState>(Of(hacker).currentState);
+
+        // The scientist walks to his first working point, turns the way it faces and thinks there.
+        Engine.RunUntil(() => ((WorkState)Of(scientist).currentState).currentSubState == WorkState.WorkSubState.Wait, 10f);
+        Assert.True(Vector3.Distance(work.workingPoints[0].transform.position, Of(scientist).transform.position) < 0.3f);
+
+        // The player's shrink ray hits the guard ahead: he gives way to his shrunken copy where he stood.
+        NpcAgent guard = (NpcAgent)Of(agent);
+        Vector3 guardPosition = guard.transform.position;
+        Scenes.Press("Fire");
+        Engine.RunUntil(() => !guard.IsActive, 2f);
+        Assert.False(guard.gameObject.activeInHierarchy);
+        BaseNpcController small = guard.group.shrunkenNpc;
+        Assert.IsType<ShrunkenNpcAgent>(small);
+        Engine.RunUntil(() => small.IsActive, 2f);
+        Assert.True(small.gameObject.activeInHierarchy && guard.group.isShrunken);
+        Assert.True(Vector3.Distance(guardPosition, small.transform.position) < 0.1f);
+
+        // Hit again, the small one grows back into the guard, who patrols on.
+        NpcScene.ShootShrinkRay(small.transform.position + Vector3.up * 0.15f);
+        Engine.RunUntil(() => guard.IsActive, 2f);
+        Assert.False(small.gameObject.activeInHierarchy);
+        Assert.True(guard.gameObject.activeInHierarchy);
+        Assert.IsType<PatrolState>(guard.currentState);
+        Assert.Empty(Debug.errors);
+    }
+
+    /// <summary>A guard far behind the player whose route starts at a smoking point beside a smoking area.</summary>
+    static NpcSpawn SmokerScene(out SmokingArea area)
+    {
+        NpcSpawn spawn = null;
+        SmokingArea built = null;
+        NpcScene.Load(() =>
+        {
+            var route = NpcScene.Route((new Vector3(-10, 0, 28), IdleAction.GoSmoke, 0f), (new Vector3(-4, 0, 28), IdleAction.None, 0.5f));
+            spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(-10, 0, 28), route: route);
+            built = NpcScene.SmokingArea(new Vector3(-10, 0, 34), 2);
+        });
+        area = built;
+        return spawn;
+    }
+
+    [Fact]
+    public void GuardTakesASmokeBreakOnHisRouteAndPatrolsOn()
+    {
+        BaseNpcController guard = NpcScene.Npc(SmokerScene(out SmokingArea area));
+        NpcPosition spot = area.npcPositions[0];
+
+        Engine.RunUntil(() => guard.currentState is SmokingState, 2f);
+        Assert.True(spot.reserved);
+        Assert.False(area.npcPositions[1].reserved);
+        Engine.RunUntil(() => ((SmokingState)guard.currentState).currentSubState == SmokingState.SmokingSubState.Smoke, 10f);
+        Assert.True(Vector3.Distance(spot.transform.position, guard.transform.position) <= 1f);
+
+        Engine.RunUntil(() => guard.currentState is PatrolState, 5f);
+        Assert.False(spot.reserved);
+        // Smoked enough: past the smoking point he walks on to the next one, and back, without another break.
+        Engine.RunUntil(() => guard.patrolIndex == 1, 10f);
+        Engine.Run(20f);
+        Assert.IsType<PatrolState>(guard.currentState);
+        Assert.False(spot.reserved);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void NeedsDrainSoTheGuardSmokesAgainLater()
+    {
+        BaseNpcController guard = NpcScene.Npc(SmokerScene(out _));
+        Engine.RunUntil(() => guard.currentState is SmokingState, 2f);
+        Engine.RunUntil(() => guard.currentState is PatrolState, 15f);
+        float smoked = Time.time;
+
+        // A refreshed need lasts about 100 s.
+        Engine.RunUntil(() => guard.currentState is SmokingState, 130f);
+        Assert.InRange(Time.time - smoked, 95f, 125f);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void CoffeeWithLaxativeSendsTheGuardToTheToilet()
+    {
+        NpcSpawn spawn = null;
+        CoffeeMaker coffee = null;
+        Toilet toilet = null;
+        NpcScene.Load(() =>
+        {
+            var route = NpcScene.Route((new Vector3(10, 0, 28), IdleAction.GoOrderCoffee, 0f), (new Vector3(4, 0, 28), IdleAction.None, 0.5f));
+            spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(10, 0, 28), route: route);
+            coffee = NpcScene.CoffeeMaker(new Vector3(12, 0, 32));
+            toilet = NpcScene.Toilet(new Vector3(16, 0, 30));
+        });
+        coffee.AddLaxative();
+        BaseNpcController guard = NpcScene.Npc(spawn);
+
+        Engine.RunUntil(() => guard.currentState is CoffeeState, 2f);
+        Engine.RunUntil(() => ((CoffeeState)guard.currentState).currentSubState == CoffeeState.CoffeeSubState.PlayAnimation, 10f);
+        Assert.True(Vector3.Distance(coffee.transform.position, guard.transform.position) <= 1f);
+
+        Engine.RunUntil(() => toilet.Reserver == guard, 5f);
+        Assert.IsType<ToiletState>(guard.currentState);
+        Engine.RunUntil(() => guard.SittingOnToilet, 15f);
+        Assert.True(Vector3.Distance(toilet.NpcPosition, guard.transform.position) < 0.25f);
+        Assert.True(toilet.censorBox.activeSelf);
+
+        // Fifteen seconds later he gets up, flushes and goes back to his route.
+        Engine.RunUntil(() => guard.currentState is PatrolState, 20f);
+        Assert.False(guard.SittingOnToilet);
+        Assert.Null(toilet.Reserver);
+        Assert.False(toilet.censorBox.activeSelf);
+        Assert.True(toilet.toiletAnimator.GetCurrentAnimatorStateInfo(0).IsName("Flush"));
+        Engine.Run(20f);
+        Assert.IsType<PatrolState>(guard.currentState);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void EveryKindWithAShrunkenCopySwapsBothWaysAndStaysShrunkenOnLoad()
+    {
+        Action extras = () =>
+        {
+            NpcScene.Spawn(NpcType.Conductor, new Vector3(-8, 0, 20));
+            NpcScene.Spawn(NpcType.OfficeManager, new Vector3(0, 0, 20));
+            NpcScene.Spawn(NpcType.Hacker, new Vector3(8, 0, 20), start: StateName.IdleSit);
+        };
+        NpcScene.Load(extras);
+        BaseNpcController[] npcs = AIDirector.instance.npcs.ToArray();
+        foreach (BaseNpcController npc in npcs)
+        {
+            NpcScene.ShootShrinkRay(npc.transform.position + Vector3.up);
+            Engine.Run(1f);
+            Assert.False(npc.gameObject.activeInHierarchy, npc.npcType + " shrunk");
+            BaseNpcController small = npc.group.shrunkenNpc;
+            Assert.True(small.IsActive && small.gameObject.activeInHierarchy, npc.npcType + " shrunken copy");
+        }
+        foreach (BaseNpcController npc in npcs)
+        {
+            NpcScene.ShootShrinkRay(npc.group.shrunkenNpc.transform.position + Vector3.up * 0.15f);
+            Engine.Run(1f);
+            Assert.False(npc.group.shrunkenNpc.gameObject.activeInHierarchy, npc.npcType + " grown back");
+            Assert.True(npc.IsActive && npc.gameObject.activeInHierarchy, npc.npcType + " back");
+        }
+
+        // A conductor shrunk at the checkpoint is still small when the checkpoint is loaded.
+        BaseNpcController conductor = npcs.OfType<NpcConductor>().Single();
+        NpcScene.ShootShrinkRay(conductor.transform.position + Vector3.up);
+        Engine.Run(1f);
+        GameManager.instance.SaveQuickSave();
+        NpcScene.Load(extras);
+        conductor = Object.FindObjectOfType<NpcConductor>(true);
+        Assert.False(conductor.gameObject.activeInHierarchy);
+        Assert.True(conductor.group.isShrunken && conductor.group.shrunkenNpc.IsActive);
+        Assert.Equal(new Vector3(-8, 0, 20), conductor.group.shrunkenNpc.transform.position);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void TutorialAndLinkedGroupReachEverySpawnKind()
+    {
+        NpcSpawn spawn = null;
+        Transform checkpoint = null;
+        NpcScene.Load(() =>
+        {
+            spawn = NpcScene.Spawn(NpcType.Conductor, new Vector3(0, 0, 8), yaw: 180);
+            spawn.isTutorial = true;
+            checkpoint = NpcScene.Add<TrainCheckpoint>("TrainCheckpoint", null, new Vector3(0, 0, -10)).transform;
+        });
+        BaseNpcController conductor = NpcScene.Npc(spawn);
+        checkpoint.SendMessage("OnTriggerEnter", Player.instance.GetComponent<Collider>());
+
+        // Seen by the tutorial's conductor, the player is sent back to the checkpoint: no alarm.
+        Engine.RunUntil(() => Player.instance.transform.position == checkpoint.position, 10f);
+        Assert.IsType<PatrolState>(conductor.currentState);
+        Engine.Run(5f);
+        Assert.IsType<PatrolState>(conductor.currentState);
+        Assert.False(AIDirector.instance.AlarmSystem.AlarmActive);
+
+        // A scene event that activates the spawn's group hides the spawn.
+        spawn.ActivateNpcSpawn();
+        Assert.False(spawn.gameObject.activeSelf);
+        Assert.True(conductor.IsActive);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void HackerIsSavedAndRespawnsFromTheCheckpoint()
+    {
+        Action extras = () =>
+        {
+            NpcScene.Spawn(NpcType.Agent, new Vector3(-6, 0, 24));
+            NpcScene.Spawn(NpcType.Hacker, new Vector3(6, 0, 24), start: StateName.IdleSit);
+        };
+        NpcScene.Load(extras);
+        Assert.True(Object.FindObjectOfType<NpcHacker>().IsActive);
+        GameManager.instance.SaveQuickSave();
+
+        NpcScene.Load(extras);
+        NpcHacker hacker = Object.FindObjectOfType<NpcHacker>();
+        Assert.NotNull(hacker);
+        Assert.True(hacker.IsActive);
+        Assert.IsType<IdleSitState>(hacker.currentState);
+        Assert.Equal(new Vector3(6, 0, 24), hacker.transform.position);
+        Assert.NotNull(Object.FindObjectOfType<NpcAgent>());
+        Assert.Empty(Debug.errors);
+    }
+}
+
+/// <summary>
+/// Extra NPC kinds and props on top of the example's TrainScene, built in the scene's own batch as a scene file
+/// would hold them: one prefab per NPC kind (with its shrunken copy), spawns, patrol and working routes, smoking
+/// areas, coffee makers, toilets, and the director's shrink effect. The level's own guard spawns are switched off so
+/// that each test places the NPCs it needs.
+/// </summary>
+internal static class NpcScene
+{
+    const int PlayerLayer = LevelScene.PlayerLayer, EnemyLayer = LevelScene.EnemyLayer, FloorLayer = LevelScene.FloorLayer;
+
+    /// <summary>Loads the level with the objects that extras builds, and waits for the level start.</summary>
+    public static void Load(Action extras)
+    {
+        SceneManager.RegisterScene(Scenes.Level, () =>
+        {
+            LevelScene.Build();
+            foreach (NpcSpawn levelGuard in Object.FindObjectsOfType<NpcSpawn>(true)) levelGuard.gameObject.SetActive(false);
+            Prefabs(Object.FindObjectOfType<AIDirector>(true));
+            extras?.Invoke();
+        });
+        SceneManager.LoadScene(Scenes.Level);
+        Engine.Step();
+        Engine.RunUntil(() => GameManager.instance && GameManager.instance.initialized);
+    }
+
+    /// <summary>The player takes input one second after the level start.</summary>
+    public static void WaitForPlayer() => Engine.RunUntil(() => !Player.instance.isDisabled, 3f);
+
+    /// <summary>The NPC that the director spawned at this spawn point.</summary>
+    public static BaseNpcController Npc(NpcSpawn spawn)
+        => AIDirector.instance.npcs.Single(n => n.spawnHash == spawn.IdForSave);
+
+    /// <summary>A shot of the player's shrink ray that flies at the target from two metres before it.</summary>
+    public static void ShootShrinkRay(Vector3 target)
+    {
+        GameObject projectile = Object.FindObjectOfType<ShrinkRay>().projectilePrefab;
+        Vector3 from = target + Vector3.back * 2f;
+        Object.Instantiate(projectile, from, Quaternion.LookRotation(target - from));
+    }
+
+    // ----- spawns, routes and props -----
+
+    public static NpcSpawn Spawn(NpcType type, Vector3 position, float yaw = 0f, StateName start = StateName.Patrol,
+        StateName fallback = StateName.Patrol, PatrolRoute route = null, WorkingRoute work = null, int prefab = 0)
+    {
+        var spawn = Add<NpcSpawn>("NpcSpawn" + type, null, position);
+        spawn.transform.rotation = Quaternion.Euler(0, yaw, 0);
+        spawn.npcType = type;
+        spawn.forceNpcId = prefab;
+        spawn.startingState = start;
+        spawn.defaultState = fallback;
+        spawn.patrolRoute = route;
+        spawn.workingRoute = work;
+        return spawn;
+    }
+
+    public static PatrolRoute Route(params (Vector3 position, IdleAction action, float wait)[] points)
+    {
+        var route = Add<PatrolRoute>("PatrolRoute");
+        route.loop = true;
+        foreach (var (position, action, wait) in points)
+        {
+            var point = Add<PatrolPoint>("PatrolPoint", route.transform, position);
+            point.npcIdleAction = action;
+            point.waitTime = wait;
+            route.patrolPoints.Add(point);
+        }
+        return route;
+    }
+
+    public static WorkingRoute WorkRoute(params Vector3[] points)
+    {
+        var route = Add<WorkingRoute>("WorkingRoute");
+        foreach (Vector3 position in points)
+        {
+            var point = Add<WorkingPoint>("WorkingPoint", route.transform, position);
+            point.transform.rotation = Quaternion.Euler(0, 90, 0);
+            route.workingPoints.Add(point);
+        }
+        return route;
+    }
+
+    public static SmokingArea SmokingArea(Vector3 position, int spots)
+    {
+        var area = Add<SmokingArea>("SmokingArea", null, position);
+        area.npcPositions = Enumerable.Range(0, spots)
+            .Select(i => Add<NpcPosition>("SmokingSpot", area.transform, new Vector3(i, 0, 0))).ToArray();
+        return area;
+    }
+
+    public static CoffeeMaker CoffeeMaker(Vector3 position) => Add<CoffeeMaker>("CoffeeMaker", null, position);
+
+    public static Toilet Toilet(Vector3 position)
+    {
+        var toilet = Add<Toilet>("Toilet", null, position);
+        toilet.audioSource = toilet.gameObject.AddComponent<AudioSource>();
+        toilet.toiletAnimator = toilet.gameObject.AddComponent<Animator>();
+        toilet.npcPosition = Child("NpcPosition", toilet.transform, new Vector3(0, 0, 0.5f), Quaternion.Euler(0, 180, 0));
+        toilet.censorBox = Child("CensorBox", toilet.transform, new Vector3(0, 1, 0.5f)).gameObject;
+        toilet.censorBox.SetActive(false);
+        toilet.puppetSpawnPoint = Child("PuppetSpawnPoint", toilet.transform, new Vector3(0, 0.5f, 0));
+        return toilet;
+    }
+
+    // ----- prefabs -----
+
+    /// <summary>One prefab per NPC kind in the director's lists; conductors, scientists, agents, the office manager,
+    /// the head scientist and the hacker have shrunken copies.</summary>
+    static void Prefabs(AIDirector director)
+    {
+        Indicator = SpotStatusIndicatorPrefab();
+        Rifle = RiflePrefab();
+        GameObject Npc<T>(NpcType type, bool armed, GameObject shrunken = null) where T : BaseNpcController
+            => NpcPrefab<T>(type, Indicator, armed ? Rifle : null, shrunken);
+
+        director.npcAgentPrefabs = new[] { Npc<NpcAgent>(NpcType.Agent, true, ShrunkenPrefab<ShrunkenNpcAgent>(NpcType.Agent)) };
+        director.npcStasiPrefabs = new[] { Npc<NpcAgent>(NpcType.Stasi, true, ShrunkenPrefab<ShrunkenNpcAgent>(NpcType.Stasi)) };
+        director.npcScientistPrefabs = new[] { Npc<NpcScientist>(NpcType.Scientist, false, ShrunkenPrefab<ShrunkenNpcScientist>(NpcType.Scientist)) };
+        director.npcConductorPrefabs = new[] { Npc<NpcConductor>(NpcType.Conductor, false, ShrunkenPrefab<ShrunkenNpcConductor>(NpcType.Conductor)) };
+        director.npcHeadScientistPrefab = Npc<NpcHeadScientist>(NpcType.HeadScientist, false, ShrunkenPrefab<ShrunkenNpcHeadScientist>(NpcType.HeadScientist));
+        director.npcOfficeManagerPrefab = Npc<NpcOfficeManager>(NpcType.OfficeManager, true, ShrunkenPrefab<ShrunkenNpcOfficeManager>(NpcType.OfficeManager));
+        director.npcTrainGeneralPrefab = Npc<NpcTrain>(NpcType.TrainGeneral, false);
+        director.npcTrainHeadScientistPrefab = Npc<NpcTrain>(NpcType.TrainHeadScientist, false);
+        director.npcTestoPrefab = Npc<NpcTesto>(NpcType.Testo, false);
+        director.npcHackerPrefab = Npc<NpcHacker>(NpcType.Hacker, false, ShrunkenPrefab<ShrunkenNpcHacker>(NpcType.Hacker));
+        director.shrinkEffect = ShrinkEffectPrefab();
+    }
+
+    /// <summary>The prefabs of the NPCs' spot indicator and rifle in the scene being built.</summary>
+    public static SpotStatusIndicator Indicator;
+    public static AssaultRifle Rifle;
+
+    /// <summary>The clips the NPC states wait on: the upper-body ones on layer 1, the rest on layer 0. Smoking runs
+    /// from its start to its end clip without help, so the start trigger leads to the end clip.</summary>
+    static RuntimeAnimatorController NpcAnimations()
+    {
+        var animations = new RuntimeAnimatorController();
+        foreach (string clip in new[] { "holster", "unholster", "shoot", "reload", "activateAlarm", "confused" })
+        {
+            animations.MapTrigger(clip, clip, 1);
+            animations.SetStateLength(clip, 0.6f);
+        }
+        animations.MapTrigger("startSmoking", "endSmoking");
+        animations.SetStateLength("endSmoking", 3f);
+        return animations;
+    }
+
+    /// <summary>An NPC prefab with the parts BaseNpcController looks up under its root; an armed one carries the
+    /// rifle, with the hand and holster anchors unless told otherwise.</summary>
+    public static GameObject NpcPrefab<T>(NpcType type, SpotStatusIndicator indicator, AssaultRifle rifle, GameObject shrunken,
+        bool anchors = true) where T : BaseNpcController
+    {
+        var npc = Add<T>(type.ToString());
+        GameObject root = npc.gameObject;
+        root.tag = "Enemy";
+        root.layer = EnemyLayer;
+        npc.npcType = type;
+        npc.characterName = type.ToString();
+        npc.enemySettings = ScriptableObject.CreateInstance<EnemySettingsSO>();
+        npc.spotStatusIndicatorPrefab = indicator;
+        if (shrunken) npc.shrunkenVersion = shrunken.transform;
+        var controller = root.AddComponent<CharacterController>();
+        controller.center = new Vector3(0, 0.9f, 0);
+        controller.height = 1.8f;
+        controller.radius = 0.4f;
+        root.AddComponent<AIPath>();
+        root.AddComponent<Seeker>();
+        root.AddComponent<Animator>().runtimeAnimatorController = NpcAnimations();
+        root.AddComponent<LookAtIK>();
+        root.AddComponent<Status>();
+        var eyes = Add<EnemySight>("Eyes", root.transform, new Vector3(0, 1.6f, 0));
+        eyes.raycastLayers = (1 << 0) | (1 << PlayerLayer) | (1 << FloorLayer);
+        root.AddComponent<EnemySpotting>();
+        var proximity = Add<EnemyProximity>("Proximity", root.transform, Vector3.zero);
+        var trigger = proximity.gameObject.AddComponent<CapsuleCollider>();
+        trigger.isTrigger = true;
+        trigger.center = new Vector3(0, 0.9f, 0);
+        trigger.radius = 1.2f;
+        proximity.gameObject.layer = EnemyLayer;
+        proximity.colliderNormalRadius = 1.2f;
+        proximity.colliderAlertedRadius = 2f;
+        var voice = root.AddComponent<EnemyDialogueManager>();
+        voice.dialogueAudioSource = root.AddComponent<AudioSource>();
+        Puppet(npc);
+        var magazines = root.AddComponent<MagazineManager>();
+        SetField(magazines, "magazinePrefabs", new[] { Prefab<Transform>("Magazine") });
+        Add<MagazinePosition>("MagazinePosition", root.transform, new Vector3(0.2f, 1.2f, 0.3f));
+        npc.combatCollider = Child("CombatCollider", root.transform, Vector3.zero).gameObject;
+        npc.enemyStatusIndicator = Add<EnemyStatusIndicator>("EnemyStatusIndicator", root.transform, new Vector3(0, 2, 0));
+        npc.enemyStatusIndicator.offScreenIcon = new Sprite();
+        npc.enemyStatusIndicator.onScreenIcon = new Sprite();
+        if (rifle)
+        {
+            root.AddComponent<AimIK>();
+            root.AddComponent<WeaponManager>().weaponPrefab = rifle;
+            if (anchors)
+            {
+                Add<WeaponPosition>("WeaponPosition", root.transform, new Vector3(0.3f, 1.3f, 0.3f));
+                Add<HolsterPosition>("HolsterPosition", root.transform, new Vector3(0.3f, 1f, -0.2f));
+            }
+        }
+        return Engine.MakePrefab(root);
+    }
+
+    /// <summary>A shrunken NPC: a fifth of the size, no senses, and a pickup the player can carry.</summary>
+    static GameObject ShrunkenPrefab<T>(NpcType type) where T : BaseNpcController
+    {
+        var npc = Add<T>("Shrunken" + type);
+        GameObject root = npc.gameObject;
+        root.tag = "Enemy";
+        root.layer = EnemyLayer;
+        npc.npcType = type;
+        npc.characterName = type.ToString();
+        npc.isShrunkenVersion = true;
+        npc.enemySettings = ScriptableObject.CreateInstance<EnemySettingsSO>();
+        var controller = root.AddComponent<CharacterController>();
+        controller.center = new Vector3(0, 0.18f, 0);
+        controller.height = 0.36f;
+        controller.radius = 0.1f;
+        root.AddComponent<AIPath>();
+        root.AddComponent<Seeker>();
+        root.AddComponent<Animator>().runtimeAnimatorController = NpcAnimations();
+        root.AddComponent<Status>();
+        Puppet(npc);
+        root.AddComponent<Rigidbody>().isKinematic = true;
+        var pickup = root.AddComponent<ShrunkenNpcPickup>();
+        pickup.npcType = type;
+        pickup.isNpc = true;
+        return Engine.MakePrefab(root);
+    }
+
+    /// <summary>The ragdoll: one muscle at the hip, which lies where the NPC stands (no physics moves it).</summary>
+    static void Puppet(BaseNpcController npc)
+    {
+        var puppet = Add<PuppetMaster>("PuppetMaster", npc.transform, Vector3.zero);
+        npc.puppetMasterHip = Add<Rigidbody>("Hip", puppet.transform, Vector3.zero);
+        puppet.muscles = new[] { new Muscle { transform = npc.puppetMasterHip.transform, rigidbody = npc.puppetMasterHip } };
+        npc.humanoidHip = Child("HumanoidHip", npc.transform, new Vector3(0, 1, 0));
+    }
+
+    /// <summary>The guards' rifle, as the level's guard carries it.</summary>
+    static AssaultRifle RiflePrefab()
+    {
+        var rifle = Add<AssaultRifle>("AssaultRifle");
+        rifle.gameObject.AddComponent<AudioSource>();
+        rifle.muzzlePosition = Child("Muzzle", rifle.transform, new Vector3(0, 0, 0.6f));
+        rifle.muzzleFlashPrefab = Prefab<ParticleSystem>("RifleMuzzleFlash").transform;
+        var bullet = Prefab<Projectile>("Bullet");
+        bullet.movementSpeed = 40f;
+        bullet.damageAmount = 25f;
+        bullet.collisionLayers = (1 << 0) | (1 << PlayerLayer) | (1 << FloorLayer);
+        rifle.projectilePrefab = bullet.transform;
+        rifle.fireFreq = 1f;
+        rifle.maxAmmo = 5;
+        return Engine.MakePrefab(rifle);
+    }
+
+    static SpotStatusIndicator SpotStatusIndicatorPrefab() => Engine.MakePrefab(SpotStatusIndicator(null, Vector3.zero));
+
+    /// <summary>The question mark that grows while something spots the player, and the exclamation mark.</summary>
+    public static SpotStatusIndicator SpotStatusIndicator(Transform parent, Vector3 localPosition)
+    {
+        var indicator = Add<SpotStatusIndicator>("SpotStatusIndicator", parent, localPosition);
+        var material = new Material(new Shader("Unlit/Color", "_Color"));
+        indicator.questionMark = Add<MeshRenderer>("QuestionMark", indicator.transform, Vector3.zero).transform;
+        indicator.exclamationMark = Add<MeshRenderer>("ExclamationMark", indicator.transform, Vector3.zero).transform;
+        indicator.questionMark.GetComponent<Renderer>().material = material;
+        indicator.exclamationMark.GetComponent<Renderer>().material = material;
+        indicator.cubeMaxScale = new Vector3(0.3f, 0.3f, 0.3f);
+        indicator.startColor = Color.yellow;
+        indicator.endColor = Color.red;
+        return indicator;
+    }
+
+    /// <summary>The shrink effect: a silhouette that scales over half a second and then removes the effect.</summary>
+    static Transform ShrinkEffectPrefab()
+    {
+        var effect = Add<ShrinkEffect>("ShrinkEffect");
+        effect.effectDuration = 0.5f;
+        effect.normalScale = Vector3.one;
+        effect.shrunkenScale = Vector3.one * 0.2f;
+        var silhouette = Add<LerpScale>("Silhouette", effect.transform, Vector3.zero);
+        silhouette.gameObject.SetActive(false);
+        effect.silhouettes = new[] { silhouette };
+        return Engine.MakePrefab(effect).transform;
+    }
+
+    // ----- helpers -----
+
+    public static T Add<T>(string name, Transform parent = null, Vector3 localPosition = default) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.transform.localPosition = localPosition;
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    public static Transform Child(string name, Transform parent, Vector3 localPosition, Quaternion? localRotation = null)
+    {
+        Transform t = Add<Transform>(name, parent, localPosition);
+        t.localRotation = localRotation ?? Quaternion.identity;
+        return t;
+    }
+
+    static T Prefab<T>(string name) where T : Component => Engine.MakePrefab(Add<T>(name));
+
+    /// <summary>An inspector field that the script keeps private ([SerializeField]).</summary>
+    public static void SetField(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
+}
