@@ -216,13 +216,6 @@ public class HGCharGrid : HackingGame
         StartCoroutine(FadeAway());
     }
 
-    protected override void HackingFailed()
-    {
-        base.HackingFailed();
-
-        StartCoroutine(FadeAway());
-    }
-
     public void ButtonClick(int btnId)
     {
         bool completed = true;

@@ -110,10 +110,11 @@ public class HGDance : HackingGame
     public override void Initialize()
     {
         base.Initialize();
-        // The screen text field holds the full target text; it is cached here and revealed letter
-        // by letter as points come in.
-        screenText = screenTextField.text;
+        // The screen text field holds the full target text; it is cached on the first try and
+        // revealed letter by letter as points come in, from the first letter on each try.
+        screenText ??= screenTextField.text;
         screenTextField.text = string.Empty;
+        stringIndex = addLetters = 0;
     }
 
     protected override void HackingCompleted()
@@ -395,9 +396,6 @@ public class HGDance : HackingGame
 
             foreach (SpriteRenderer rend in slots)
             {
-                // Alpha is reduced again for each renderer, so the fade speeds up with the number
-                // of slots and later renderers get a lower alpha.
-                clr.a -= Time.deltaTime;
                 rend.color = clr;
             }
 

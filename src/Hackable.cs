@@ -71,6 +71,7 @@ public class Hackable : InteractableItem
             // rotation.
             GameObject hgController = Instantiate(hackingGamePrefab, transform.position, transform.rotation, transform);
             hackingGame = hgController.GetComponent<HackingGame>();
+            hackingGame.hackable = this;
         }
     }
 

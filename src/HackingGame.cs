@@ -6,10 +6,10 @@ using UnityEngine;
 public abstract class HackingGame : MonoBehaviour
 {
     /// <summary>
-    /// Nothing here assigns hackable, so the fallback takes the first Hackable in the scene, which
-    /// may not be the right terminal.
+    /// The terminal that built this game sets itself here; without one the fallback takes the first
+    /// Hackable in the scene.
     /// </summary>
-    protected Hackable hackable;
+    protected internal Hackable hackable;
     protected bool hackingCompleted;
     protected int mistakes;
     

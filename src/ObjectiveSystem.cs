@@ -67,6 +67,9 @@ public class ObjectiveSystem : MonoBehaviour
         // Order matters: completed objectives are restored first, so the later AddObjective calls
         // skip objectives already completed.
         saveData.completedObjectives?.ForEach(x => { CompleteObjectiveFromLoad(x.id); });
+        // The replayed completion methods may show their video tutorials, which were seen when the
+        // objectives were completed.
+        VideoTutorialCanvas.instance.OnContinuePressed();
         saveData.failedObjectives?.ForEach(x => { FailObjective(x.id, true); });
         saveData.currentObjectives?.ForEach(x => { AddObjective(x.id); });
 
@@ -209,8 +212,8 @@ public class ObjectiveSystem : MonoBehaviour
             i.Toggle();
         }
 
-        completedObjectives.Add(objective);
-        currentObjectives.Remove(objective);
+        // A replayed completion method may have completed the objective already.
+        if (currentObjectives.Remove(objective)) completedObjectives.Add(objective);
 
         objectiveMarkerManager.DeactivateObjectiveMarker(objectiveId);
     }

@@ -28,9 +28,7 @@ public class PickedUpNpcManager : MonoBehaviour
                     shrunkenNpcPosition);
                 puppet.transform.localScale = Vector3.one;
                 puppet.gameObject.layer = (shrunkenNpcPosition).gameObject.layer;
-                // Returns the prefab asset, not the spawned instance, so callers cannot reach the
-                // new object through this value.
-                return prefab;
+                return puppet;
             }
         }
 

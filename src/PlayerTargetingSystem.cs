@@ -208,7 +208,6 @@ public class PlayerTargetingSystem : MonoBehaviour
 
                     // Play dialogue
                     DialogueManager.instance.PlayOneLiner(DialogueManager.instance.GetOneLiner("Audrey", "PickUpNpc"));
-                    playerWeaponSystem.PickupShrunkenNpc();
                 }
                 break;
 

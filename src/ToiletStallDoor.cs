@@ -42,7 +42,7 @@ public class ToiletStallDoor : MonoBehaviour
 
 		float[] refVelocity = new float[3];
 		float[] target = open ? openRot : new float[3];
-		float[] rot = open ? new float[3] : openRot;
+		float[] rot = open ? new float[3] : (float[])openRot.Clone();
 
 		// Only the middle part is checked; the other parts are assumed to settle no later than it.
 		while(!Mathf.Approximately(target[1], rot[1]))

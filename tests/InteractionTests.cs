@@ -1,0 +1,335 @@
+// Job 21, interaction, inventory and carrying, and the part of job 11 that puts carried items, taken ammo
+// and open doors back after a checkpoint load; driven through the example's TrainScene with the level's
+// items added by a small builder, as a level scene would hold them.
+using System;
+using System.Linq;
+using System.Reflection;
+using Example;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Base of the tests that play in the example's level: the level's scene plus extra objects that a
+/// test's builder adds to it, loaded as LevelTests loads it.</summary>
+public abstract class InLevelTest : GameTest
+{
+    /// <summary>The game has been started before: its settings file exists.</summary>
+    protected InLevelTest() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
+
+    /// <summary>Loads TrainScene with what extra builds added to it (again at each reload), and waits for the
+    /// level start; then for the player to take input.</summary>
+    protected static void StartLevel(Action extra = null)
+    {
+        if (extra != null) SceneManager.RegisterScene(Scenes.Level, () => { LevelScene.Build(); extra(); });
+        SceneManager.LoadScene(Scenes.Level);
+        WaitForLevelStart();
+    }
+
+    protected static void WaitForLevelStart()
+    {
+        Engine.Step();
+        Engine.RunUntil(() => GameManager.instance && GameManager.instance.initialized);
+        Engine.RunUntil(() => !Player.instance.isDisabled);
+    }
+
+    /// <summary>Presses a Rewired action; the frame that reads it and one more run.</summary>
+    protected static void Press(string action)
+    {
+        Rewired.ReInput.PressButton(action);
+        Engine.Step();
+        Engine.Step();
+    }
+
+    protected static T Add<T>(string name, Vector3 position, Transform parent = null) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.transform.localPosition = position;
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    /// <summary>A small box that the player's targeting ray can hit, with the tag the targeting sorts by.</summary>
+    protected static T Item<T>(string name, string tag, Vector3 position) where T : Component
+    {
+        var box = Add<BoxCollider>(name, position);
+        box.size = Vector3.one * 0.4f;
+        box.gameObject.tag = tag;
+        return box.gameObject.AddComponent<T>();
+    }
+
+    /// <summary>What the inspector sets on a private [SerializeField].</summary>
+    protected static void SetField(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
+
+    protected static T GetField<T>(object target, string field)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return (T)f.GetValue(target);
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
+
+    /// <summary>The player's inventory, which the player prefab holds beside its targeting.</summary>
+    protected static void AddInventory()
+    {
+        var targeting = UnityEngine.Object.FindObjectOfType<PlayerTargetingSystem>(true);
+        SetField(targeting, "inventory", targeting.gameObject.AddComponent<Inventory>());
+    }
+
+    /// <summary>The popup that names a story collectible when it is found.</summary>
+    protected static void BuildCollectiblePopup(StoryCollectible collectible)
+    {
+        var popup = Add<CollectiblePopup>("CollectiblePopup", Vector3.zero);
+        popup.collectibleDataSO = ScriptableObject.CreateInstance<CollectibleDataSO>();
+        popup.collectibleDataSO.storyCollectibles = new[] { new StoryCollectibleInfo { name = collectible.ToString(), storyCollectible = collectible } };
+        popup.collectibleDataSO.hiddenCollectibles = new HiddenCollectibleInfo[0];
+        foreach (string kind in new[] { "hidden", "story" })
+        {
+            var canvas = Add<Canvas>(kind + "CollectibleCanvas", Vector3.zero, popup.transform);
+            SetField(popup, kind + "CollectibleCanvas", canvas.gameObject);
+            SetField(popup, kind + "CollectibleNameText", Add<TextMeshProUGUI>("Name", Vector3.zero, canvas.transform));
+        }
+        SetField(popup, "animator", popup.gameObject.AddComponent<Animator>());
+    }
+
+    /// <summary>Eye height: items on shelves at this height are in the player's line of sight.</summary>
+    protected const float Eyes = 1.6f;
+
+    /// <summary>Puts the player 1.8 m in front of the item, looking at it (the player looks along +z), and
+    /// lets the targeting find it.</summary>
+    protected static void AimAt(Component item)
+    {
+        Player.instance.transform.position = item.transform.position - new Vector3(0, Eyes, 1.8f);
+        Engine.Run(0.2f);
+    }
+}
+
+public class InteractionTests : InLevelTest
+{
+    [Fact]
+    public void PlayerPicksUpCarriesThrowsAndUsesItems()
+    {
+        PickableItem crate = null;
+        Keycard keycard = null;
+        Ammo ammo = null;
+        ManualDoorAnim door = null;
+        StartLevel(() =>
+        {
+            AddInventory();
+            crate = Item<PickableItem>("Crate", "Pickable", new Vector3(3, Eyes, 3));
+            crate.gameObject.AddComponent<Rigidbody>();
+            keycard = Item<Keycard>("Keycard", "InventoryItem", new Vector3(4, Eyes, 3));
+            keycard.ID = 1234;
+            ammo = Item<Ammo>("Bananas", "Ammo", new Vector3(5, Eyes, 3));
+            SetField(ammo, "weapon", WeaponType.Banana);
+            SetField(ammo, "ammoCount", 3);
+            var doorFrame = Add<Animator>("DoorFrame", new Vector3(6, Eyes, 3));
+            door = Item<ManualDoorAnim>("Door", "Interactable", Vector3.zero);
+            door.transform.SetParent(doorFrame.transform, false);
+        });
+        PlayerTargetingSystem targeting = PlayerTargetingSystem.instance;
+        PlayerWeaponSystem weapons = PlayerWeaponSystem.instance;
+
+        AimAt(crate);
+        Assert.Equal(ItemType.Pickable, targeting.targetItem);
+        Press("Use");
+        Assert.True(targeting.carrying && crate.isHeld && crate.picked);
+        Assert.Equal(WeaponState.Holstered, weapons.weaponState);
+        Player.instance.transform.position += Vector3.right;
+        Engine.Step();
+        Assert.Equal(targeting.carryParent.position, crate.transform.position);
+        Press("Fire");
+        Assert.False(targeting.carrying || crate.isHeld);
+        Assert.False(crate.rb.isKinematic);
+        Assert.Equal(WeaponState.EquipAnim, weapons.weaponState);
+        crate.transform.position = new Vector3(3, Eyes, 3); // where it lands
+
+        AimAt(keycard);
+        Press("Use");
+        Assert.Equal(new[] { 1234 }, Player.instance.keycards);
+        Assert.False(keycard);
+
+        Weapons bananas = weapons.weapons.Single(w => w.weaponType == WeaponType.Banana);
+        AimAt(ammo);
+        Press("Use");
+        Assert.Equal(3, bananas.ammo);
+        Assert.False(ammo.gameObject.activeSelf);
+
+        AimAt(door);
+        Assert.Equal(ItemType.Interactable, targeting.targetItem);
+        Press("Use");
+        Assert.True(door.isOn);
+        Assert.True(door.transform.parent.GetComponent<Animator>().GetBool(AnimationInfo.OPEN));
+        Assert.Empty(Debug.errors);
+    }
+
+    static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+
+    [Fact]
+    public void CheckpointBringsBackCarriedAndMovedItemsTakenAmmoAndOpenDoors()
+    {
+        StartLevel(() =>
+        {
+            Item<PickableItem>("CarriedCrate", "Pickable", new Vector3(-4, Eyes, 3)).gameObject.AddComponent<Rigidbody>();
+            Item<PickableItem>("MovedCrate", "Pickable", new Vector3(-2, Eyes, 3)).gameObject.AddComponent<Rigidbody>();
+            Item<PickableItem>("UntouchedCrate", "Pickable", new Vector3(0, Eyes, 5)).gameObject.AddComponent<Rigidbody>();
+            SetField(Item<Ammo>("TakenAmmo", "Ammo", new Vector3(2, Eyes, 3)), "weapon", WeaponType.Banana);
+            Item<Ammo>("LeftAmmo", "Ammo", new Vector3(2, Eyes, 5));
+            Item<ManualDoorAnim>("OpenedDoor", "Interactable", Vector3.zero).transform.SetParent(Add<Animator>("Door1", new Vector3(4, Eyes, 3)).transform, false);
+            Item<ManualDoorAnim>("ClosedDoor", "Interactable", Vector3.zero).transform.SetParent(Add<Animator>("Door2", new Vector3(4, Eyes, 5)).transform, false);
+        });
+        AimAt(Find<PickableItem>("MovedCrate"));
+        Press("Use");
+        Player.instance.transform.position += new Vector3(0, 0, -1);
+        Engine.Step();
+        Press("Use");
+        Vector3 movedTo = Find<PickableItem>("MovedCrate").transform.position;
+        Assert.False(PlayerTargetingSystem.instance.carrying);
+        AimAt(Find<Ammo>("TakenAmmo"));
+        Press("Use");
+        AimAt(Find<ManualDoorAnim>("OpenedDoor"));
+        Press("Use");
+        AimAt(Find<PickableItem>("CarriedCrate"));
+        Press("Use");
+        GameManager.instance.SaveQuickSave();
+
+        StartLevel();
+        PlayerTargetingSystem targeting = PlayerTargetingSystem.instance;
+        var carried = Find<PickableItem>("CarriedCrate");
+        Assert.True(targeting.carrying && carried.isHeld);
+        Assert.Same(carried.gameObject, targeting.objOnHand.go);
+        Assert.Equal(targeting.carryParent.position, carried.transform.position);
+        Assert.Equal(movedTo, Find<PickableItem>("MovedCrate").transform.position);
+        Assert.True(Find<PickableItem>("MovedCrate").picked);
+        Assert.False(Find<PickableItem>("UntouchedCrate").picked);
+        Assert.Null(GameObject.Find("TakenAmmo"));
+        Assert.True(GameObject.Find("LeftAmmo"));
+        Assert.True(Find<ManualDoorAnim>("OpenedDoor").isOn);
+        Assert.True(GameObject.Find("Door1").GetComponent<Animator>().GetBool(AnimationInfo.OPEN));
+        Assert.False(Find<ManualDoorAnim>("ClosedDoor").isOn);
+        Assert.Empty(Debug.errors);
+    }
+
+    /// <summary>A shrunken guard lying in the level, the puppet the player carries in its place (under the
+    /// guard-dangle gadget, where PickedUpNpcManager spawns it) and the gadget enabled, as a level holds them.</summary>
+    static void BuildShrunkenGuard()
+    {
+        var guard = Item<ShrunkenNpcAgent>("ShrunkenGuard", "PickableNpc", new Vector3(-4, Eyes, 3));
+        guard.npcType = NpcType.Agent;
+        guard.enemySettings = ScriptableObject.CreateInstance<EnemySettingsSO>();
+        guard.group = new NpcGroup { shrunkenNpc = guard };
+        var pickup = guard.gameObject.AddComponent<ShrunkenNpcPickup>();
+        pickup.npcType = NpcType.Agent;
+        pickup.npcId = 2;
+
+        // The puppet prefab is saved inactive: the carry shows it. Its hip is a muscle of its PuppetMaster.
+        var puppet = Add<Puppet>("GuardPuppet", Vector3.zero);
+        puppet.npcType = NpcType.Agent;
+        puppet.npcId = 2;
+        puppet.rb = Add<Rigidbody>("Hip", Vector3.zero, Add<Transform>("PuppetMaster", Vector3.zero, puppet.transform));
+        puppet.rb.isKinematic = true;
+        puppet.gameObject.SetActive(false);
+        Engine.MakePrefab(puppet);
+
+        PlayerWeaponSystem weaponSystem = UnityEngine.Object.FindObjectOfType<PlayerWeaponSystem>(true);
+        Weapons dangle = weaponSystem.weapons.Single(w => w.weaponType == WeaponType.GuardDangle);
+        dangle.isEnabled = true;
+        var manager = Add<PickedUpNpcManager>("PickedUpNpcManager", Vector3.zero, weaponSystem.viewModels.transform);
+        manager.pickedUpNpcPrefabs = new[] { puppet };
+        manager.shrunkenNpcPosition = Add<Transform>("ShrunkenNpcPosition", new Vector3(0, -0.1f, 0.3f), dangle.viewModel.transform);
+        dangle.viewModel.GetComponent<NpcDangle>().shrunkenNpcPosition = manager.shrunkenNpcPosition;
+    }
+
+    [Fact]
+    public void CarriedShrunkenGuardIsItsPuppetOnTheDangleUntilThrown()
+    {
+        StartLevel(BuildShrunkenGuard);
+        PlayerTargetingSystem targeting = PlayerTargetingSystem.instance;
+        PlayerWeaponSystem weapons = PlayerWeaponSystem.instance;
+        int selected = 0;
+        weapons.weaponSelectEvent.AddListener(_ => selected++);
+        var guard = Find<ShrunkenNpcAgent>("ShrunkenGuard");
+
+        AimAt(guard);
+        Assert.Equal(ItemType.PickableNpc, targeting.targetItem);
+        Press("Use");
+        Assert.Equal(1, selected);
+        Assert.True(targeting.carryingNpc && guard.group.isHeld);
+        Assert.False(guard.gameObject.activeSelf);
+        Transform held = PickedUpNpcManager.instance.shrunkenNpcPosition;
+        Puppet puppet = Assert.Single(held.GetComponentsInChildren<Puppet>(true));
+        Assert.Same(puppet.gameObject, targeting.objOnHand.go);
+        Engine.Run(0.5f);
+        Assert.Equal(WeaponType.GuardDangle, weapons.CurrentWeapon.weaponType);
+        Assert.True(puppet.gameObject.activeInHierarchy);
+
+        Press("Fire");
+        Assert.False(targeting.carryingNpc || guard.group.isHeld || guard.group.shouldSpawn);
+        Engine.Run(0.5f);
+        Assert.True(puppet.launched);
+        Assert.Null(puppet.transform.parent);
+        Engine.Run(0.5f);
+        Assert.False(puppet.gameObject.activeSelf);
+        Assert.Equal(1, MissionReportTracker.instance.kills);
+        Assert.Equal(WeaponType.ShrinkRay, weapons.CurrentWeapon.weaponType);
+        Assert.Empty(Debug.errors);
+    }
+
+    /// <summary>A toilet stall: the toilet, whose trigger takes thrown puppets, and the stall's three-part door
+    /// that the player opens and closes; at the far end of the carriage, out of the guard's sight.</summary>
+    static void BuildToiletStall()
+    {
+        var toilet = Add<Toilet>("Toilet", new Vector3(20, 0, -14));
+        toilet.audioSource = toilet.gameObject.AddComponent<AudioSource>();
+        toilet.toiletAnimator = toilet.gameObject.AddComponent<Animator>();
+        var stallDoor = Add<ToiletStallDoor>("StallDoor", new Vector3(20, 0, -15));
+        SetField(stallDoor, "doorPart", new[] { "Left", "Middle", "Right" }.Select(n => Add<Transform>(n, Vector3.zero, stallDoor.transform)).ToArray());
+        toilet.door = stallDoor;
+        var handle = Item<InteractableItem>("StallDoorHandle", "Interactable", new Vector3(20, Eyes, -15));
+        handle.interactEvent.AddPersistentListener(stallDoor.ToggleDoor);
+        foreach (string name in new[] { "Puppet1", "Puppet2", "Puppet3" })
+        {
+            var puppet = Add<Puppet>(name, new Vector3(20, 1, -13));
+            puppet.rb = Add<Rigidbody>("Hip", Vector3.zero, puppet.transform);
+            puppet.rb.gameObject.AddComponent<BoxCollider>();
+        }
+    }
+
+    [Fact]
+    public void ToiletFlushesOnePuppetAtATimeAndTheStallDoorOpensAgain()
+    {
+        StartLevel(BuildToiletStall);
+        var toilet = Find<Toilet>("Toilet");
+        void Throw(string puppet) => toilet.SendMessage("OnTriggerEnter", GameObject.Find(puppet).GetComponentInChildren<Collider>());
+
+        Throw("Puppet1");
+        Assert.Null(GameObject.Find("Puppet1"));
+        Assert.Equal(1, MissionReportTracker.instance.kills);
+        Throw("Puppet2");
+        Assert.Null(GameObject.Find("Puppet2"));
+        Assert.Equal(1, MissionReportTracker.instance.kills);
+        toilet.FlushAnimDone(); // the flush animation's event at its end
+        Throw("Puppet3");
+        Assert.Equal(2, MissionReportTracker.instance.kills);
+
+        Transform middle = GameObject.Find("Middle").transform;
+        AimAt(Find<InteractableItem>("StallDoorHandle"));
+        foreach (float angle in new[] { 180f, 0f, 180f })
+        {
+            Press("Use");
+            Engine.Run(20f); // closing damps down to 0° for about 17 s before the door takes another toggle
+            Assert.True(Quaternion.Angle(Quaternion.Euler(0, angle, 0), middle.localRotation) < 1f, "door at " + middle.localEulerAngles + " not " + angle);
+        }
+        Assert.Empty(Debug.errors);
+    }
+}

@@ -1,0 +1,179 @@
+// Job 29, the tutorial: pop-up tutorials given by triggers (TutorialManager, TutorialTrigger, TutorialCanvas),
+// video tutorials (VideoTutorialCanvas), and the train's tutorial carriage whose doors open as each gadget is
+// taken (TutorialEquipSystem, TutorialEquipItem) with the toilet agent to shrink (TutorialToiletAgent); through
+// the example's TrainScene with the tutorial's objects added as the level holds them.
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class TutorialTests : InLevelTest
+{
+    static void BuildTutorialPopups()
+    {
+        var manager = Add<TutorialManager>("TutorialManager", Vector3.zero);
+        manager.gameObject.AddComponent<AudioSource>();
+        manager.newTutorialSound = AudioClip.Create("NewTutorial", 500, 1, 1000, false);
+        var canvas = Add<TutorialCanvas>("TutorialCanvas", Vector3.zero);
+        canvas.gameObject.AddComponent<Canvas>();
+        canvas.mainPanel = Add<Transform>("Panel", Vector3.zero, canvas.transform);
+        canvas.titleText = Add<TextMeshProUGUI>("Title", Vector3.zero, canvas.mainPanel);
+        canvas.contentText = Add<TextMeshProUGUI>("Content", Vector3.zero, canvas.mainPanel);
+        manager.tutorialCanvasPrefab = Engine.MakePrefab(canvas).gameObject;
+        foreach (string id in new[] { "Movement", "Crouch", "Flying" })
+        {
+            var trigger = Add<BoxCollider>(id + "Trigger", new Vector3(0, 1, 2));
+            trigger.isTrigger = true;
+            trigger.gameObject.AddComponent<TutorialTrigger>().tutorialId = id;
+        }
+        BuildVideoTutorials();
+    }
+
+    /// <summary>The train's gadget videos in the video tutorial canvas.</summary>
+    static void BuildVideoTutorials()
+    {
+        var videos = Object.FindObjectOfType<VideoTutorialCanvas>(true);
+        videos.tutorials = new[] { "bananas", "shrinkray" }.Select(name => new GameObjectToTutorialName
+        {
+            tutorialName = name,
+            tutorialGameObject = Add<Image>(name + "Video", Vector3.zero, videos.transform).gameObject,
+        }).ToArray();
+        foreach (var video in videos.tutorials) video.tutorialGameObject.SetActive(false);
+    }
+
+    static void Enter(string trigger) => GameObject.Find(trigger).SendMessage("OnTriggerEnter", Player.instance.GetComponent<Collider>());
+
+    [Fact]
+    public void PopupsQueueUpUntilReadAndVideosHoldThePlayer()
+    {
+        StartLevel(BuildTutorialPopups);
+        TutorialCanvas canvas = Object.FindObjectOfType<TutorialCanvas>(true);
+        Assert.False(canvas.gameObject.activeSelf);
+
+        Enter("MovementTrigger");
+        Enter("CrouchTrigger");
+        Enter("FlyingTrigger");
+        Assert.Null(GameObject.Find("MovementTrigger"));
+        Engine.Run(0.3f);
+        Assert.True(canvas.gameObject.activeSelf);
+        Assert.Equal("Moving", canvas.titleText.text);
+        Assert.Equal("Walk with the movement keys.", canvas.contentText.text);
+        Assert.Equal(Vector3.one, canvas.mainPanel.localScale);
+        Press("Use");
+        Assert.Equal("Crouching", canvas.titleText.text);
+        Press("Use");
+        Assert.False(canvas.gameObject.activeSelf, "no tutorial is left: the unknown one was dropped");
+
+        VideoTutorialCanvas videos = VideoTutorialCanvas.instance;
+        videos.ShowTutorial("shrinkray");
+        Assert.True(videos.gameObject.activeSelf && videos.TutorialOpen);
+        Assert.True(GameObject.Find("shrinkrayVideo"));
+        Assert.Null(GameObject.Find("bananasVideo"));
+        Vector3 standing = Player.instance.transform.position;
+        Rewired.ReInput.SetAxis("Move Vertical", 1f);
+        Engine.Run(0.5f);
+        Assert.Equal(standing, Player.instance.transform.position);
+        Press("Skip Dialogue");
+        Assert.False(videos.gameObject.activeSelf || videos.TutorialOpen);
+        Engine.Run(0.5f);
+        Rewired.ReInput.SetAxis("Move Vertical", 0f);
+        Assert.True(Player.instance.transform.position.z > standing.z + 1f);
+        Assert.Empty(Debug.errors);
+    }
+
+    /// <summary>The player's HUD, whose gadget panel the tutorial carriage empties.</summary>
+    static void BuildPlayerCanvas()
+    {
+        var hud = Add<PlayerCanvas>("PlayerCanvas", Vector3.zero);
+        hud.gameObject.AddComponent<Canvas>();
+        hud.gameObject.AddComponent<CanvasGroup>();
+        SetField(hud, "itemPanels", new[] { new ItemPanel { animator = Add<Animator>("ShrinkRayPanel", Vector3.zero, hud.transform) } });
+        SetField(hud, "objAmmoPanel", Add<Transform>("AmmoPanel", Vector3.zero, hud.transform).gameObject);
+        SetField(hud, "objCooldownPanel", Add<Transform>("CooldownPanel", Vector3.zero, hud.transform).gameObject);
+        var ammoHeader = Add<TextMeshProUGUI>("AmmoHeader", Vector3.zero, hud.transform).gameObject.AddComponent<LocalizeTextMeshProText>();
+        ammoHeader.localizationKey = "Menu.Ammo";
+        SetField(hud, "tmpAmmoHeaderLocalize", ammoHeader);
+        SetField(hud, "tmpAmmoCounter", Add<TextMeshProUGUI>("AmmoCounter", Vector3.zero, hud.transform));
+        SetField(hud, "inventoryCanvasGroup", Add<CanvasGroup>("Inventory", Vector3.zero, hud.transform));
+        SetField(hud, "cooldownSlider", Add<Slider>("Cooldown", Vector3.zero, hud.transform));
+        foreach (string duration in new[] { "waitBeforeFade", "fadeInDuration", "fadeOutDuration" }) SetField(hud, duration, 0.5f);
+    }
+
+    /// <summary>The tutorial carriage: five sliding doors, the banana crate behind the first and the agent
+    /// in the toilet to shrink.</summary>
+    static void BuildTutorialCarriage()
+    {
+        BuildPlayerCanvas();
+        BuildCollectiblePopup(StoryCollectible.Banana);
+        BuildVideoTutorials();
+        var system = Add<TutorialEquipSystem>("TutorialEquipSystem", Vector3.zero);
+        TrainDoorSlide Door(string name, float x)
+        {
+            var frame = Add<Transform>(name + "Frame", new Vector3(x, Eyes, 6));
+            var door = Item<TrainDoorSlide>(name, "Interactable", Vector3.zero);
+            door.transform.SetParent(frame, false);
+            door.openPos = new Vector3(1, 0, 0);
+            door.smoothDamp = 0.1f;
+            return door;
+        }
+        system.carriageBananaDoor = Door("BananaDoor", 20);
+        system.carriageMineDoor = Door("MineDoor", 22);
+        system.carriageTeleporterDoor = Door("TeleporterDoor", 24);
+        system.carriageShrinkRayDoor = Door("ShrinkRayDoor", 26);
+        system.carriageToiletDoor = Door("ToiletDoor", 28);
+
+        var bananas = Item<TutorialEquipItem>("BananaCrate", "Equippable", new Vector3(20, Eyes, 3));
+        bananas.gadgetName = "Banana";
+        bananas.equipEvent.AddPersistentListener(Object.FindObjectOfType<TrainManager>(true).BananaEquipped);
+
+        var agent = Add<TutorialToiletAgent>("ToiletAgent", new Vector3(28, 0, 8));
+        var effect = Add<ShrinkEffect>("ShrinkEffect", Vector3.zero);
+        effect.silhouettes = new[] { Add<LerpScale>("Silhouette", Vector3.zero, effect.transform) };
+        effect.silhouettes[0].gameObject.SetActive(false);
+        SetField(agent, "shrinkEffect", Engine.MakePrefab(effect));
+        var shrunken = Add<TutorialToiletAgentShrunken>("ShrunkenToiletAgent", Vector3.zero);
+        Add<RootMotion.Dynamics.PuppetMaster>("PuppetMaster", Vector3.zero, shrunken.transform).mode = RootMotion.Dynamics.PuppetMaster.Mode.Kinematic;
+        SetField(agent, "tutorialToiletAgentShrunken", Engine.MakePrefab(shrunken));
+    }
+
+    [Fact]
+    public void CarriageDoorsOpenAsTheGadgetsAreTakenAndTheToiletAgentShrinks()
+    {
+        StartLevel(BuildTutorialCarriage);
+        PlayerWeaponSystem weapons = PlayerWeaponSystem.instance;
+        Assert.All(weapons.weapons, w => Assert.False(w.isEnabled));
+        Assert.Equal(WeaponState.Holstered, weapons.weaponState);
+        var bananaDoor = GameObject.Find("BananaDoor").GetComponent<TrainDoorSlide>();
+        Assert.True(bananaDoor.locked && GameObject.Find("ToiletDoor").GetComponent<TrainDoorSlide>().locked);
+        AimAt(bananaDoor);
+        Press("Use");
+        Assert.False(bananaDoor.isOn);
+
+        AimAt(GameObject.Find("BananaCrate").transform);
+        Press("Use");
+        Assert.False(bananaDoor.locked);
+        Assert.True(GameObject.Find("MineDoor").GetComponent<TrainDoorSlide>().locked);
+        Assert.True(weapons.weapons.Single(w => w.weaponType == WeaponType.Banana).isEnabled);
+        Assert.True(VideoTutorialCanvas.instance.TutorialOpen);
+        Press("Skip Dialogue");
+        Engine.Run(1f);
+        Assert.Equal(WeaponType.Banana, weapons.CurrentWeapon.weaponType);
+        AimAt(bananaDoor);
+        Press("Use");
+        Engine.Run(1f);
+        Assert.True(bananaDoor.isOn);
+        Assert.True(Vector3.Distance(bananaDoor.openPos, bananaDoor.transform.localPosition) < 0.01f);
+
+        var agent = GameObject.Find("ToiletAgent").GetComponent<TutorialToiletAgent>();
+        agent.OnWasHitWithShrinkRay();
+        Engine.Step();
+        Assert.Null(GameObject.Find("ToiletAgent"));
+        var shrunken = Object.FindObjectOfType<TutorialToiletAgentShrunken>();
+        Assert.Equal(RootMotion.Dynamics.PuppetMaster.Mode.Active, shrunken.puppetMaster.mode);
+        Assert.Equal(0f, shrunken.puppetMaster.pinWeight);
+        Engine.Run(1f);
+        Assert.Null(GameObject.Find("ShrinkEffect(Clone)"));
+        Assert.Empty(Debug.errors);
+    }
+}
