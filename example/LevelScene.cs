@@ -123,6 +123,11 @@ namespace Example
             player.normalCamera = camera;
             player.weaponCamera = Add<Camera>("WeaponCamera", camera.transform, Vector3.zero);
             camera.gameObject.AddComponent<SmoothMouseLook>().characterBody = root;
+            var takeDown = root.AddComponent<PlayerTakeDownSystem>();
+            takeDown.enemyLayer = 1 << EnemyLayer;
+            takeDown.distance = 1.5f;
+            takeDown.playerTransform = camera.transform;
+            takeDown.takeDownDuration = 1.5f;
 
             var weaponSystem = camera.gameObject.AddComponent<PlayerWeaponSystem>();
             weaponSystem.teleporterCooldown = 3;

@@ -84,6 +84,7 @@ public class Player : MonoBehaviour, IShrinkable
 
     [System.NonSerialized]
     public PlayerFootsteps playerFootsteps;
+    private PlayerTakeDownSystem playerTakeDownSystem;
 
     [System.NonSerialized]
     public PlayerHealth playerHealth;
@@ -122,6 +123,7 @@ public class Player : MonoBehaviour, IShrinkable
         playerTargetingSystem = GetComponentInChildren<PlayerTargetingSystem>();
         smoothMouseLook = GetComponentInChildren<SmoothMouseLook>();
         playerFootsteps = GetComponentInChildren<PlayerFootsteps>();
+        playerTakeDownSystem = GetComponentInChildren<PlayerTakeDownSystem>();
         playerHealth = GetComponentInChildren<PlayerHealth>();
 
         // Captured before SetShrink so scaling always starts from the unscaled controller values.
@@ -239,6 +241,7 @@ public class Player : MonoBehaviour, IShrinkable
         playerWeaponSystem.MyUpdate();
         playerTargetingSystem.MyUpdate();
         smoothMouseLook.MyUpdate();
+        playerTakeDownSystem.MyUpdate(this);
     }
 
     void SetCorrectPostProcessingProfile()

@@ -159,8 +159,13 @@ public class CombatTests : GameTest
         BaseNpcController guard = NpcScene.Npc(spawn);
         Assert.True(guard.IsTakedownable);
 
+        // The player steps up behind him and presses the takedown key.
+        Player.instance.transform.position = guard.transform.position - guard.transform.forward;
+        Player.instance.transform.rotation = guard.transform.rotation;
+        Engine.Run(1.2f);
         float start = Time.time;
-        guard.TakeDown();
+        Input.PressKey(KeyCode.F);
+        Engine.Step();
         Assert.False(guard.IsTakedownable);
         Engine.RunUntil(() => guard.currentState is RagdollState, 2f);
         Assert.InRange(Time.time - start, 0.9f, 1.1f);
