@@ -36,7 +36,7 @@ public class GameManager : MonoBehaviour
     [NonSerialized] public bool crouchToggle;
 
     /// <summary>
-    /// Draws of GetRandom by slot; saved, so a restored level draws the same values.
+    /// Seeds of GetRandom by slot; saved, so a restored level draws the same values.
     /// </summary>
     [NonSerialized] public List<int> randoms = new List<int>();
 
@@ -197,14 +197,13 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Draws a value from min (inclusive) to max (exclusive) once per slot; later calls for the
-    /// slot return the same value.
+    /// Draws a value from min (inclusive) to max (exclusive) from the slot's seed; later calls for
+    /// the slot with the same range return the same value, and one with a smaller range stays in it.
     /// </summary>
     public int GetRandom(int slot, int min, int max)
     {
-        while (randoms.Count <= slot) randoms.Add(int.MinValue);
-        if (randoms[slot] == int.MinValue) randoms[slot] = UnityEngine.Random.Range(min, max);
-        return randoms[slot];
+        while (randoms.Count <= slot) randoms.Add(UnityEngine.Random.Range(0, int.MaxValue));
+        return new System.Random(randoms[slot]).Next(min, max);
     }
 
     public void RestartFromLatestCheckpoint()

@@ -14,7 +14,7 @@ public class HamsterCage : MonoBehaviour
     private void Start()
     {
         hamsterWheelRotator.enabled = false;
-        // Cleared on every load; it is set to 1 only after the cage is filled in this session.
+        // Cleared on every load; filling the cage, or restoring it filled, sets it to 1.
         PlayerPrefs.SetInt("EierkopfInHamsterWheel", 0);
     }
 
@@ -64,5 +64,6 @@ public class HamsterCage : MonoBehaviour
         animator.SetTrigger("CloseDoor");
         vfx.SetActive(true);
         LabsManager.instance.GiveExitLabs();
+        PlayerPrefs.SetInt("EierkopfInHamsterWheel", 1);
     }
 }
