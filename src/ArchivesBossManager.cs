@@ -40,7 +40,8 @@ public class ArchivesBossManager : Manager
     [ObjectiveCompletionMethodAttribute("archivesboss.sabotage_computer_one")]
     void SabotageFirst()
     {
-        sabotageComputer1.Sabotage();
+        sabotageComputer1.AlreadySabotaged();
+        SabotagedComputer();
     }
 
     public void FirstComputerSabotaged()
@@ -53,7 +54,8 @@ public class ArchivesBossManager : Manager
     [ObjectiveCompletionMethodAttribute("archivesboss.sabotage_computer_two")]
     void SabotageSecond()
     {
-        sabotageComputer2.Sabotage();
+        sabotageComputer2.AlreadySabotaged();
+        SabotagedComputer();
     }
 
     public void SecondComputerSabotaged()

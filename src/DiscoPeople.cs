@@ -19,7 +19,7 @@ public class DiscoPeople : MonoBehaviour
 
         // At most one accessory is shown. The int Random.Range excludes its upper bound, so any
         // index in the array can be picked.
-        if (accessories.Length > 1)
+        if (accessories.Length > 0)
             if (Random.value < accessoriesChance)
                 accessories[Random.Range(0, accessories.Length)].SetActive(true);
 

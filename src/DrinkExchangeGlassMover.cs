@@ -50,14 +50,14 @@ public class DrinkExchangeGlassMover : MonoBehaviour
         float t = 0f;
         while(t < 1f)
         {
-            beerGlass.position = Vector3.Lerp(beerGlass.localPosition, thisTransform.position, t);
+            beerGlass.position = Vector3.Lerp(beerGlass.position, thisTransform.position, t);
             beerGlass.rotation = Quaternion.Lerp(beerGlass.rotation, thisTransform.rotation, t);
 
             yield return null;
             t += Time.deltaTime;
         }
 
-        beerGlass.localPosition = thisTransform.position;
+        beerGlass.position = thisTransform.position;
         beerGlass.rotation = thisTransform.rotation;
 
         // Waits one frame between the two moves.

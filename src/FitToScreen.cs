@@ -7,9 +7,10 @@ public class FitToScreen : MonoBehaviour
     void Awake()
     {
         rect = GetComponent<RectTransform>();
-        // Stretches when within 20 of 16:9 or narrower. Example: 1920x1080 gives 120-120=0, so
-        // stretch; 2560x1080 gives 160-120=40, so a full-width band 1080 units tall.
-        if ((((Screen.width / 16f) - (Screen.height / 9f) )< 20f))
+        // Stretches when within 20 of 16:9. Example: 1920x1080 gives 120-120=0, so stretch;
+        // 2560x1080 gives 160-120=40, so a full-width band 1080 units tall; 1024x768 gives
+        // 64-85=-21, so a full-height column 1920 units wide.
+        if (Mathf.Abs((Screen.width / 16f) - (Screen.height / 9f)) < 20f)
         {
             SetAnchors(0, 0, 1, 1);
             rect.sizeDelta = new Vector2(0, 0);

@@ -31,6 +31,7 @@ public class MechBoss : MonoBehaviour {
     private EnemyDialogueManager enemyDialogueManager;
     private MechBossColorManager mechBossColorManager;
     private MechBossGatlingGun mechBossGatlingGun;
+    private MechBossGrab mechBossGrab;
 
     private float timeSinceLastPlayerSighting;
     private bool activated;
@@ -44,6 +45,7 @@ public class MechBoss : MonoBehaviour {
         mechBossSight = GetComponentInChildren<MechBossSight>();
         mechBossColorManager = GetComponent<MechBossColorManager>();
         mechBossGatlingGun = GetComponent<MechBossGatlingGun>();
+        mechBossGrab = GetComponentInChildren<MechBossGrab>();
 
         CurrentState = MechBossState.RotateAround;
     }
@@ -71,6 +73,7 @@ public class MechBoss : MonoBehaviour {
     {
         if (!activated)
             return;
+        mechBossGrab.MyUpdate();
         switch (CurrentState)
         {
             case MechBossState.RotateAround: RotateAround(); break;
@@ -112,10 +115,11 @@ public class MechBoss : MonoBehaviour {
         // Called every frame; the gun ignores it while a sequence is running.
         mechBossGatlingGun.StartFiringSequence(5f);
 
-        // The unseen timer is not reset on a new sighting during the chase, so separate gaps add
-        // up.
+        // The unseen timer starts over at each sighting during the chase.
         if (!mechBossSight.PlayerInSight)
             timeSinceLastPlayerSighting += Time.deltaTime;
+        else
+            timeSinceLastPlayerSighting = 0f;
         if (timeSinceLastPlayerSighting > 5f)
         {
             t = 0f;

@@ -15,16 +15,14 @@ public class MechBossSight : MonoBehaviour
     // this is so that the raycast doesn't hit objects that it can't
     [SerializeField] private LayerMask raycastLayers;
 
-    /// <summary>
-    /// PlayerInSight only changes while the player is inside the cone, so after the player leaves
-    /// the cone it keeps its last value.
-    /// </summary>
     private void Update()
     {
         // Checks if the player is in the AI's field of view
         // Checks if the player is in the line of sight
         if (PlayerIsInFov())
             CheckForObstacles();
+        else
+            PlayerInSight = false;
     }
     
     // Method that checks if the player is in the field of view

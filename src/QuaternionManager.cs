@@ -198,6 +198,7 @@ public class QuaternionManager : Manager
             ventCoverDDR.SetActive(false);
             ventCoverDDRNonpickable.SetActive(true);
 
+            intelObj.SetActive(false);
             intelCollected = true;
             bartender.interactable = true;
 
@@ -523,9 +524,6 @@ public class QuaternionManager : Manager
             StopCoroutine(musicCoroutine);
         musicCoroutine = StartCoroutine(nameof(ChangeMusic));
 
-        // This starts a second ChangeMusic that is not stored in musicCoroutine, so later area
-        // changes cannot stop it.
-        StartCoroutine(nameof(ChangeMusic));
         stasiDialogueSource.Play();
     }
 

@@ -67,13 +67,13 @@ public class RocketGradientPuzzle : MonoBehaviour
             return;
         }
         // The button stays disabled until wfsButton elapses, which limits how fast the same piece
-        // can be pressed.
+        // can be pressed; once the puzzle is solved it stays disabled.
         puzzleButtons[id].interactable = false;
         puzzleButtons[id].transform.Translate(buttonPressAmount, 0, 0);
         StartCoroutine(Wait(() =>
         {
             puzzleButtons[id].transform.Translate(-buttonPressAmount, 0, 0);
-            puzzleButtons[id].interactable = true;
+            puzzleButtons[id].interactable = !solved;
         }));
 
 

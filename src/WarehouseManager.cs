@@ -193,9 +193,8 @@ public class WarehouseManager : Manager
 
     public void ExitWarehouse()
     {
-        // Cancels a pending FailRocketCatch invoke; the timer path in Update calls it directly and
-        // is not stopped by this.
-        CancelInvoke(nameof(FailRocketCatch));
+        // Stops the countdown, so it cannot run out and fail the catch during the fade.
+        enabled = false;
         FaderCanvas.instance.FadeOut(1f);
         ObjectiveSystem.instance.CompleteObjective("warehouse.rocketcatch");
 

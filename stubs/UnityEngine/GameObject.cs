@@ -120,7 +120,9 @@ namespace UnityEngine
                 MethodInfo m = Engine.FindMessage(c.GetType(), methodName);
                 if (m == null) continue;
                 received = true;
-                Engine.Invoke(mb, m, m.GetParameters().Length == 0 ? null : new[] { value });
+                // As in Unity, a message that is a coroutine (an OnTriggerEnter returning IEnumerator) runs as one.
+                if (Engine.Invoke(mb, m, m.GetParameters().Length == 0 ? null : new[] { value }) is System.Collections.IEnumerator routine)
+                    Engine.StartCoroutine(mb, routine);
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
