@@ -9,7 +9,8 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// One per level scene. Starts the level: reads the scene's save, hands it to the player, the AI
 /// director, the objectives and the mission report, initializes the level's systems and restores
-/// what the save holds. Owns pausing, the checkpoint save, death and the restarts.
+/// what the save holds. Owns pausing, the checkpoint save, death and the restarts, and locks the
+/// cursor while the level is played.
 /// </summary>
 public class GameManager : MonoBehaviour
 {
@@ -111,6 +112,7 @@ public class GameManager : MonoBehaviour
         yield return null;
 
         restoringSave = false;
+        InputSystem.instance.LockCursor(true);
         initialized = true;
     }
 
@@ -166,6 +168,7 @@ public class GameManager : MonoBehaviour
         IsPaused = true;
         Time.timeScale = 0f;
         if (DialogueManager.instance) DialogueManager.instance.Pause();
+        InputSystem.instance.LockCursor(false);
         PauseMenu.Show();
     }
 
@@ -175,6 +178,7 @@ public class GameManager : MonoBehaviour
         unpauseFrame = Time.frameCount;
         Time.timeScale = 1f;
         if (DialogueManager.instance) DialogueManager.instance.Unpause();
+        InputSystem.instance.LockCursor(true);
     }
 
     /// <summary>
@@ -193,6 +197,7 @@ public class GameManager : MonoBehaviour
         playerDead = true;
         IsPaused = true;
         if (MusicManager.instance) MusicManager.instance.CrossFadeInGameOverMusic();
+        InputSystem.instance.LockCursor(false);
         GameOverMenu.Show();
     }
 

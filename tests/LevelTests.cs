@@ -97,15 +97,18 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void PauseStopsTimeUntilResumeOrBack()
+    public void PauseStopsTimeAndFreesTheCursorUntilResumeOrBack()
     {
         StartLevel();
+        Engine.Step();
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         foreach (string resume in new[] { "Resume", "Back" })
         {
             Scenes.Press("Pause");
             Engine.Run(0.2f);
             Assert.True(GameManager.instance.IsPaused);
             Assert.Equal(0f, Time.timeScale);
+            Assert.Equal(CursorLockMode.None, Cursor.lockState);
             Assert.True(PauseMenu.Instance && PauseMenu.Instance.gameObject.activeInHierarchy);
             Vector3 guardPosition = Guard.transform.position;
             Engine.Run(1f);
@@ -117,6 +120,7 @@ public class LevelTests : GameTest
             Assert.False(GameManager.instance.IsPaused);
             Assert.Equal(1f, Time.timeScale);
             Assert.False(PauseMenu.Instance);
+            Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
             Engine.Run(0.5f);
             Assert.NotEqual(guardPosition, Guard.transform.position);
         }
@@ -135,6 +139,8 @@ public class LevelTests : GameTest
         Engine.RunUntil(() => GameOverMenu.Instance, 30f);
         Assert.True(GameOverMenu.Instance.gameObject.activeInHierarchy);
         Assert.True(GameManager.instance.IsPaused);
+        Engine.Step();
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
         Assert.True(Guard.IsInCombat && AIDirector.instance.AlarmSystem.AlarmActive);
         Scenes.Press("Pause");
         Engine.Run(0.2f);
