@@ -7,7 +7,6 @@ using Example;
 using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static ReportJobsGame;
 using Object = UnityEngine.Object;
@@ -18,8 +17,7 @@ public class CollectibleTests : GameTest
     {
         SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
         // A fresh program start: the game's static read cache of collectibles.json is empty.
-        typeof(CollectibleSerialization).GetField("collectibleDataCache", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-            .SetValue(null, null);
+        SetStaticField(typeof(CollectibleSerialization), "collectibleDataCache", null);
     }
 
     CollectiblePopup popup;
@@ -107,9 +105,7 @@ public class CollectibleTests : GameTest
         Assert.True(InState(animator, 2, "StoryCollectiblePopupClose"));
 
         Engine.Run(3f);
-        SceneManager.LoadScene(Scenes.Level);
-        Engine.Step();
-        Engine.RunUntil(() => GameManager.instance && GameManager.instance.initialized);
+        StartLevel(waitForPlayer: false);
         Assert.False(discoBall.gameObject.activeSelf, "a found collectible stays found");
         Assert.True(bananaNote.gameObject.activeSelf);
         Assert.Empty(Debug.errors);

@@ -113,11 +113,11 @@ public class DetectionTests : GameTest
             Transform emitter = NpcScene.Child("Emitter", trap.transform, new Vector3(-10, 1, 1), Quaternion.Euler(0, 90, 0));
             Transform receiver = NpcScene.Child("Receiver", trap.transform, new Vector3(10, 1, 1));
             receiver.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
-            NpcScene.SetField(trap, "laserAlarmTrapLasers", new[]
+            SetField(trap, "laserAlarmTrapLasers", new[]
             {
                 new LaserAlarmTrapLaser { emitter = emitter, receiver = receiver, lineRenderer = emitter.gameObject.AddComponent<LineRenderer>() }
             });
-            NpcScene.SetField(trap, "reactivateDelay", 1f);
+            SetField(trap, "reactivateDelay", 1f);
         });
         BaseNpcController guard = NpcScene.Npc(spawn);
         LineRenderer beam = trap.GetComponentInChildren<LineRenderer>();

@@ -8,8 +8,6 @@ public class GadgetTests : GameTest
 {
     public GadgetTests() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
 
-    static void Press(string action) => PlayerTests.Press(action);
-
     /// <summary>A small box in the level, eye high and some way ahead of the player's start, with the tag the
     /// player's targeting sorts by.</summary>
     static T Item<T>(string tag, float ahead = 1.5f) where T : Component
@@ -48,11 +46,11 @@ public class GadgetTests : GameTest
     public void GadgetsArePickedUpSwitchedFiredAndRunOutOfAmmo()
     {
         EquippableItem bananas = null;
-        PlayerTests.StartLevel(() =>
+        StartLevel(() =>
         {
             bananas = Item<EquippableItem>("Equippable");
             bananas.gadgetName = "Banana";
-            PlayerTests.SetField(Item<Ammo>("Ammo", 2f), "weapon", WeaponType.Banana);
+            SetField(Item<Ammo>("Ammo", 2f), "weapon", WeaponType.Banana);
         });
         // The bananas lie ahead, a box of them behind: taking the bananas draws them, still without one to throw.
         Weapons bananaSlot = Slot(WeaponType.Banana);
@@ -103,7 +101,7 @@ public class GadgetTests : GameTest
     [Fact]
     public void ScrollingSwitchesOnceToTheNextUsableGadgetAndNoFurther()
     {
-        PlayerTests.StartLevel();
+        StartLevel();
         Give(WeaponType.Banana, 2);
         int changed = 0, selected = 0;
         Weapons.weaponChangedEvent.AddListener(_ => changed++);
@@ -125,7 +123,7 @@ public class GadgetTests : GameTest
     [Fact]
     public void ShrinkRayOnSelfShrinksAndGrowsBackOnlyWhereThereIsRoom()
     {
-        Player player = PlayerTests.StartLevel();
+        Player player = StartLevel();
         Weapons ray = Slot(WeaponType.ShrinkRay);
         PostProcessingManager look = PostProcessingManager.instance;
         Press("AltFire");
@@ -169,7 +167,7 @@ public class GadgetTests : GameTest
     [Fact]
     public void AHeldBananaIsThrownOnReleaseAndItsPeelTripsAGuard()
     {
-        PlayerTests.StartLevel();
+        StartLevel();
         Weapons bananas = Give(WeaponType.Banana, 2);
         Select(WeaponType.Banana);
         Rewired.ReInput.HoldButton("Fire");
@@ -191,7 +189,7 @@ public class GadgetTests : GameTest
     [Fact]
     public void AnAirbagMineIsPlantedOnlyOnASurfaceInReachAndThrowsAGuard()
     {
-        PlayerTests.StartLevel();
+        StartLevel();
         Weapons mines = Give(WeaponType.AirbagMine, 2);
         Select(WeaponType.AirbagMine);
         Press("Fire");
@@ -217,7 +215,7 @@ public class GadgetTests : GameTest
     [Fact]
     public void StopwatchSlowsTimeUntilItRunsOutThenTheRayComesBack()
     {
-        PlayerTests.StartLevel();
+        StartLevel();
         PostProcessingManager look = PostProcessingManager.instance;
         Give(WeaponType.Stopwatch, 1);
         Select(WeaponType.Stopwatch);
@@ -241,7 +239,7 @@ public class GadgetTests : GameTest
     [Fact]
     public void SpytaclesShowTheGuardThroughWallsForAWhile()
     {
-        PlayerTests.StartLevel(() =>
+        StartLevel(() =>
         {
             // The guard's body, whose shader has the see-through value that Spytacles fades in.
             var body = new GameObject("Body").AddComponent<SkinnedMeshRenderer>();
@@ -268,7 +266,7 @@ public class GadgetTests : GameTest
     [Fact]
     public void TeleporterMovesThePlayerToTheMarkedFloorThenCoolsDown()
     {
-        Player player = PlayerTests.StartLevel();
+        Player player = StartLevel();
         Give(WeaponType.Teleporter, 1);
         Select(WeaponType.Teleporter);
         Transform marker = ((Teleporter)Slot(WeaponType.Teleporter).gadget).teleporter.transform.Find("TeleportTarget(Clone)");
@@ -296,15 +294,15 @@ public class GadgetTests : GameTest
     public void AnEndlessAmmoBoxComesBackWhenItsGadgetIsEmpty()
     {
         GameObject crate = null;
-        PlayerTests.StartLevel(() =>
+        StartLevel(() =>
         {
             var ammo = Item<AmmoInfinite>("Ammo");
-            PlayerTests.SetField(ammo, "ammoForWeapon", WeaponType.Banana);
-            PlayerTests.SetField(ammo, "ammoCount", 2);
-            PlayerTests.SetField(ammo, "pickupCollider", ammo.GetComponent<Collider>());
+            SetField(ammo, "ammoForWeapon", WeaponType.Banana);
+            SetField(ammo, "ammoCount", 2);
+            SetField(ammo, "pickupCollider", ammo.GetComponent<Collider>());
             crate = new GameObject("BananaCrate");
             crate.transform.SetParent(ammo.transform, false);
-            PlayerTests.SetField(ammo, "ammoBox", crate);
+            SetField(ammo, "ammoBox", crate);
         });
         Weapons bananas = Give(WeaponType.Banana, 0);
         Engine.Run(0.2f);
@@ -328,7 +326,7 @@ public class GadgetTests : GameTest
     public void AHeldStaplerShootsItsStaplesThenIsThrownAway()
     {
         Stapler stapler = null;
-        PlayerTests.StartLevel(() =>
+        StartLevel(() =>
         {
             stapler = Item<Stapler>("Pickable");
             stapler.gameObject.AddComponent<Rigidbody>();

@@ -1,13 +1,9 @@
 // Job 21, interaction, inventory and carrying, and the part of job 11 that puts carried items, taken ammo
 // and open doors back after a checkpoint load; driven through the example's TrainScene with the level's
 // items added by a small builder, as a level scene would hold them.
-using System;
 using System.Linq;
-using System.Reflection;
-using Example;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>Base of the tests that play in the example's level: the level's scene plus extra objects that a
@@ -16,68 +12,6 @@ public abstract class InLevelTest : GameTest
 {
     /// <summary>The game has been started before: its settings file exists.</summary>
     protected InLevelTest() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
-
-    /// <summary>Loads TrainScene with what extra builds added to it (again at each reload), and waits for the
-    /// level start; then for the player to take input.</summary>
-    protected static void StartLevel(Action extra = null)
-    {
-        if (extra != null) SceneManager.RegisterScene(Scenes.Level, () => { LevelScene.Build(); extra(); });
-        SceneManager.LoadScene(Scenes.Level);
-        WaitForLevelStart();
-    }
-
-    protected static void WaitForLevelStart()
-    {
-        Engine.Step();
-        Engine.RunUntil(() => GameManager.instance && GameManager.instance.initialized);
-        Engine.RunUntil(() => !Player.instance.isDisabled);
-    }
-
-    /// <summary>Presses a Rewired action; the frame that reads it and one more run.</summary>
-    protected static void Press(string action)
-    {
-        Rewired.ReInput.PressButton(action);
-        Engine.Step();
-        Engine.Step();
-    }
-
-    protected static T Add<T>(string name, Vector3 position, Transform parent = null) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.transform.localPosition = position;
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
-    }
-
-    /// <summary>A small box that the player's targeting ray can hit, with the tag the targeting sorts by.</summary>
-    protected static T Item<T>(string name, string tag, Vector3 position) where T : Component
-    {
-        var box = Add<BoxCollider>(name, position);
-        box.size = Vector3.one * 0.4f;
-        box.gameObject.tag = tag;
-        return box.gameObject.AddComponent<T>();
-    }
-
-    /// <summary>What the inspector sets on a private [SerializeField].</summary>
-    protected static void SetField(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
-
-    protected static T GetField<T>(object target, string field)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
 
     /// <summary>The player's inventory, which the player prefab holds beside its targeting.</summary>
     protected static void AddInventory()

@@ -347,14 +347,6 @@ public class HomeAndEndingsTests : LevelMissionTest
 /// cutscenes' full-screen images.</summary>
 public class LevelPropTests : GameTest
 {
-    static T Add<T>(string name, Vector3 position, Transform parent = null) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.transform.localPosition = position;
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
-    }
-
     [Fact]
     public void DrinkExchangeTakesAGlassFromTheBarToItselfAndThenAcross()
     {

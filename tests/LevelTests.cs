@@ -14,19 +14,6 @@ public class LevelTests : GameTest
     /// <summary>The game has been started before: its settings file exists.</summary>
     public LevelTests() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
 
-    static void StartLevel()
-    {
-        SceneManager.LoadScene(Scenes.Level);
-        WaitForLevelStart();
-    }
-
-    /// <summary>A scene load happens at the next frame; then the new GameManager starts the level.</summary>
-    static void WaitForLevelStart()
-    {
-        Engine.Step();
-        Engine.RunUntil(() => GameManager.instance && GameManager.instance.initialized);
-    }
-
     static BaseNpcController Guard => AIDirector.instance.npcs.Single();
 
     static bool HasObjective(System.Collections.Generic.List<Objective> list, string id) => list.Any(o => o.id == id);
@@ -38,7 +25,7 @@ public class LevelTests : GameTest
     [Fact]
     public void LevelStartsFreshThenFromTheCheckpoint()
     {
-        StartLevel();
+        StartLevel(waitForPlayer: false);
         Assert.Same(GameManager.instance.player, Player.instance);
         Assert.Same(GameManager.instance.aiDirectorInstance, AIDirector.instance);
         BaseNpcController guard = Guard;
@@ -64,7 +51,7 @@ public class LevelTests : GameTest
         Vector3 playerPosition = Player.instance.transform.position;
         Vector3 guardPosition = guard.transform.position;
 
-        StartLevel();
+        StartLevel(waitForPlayer: false);
         Assert.Equal(playerPosition, Player.instance.transform.position);
         Assert.True(Vector3.Distance(guardPosition, Guard.transform.position) < 0.2f);
         Assert.IsType<CombatState>(Guard.currentState);
@@ -77,7 +64,7 @@ public class LevelTests : GameTest
     [Fact]
     public void CheckpointIsWrittenButNotWhileTheSaveIsRestored()
     {
-        StartLevel();
+        StartLevel(waitForPlayer: false);
         Assert.False(File.Exists(SavePath));
         GameManager.instance.SaveQuickSave();
         Assert.Contains("\"npcs\"", File.ReadAllText(SavePath));
@@ -99,7 +86,7 @@ public class LevelTests : GameTest
     [Fact]
     public void PauseStopsTimeAndFreesTheCursorUntilResumeOrBack()
     {
-        StartLevel();
+        StartLevel(waitForPlayer: false);
         Engine.Step();
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         foreach (string resume in new[] { "Resume", "Back" })
@@ -130,7 +117,7 @@ public class LevelTests : GameTest
     [Fact]
     public void DeathOpensGameOverWhoseChoicesWork()
     {
-        StartLevel();
+        StartLevel(waitForPlayer: false);
         Player.instance.transform.position = new Vector3(1, 0, 3);
         GameManager.instance.SaveQuickSave();
 
@@ -147,7 +134,7 @@ public class LevelTests : GameTest
         Assert.True(GameOverMenu.Instance, "game over cannot be dismissed");
 
         Assert.True(Scenes.Click("Load Checkpoint"));
-        WaitForLevelStart();
+        WaitForLevelStart(waitForPlayer: false);
         Assert.Equal(new Vector3(1, 0, 3), Player.instance.transform.position);
         Assert.False(AIDirector.instance.AlarmSystem.AlarmActive);
         Assert.Equal(1, MissionReportTracker.instance.retries);
@@ -155,7 +142,7 @@ public class LevelTests : GameTest
         Player.instance.playerHealthSystem.TakeDamage(200);
         Engine.Step();
         Assert.True(Scenes.Click("Restart Level"));
-        WaitForLevelStart();
+        WaitForLevelStart(waitForPlayer: false);
         Assert.False(File.Exists(SavePath));
         Assert.Equal(Vector3.zero, Player.instance.transform.position);
         Assert.Equal(2, MissionReportTracker.instance.retries);
@@ -182,7 +169,7 @@ public class LevelTests : GameTest
     public void DifficultyChoosesTheGuardGroupAndDetectionSpeed()
     {
         DifficultyHelper.SetDifficulty(Difficulty.Easy);
-        StartLevel();
+        StartLevel(waitForPlayer: false);
         TrainManager train = TrainManager.instance;
         Assert.Equal(new[] { true, false, false }, train.difficultyVariables.Select(d => d.guardsParent.activeSelf));
         Assert.Equal(train.difficultyVariables[0].guardsParent.GetComponentInChildren<NpcSpawn>().IdForSave, Guard.spawnHash);
@@ -190,7 +177,7 @@ public class LevelTests : GameTest
         float easy = SpottingInOneSecond();
 
         DifficultyHelper.SetDifficulty(Difficulty.Hard);
-        StartLevel();
+        StartLevel(waitForPlayer: false);
         Assert.Equal(new[] { false, false, true }, TrainManager.instance.difficultyVariables.Select(d => d.guardsParent.activeSelf));
         float hard = SpottingInOneSecond();
         Assert.Equal(1.5f / 0.75f, hard / easy, 1);

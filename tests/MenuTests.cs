@@ -23,12 +23,6 @@ public class MenuTests : GameTest
         Engine.Run(0.5f);
     }
 
-    static void Press(string action)
-    {
-        Scenes.Press(action);
-        Engine.Run(0.5f);
-    }
-
     static string ActiveScene => SceneManager.GetActiveScene().name;
 
     static Button FindButton(string name) => Object.FindObjectsOfType<Button>().Single(b => b.name == name);
@@ -53,15 +47,15 @@ public class MenuTests : GameTest
 
         Click("Options");
         Assert.NotNull(Menu<OptionsTabbedMenu>.Instance);
-        Press("Back");
+        Press("Back", 0.5f);
         Assert.Null(Menu<OptionsTabbedMenu>.Instance);
         Click("Codex");
         Assert.NotNull(Menu<Codex>.Instance);
-        Press("Back");
+        Press("Back", 0.5f);
         Assert.Null(Menu<Codex>.Instance);
         Click("Chapters");
         Assert.NotNull(Menu<ChaptersMenu>.Instance);
-        Press("Back");
+        Press("Back", 0.5f);
         Assert.Null(Menu<ChaptersMenu>.Instance);
         Assert.Empty(Debug.errors);
 
@@ -167,7 +161,7 @@ public class MenuTests : GameTest
         Engine.Run(1f);
         Assert.True(CreditsScroller.instance.credits.localPosition.y > start.y);
 
-        Press("Back");
+        Press("Back", 0.5f);
         Assert.Equal(Scenes.Menu, ActiveScene);
         Assert.Null(CreditsScroller.instance);
 

@@ -12,8 +12,8 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The game run from its menu into the example's level, with what a test's builder adds to the level
-/// (again at each reload), as a level scene would hold it.</summary>
+/// <summary>The game run from its menu into the example's level (GameTest.StartLevel), and what its tests add to
+/// the level, as a level scene would hold it.</summary>
 static class ReportJobsGame
 {
     /// <summary>The title screen first: it starts Steam, which stays for the whole program.</summary>
@@ -23,27 +23,10 @@ static class ReportJobsGame
         Engine.Run(1f);
     }
 
-    public static void StartLevel(Action extra)
-    {
-        SceneManager.RegisterScene(Scenes.Level, () => { LevelScene.Build(); extra(); });
-        SceneManager.LoadScene(Scenes.Level);
-        Engine.Step();
-        Engine.RunUntil(() => GameManager.instance && GameManager.instance.initialized);
-        Engine.RunUntil(() => !Player.instance.isDisabled);
-    }
-
-    public static T Add<T>(string name, Vector3 position, Transform parent = null) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.transform.localPosition = position;
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
-    }
-
     /// <summary>A trigger box that calls the method when the player enters it, as wired in the inspector.</summary>
     public static PlayerTriggerEvent PlayerTrigger(string name, Vector3 position, UnityEngine.Events.UnityAction onEnter)
     {
-        var box = Add<BoxCollider>(name, position);
+        var box = GameTest.Add<BoxCollider>(name, position);
         box.isTrigger = true;
         box.size = new Vector3(2, 2, 2);
         var trigger = box.gameObject.AddComponent<PlayerTriggerEvent>();
@@ -56,15 +39,6 @@ static class ReportJobsGame
 
     public static bool AchievementUnlocked(string id) => SteamworksManager.Instance.AchievementIsUnlocked(id);
 
-    /// <summary>A small box that the player's targeting ray can hit, with the tag the targeting sorts by.</summary>
-    public static T Item<T>(string name, string tag, Vector3 position) where T : Component
-    {
-        var box = Add<BoxCollider>(name, position);
-        box.size = Vector3.one * 0.4f;
-        box.gameObject.tag = tag;
-        return box.gameObject.AddComponent<T>();
-    }
-
     /// <summary>What the player looks at from the start, in reach: 1.8 m ahead of the eyes.</summary>
     public static readonly Vector3 InReach = new Vector3(0, 1.6f, 1.8f);
 
@@ -73,26 +47,6 @@ static class ReportJobsGame
     {
         item.transform.position = InReach;
         Engine.Run(0.2f);
-    }
-
-    /// <summary>Presses a Rewired action; the frame that reads it and one more run.</summary>
-    public static void Press(string action)
-    {
-        Rewired.ReInput.PressButton(action);
-        Engine.Step();
-        Engine.Step();
-    }
-
-    /// <summary>What the inspector sets on a private [SerializeField].</summary>
-    public static void SetField(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
-                | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
     }
 
     public static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
@@ -113,9 +67,9 @@ public class MissionReportTests : GameTest
     /// that the eavesdrop opens, and a checkpoint; the last carriages, out of the guard's sight.</summary>
     void TrainEnd()
     {
-        var fader = ReportJobsGame.Add<FaderCanvas>("FaderCanvas", Vector3.zero);
+        var fader = Add<FaderCanvas>("FaderCanvas", Vector3.zero);
         fader.gameObject.AddComponent<Canvas>();
-        fader.fadeImage = ReportJobsGame.Add<Image>("FadeImage", Vector3.zero, fader.transform);
+        fader.fadeImage = Add<Image>("FadeImage", Vector3.zero, fader.transform);
 
         TrainManager train = Object.FindObjectOfType<TrainManager>(true);
         eavesdropTrigger = ReportJobsGame.PlayerTrigger("EavesdropPosition", new Vector3(0, 1, -10), train.AtEavesdropPosition);
@@ -123,7 +77,7 @@ public class MissionReportTests : GameTest
         hideTrigger.gameObject.SetActive(false);
         train.hideCompleteTrigger = hideTrigger.gameObject;
 
-        checkpoint = ReportJobsGame.Add<BoxCollider>("Checkpoint", new Vector3(-6, 0, -15)).gameObject.AddComponent<TrainCheckpoint>();
+        checkpoint = Add<BoxCollider>("Checkpoint", new Vector3(-6, 0, -15)).gameObject.AddComponent<TrainCheckpoint>();
         checkpoint.GetComponent<BoxCollider>().isTrigger = true;
     }
 
@@ -154,7 +108,7 @@ public class MissionReportTests : GameTest
         DifficultyHelper.SetDifficulty(Difficulty.Hard);
         LevelProgressSerialization.UnlockLevel(Scenes.Level);
         ReportJobsGame.StartGame();
-        ReportJobsGame.StartLevel(TrainEnd);
+        StartLevel(TrainEnd);
         GameManager.instance.SaveQuickSave();
 
         Eavesdrop();
@@ -211,7 +165,7 @@ public class MissionReportTests : GameTest
     public void CaughtWhileEavesdroppingStopsTheEavesdropUntilThePlayerIsBack()
     {
         ReportJobsGame.StartGame();
-        ReportJobsGame.StartLevel(() =>
+        StartLevel(() =>
         {
             TrainEnd();
             // The train's guards send the player back to the checkpoint instead of raising the alarm.

@@ -4,13 +4,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Example;
 using Pathfinding;
 using RootMotion.Dynamics;
 using RootMotion.FinalIK;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -267,20 +265,14 @@ internal static class NpcScene
 {
     const int PlayerLayer = LevelScene.PlayerLayer, EnemyLayer = LevelScene.EnemyLayer, FloorLayer = LevelScene.FloorLayer;
 
-    /// <summary>Loads the level with the objects that extras builds, and waits for the level start.</summary>
-    public static void Load(Action extras)
+    /// <summary>Loads the level without its guards, with the NPC prefabs and the objects that extras builds, and
+    /// waits for the level start (not for the player).</summary>
+    public static void Load(Action extras) => GameTest.StartLevel(() =>
     {
-        SceneManager.RegisterScene(Scenes.Level, () =>
-        {
-            LevelScene.Build();
-            foreach (NpcSpawn levelGuard in Object.FindObjectsOfType<NpcSpawn>(true)) levelGuard.gameObject.SetActive(false);
-            Prefabs(Object.FindObjectOfType<AIDirector>(true));
-            extras?.Invoke();
-        });
-        SceneManager.LoadScene(Scenes.Level);
-        Engine.Step();
-        Engine.RunUntil(() => GameManager.instance && GameManager.instance.initialized);
-    }
+        foreach (NpcSpawn levelGuard in Object.FindObjectsOfType<NpcSpawn>(true)) levelGuard.gameObject.SetActive(false);
+        Prefabs(Object.FindObjectOfType<AIDirector>(true));
+        extras?.Invoke();
+    }, waitForPlayer: false);
 
     /// <summary>The player takes input one second after the level start.</summary>
     public static void WaitForPlayer() => Engine.RunUntil(() => !Player.instance.isDisabled, 3f);
@@ -442,7 +434,7 @@ internal static class NpcScene
         voice.dialogueAudioSource = root.AddComponent<AudioSource>();
         Puppet(npc);
         var magazines = root.AddComponent<MagazineManager>();
-        SetField(magazines, "magazinePrefabs", new[] { Prefab<Transform>("Magazine") });
+        GameTest.SetField(magazines, "magazinePrefabs", new[] { Prefab<Transform>("Magazine") });
         Add<MagazinePosition>("MagazinePosition", root.transform, new Vector3(0.2f, 1.2f, 0.3f));
         npc.combatCollider = Child("CombatCollider", root.transform, Vector3.zero).gameObject;
         npc.enemyStatusIndicator = Add<EnemyStatusIndicator>("EnemyStatusIndicator", root.transform, new Vector3(0, 2, 0));
@@ -562,15 +554,4 @@ internal static class NpcScene
     }
 
     static T Prefab<T>(string name) where T : Component => Engine.MakePrefab(Add<T>(name));
-
-    /// <summary>An inspector field that the script keeps private ([SerializeField]).</summary>
-    public static void SetField(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
 }

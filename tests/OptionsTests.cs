@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Assets.SimpleLocalization;
 using Example;
 using Newtonsoft.Json;
@@ -20,13 +19,6 @@ public class OptionsTests : GameTest
     {
         SceneManager.LoadScene(Scenes.Menu);
         Engine.Run(1f);
-    }
-
-    static void StartLevel()
-    {
-        SceneManager.LoadScene(Scenes.Level);
-        Engine.Step();
-        Engine.RunUntil(() => GameManager.instance && GameManager.instance.initialized);
     }
 
     /// <summary>The program quits and starts again with the same saved data.</summary>
@@ -83,7 +75,7 @@ public class OptionsTests : GameTest
         AddWorkshopLanguage("Testish");
         Screen.SetResolution(1920, 1080, FullScreenMode.Windowed);
         Saved(s => { });
-        StartLevel();
+        StartLevel(waitForPlayer: false);
         Scenes.Press("Pause");
         Engine.Run(0.2f);
         Click("Options");
@@ -190,7 +182,7 @@ public class OptionsTests : GameTest
         found.hiddenCollectibleData.AddRange(new[] { HiddenCollectible.VHSTape, HiddenCollectible.Snowglobe });
         File.WriteAllText(Path.Combine(dataPath, "collectibles.json"), JsonConvert.SerializeObject(found));
         // A fresh program has no cached read of collectibles.json (Engine.Reset does not clear the game's statics).
-        typeof(CollectibleSerialization).GetField("collectibleDataCache", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        SetStaticField(typeof(CollectibleSerialization), "collectibleDataCache", null);
         Saved(s => { });
         StartMenu();
         Click("Codex");
@@ -223,7 +215,7 @@ public class OptionsTests : GameTest
         SteamworksManager steam = SteamworksManager.Instance;
         Assert.False(steam.AchievementIsUnlocked("DIFFICULTY_EASY"));
 
-        StartLevel();
+        StartLevel(waitForPlayer: false);
         Assert.Same(steam, SteamworksManager.Instance);
         TrainManager.instance.LevelFinished();
         Assert.Equal((true, true, false), (steam.AchievementIsUnlocked("DIFFICULTY_EASY"),

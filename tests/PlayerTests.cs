@@ -1,36 +1,12 @@
 // The player job, driven through the example's TrainScene: walking and sprinting on the carriage floor, crouch,
 // mouse look (inverted too), damage with regeneration, falling out of the level, and death.
-using System;
-using System.Reflection;
-using Example;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
 public class PlayerTests : GameTest
 {
     public PlayerTests() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
-
-    /// <summary>Loads the level, with what an extra builder adds to its scene, and waits until its player takes
-    /// input (one second after the level start).</summary>
-    internal static Player StartLevel(Action extra = null)
-    {
-        if (extra != null) SceneManager.RegisterScene(Scenes.Level, () => { LevelScene.Build(); extra(); });
-        SceneManager.LoadScene(Scenes.Level);
-        Engine.Step();
-        Engine.RunUntil(() => GameManager.instance && GameManager.instance.initialized);
-        Engine.RunUntil(() => !Player.instance.isDisabled);
-        return Player.instance;
-    }
-
-    /// <summary>Presses a Rewired action: the frame that reads it and the one where it is let go.</summary>
-    internal static void Press(string action)
-    {
-        Rewired.ReInput.PressButton(action);
-        Engine.Step();
-        Engine.Step();
-    }
 
     /// <summary>Holds an input axis for a while, then lets it go.</summary>
     internal static void HoldAxis(string axis, float value, float seconds)
@@ -39,10 +15,6 @@ public class PlayerTests : GameTest
         Engine.Run(seconds);
         Rewired.ReInput.SetAxis(axis, 0f);
     }
-
-    /// <summary>What the inspector sets on a private [SerializeField].</summary>
-    internal static void SetField(object target, string field, object value)
-        => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
     static Transform Camera => Player.instance.normalCamera.transform;
 
