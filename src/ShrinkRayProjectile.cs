@@ -1,14 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Shrinks any NPC under the hit root, then always destroys itself, unlike the base class.
+/// Shrinks anything shrinkable under the hit root, then always destroys itself, unlike the base class.
 /// </summary>
 public class ShrinkRayProjectile : Projectile
 {
 	protected override void OnImpact(Transform hitTransform, Vector3 hitPoint, Vector3 hitNormal)
 	{
 		// The lookup goes through root, so hitting any child collider still finds the NPC.
-		BaseNpcController ebController = hitTransform.root.GetComponentInChildren<BaseNpcController>();
+		IShrinkable ebController = hitTransform.root.GetComponentInChildren<IShrinkable>();
 
 		if (ebController != null)
 		{

@@ -284,7 +284,7 @@ internal static class NpcScene
     /// <summary>A shot of the player's shrink ray that flies at the target from two metres before it.</summary>
     public static void ShootShrinkRay(Vector3 target)
     {
-        GameObject projectile = Object.FindObjectOfType<ShrinkRay>().projectilePrefab;
+        GameObject projectile = Object.FindObjectOfType<ShrinkRay>(true).projectilePrefab;
         Vector3 from = target + Vector3.back * 2f;
         Object.Instantiate(projectile, from, Quaternion.LookRotation(target - from));
     }

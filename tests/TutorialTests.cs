@@ -128,6 +128,7 @@ public class TutorialTests : InLevelTest
         bananas.equipEvent.AddPersistentListener(Object.FindObjectOfType<TrainManager>(true).BananaEquipped);
 
         var agent = Add<TutorialToiletAgent>("ToiletAgent", new Vector3(28, 0, 8));
+        agent.gameObject.AddComponent<CapsuleCollider>().center = new Vector3(0, 1, 0);
         var effect = Add<ShrinkEffect>("ShrinkEffect", Vector3.zero);
         effect.silhouettes = new[] { Add<LerpScale>("Silhouette", Vector3.zero, effect.transform) };
         effect.silhouettes[0].gameObject.SetActive(false);
@@ -165,10 +166,9 @@ public class TutorialTests : InLevelTest
         Assert.True(bananaDoor.isOn);
         Assert.True(Vector3.Distance(bananaDoor.openPos, bananaDoor.transform.localPosition) < 0.01f);
 
-        var agent = GameObject.Find("ToiletAgent").GetComponent<TutorialToiletAgent>();
-        agent.OnWasHitWithShrinkRay();
+        NpcScene.ShootShrinkRay(GameObject.Find("ToiletAgent").transform.position + Vector3.up);
+        Engine.RunUntil(() => !GameObject.Find("ToiletAgent"), 2f);
         Engine.Step();
-        Assert.Null(GameObject.Find("ToiletAgent"));
         var shrunken = Object.FindObjectOfType<TutorialToiletAgentShrunken>();
         Assert.Equal(RootMotion.Dynamics.PuppetMaster.Mode.Active, shrunken.puppetMaster.mode);
         Assert.Equal(0f, shrunken.puppetMaster.pinWeight);
