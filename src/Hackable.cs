@@ -37,6 +37,7 @@ public class Hackable : InteractableItem
     private Quaternion playerCamOrigRot;
 
     private Vector3 refVelocity = Vector3.zero;
+    private int cameraMoves;
     
     public string hackableObjectIdForSave;
 
@@ -218,6 +219,8 @@ public class Hackable : InteractableItem
 
     private IEnumerator LerpCameraPosition(Vector3 targetPos, Quaternion targetRot, bool hackingStart)
     {
+        // A newer move (leaving the hack before the view reached the screen) takes over from this one.
+        int move = ++cameraMoves;
         float rotStep = 0;
         Transform playerCamTransform = Player.instance.normalCamera.transform;
 
@@ -242,6 +245,7 @@ public class Hackable : InteractableItem
             
             playerCamTransform.rotation = Quaternion.RotateTowards(playerCamTransform.rotation, targetRot, rotStep);
             yield return null;
+            if (move != cameraMoves) yield break;
         }
         
         //finish positioning as a stop gap

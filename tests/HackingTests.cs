@@ -208,6 +208,22 @@ public class HackingTests : InLevelTest
         Assert.Empty(Debug.errors);
     }
 
+    [Fact]
+    public void HackLeftBeforeTheViewReachedTheScreenGivesThePlayerBack()
+    {
+        StartLevel(() => Terminal("ServerTerminal", new Vector3(3, Eyes, 3), CharGridPrefab()));
+        Player.instance.floppies.Add("HACK");
+        AimAt(GameObject.Find("ServerTerminal").transform);
+        Vector3 playerView = CameraPosition;
+        Press("Use");
+        Engine.Run(0.3f);
+        Press("Back");
+        Engine.Run(4f);
+        Assert.True(Vector3.Distance(CameraPosition, playerView) < 0.01f);
+        Assert.False(Player.instance.isDisabled);
+        Assert.Empty(Debug.errors);
+    }
+
     /// <summary>A terminal with the dance, its floppy in the player's pocket, and the hack started.</summary>
     static HGDance StartDance()
     {
