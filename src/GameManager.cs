@@ -46,6 +46,7 @@ public class GameManager : MonoBehaviour
     public bool IsPaused { get; private set; }
 
     private Save save;
+    private SettingsData settings;
     private bool restoringSave;
     private bool playerDead;
     private int unpauseFrame = -1;
@@ -64,7 +65,7 @@ public class GameManager : MonoBehaviour
         save = new Save(this);
         currentDifficulty = DifficultyHelper.GetDifficulty();
 
-        SettingsData settings = SettingsSerialization.GetSettingsData();
+        settings = SettingsSerialization.GetSettingsData();
         sensitivity = settings.sensitivity;
         fov = settings.fieldOfView;
         invertY = settings.invertY;
@@ -103,7 +104,6 @@ public class GameManager : MonoBehaviour
         FindObjectOfType<TutorialManager>()?.Initialize();
         FindObjectOfType<SwipeMachine>()?.Initialize();
 
-        SettingsData settings = SettingsSerialization.GetSettingsData();
         UpdatePostProcessing(settings.vignette, settings.bloom, settings.ssao);
 
         // The other objects start in this frame and the objectives replay the save in the next.
