@@ -330,7 +330,7 @@ namespace Example
         }
 
         /// <summary>The guard's rifle: its shots are projectiles that hurt the player.</summary>
-        static AssaultRifle RiflePrefab()
+        public static AssaultRifle RiflePrefab()
         {
             var rifle = Add<AssaultRifle>("AssaultRifle");
             rifle.gameObject.AddComponent<AudioSource>();
@@ -346,9 +346,12 @@ namespace Example
             return Engine.MakePrefab(rifle);
         }
 
-        static SpotStatusIndicator SpotStatusIndicatorPrefab()
+        public static SpotStatusIndicator SpotStatusIndicatorPrefab() => Engine.MakePrefab(SpotStatusIndicator(null, Vector3.zero));
+
+        /// <summary>The question mark that grows while something spots the player, and the exclamation mark.</summary>
+        public static SpotStatusIndicator SpotStatusIndicator(Transform parent, Vector3 localPosition)
         {
-            var indicator = Add<SpotStatusIndicator>("SpotStatusIndicator");
+            var indicator = Add<SpotStatusIndicator>("SpotStatusIndicator", parent, localPosition);
             var material = new Material(new Shader("Unlit/Color", "_Color"));
             indicator.questionMark = Add<MeshRenderer>("QuestionMark", indicator.transform, Vector3.zero).transform;
             indicator.exclamationMark = Add<MeshRenderer>("ExclamationMark", indicator.transform, Vector3.zero).transform;
@@ -357,7 +360,7 @@ namespace Example
             indicator.cubeMaxScale = new Vector3(0.3f, 0.3f, 0.3f);
             indicator.startColor = Color.yellow;
             indicator.endColor = Color.red;
-            return Engine.MakePrefab(indicator);
+            return indicator;
         }
 
         /// <summary>The train's mission: its start objective, and one guard group per difficulty, each with a spawn on

@@ -25,7 +25,7 @@ public class CombatTests : GameTest
         NpcScene.Load(() =>
         {
             spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(0, 0, 24), route: TwoPoints(new Vector3(0, 0, 24), new Vector3(6, 0, 24)));
-            NpcScene.Add<BoxCollider>("Partition", null, new Vector3(0, 1.5f, -3)).size = new Vector3(60, 3, 0.5f);
+            Example.LevelScene.Add<BoxCollider>("Partition", null, new Vector3(0, 1.5f, -3)).size = new Vector3(60, 3, 0.5f);
             Object.FindObjectOfType<AlarmSystem>(true).alarmDuration = 10f;
         });
         NpcScene.WaitForPlayer();
@@ -90,7 +90,7 @@ public class CombatTests : GameTest
         NpcScene.Load(() =>
         {
             spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(0, 0, 20), route: TwoPoints(new Vector3(0, 0, 20), new Vector3(0, 0, 30)));
-            peel = NpcScene.Add<BananaTrap>("BananaPeel", null, new Vector3(0, 0, 25));
+            peel = Example.LevelScene.Add<BananaTrap>("BananaPeel", null, new Vector3(0, 0, 25));
             peel.gameObject.AddComponent<AudioSource>();
             var trigger = peel.gameObject.AddComponent<BoxCollider>();
             trigger.isTrigger = true;

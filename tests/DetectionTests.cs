@@ -23,7 +23,7 @@ public class DetectionTests : GameTest
         NpcScene.Load(() =>
         {
             spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(2, 0, -8));
-            var hud = NpcScene.Add<EnemyStatusIndicatorCanvas>("EnemyStatusIndicatorCanvas");
+            var hud = Example.LevelScene.Add<EnemyStatusIndicatorCanvas>("EnemyStatusIndicatorCanvas");
             hud.gameObject.AddComponent<Canvas>();
             hud.gameObject.AddComponent<CanvasGroup>();
         });
@@ -64,18 +64,18 @@ public class DetectionTests : GameTest
         SecurityCamera camera = null;
         NpcScene.Load(() =>
         {
-            camera = NpcScene.Add<SecurityCamera>("SecurityCamera", null, new Vector3(0, 3, 8));
+            camera = Example.LevelScene.Add<SecurityCamera>("SecurityCamera", null, new Vector3(0, 3, 8));
             camera.transform.rotation = Quaternion.Euler(0, 180, 0);
-            camera.cameraObj = NpcScene.Child("CameraObj", camera.transform, Vector3.zero);
+            camera.cameraObj = Example.LevelScene.Child("CameraObj", camera.transform, Vector3.zero);
             camera.visionBlockingLayers = 1;
-            camera.spotStatusIndicator = NpcScene.SpotStatusIndicator(camera.transform, Vector3.up * 0.5f);
+            camera.spotStatusIndicator = Example.LevelScene.SpotStatusIndicator(camera.transform, Vector3.up * 0.5f);
             // The view cone is a trigger on the Ignore Raycast layer, so it blocks no sight line.
             camera.gameObject.layer = 2;
             var cone = camera.gameObject.AddComponent<BoxCollider>();
             cone.isTrigger = true;
             cone.center = new Vector3(0, -2, 6);
             cone.size = new Vector3(10, 4, 10);
-            NpcScene.Add<BoxCollider>("Crate", null, new Vector3(0, 1.25f, 4)).size = new Vector3(3, 2.5f, 0.3f);
+            Example.LevelScene.Add<BoxCollider>("Crate", null, new Vector3(0, 1.25f, 4)).size = new Vector3(3, 2.5f, 0.3f);
         });
         TriggerContacts.Watch(camera.GetComponent<BoxCollider>(), Player.instance.GetComponent<CharacterController>());
 
@@ -104,14 +104,14 @@ public class DetectionTests : GameTest
         {
             spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(0, 0, 20),
                 route: NpcScene.Route((new Vector3(0, 0, 20), IdleAction.None, 0f), (new Vector3(0, 0, 30), IdleAction.None, 0f)));
-            trap = NpcScene.Add<LaserAlarmTrap>("LaserAlarmTrap", null, new Vector3(0, 0, 24));
+            trap = Example.LevelScene.Add<LaserAlarmTrap>("LaserAlarmTrap", null, new Vector3(0, 0, 24));
             trap.raycastLayers = (1 << 0) | (1 << Example.LevelScene.PlayerLayer);
             var gate = trap.gameObject.AddComponent<BoxCollider>();
             gate.isTrigger = true;
             gate.center = new Vector3(0, 1, 0);
             gate.size = new Vector3(2, 2, 2);
-            Transform emitter = NpcScene.Child("Emitter", trap.transform, new Vector3(-10, 1, 1), Quaternion.Euler(0, 90, 0));
-            Transform receiver = NpcScene.Child("Receiver", trap.transform, new Vector3(10, 1, 1));
+            Transform emitter = Example.LevelScene.Child("Emitter", trap.transform, new Vector3(-10, 1, 1), Quaternion.Euler(0, 90, 0));
+            Transform receiver = Example.LevelScene.Child("Receiver", trap.transform, new Vector3(10, 1, 1));
             receiver.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
             SetField(trap, "laserAlarmTrapLasers", new[]
             {
@@ -148,13 +148,13 @@ public class DetectionTests : GameTest
         LaserGrid grid = null;
         NpcScene.Load(() =>
         {
-            grid = NpcScene.Add<LaserGrid>("LaserGrid", null, new Vector3(0, 0, 3));
-            grid.pointLight = NpcScene.Child("PointLight", grid.transform, Vector3.up * 2).gameObject;
+            grid = Example.LevelScene.Add<LaserGrid>("LaserGrid", null, new Vector3(0, 0, 3));
+            grid.pointLight = Example.LevelScene.Child("PointLight", grid.transform, Vector3.up * 2).gameObject;
             foreach (float y in new[] { 0.5f, 1.2f })
-                NpcScene.Add<LaserPosition>("LaserPosition", grid.transform, new Vector3(-3, y, 0)).transform.rotation = Quaternion.Euler(0, 90, 0);
-            var laser = NpcScene.Add<LaserGridLaser>("Laser");
-            NpcScene.Add<LineRenderer>("Line", laser.transform, Vector3.zero);
-            laser.hitParticleEffectPrefab = Engine.MakePrefab(NpcScene.Add<Transform>("LaserHit"));
+                Example.LevelScene.Add<LaserPosition>("LaserPosition", grid.transform, new Vector3(-3, y, 0)).transform.rotation = Quaternion.Euler(0, 90, 0);
+            var laser = Example.LevelScene.Add<LaserGridLaser>("Laser");
+            Example.LevelScene.Add<LineRenderer>("Line", laser.transform, Vector3.zero);
+            laser.hitParticleEffectPrefab = Engine.MakePrefab(Example.LevelScene.Add<Transform>("LaserHit"));
             laser.collisionlayers = (1 << 0) | (1 << Example.LevelScene.PlayerLayer);
             laser.laserLength = 6f;
             grid.laserPrefab = Engine.MakePrefab(laser);
@@ -183,7 +183,7 @@ public class DetectionTests : GameTest
             near = NpcScene.Spawn(NpcType.Agent, new Vector3(0, 0, 24),
                 route: NpcScene.Route((new Vector3(0, 0, 24), IdleAction.None, 0.5f), (new Vector3(6, 0, 24), IdleAction.None, 0.5f)));
             far = NpcScene.Spawn(NpcType.Agent, new Vector3(-20, 0, 30));
-            detector = NpcScene.Add<MetalDetector>("MetalDetector", null, new Vector3(0, 0, 2));
+            detector = Example.LevelScene.Add<MetalDetector>("MetalDetector", null, new Vector3(0, 0, 2));
             var frame = detector.gameObject.AddComponent<BoxCollider>();
             frame.isTrigger = true;
             frame.center = Vector3.up;
@@ -233,7 +233,7 @@ public class DetectionTests : GameTest
         {
             spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(0, 0, 8), yaw: 180);
             // A low wall between them hides the player's body, not her head.
-            NpcScene.Add<BoxCollider>("LowWall", null, new Vector3(0, 0.725f, 4)).size = new Vector3(3, 1.45f, 0.3f);
+            Example.LevelScene.Add<BoxCollider>("LowWall", null, new Vector3(0, 0.725f, 4)).size = new Vector3(3, 1.45f, 0.3f);
         });
         BaseNpcController guard = NpcScene.Npc(spawn);
         Engine.Run(0.5f);

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Example;
+using static Example.LevelScene;
 using Pathfinding;
 using RootMotion.Dynamics;
 using RootMotion.FinalIK;
@@ -213,7 +214,7 @@ public class NpcTests : GameTest
         {
             spawn = NpcScene.Spawn(NpcType.Conductor, new Vector3(0, 0, 8), yaw: 180);
             spawn.isTutorial = true;
-            checkpoint = NpcScene.Add<TrainCheckpoint>("TrainCheckpoint", null, new Vector3(0, 0, -10)).transform;
+            checkpoint = LevelScene.Add<TrainCheckpoint>("TrainCheckpoint", null, new Vector3(0, 0, -10)).transform;
         });
         BaseNpcController conductor = NpcScene.Npc(spawn);
         checkpoint.SendMessage("OnTriggerEnter", Player.instance.GetComponent<Collider>());
@@ -263,8 +264,6 @@ public class NpcTests : GameTest
 /// </summary>
 internal static class NpcScene
 {
-    const int PlayerLayer = LevelScene.PlayerLayer, EnemyLayer = LevelScene.EnemyLayer, FloorLayer = LevelScene.FloorLayer;
-
     /// <summary>Loads the level without its guards, with the NPC prefabs and the objects that extras builds, and
     /// waits for the level start (not for the player).</summary>
     public static void Load(Action extras) => GameTest.StartLevel(() =>
@@ -489,40 +488,6 @@ internal static class NpcScene
         npc.humanoidHip = Child("HumanoidHip", npc.transform, new Vector3(0, 1, 0));
     }
 
-    /// <summary>The guards' rifle, as the level's guard carries it.</summary>
-    static AssaultRifle RiflePrefab()
-    {
-        var rifle = Add<AssaultRifle>("AssaultRifle");
-        rifle.gameObject.AddComponent<AudioSource>();
-        rifle.muzzlePosition = Child("Muzzle", rifle.transform, new Vector3(0, 0, 0.6f));
-        rifle.muzzleFlashPrefab = Prefab<ParticleSystem>("RifleMuzzleFlash").transform;
-        var bullet = Prefab<Projectile>("Bullet");
-        bullet.movementSpeed = 40f;
-        bullet.damageAmount = 25f;
-        bullet.collisionLayers = (1 << 0) | (1 << PlayerLayer) | (1 << FloorLayer);
-        rifle.projectilePrefab = bullet.transform;
-        rifle.fireFreq = 1f;
-        rifle.maxAmmo = 5;
-        return Engine.MakePrefab(rifle);
-    }
-
-    static SpotStatusIndicator SpotStatusIndicatorPrefab() => Engine.MakePrefab(SpotStatusIndicator(null, Vector3.zero));
-
-    /// <summary>The question mark that grows while something spots the player, and the exclamation mark.</summary>
-    public static SpotStatusIndicator SpotStatusIndicator(Transform parent, Vector3 localPosition)
-    {
-        var indicator = Add<SpotStatusIndicator>("SpotStatusIndicator", parent, localPosition);
-        var material = new Material(new Shader("Unlit/Color", "_Color"));
-        indicator.questionMark = Add<MeshRenderer>("QuestionMark", indicator.transform, Vector3.zero).transform;
-        indicator.exclamationMark = Add<MeshRenderer>("ExclamationMark", indicator.transform, Vector3.zero).transform;
-        indicator.questionMark.GetComponent<Renderer>().material = material;
-        indicator.exclamationMark.GetComponent<Renderer>().material = material;
-        indicator.cubeMaxScale = new Vector3(0.3f, 0.3f, 0.3f);
-        indicator.startColor = Color.yellow;
-        indicator.endColor = Color.red;
-        return indicator;
-    }
-
     /// <summary>The shrink effect: a silhouette that scales over half a second and then removes the effect.</summary>
     static Transform ShrinkEffectPrefab()
     {
@@ -535,23 +500,4 @@ internal static class NpcScene
         effect.silhouettes = new[] { silhouette };
         return Engine.MakePrefab(effect).transform;
     }
-
-    // ----- helpers -----
-
-    public static T Add<T>(string name, Transform parent = null, Vector3 localPosition = default) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.transform.localPosition = localPosition;
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
-    }
-
-    public static Transform Child(string name, Transform parent, Vector3 localPosition, Quaternion? localRotation = null)
-    {
-        Transform t = Add<Transform>(name, parent, localPosition);
-        t.localRotation = localRotation ?? Quaternion.identity;
-        return t;
-    }
-
-    static T Prefab<T>(string name) where T : Component => Engine.MakePrefab(Add<T>(name));
 }
