@@ -13,8 +13,9 @@ namespace Example
 {
     public static class LevelScene
     {
-        // The project's layers (Tags and Layers settings): the names src/ looks up, and one for NPCs.
-        public const int PlayerLayer = 8, EnemyLayer = 9, FloorLayer = 10, VehicleLayer = 11;
+        // The project's layers (Tags and Layers settings): the names src/ looks up, one for NPCs, one for mines and
+        // one for the NPCs' proximity triggers.
+        public const int PlayerLayer = 8, EnemyLayer = 9, FloorLayer = 10, VehicleLayer = 11, MineLayer = 12, ProximityLayer = 13;
 
         public static void Build()
         {
@@ -29,6 +30,12 @@ namespace Example
             LayerMask.SetLayerName(EnemyLayer, "Enemy");
             LayerMask.SetLayerName(FloorLayer, "Floor");
             LayerMask.SetLayerName(VehicleLayer, "Vehicle");
+            // The layer collision matrix: only the player sets off an NPC's proximity trigger, and a mine is not set off
+            // by the floor or wall it is planted on.
+            for (int layer = 0; layer < 32; layer++)
+                if (layer != PlayerLayer) Physics.IgnoreLayerCollision(ProximityLayer, layer);
+            Physics.IgnoreLayerCollision(MineLayer, 0);
+            Physics.IgnoreLayerCollision(MineLayer, FloorLayer);
 
             Menus.CreateInputSystem();
             Menus.CreateMenuManager();
@@ -193,6 +200,7 @@ namespace Example
             mineGadget.plantDistance = 3f;
             mineGadget.viewmodelMine = Child("MineModel", mineGadget.transform, Vector3.zero).gameObject;
             var mine = Add<Mine>("AirbagMine");
+            mine.gameObject.layer = MineLayer;
             mine.gameObject.AddComponent<AudioSource>();
             mine.rb = mine.gameObject.AddComponent<Rigidbody>();
             var mineTrigger = mine.gameObject.AddComponent<SphereCollider>();
@@ -211,12 +219,19 @@ namespace Example
             banana.throwForce = 6f;
             banana.viewmodelBanana = Child("BananaModel", banana.transform, Vector3.zero).gameObject;
             banana.spawnPos = Child("BananaSpawn", banana.transform, new Vector3(0, 0, 0.5f));
+            // The thrown banana leaves its peel where it lands on the floor.
+            var thrown = Add<BananaThrowable>("Banana");
+            thrown.gameObject.AddComponent<Rigidbody>();
+            thrown.gameObject.AddComponent<SphereCollider>().radius = 0.1f;
             var peel = Add<BananaTrap>("BananaPeel");
             peel.gameObject.AddComponent<AudioSource>();
-            peel.gameObject.AddComponent<Rigidbody>();
-            peel.trigger = peel.gameObject.AddComponent<BoxCollider>();
-            peel.trigger.isTrigger = true;
-            banana.projectilePrefab = Engine.MakePrefab(peel).gameObject;
+            var peelTrigger = peel.gameObject.AddComponent<BoxCollider>();
+            peelTrigger.isTrigger = true;
+            peelTrigger.center = new Vector3(0, 0.1f, 0);
+            peelTrigger.size = new Vector3(0.5f, 0.2f, 0.5f);
+            peel.trigger = peelTrigger;
+            thrown.bananaPeel = Engine.MakePrefab(peel).gameObject;
+            banana.projectilePrefab = Engine.MakePrefab(thrown).gameObject;
 
             var teleporter = (Teleporter)weapons[3].gadget;
             teleporter.teleporter = teleporter.gameObject.AddComponent<NewTeleporter>();
@@ -320,11 +335,13 @@ namespace Example
             var trigger = proximity.gameObject.AddComponent<CapsuleCollider>();
             trigger.isTrigger = true;
             trigger.center = new Vector3(0, 0.9f, 0);
-            proximity.gameObject.layer = EnemyLayer;
+            proximity.gameObject.layer = ProximityLayer;
             var voice = root.AddComponent<EnemyDialogueManager>();
             voice.dialogueAudioSource = root.AddComponent<AudioSource>();
             var puppet = Add<PuppetMaster>("PuppetMaster", root.transform, Vector3.zero);
+            // The ragdoll's muscle: kinematic, as the stand-in PuppetMaster runs no ragdoll that would move it.
             agent.puppetMasterHip = Add<Rigidbody>("Hip", puppet.transform, new Vector3(0, 1, 0));
+            agent.puppetMasterHip.isKinematic = true;
             agent.humanoidHip = Child("HumanoidHip", root.transform, new Vector3(0, 1, 0));
             return Engine.MakePrefab(root);
         }

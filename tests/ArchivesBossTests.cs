@@ -45,8 +45,7 @@ public class ArchivesBossTests : LevelMissionTest
 
     PickableItem Magnet(string name, float x)
     {
-        var magnet = Item<PickableItem>(name, "Pickable", new Vector3(x, Eyes, 5));
-        magnet.gameObject.AddComponent<Rigidbody>();
+        var magnet = OnShelf<PickableItem>(name, "Pickable", new Vector3(x, Eyes, 5));
         magnet.pickupEvent.AddPersistentListener(bossLevel.PickupMagnet);
         return magnet;
     }
@@ -123,7 +122,7 @@ public class ArchivesBossTests : LevelMissionTest
     static void Throw(PickableItem magnet, MechBossSabotageComputer computer)
     {
         Use(magnet);
-        computer.SendMessage("OnTriggerEnter", magnet.GetComponent<Collider>());
+        Carry(magnet, computer);
         Engine.Run(1.5f);
     }
 
@@ -131,7 +130,6 @@ public class ArchivesBossTests : LevelMissionTest
     public void TwoSabotagedComputersLetThePlayerUnplugTheCommunibotAndTheCheckpointKeepsTheFirst()
     {
         StartScene(Scene, BuildBossRoom);
-        Enter(Object.FindObjectOfType<ObjectiveTrigger>());
         Use(activationComputer);
         Assert.True(Current("archivesboss.find_something_to_sabotage_first_computer"));
         Assert.False(Player.instance.playerWeaponSystem.weapons[3].isEnabled);
@@ -154,7 +152,7 @@ public class ArchivesBossTests : LevelMissionTest
         Throw(magnet2, computer1);
         Assert.True(PlayerTargetingSystem.instance.carrying);
         Assert.False(unplug.interactable);
-        computer2.SendMessage("OnTriggerEnter", magnet2.GetComponent<Collider>());
+        Carry(magnet2, computer2);
         Engine.Run(1.5f);
         Assert.True(unplug.interactable);
         Assert.True(Current("archivesboss.unplug_the_communibot"));

@@ -112,18 +112,18 @@ public class CollectibleTests : GameTest
     }
 }
 
-public class MusicTests : GameTest
+public class MusicTests : InLevelTest
 {
-    public MusicTests() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
-
     VinylRecordPlayer recordPlayer;
     VinylRecord record;
     PickableItem crate;
 
-    /// <summary>A record player on a table whose trigger takes a record brought to it, a record and a crate.</summary>
+    /// <summary>A record player on a table whose trigger takes a record brought to it, a record and a crate on
+    /// shelves.</summary>
     void RecordPlayer()
     {
-        var box = Add<BoxCollider>("VinylRecordPlayer", InReach + new Vector3(0, -0.4f, 0));
+        var box = Add<BoxCollider>("VinylRecordPlayer", new Vector3(-3, 1.2f, 3));
+        box.size = Vector3.one * 0.6f;
         box.isTrigger = true;
         box.gameObject.layer = 2; // Ignore Raycast: the targeting ray reaches the record on it.
         recordPlayer = box.gameObject.AddComponent<VinylRecordPlayer>();
@@ -133,11 +133,9 @@ public class MusicTests : GameTest
         SetField(recordPlayer, "handlePlayPos", 25f);
         SetField(recordPlayer, "vinylRecordPos", Add<Transform>("RecordPosition", new Vector3(0, 0.4f, 0), box.transform));
 
-        record = Item<VinylRecord>("VinylRecord", "Pickable", new Vector3(3, 0.2f, 3));
-        record.gameObject.AddComponent<Rigidbody>();
+        record = OnShelf<VinylRecord>("VinylRecord", "Pickable", new Vector3(3, Eyes, 3));
         record.audioClip = Clip("Record", 180);
-        crate = Item<PickableItem>("Crate", "Pickable", new Vector3(4, 0.2f, 3));
-        crate.gameObject.AddComponent<Rigidbody>();
+        crate = OnShelf<PickableItem>("Crate", "Pickable", new Vector3(5, Eyes, 3));
     }
 
     static MusicManager Music => MusicManager.instance;
@@ -151,15 +149,12 @@ public class MusicTests : GameTest
         StartLevel(RecordPlayer);
     }
 
-    /// <summary>The record the player brings to the record player enters its trigger: physics sends this.</summary>
-    void RecordEnters() => recordPlayer.SendMessage("OnTriggerEnter", record.GetComponent<Collider>());
-
+    /// <summary>The player brings the record to the record player.</summary>
     void PutOnRecord()
     {
         AimAt(record);
         Press("Use");
-        RecordEnters();
-        Engine.Step();
+        Carry(record, recordPlayer);
     }
 
     [Fact]
@@ -178,6 +173,7 @@ public class MusicTests : GameTest
         Assert.False(PlayerTargetingSystem.instance.carrying);
 
         Engine.Run(0.5f);
+        AimAt(record);
         Press("Use");
         Assert.True(PlayerTargetingSystem.instance.carrying && record.isHeld);
         Assert.False(recordPlayer.isPlaying);
@@ -218,8 +214,8 @@ public class MusicTests : GameTest
         Assert.True(crate.isHeld);
 
         // A record knocked onto the record player.
-        RecordEnters();
-        Engine.Step();
+        record.transform.position = recordPlayer.transform.position;
+        Engine.Run(0.1f);
         Assert.True(recordPlayer.isPlaying);
         Assert.Equal("alternative", Playing);
         Assert.True(PlayerTargetingSystem.instance.carrying && crate.isHeld, "the carried crate was dropped");

@@ -100,7 +100,6 @@ public class CombatTests : GameTest
             peel.ragdollDuration = 3f;
         });
         BaseNpcController guard = NpcScene.Npc(spawn);
-        TriggerContacts.Watch(peel.trigger, guard.GetComponent<CharacterController>());
 
         Engine.RunUntil(() => guard.IsKnockedOut, 6f);
         Assert.InRange(guard.transform.position.z, 24f, 25f);
@@ -137,7 +136,6 @@ public class CombatTests : GameTest
         Mine mine = Object.Instantiate(minePrefab, new Vector3(-1, 0, 22), Quaternion.identity).GetComponent<Mine>();
         mine.Arm();
         BaseNpcController guard = NpcScene.Npc(walker), neighbour = NpcScene.Npc(near), other = NpcScene.Npc(far);
-        TriggerContacts.Watch(mine.GetComponent<Collider>(), guard.GetComponent<CharacterController>());
 
         Engine.RunUntil(() => guard.IsRagdoll, 5f);
         Assert.True(neighbour.IsRagdoll);
@@ -159,8 +157,8 @@ public class CombatTests : GameTest
         BaseNpcController guard = NpcScene.Npc(spawn);
         Assert.True(guard.IsTakedownable);
 
-        // The player steps up behind him and presses the takedown key.
-        Player.instance.transform.position = guard.transform.position - guard.transform.forward;
+        // The player steps up behind him, short of his proximity, and presses the takedown key.
+        Player.instance.transform.position = guard.transform.position - guard.transform.forward * 1.75f;
         Player.instance.transform.rotation = guard.transform.rotation;
         Engine.Run(1.2f);
         float start = Time.time;
@@ -191,7 +189,6 @@ public class CombatTests : GameTest
         Mine mine = Object.Instantiate(Object.FindObjectOfType<AirbagMine>(true).projectilePrefab, guard.transform.position, Quaternion.identity)
             .GetComponent<Mine>();
         mine.Arm();
-        TriggerContacts.Watch(mine.GetComponent<Collider>(), guard.GetComponent<CharacterController>());
         Engine.RunUntil(() => guard.currentState is RagdollState, 1f);
         Assert.False(guard.Animator.GetBool("shrinkRealization"));
         Assert.Empty(Debug.errors);

@@ -77,7 +77,6 @@ public class DetectionTests : GameTest
             cone.size = new Vector3(10, 4, 10);
             Example.LevelScene.Add<BoxCollider>("Crate", null, new Vector3(0, 1.25f, 4)).size = new Vector3(3, 2.5f, 0.3f);
         });
-        TriggerContacts.Watch(camera.GetComponent<BoxCollider>(), Player.instance.GetComponent<CharacterController>());
 
         // In the camera's cone but behind a crate: nothing happens.
         Engine.Run(3f);
@@ -121,7 +120,6 @@ public class DetectionTests : GameTest
         });
         BaseNpcController guard = NpcScene.Npc(spawn);
         LineRenderer beam = trap.GetComponentInChildren<LineRenderer>();
-        TriggerContacts.Watch(trap.GetComponent<BoxCollider>(), guard.GetComponent<CharacterController>());
         Engine.Step();
         Assert.True(beam.enabled);
         Assert.Equal(new Vector3(10, 1, 25), beam.GetPosition(1), new Vector3Comparer(0.15f));
@@ -190,7 +188,6 @@ public class DetectionTests : GameTest
             frame.size = new Vector3(1, 2, 0.5f);
         });
         BaseNpcController guard = NpcScene.Npc(near), other = NpcScene.Npc(far);
-        TriggerContacts.Watch(detector.GetComponent<BoxCollider>(), Player.instance.GetComponent<CharacterController>());
         // The player walks through the detector's frame, and away.
         PlacePlayer(new Vector3(0, 0, 2));
         Engine.Run(0.1f);
@@ -214,7 +211,6 @@ public class DetectionTests : GameTest
         NpcSpawn spawn = null;
         NpcScene.Load(() => spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(0, 0, 10)));
         BaseNpcController guard = NpcScene.Npc(spawn);
-        TriggerContacts.Watch(guard.Proximity.GetComponent<Collider>(), Player.instance.GetComponent<CharacterController>());
 
         // A metre and a half behind him, within his proximity trigger's reach (1.2 m, set on the prefab).
         PlacePlayer(new Vector3(0, 0, 8.5f));
@@ -294,45 +290,4 @@ internal class Vector3Comparer : IEqualityComparer<Vector3>
     public Vector3Comparer(float tolerance) => this.tolerance = tolerance;
     public bool Equals(Vector3 a, Vector3 b) => Vector3.Distance(a, b) <= tolerance;
     public int GetHashCode(Vector3 v) => 0;
-}
-
-/// <summary>
-/// The trigger messages Unity's physics would send: OnTriggerEnter when a watched body's capsule starts touching a
-/// trigger, OnTriggerExit when it stops (the stand-in simulates no bodies, so the tests name the pairs that matter).
-/// </summary>
-internal class TriggerContacts : MonoBehaviour
-{
-    readonly List<(Collider trigger, CharacterController body)> pairs = new List<(Collider, CharacterController)>();
-    readonly HashSet<(Collider, CharacterController)> touching = new HashSet<(Collider, CharacterController)>();
-
-    public static void Watch(Collider trigger, CharacterController body)
-    {
-        TriggerContacts contacts = FindObjectOfType<TriggerContacts>() ?? new GameObject("TriggerContacts").AddComponent<TriggerContacts>();
-        contacts.pairs.Add((trigger, body));
-    }
-
-    void FixedUpdate()
-    {
-        foreach (var pair in pairs.ToArray())
-        {
-            if (!pair.trigger || !pair.body) continue;
-            bool now = pair.trigger.enabled && pair.trigger.gameObject.activeInHierarchy && pair.body.gameObject.activeInHierarchy
-                && Touches(pair.body, pair.trigger);
-            if (now == touching.Contains(pair)) continue;
-            if (now) touching.Add(pair);
-            else touching.Remove(pair);
-            pair.trigger.SendMessage(now ? "OnTriggerEnter" : "OnTriggerExit", pair.body, SendMessageOptions.DontRequireReceiver);
-        }
-    }
-
-    /// <summary>Whether the body's capsule (as spheres at its ends and middle) touches the trigger.</summary>
-    static bool Touches(CharacterController body, Collider trigger)
-    {
-        Vector3 center = body.transform.TransformPoint(body.center);
-        float half = Mathf.Max(body.height / 2 - body.radius, 0f);
-        foreach (float h in new[] { -half, 0f, half })
-            if (Physics.OverlapSphere(center + Vector3.up * h, body.radius, 1 << trigger.gameObject.layer, QueryTriggerInteraction.Collide).Contains(trigger))
-                return true;
-        return false;
-    }
 }

@@ -16,14 +16,11 @@ public class DialogueTests : InLevelTest
     [Fact]
     public void LinesPlayWithSubtitlesOneLinersWaitTheirTurnSkipStopsAndGuardsSpeak()
     {
-        StartLevel(BuildSubtitleCanvas);
+        // The first objective's entry line, given by the start trigger the player stands in.
+        StartLevel(BuildSubtitleCanvas, waitForPlayer: false);
         DialogueManager dialogue = DialogueManager.instance;
         AudioSource voice = dialogue.AudioSource;
         TMP_Text subtitle = SubtitleCanvas.instance.subtitleText;
-        Assert.False(subtitle.gameObject.activeSelf);
-
-        // The first objective's entry line.
-        Object.FindObjectOfType<ObjectiveTrigger>().SendMessage("OnTriggerEnter", Player.instance.GetComponent<Collider>());
         Engine.Step();
         Assert.True(voice.isPlaying);
         Assert.Equal("Audrey_GrabBananas", voice.clip.name);

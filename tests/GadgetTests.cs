@@ -74,10 +74,14 @@ public class GadgetTests : GameTest
         Assert.Equal(0, bananaSlot.ammo);
         Assert.Null(Object.FindObjectOfType<BananaTrap>());
         Engine.Run(0.7f);
-        BananaTrap peel = Object.FindObjectOfType<BananaTrap>();
-        Assert.Equal(((Banana)bananaSlot.gadget).spawnPos.position, peel.transform.position);
+        Assert.NotNull(Object.FindObjectOfType<BananaThrowable>());
         Engine.Run(0.6f);
         Assert.Same(Slot(WeaponType.ShrinkRay), Weapons.CurrentWeapon);
+        // The banana lands on the floor ahead and leaves its peel there.
+        BananaTrap peel = Object.FindObjectOfType<BananaTrap>();
+        Assert.Null(Object.FindObjectOfType<BananaThrowable>());
+        Assert.Equal(-0.02f, peel.transform.position.y, 3);
+        Assert.InRange(peel.transform.position.z, 2f, 6f);
         Press("Action3");
         Engine.Run(0.6f);
         Assert.Same(Slot(WeaponType.ShrinkRay), Weapons.CurrentWeapon);
@@ -173,14 +177,15 @@ public class GadgetTests : GameTest
         Rewired.ReInput.HoldButton("Fire");
         Engine.Run(1f);
         Rewired.ReInput.ReleaseButton("Fire");
-        Engine.Step();
-        BananaTrap peel = Object.FindObjectOfType<BananaTrap>();
-        Assert.NotNull(peel);
-        Assert.Equal(1, bananas.ammo);
         Engine.Run(1f);
+        Assert.Equal(1, bananas.ammo);
         Assert.Same(bananas, Weapons.CurrentWeapon);
 
-        peel.SendMessage("OnTriggerEnter", Guard.GetComponent<Collider>());
+        // The peel lies on the floor where the banana landed, and the guard steps on it.
+        BananaTrap peel = Object.FindObjectOfType<BananaTrap>();
+        Assert.Equal(-0.02f, peel.transform.position.y, 3);
+        Guard.transform.position = peel.transform.position;
+        Engine.Run(0.1f);
         Assert.IsType<KnockedDownState>(Guard.currentState);
         Assert.False(peel.trigger.enabled);
         Assert.Empty(Debug.errors);
@@ -206,8 +211,8 @@ public class GadgetTests : GameTest
         Assert.InRange(mine.transform.position.z, 1f, 2f);
         Assert.Equal(1, mines.ammo);
 
-        Guard.transform.position = mine.transform.position + Vector3.forward;
-        mine.SendMessage("OnTriggerEnter", Guard.GetComponent<Collider>());
+        Guard.transform.position = mine.transform.position + Vector3.forward * 0.5f;
+        Engine.Run(0.1f);
         Assert.IsType<RagdollState>(Guard.currentState);
         Assert.Empty(Debug.errors);
     }
@@ -328,8 +333,7 @@ public class GadgetTests : GameTest
         Stapler stapler = null;
         StartLevel(() =>
         {
-            stapler = Item<Stapler>("Pickable");
-            stapler.gameObject.AddComponent<Rigidbody>();
+            stapler = OnShelf<Stapler>("Stapler", "Pickable", new Vector3(0, 1.6f, 1.5f));
             stapler.isUsable = true;
             stapler.ammo = 2;
             stapler.firePos = new GameObject("FirePos").transform;

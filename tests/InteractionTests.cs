@@ -60,8 +60,7 @@ public class InteractionTests : InLevelTest
         StartLevel(() =>
         {
             AddInventory();
-            crate = Item<PickableItem>("Crate", "Pickable", new Vector3(3, Eyes, 3));
-            crate.gameObject.AddComponent<Rigidbody>();
+            crate = OnShelf<PickableItem>("Crate", "Pickable", new Vector3(3, Eyes, 3));
             keycard = Item<Keycard>("Keycard", "InventoryItem", new Vector3(4, Eyes, 3));
             keycard.ID = 1234;
             ammo = Item<Ammo>("Bananas", "Ammo", new Vector3(5, Eyes, 3));
@@ -86,7 +85,6 @@ public class InteractionTests : InLevelTest
         Assert.False(targeting.carrying || crate.isHeld);
         Assert.False(crate.rb.isKinematic);
         Assert.Equal(WeaponState.EquipAnim, weapons.weaponState);
-        crate.transform.position = new Vector3(3, Eyes, 3); // where it lands
 
         AimAt(keycard);
         Press("Use");
@@ -114,9 +112,9 @@ public class InteractionTests : InLevelTest
     {
         StartLevel(() =>
         {
-            Item<PickableItem>("CarriedCrate", "Pickable", new Vector3(-4, Eyes, 3)).gameObject.AddComponent<Rigidbody>();
-            Item<PickableItem>("MovedCrate", "Pickable", new Vector3(-2, Eyes, 3)).gameObject.AddComponent<Rigidbody>();
-            Item<PickableItem>("UntouchedCrate", "Pickable", new Vector3(0, Eyes, 5)).gameObject.AddComponent<Rigidbody>();
+            OnShelf<PickableItem>("CarriedCrate", "Pickable", new Vector3(-4, Eyes, 3));
+            OnShelf<PickableItem>("MovedCrate", "Pickable", new Vector3(-2, Eyes, 3));
+            OnShelf<PickableItem>("UntouchedCrate", "Pickable", new Vector3(0, Eyes, 5));
             SetField(Item<Ammo>("TakenAmmo", "Ammo", new Vector3(2, Eyes, 3)), "weapon", WeaponType.Banana);
             Item<Ammo>("LeftAmmo", "Ammo", new Vector3(2, Eyes, 5));
             Item<ManualDoorAnim>("OpenedDoor", "Interactable", Vector3.zero).transform.SetParent(Add<Animator>("Door1", new Vector3(4, Eyes, 3)).transform, false);
@@ -126,8 +124,9 @@ public class InteractionTests : InLevelTest
         Press("Use");
         Player.instance.transform.position += new Vector3(0, 0, -1);
         Engine.Step();
-        Press("Use");
+        Press("Use", 1f);
         Vector3 movedTo = Find<PickableItem>("MovedCrate").transform.position;
+        Assert.True(movedTo.y < 0.2f, "the dropped crate falls to the floor");
         Assert.False(PlayerTargetingSystem.instance.carrying);
         AimAt(Find<Ammo>("TakenAmmo"));
         Press("Use");
@@ -170,7 +169,7 @@ public class InteractionTests : InLevelTest
         var puppet = Add<Puppet>("GuardPuppet", Vector3.zero);
         puppet.npcType = NpcType.Agent;
         puppet.npcId = 2;
-        puppet.rb = Add<Rigidbody>("Hip", Vector3.zero, Add<Transform>("PuppetMaster", Vector3.zero, puppet.transform));
+        puppet.rb = Add<SphereCollider>("Hip", Vector3.zero, Add<Transform>("PuppetMaster", Vector3.zero, puppet.transform)).gameObject.AddComponent<Rigidbody>();
         puppet.rb.isKinematic = true;
         puppet.gameObject.SetActive(false);
         Engine.MakePrefab(puppet);
@@ -223,7 +222,10 @@ public class InteractionTests : InLevelTest
     /// that the player opens and closes; at the far end of the carriage, out of the guard's sight.</summary>
     static void BuildToiletStall()
     {
-        var toilet = Add<Toilet>("Toilet", new Vector3(20, 0, -14));
+        var bowl = Add<BoxCollider>("Toilet", new Vector3(20, 0, -14));
+        bowl.isTrigger = true;
+        bowl.center = new Vector3(0, 0.5f, 0);
+        var toilet = bowl.gameObject.AddComponent<Toilet>();
         toilet.audioSource = toilet.gameObject.AddComponent<AudioSource>();
         toilet.toiletAnimator = toilet.gameObject.AddComponent<Animator>();
         var stallDoor = Add<ToiletStallDoor>("StallDoor", new Vector3(20, 0, -15));
@@ -233,7 +235,7 @@ public class InteractionTests : InLevelTest
         handle.interactEvent.AddPersistentListener(stallDoor.ToggleDoor);
         foreach (string name in new[] { "Puppet1", "Puppet2", "Puppet3" })
         {
-            var puppet = Add<Puppet>(name, new Vector3(20, 1, -13));
+            var puppet = Add<Puppet>(name, new Vector3(24, 1, -13));
             puppet.rb = Add<Rigidbody>("Hip", Vector3.zero, puppet.transform);
             puppet.rb.gameObject.AddComponent<BoxCollider>();
         }
@@ -244,7 +246,11 @@ public class InteractionTests : InLevelTest
     {
         StartLevel(BuildToiletStall);
         var toilet = Find<Toilet>("Toilet");
-        void Throw(string puppet) => toilet.SendMessage("OnTriggerEnter", GameObject.Find(puppet).GetComponentInChildren<Collider>());
+        void Throw(string puppet)
+        {
+            GameObject.Find(puppet).transform.position = toilet.transform.position + Vector3.up;
+            Engine.Run(0.1f);
+        }
 
         Throw("Puppet1");
         Assert.Null(GameObject.Find("Puppet1"));

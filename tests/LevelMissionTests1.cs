@@ -59,7 +59,7 @@ public class LevelMissionTests : InLevelTest
     }
 
     /// <summary>A trigger box of the level that calls the method when the player walks in.</summary>
-    static PlayerTriggerEvent Trigger(string name, UnityAction onEnter) => ReportJobsGame.PlayerTrigger(name, new Vector3(0, 1, -20), onEnter);
+    static PlayerTriggerEvent Trigger(string name, UnityAction onEnter) => ReportJobsGame.PlayerTrigger(name, TriggerSpot(), onEnter);
 
     /// <summary>What every level's end fades with, and the video tutorials the level's pickups show.</summary>
     static void FaderAndTutorials(params string[] tutorials)
@@ -364,6 +364,7 @@ public class LevelMissionTests : InLevelTest
 
         purse = Interactable<OpenablePurse>("Purse", 2, _ => labs.BagHeadScientist);
         purse.interactable = false;
+        purse.gameObject.AddComponent<SphereCollider>().isTrigger = true;
         SetField(purse, "eierkopfConcussed", Add<Transform>("EierkopfConcussed", Vector3.zero, purse.transform));
         SetField(purse, "eierkopfTargetPos", Add<Transform>("InPurse", Vector3.zero, purse.transform));
         var bag = Add<SkinnedMeshRenderer>("Bag", Vector3.zero, purse.transform);
@@ -387,7 +388,7 @@ public class LevelMissionTests : InLevelTest
     }
 
     /// <summary>The shrunken head scientist that the player carries, thrown into a trigger: his puppet's hip is on
-    /// the puppets' layer (18).</summary>
+    /// the puppets' layer (18), and physics tells the trigger.</summary>
     static void ThrowHeadScientistInto(Component trigger)
     {
         var puppet = Add<Puppet>("HeadScientistPuppet", trigger.transform.position);
@@ -395,7 +396,7 @@ public class LevelMissionTests : InLevelTest
         var hip = Add<BoxCollider>("Hip", Vector3.zero, puppet.transform);
         hip.gameObject.layer = 18;
         puppet.rb = hip.gameObject.AddComponent<Rigidbody>();
-        trigger.SendMessage("OnTriggerEnter", hip);
+        Engine.Run(0.1f);
         Assert.False(puppet.gameObject.activeSelf);
     }
 
@@ -711,7 +712,7 @@ public class LevelMissionTests : InLevelTest
             ("train.get_past_third_guard", "train.grab_shrinkray"), ("train.escape_the_cabin", "train.go_to_eavesdrop_position") }
             .Select(o =>
             {
-                var trigger = Add<BoxCollider>(o.Item1, new Vector3(0, 1, -20)).gameObject.AddComponent<ObjectiveCompleteTrigger>();
+                var trigger = Add<BoxCollider>(o.Item1, TriggerSpot()).gameObject.AddComponent<ObjectiveCompleteTrigger>();
                 trigger.GetComponent<BoxCollider>().isTrigger = true;
                 (trigger.objectiveId, trigger.nextObjectiveId) = o;
                 return trigger;
@@ -724,7 +725,6 @@ public class LevelMissionTests : InLevelTest
     {
         StartMission(Scenes.Level, TrainCarriages);
         Assert.Empty(AIDirector.instance.npcs);
-        Object.FindObjectOfType<ObjectiveTrigger>().SendMessage("OnTriggerEnter", Player.instance.GetComponent<Collider>());
         var gadgets = new[] { (WeaponType.Banana, StoryCollectible.Banana), (WeaponType.AirbagMine, StoryCollectible.AirbagMine),
             (WeaponType.Teleporter, StoryCollectible.Teleporter), (WeaponType.ShrinkRay, StoryCollectible.ShrinkRay) };
         for (int i = 0; i < gadgets.Length; i++)

@@ -73,7 +73,7 @@ public abstract class LevelMissionTest : InLevelTest
     /// <summary>A trigger box that calls the method when the player enters it, as wired in the inspector.</summary>
     protected static PlayerTriggerEvent Trigger(string name, UnityAction onEnter = null)
     {
-        var box = Add<BoxCollider>(name, new Vector3(0, 1, -20));
+        var box = Add<BoxCollider>(name, TriggerSpot());
         box.isTrigger = true;
         var trigger = box.gameObject.AddComponent<PlayerTriggerEvent>();
         if (onEnter != null) trigger.onTriggerEnterEvent.AddPersistentListener(onEnter);
@@ -87,7 +87,6 @@ public abstract class LevelMissionTest : InLevelTest
         return trigger;
     }
 
-    /// <summary>The player walks into a trigger: physics sends this.</summary>
     protected static void Enter(Component trigger) => ReportJobsGame.Enter(trigger);
 
     /// <summary>The player walks up to the item, looks at it and presses Use.</summary>
@@ -227,7 +226,10 @@ public class ResidenceTests : LevelMissionTest
         slavda.enableOnInteract = new[] { Add<Transform>("Dashboard", Vector3.zero, slavda.transform).gameObject };
         slavda.resetHoldDuration = 0.5f;
         SetField(residence, "slavda", slavda.transform);
-        residence.slavdaCheckpoints = Enumerable.Range(0, 3).Select(i => new SlavdaCheckpoints { checkpoint = Add<Transform>("SlavdaCheckpoint" + i, new Vector3(0, 0, 10 * i)) }).ToArray();
+        slavda.speed = 20f;
+        // The car's checkpoints, where it stands on the floor, and the dining room's wall before the first one.
+        residence.slavdaCheckpoints = Enumerable.Range(0, 3).Select(i => new SlavdaCheckpoints { checkpoint = Add<Transform>("SlavdaCheckpoint" + i, new Vector3(0, 0.48f, 10 * i)) }).ToArray();
+        Add<BoxCollider>("DiningRoomWall", new Vector3(0, 1, 9));
 
         start = Trigger("ResidenceStart", residence.GiveStartingObjectives);
         corn = Trigger("Greenhouse", residence.GiveTorchTheSuperCorn);
@@ -237,6 +239,7 @@ public class ResidenceTests : LevelMissionTest
         diningRoom = Trigger("DiningRoom", residence.InvestigateFurther);
         table = Trigger("Table", residence.CheckTheTable);
         checkpoint1 = Trigger("SlavdaCheckpointTrigger1", residence.SlavdaCheckpointTriggered, 1);
+        checkpoint1.transform.position = new Vector3(0, 1, 7);
         diningRoomDone = Trigger("OutOfTheDiningRoom", residence.EscapeDiningRoomDone);
         escape = Trigger("ResidenceExit", residence.EscapeResidence);
     }
@@ -284,15 +287,26 @@ public class ResidenceTests : LevelMissionTest
         Assert.False(slavda.rb.isKinematic);
         Assert.True(MusicManager.instance.alternativeAudioSource.enabled);
         Assert.True(Current("residence.escape_the_dining_room"));
-        checkpoint1.SendMessage("OnTriggerEnter", GameObject.Find("Chassis").GetComponent<Collider>());
+        // The player drives through the first checkpoint up to the dining room's wall.
+        Rewired.ReInput.SetAxis("Move Vertical", 1f);
+        Engine.RunUntil(() => residence.slavdaCheckpoints[1].triggered, 5f);
+        Engine.Run(1f);
+        Rewired.ReInput.SetAxis("Move Vertical", 0f);
+        Assert.InRange(slavda.transform.position.z, 7.5f, 8.5f);
         Rewired.ReInput.HoldButton("Reset Car");
         Engine.Run(0.6f);
         Rewired.ReInput.ReleaseButton("Reset Car");
         Assert.Equal(residence.slavdaCheckpoints[1].checkpoint.position, slavda.transform.position);
 
-        Enter(diningRoomDone);
+        // On through the dining room and out.
+        void Drive(Component trigger)
+        {
+            slavda.transform.position = trigger.transform.position;
+            Engine.Run(0.1f);
+        }
+        Drive(diningRoomDone);
         Assert.True(Current("residence.escape_the_residence"));
-        Enter(escape);
+        Drive(escape);
         Engine.RunUntil(() => ActiveScene == Example.Scenes.Report, 2f);
         Assert.Equal("LabsWarehouseScene", PlayerPrefs.GetString("NextLevel"));
         Assert.Empty(Debug.errors);
@@ -358,11 +372,14 @@ public class LevelPropTests : GameTest
             glass = Add<BoxCollider>("BeerGlass", new Vector3(0, 1, 0), bar).gameObject.AddComponent<BeerGlassHacker>();
             glass.gameObject.AddComponent<Rigidbody>();
             glass.hackerInGlass = Add<Transform>("HackerInGlass", Vector3.zero, glass.transform);
-            exchange = Add<BoxCollider>("DrinkExchange", new Vector3(5, 1, 5)).gameObject.AddComponent<DrinkExchangeGlassMover>();
+            var trigger = Add<BoxCollider>("DrinkExchange", new Vector3(5, 1, 5));
+            trigger.isTrigger = true;
+            exchange = trigger.gameObject.AddComponent<DrinkExchangeGlassMover>();
             exchange.beerGlassTargetPos = Add<Transform>("WestEnd", new Vector3(10, 1, 5));
             exchange.beerGlassTransferDuration = 10f;
+            Add<BoxCollider>("Counter", new Vector3(5, 0.25f, 1)).size = new Vector3(20, 0.5f, 20);
         });
-        exchange.SendMessage("OnTriggerEnter", glass.GetComponent<Collider>());
+        glass.transform.position = new Vector3(4.2f, 1, 5); // pushed along the counter into the exchange
         Engine.Run(1.1f);
         Assert.True(Vector3.Distance(exchange.transform.position, glass.transform.position) < 0.1f, "glass at " + glass.transform.position);
         Engine.Run(10f);

@@ -18,10 +18,6 @@ public class LevelTests : GameTest
 
     static bool HasObjective(System.Collections.Generic.List<Objective> list, string id) => list.Any(o => o.id == id);
 
-    /// <summary>The player stands in the start trigger: physics would send this on the first step.</summary>
-    static void EnterStartTrigger()
-        => Object.FindObjectOfType<ObjectiveTrigger>().SendMessage("OnTriggerEnter", Player.instance.GetComponent<Collider>());
-
     [Fact]
     public void LevelStartsFreshThenFromTheCheckpoint()
     {
@@ -31,8 +27,8 @@ public class LevelTests : GameTest
         BaseNpcController guard = Guard;
         Assert.True(guard.IsActive && guard.gameObject.activeInHierarchy);
         Assert.IsType<PatrolState>(guard.currentState);
-        EnterStartTrigger();
-        Assert.True(HasObjective(ObjectiveSystem.instance.currentObjectives, "train.grab_bananas"));
+        Engine.Step();
+        Assert.True(HasObjective(ObjectiveSystem.instance.currentObjectives, "train.grab_bananas"), "the player stands in the start trigger");
 
         Engine.Run(6f);
         Assert.True(guard.patrolIndex > 0, "the guard walks its route");

@@ -34,8 +34,12 @@ static class ReportJobsGame
         return trigger;
     }
 
-    /// <summary>The player walks into a trigger: physics sends this.</summary>
-    public static void Enter(Component trigger) => trigger.SendMessage("OnTriggerEnter", Player.instance.GetComponent<Collider>());
+    /// <summary>The player steps into a trigger, and physics tells it.</summary>
+    public static void Enter(Component trigger)
+    {
+        Player.instance.transform.position = trigger.transform.position;
+        Engine.Run(0.1f);
+    }
 
     public static bool AchievementUnlocked(string id) => SteamworksManager.Instance.AchievementIsUnlocked(id);
 

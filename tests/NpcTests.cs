@@ -214,10 +214,14 @@ public class NpcTests : GameTest
         {
             spawn = NpcScene.Spawn(NpcType.Conductor, new Vector3(0, 0, 8), yaw: 180);
             spawn.isTutorial = true;
-            checkpoint = LevelScene.Add<TrainCheckpoint>("TrainCheckpoint", null, new Vector3(0, 0, -10)).transform;
+            var trigger = LevelScene.Add<BoxCollider>("TrainCheckpoint", null, new Vector3(0, 0, -10));
+            trigger.isTrigger = true;
+            checkpoint = trigger.gameObject.AddComponent<TrainCheckpoint>().transform;
         });
         BaseNpcController conductor = NpcScene.Npc(spawn);
-        checkpoint.SendMessage("OnTriggerEnter", Player.instance.GetComponent<Collider>());
+        // The player passes the checkpoint and walks on.
+        ReportJobsGame.Enter(checkpoint);
+        Player.instance.transform.position = Vector3.zero;
 
         // Seen by the tutorial's conductor, the player is sent back to the checkpoint: no alarm.
         Engine.RunUntil(() => Player.instance.transform.position == checkpoint.position, 10f);
@@ -426,7 +430,7 @@ internal static class NpcScene
         trigger.isTrigger = true;
         trigger.center = new Vector3(0, 0.9f, 0);
         trigger.radius = 1.2f;
-        proximity.gameObject.layer = EnemyLayer;
+        proximity.gameObject.layer = ProximityLayer;
         proximity.colliderNormalRadius = 1.2f;
         proximity.colliderAlertedRadius = 2f;
         var voice = root.AddComponent<EnemyDialogueManager>();
@@ -479,11 +483,12 @@ internal static class NpcScene
         return Engine.MakePrefab(root);
     }
 
-    /// <summary>The ragdoll: one muscle at the hip, which lies where the NPC stands (no physics moves it).</summary>
+    /// <summary>The ragdoll: one kinematic muscle at the hip, which lies where the NPC stands (no ragdoll moves it).</summary>
     static void Puppet(BaseNpcController npc)
     {
         var puppet = Add<PuppetMaster>("PuppetMaster", npc.transform, Vector3.zero);
         npc.puppetMasterHip = Add<Rigidbody>("Hip", puppet.transform, Vector3.zero);
+        npc.puppetMasterHip.isKinematic = true;
         puppet.muscles = new[] { new Muscle { transform = npc.puppetMasterHip.transform, rigidbody = npc.puppetMasterHip } };
         npc.humanoidHip = Child("HumanoidHip", npc.transform, new Vector3(0, 1, 0));
     }

@@ -28,10 +28,6 @@ public class ObjectiveTests : InLevelTest
         canvas.objectivePrefab = Engine.MakePrefab(entry);
     }
 
-    /// <summary>The player stands in the start trigger, which gives the first objective.</summary>
-    static void EnterStartTrigger()
-        => Object.FindObjectOfType<ObjectiveTrigger>().SendMessage("OnTriggerEnter", Player.instance.GetComponent<Collider>());
-
     [Fact]
     public void ObjectivesAreGivenCompletedChainedAndShown()
     {
@@ -54,11 +50,9 @@ public class ObjectiveTests : InLevelTest
             passed.nextObjectiveId = "train.grab_airbag_mines";
         });
         GameObject marker = Object.FindObjectOfType<ObjectiveMarker>(true).gameObject;
-        Assert.False(marker.activeSelf);
         Transform panel = CurrentObjectivesCanvas.instance.objectivesPanel;
 
-        EnterStartTrigger();
-        Engine.Step();
+        // The player stands in the start trigger, which gives the first objective.
         Assert.Equal(new[] { "train.grab_bananas" }, Ids(Objectives.currentObjectives));
         Assert.True(marker.activeSelf);
         Assert.Equal(new Vector3(-3, 1, 4), marker.transform.position);
@@ -80,9 +74,11 @@ public class ObjectiveTests : InLevelTest
         Assert.Equal("Get past the first guard", Assert.Single(panel.GetComponentsInChildren<UIObjective>()).objectiveText.text);
 
         var gate = GameObject.Find("PastFirstGuard");
-        gate.SendMessage("OnTriggerEnter", AIDirector.instance.npcs.Single().GetComponent<Collider>());
+        gate.transform.position = AIDirector.instance.npcs.Single().transform.position;
+        Engine.Run(0.1f);
         Assert.True(gate.activeSelf, "only the player passes the gate");
-        gate.SendMessage("OnTriggerEnter", Player.instance.GetComponent<Collider>());
+        Player.instance.transform.position = gate.transform.position;
+        Engine.Run(0.1f);
         Assert.False(gate.activeSelf);
         Engine.Run(0.2f);
         Assert.Equal(new[] { "train.grab_bananas", "train.get_past_first_guard", "train.grab_airbag_mines" }, Ids(Objectives.completedObjectives));
@@ -120,7 +116,6 @@ public class ObjectiveTests : InLevelTest
             var videos = Object.FindObjectOfType<VideoTutorialCanvas>(true);
             videos.tutorials = new[] { new GameObjectToTutorialName { tutorialName = "stopwatch", tutorialGameObject = Add<Transform>("StopwatchVideo", Vector3.zero, videos.transform).gameObject } };
         });
-        EnterStartTrigger();
         AimAt(GameObject.Find("Keycard").transform);
         Press("Use");
         // The office gives the stopwatch objective; picking the stopwatch up calls its mission script.

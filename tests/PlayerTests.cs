@@ -72,10 +72,12 @@ public class PlayerTests : GameTest
         Assert.Equal(75f, health.dataForSave.currentHealth);
         Engine.RunUntil(() => health.dataForSave.currentHealth == 100f, 6f);
 
-        var killTrigger = new GameObject("UnderTheTrain").AddComponent<PlayerKillTrigger>();
-        Engine.Step();
-        killTrigger.SendMessage("OnTriggerEnter", controller);
-        Engine.Step();
+        // The player falls into the kill volume under the train.
+        var killZone = Add<BoxCollider>("UnderTheTrain", player.transform.position + Vector3.down * 3f);
+        killZone.isTrigger = true;
+        killZone.gameObject.AddComponent<PlayerKillTrigger>();
+        player.transform.position = killZone.transform.position;
+        Engine.Run(0.1f);
         Assert.True(GameOverMenu.Instance && GameManager.instance.IsPaused);
         Assert.Empty(Debug.errors);
     }

@@ -58,7 +58,9 @@ public class QuaternionTests : LevelMissionTest
         bartender.interactable = false;
         bartender.skinnedMeshRenderer = bartender.gameObject.AddComponent<SkinnedMeshRenderer>();
         bartender.talkDuration1 = bartender.talkDuration2 = bartender.talkDuration3 = 0.5f;
-        Add<BoxCollider>("DrinkDeliveryToBartender", new Vector3(0, 1, 4)).gameObject.AddComponent<DrinkDeliveryToBartender>();
+        var delivery = Add<BoxCollider>("DrinkDeliveryToBartender", new Vector3(0, 1, 4));
+        delivery.isTrigger = true;
+        delivery.gameObject.AddComponent<DrinkDeliveryToBartender>();
 
         var intel = Item<Intel>("Intel", "Interactable", Vector3.zero);
         SetField(quaternion, "intelPrefab", Engine.MakePrefab(intel));
@@ -68,17 +70,22 @@ public class QuaternionTests : LevelMissionTest
         SetField(quaternion, "switchForDoors", lever);
 
         // The hacker sits in the east; the glass he is put in, with its trigger and the collider the player grabs.
-        var hacker = Add<BoxCollider>("Hacker", new Vector3(-3, 1, 5)).gameObject.AddComponent<Hacker>();
+        var hackerTrigger = Add<BoxCollider>("Hacker", new Vector3(-3, 1, 5));
+        hackerTrigger.isTrigger = true;
+        var hacker = hackerTrigger.gameObject.AddComponent<Hacker>();
         hacker.animator = hacker.gameObject.AddComponent<Animator>();
         hacker.skinnedMeshRenderer = hacker.gameObject.AddComponent<SkinnedMeshRenderer>();
         var glassTrigger = Add<SphereCollider>("BeerGlass", new Vector3(3, Eyes, 5));
         glassTrigger.isTrigger = true;
         glassTrigger.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.4f;
         glassTrigger.gameObject.AddComponent<Rigidbody>();
+        Shelf("BeerGlass", glassTrigger.transform.position);
         glassTrigger.tag = "Pickable";
         glass = glassTrigger.gameObject.AddComponent<BeerGlassHacker>();
         glass.hackerInGlass = Add<Transform>("HackerInGlass", Vector3.zero, glass.transform);
-        var exchange = Add<BoxCollider>("DrinkExchange", new Vector3(-5, 1, 10)).gameObject.AddComponent<DrinkExchangeGlassMover>();
+        var exchangeTrigger = Add<BoxCollider>("DrinkExchange", new Vector3(-5, 1, 10));
+        exchangeTrigger.isTrigger = true;
+        var exchange = exchangeTrigger.gameObject.AddComponent<DrinkExchangeGlassMover>();
         exchange.beerGlassTargetPos = Add<Transform>("ExchangeWestEnd", new Vector3(3, Eyes, 5));
         exchange.beerGlassTransferDuration = 0.5f;
         var shrunkenHacker = Add<Puppet>("ShrunkenHacker", new Vector3(-3, 1, 6));
@@ -115,18 +122,19 @@ public class QuaternionTests : LevelMissionTest
         Enter(Object.FindObjectOfType<Hacker>());
         Assert.True(PlayerWeaponSystem.instance.weapons[0].isEnabled);
         quaternion.CompleteShrinkHacker(); // the hacker NPC's reply to the shrink ray
-        glass.SendMessage("OnTriggerEnter", GameObject.Find("ShrunkenHacker").GetComponent<Collider>());
+        GameObject.Find("ShrunkenHacker").transform.position = glass.transform.position; // dropped into the glass
+        Engine.Run(0.1f);
         Assert.True(Current("quaternion.take_pint_to_exchange"));
 
         Use(glass);
         Assert.True(PlayerTargetingSystem.instance.carrying);
-        Object.FindObjectOfType<DrinkExchangeGlassMover>().SendMessage("OnTriggerEnter", glass.GetComponent<Collider>());
+        Carry(glass, Object.FindObjectOfType<DrinkExchangeGlassMover>());
         Assert.False(PlayerTargetingSystem.instance.carrying);
         Enter(backToWestSide);
         Engine.Run(2f);
         Use(glass);
         Assert.True(Current("quaternion.deliver_pint_to_bartender"));
-        Object.FindObjectOfType<DrinkDeliveryToBartender>().SendMessage("OnTriggerEnter", glass.GetComponent<Collider>());
+        Carry(glass, Object.FindObjectOfType<DrinkDeliveryToBartender>());
         Engine.Run(0.6f);
         Assert.True(Current("quaternion.search_for_intel"));
 

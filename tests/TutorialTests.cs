@@ -23,7 +23,7 @@ public class TutorialTests : InLevelTest
         manager.tutorialCanvasPrefab = Engine.MakePrefab(canvas).gameObject;
         foreach (string id in new[] { "Movement", "Crouch", "Flying" })
         {
-            var trigger = Add<BoxCollider>(id + "Trigger", new Vector3(0, 1, 2));
+            var trigger = Add<BoxCollider>(id + "Trigger", TriggerSpot());
             trigger.isTrigger = true;
             trigger.gameObject.AddComponent<TutorialTrigger>().tutorialId = id;
         }
@@ -42,7 +42,7 @@ public class TutorialTests : InLevelTest
         foreach (var video in videos.tutorials) video.tutorialGameObject.SetActive(false);
     }
 
-    static void Enter(string trigger) => GameObject.Find(trigger).SendMessage("OnTriggerEnter", Player.instance.GetComponent<Collider>());
+    static void Enter(string trigger) => ReportJobsGame.Enter(GameObject.Find(trigger).transform);
 
     [Fact]
     public void PopupsQueueUpUntilReadAndVideosHoldThePlayer()

@@ -1,5 +1,5 @@
 // The stand-in engine's core (not a Unity class): the player loop that Unity runs for a game, the message
-// calls (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy), coroutines, Invoke,
+// calls (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate and the physics after it, OnDisable, OnDestroy), coroutines, Invoke,
 // Destroy at the end of the frame and Instantiate's copy of a hierarchy. The public members are host hooks.
 using System;
 using System.Collections;
@@ -37,6 +37,7 @@ namespace UnityEngine
             Time.frameCount = 0;
             Debug.errors.Clear();
             SceneManager.Reset();
+            Physics.Reset();
             Rewired.ReInput.ResetInput();
             Assets.SimpleLocalization.LocalizationManager.Reset();
             Input.ResetInputAxes();
@@ -63,6 +64,7 @@ namespace UnityEngine
                 Time.deltaTime = Time.fixedDeltaTime;
                 StartPending();
                 Call("FixedUpdate");
+                Physics.Simulate(Time.fixedDeltaTime);
                 Time.deltaTime = dtSaved;
                 Resume(c => c.waitingOn is WaitForFixedUpdate);
             }

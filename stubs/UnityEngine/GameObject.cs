@@ -34,7 +34,10 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public Scene scene => transform.root.gameObject.sceneRef;
         public bool activeSelf => active;
-        public bool activeInHierarchy => !destroyed && active && (transform.parent == null ? sceneRef.IsValid() : transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => activeWithParents && transform.root.gameObject.sceneRef.IsValid();
+        /// <summary>Active with all its parents, in a scene or in a prefab (whose own active objects Unity's
+        /// component lookups find too).</summary>
+        internal bool activeWithParents => !destroyed && active && (transform.parent == null || transform.parent.gameObject.activeWithParents);
 
         public void SetActive(bool value)
         {
@@ -93,7 +96,7 @@ namespace UnityEngine
         }
         static void Collect(GameObject go, Type type, bool includeInactive, List<Component> list)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!includeInactive && !go.activeWithParents) return;
             list.AddRange(go.GetComponents(type));
             foreach (Transform child in go.transform.children.ToArray()) Collect(child.gameObject, type, includeInactive, list);
         }

@@ -13,7 +13,10 @@ namespace UnityEngine
         public abstract bool Sweep(Vector3 o, Vector3 d, float r, out float t, out Vector3 point, out Vector3 normal);
         /// <summary>The point of the shape nearest to p; p itself when it is inside.</summary>
         public abstract Vector3 ClosestPoint(Vector3 p);
-        public abstract bool Overlaps(BoxShape box);
+        public abstract bool Overlaps(Shape other);
+        /// <summary>The shape as a capsule that it holds: the segment a-b and a radius (a box's along its longest
+        /// axis, as thick as its thinnest side), the spheres that a moving body sweeps.</summary>
+        public abstract (Vector3 a, Vector3 b, float r) Core();
 
         public float Distance(Vector3 p) => (p - ClosestPoint(p)).magnitude;
     }
@@ -88,16 +91,18 @@ namespace UnityEngine
             return disc >= 0f && t >= 0f;
         }
 
-        public override bool Overlaps(BoxShape box)
+        public override (Vector3 a, Vector3 b, float r) Core() => (a, b, radius);
+
+        public override bool Overlaps(Shape other)
         {
-            // The distance from a point of the segment to the box is convex along the segment: ternary search.
+            // The distance from a point of the segment to a convex shape is convex along the segment: ternary search.
             float lo = 0f, hi = 1f;
             for (int i = 0; i < 40; i++)
             {
                 float m1 = lo + (hi - lo) / 3f, m2 = hi - (hi - lo) / 3f;
-                if (box.Distance(Vector3.Lerp(a, b, m1)) < box.Distance(Vector3.Lerp(a, b, m2))) hi = m2; else lo = m1;
+                if (other.Distance(Vector3.Lerp(a, b, m1)) < other.Distance(Vector3.Lerp(a, b, m2))) hi = m2; else lo = m1;
             }
-            return box.Distance(Vector3.Lerp(a, b, (lo + hi) * 0.5f)) <= radius;
+            return other.Distance(Vector3.Lerp(a, b, (lo + hi) * 0.5f)) <= radius;
         }
     }
 
@@ -189,8 +194,17 @@ namespace UnityEngine
             return true;
         }
 
-        public override bool Overlaps(BoxShape other)
+        public override (Vector3 a, Vector3 b, float r) Core()
         {
+            int longest = half.x >= half.y && half.x >= half.z ? 0 : half.y >= half.z ? 1 : 2;
+            float r = Math.Min(half.x, Math.Min(half.y, half.z));
+            Vector3 end = Axis(longest) * (half[longest] - r);
+            return (center - end, center + end, r);
+        }
+
+        public override bool Overlaps(Shape shape)
+        {
+            if (!(shape is BoxShape other)) return shape.Overlaps(this);
             // Separating axis test over the 3 + 3 face axes and their 9 cross products.
             Vector3 between = other.center - center;
             var axes = new System.Collections.Generic.List<Vector3>();
