@@ -63,7 +63,7 @@ public class LocalizeTextMeshProText : MonoBehaviour
         if (SteamworksManager.QueryCompleted)
         {
             var localizedText = LocalizationManager.Localize(localizationKey);
-            if (localizedText.Length == 0)
+            if (string.IsNullOrEmpty(localizedText))
             {
                 Debug.LogError(string.Format("Missing localized text for key: {0}", localizationKey));
                 return;
@@ -97,7 +97,7 @@ public class LocalizeTextMeshProText : MonoBehaviour
         }
 
         var localizedText = LocalizationManager.Localize(localizationKey);
-        if (localizedText.Length == 0)
+        if (string.IsNullOrEmpty(localizedText))
         {
             Debug.LogError(string.Format("Missing localized text for key: {0}", localizationKey));
             // As in the other component, this exit leaves localizationRunning set.

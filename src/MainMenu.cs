@@ -97,6 +97,8 @@ public class MainMenu : MonoBehaviour
 
     public void StartNewGame()
     {
+        Save.RemoveAll();
+        LevelProgressSerialization.UnlockLevel("TrainScene");
         PlayerPrefs.SetInt("BackToMainMenu", 0);
         SceneManager.LoadScene("NewGameScene");
     }

@@ -157,6 +157,8 @@ public class MenuManager : MonoBehaviour
         
         if (instance.destroyWhenClosed)
         {
+            // Destroy waits for the frame's end; deactivated, the menu's Update cannot retake the selection.
+            instance.gameObject.SetActive(false);
             Destroy(instance.gameObject);
         }
         else

@@ -27,13 +27,15 @@ public class LocalizationTests : GameTest
         AddTestLanguage();
         Make<SteamworksManager>("Steam");
         Text text = null;
-        TMP_Text tmp = null;
+        TMP_Text tmp = null, untranslated = null;
         Engine.Batch(() =>
         {
             text = Make<Text>("Label");
             text.gameObject.AddComponent<LocalizedText>().LocalizationKey = "Menu.On";
             tmp = Make<TextMeshProUGUI>("Tmp");
             tmp.gameObject.AddComponent<LocalizeTextMeshProText>().localizationKey = "Menu.Off";
+            untranslated = Make<TextMeshProUGUI>("Untranslated");
+            untranslated.gameObject.AddComponent<LocalizeTextMeshProText>().localizationKey = "Menu.Windowed";
         });
         Engine.Run(0.2f);
         Assert.Equal("On", text.text);
@@ -43,6 +45,8 @@ public class LocalizationTests : GameTest
         LocalizationManager.Language = "Testish";
         Assert.Equal("Ohn", text.text);
         Assert.Equal("Ohff", tmp.text);
+        Assert.Equal("Windowed", untranslated.text);
+        Assert.Contains("Missing localized text for key: Menu.Windowed", Debug.errors);
         Assert.Null(LocalizationManager.Localize("Menu.NoSuchKey"));
     }
 

@@ -5,6 +5,7 @@ using Assets.SimpleLocalization;
 using Example;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -53,6 +54,7 @@ public class MenuTests : GameTest
         Assert.NotNull(Menu<Codex>.Instance);
         Press("Back", 0.5f);
         Assert.Null(Menu<Codex>.Instance);
+        Assert.Same(FindButton("Codex").gameObject, EventSystem.current.currentSelectedGameObject);
         Click("Chapters");
         Assert.NotNull(Menu<ChaptersMenu>.Instance);
         Press("Back", 0.5f);
@@ -67,6 +69,8 @@ public class MenuTests : GameTest
     [Fact]
     public void NewGameStoresTheChosenDifficultyAndGoesThroughTheCutsceneToTheFirstLevel()
     {
+        string oldSave = Path.Combine(dataPath, Scenes.Level + "_save.json");
+        File.WriteAllText(oldSave, "{}");
         StartGame();
         Click("New Game");
         Assert.IsType<SelectDifficultyMenuNewGame>(Menu<SelectDifficultyMenu>.Instance);
@@ -76,6 +80,8 @@ public class MenuTests : GameTest
         Assert.Equal(Difficulty.Hard, DifficultyHelper.GetDifficulty());
         Assert.Equal(2, PlayerPrefs.GetInt("Difficulty"));
         Assert.Equal(Scenes.NewGame, ActiveScene);
+        Assert.False(File.Exists(oldSave));
+        Assert.True(LevelProgressSerialization.GetLevelProgressData().levelProgressData.Single(p => p.levelName == Scenes.Level).unlocked);
 
         Engine.RunUntil(() => ActiveScene == Scenes.Level, 10f);
     }
