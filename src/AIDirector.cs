@@ -629,6 +629,7 @@ public class AIDirector : MonoBehaviour
             npcController.transform.rotation).GetComponent<ShrinkEffect>();
         
         effect.Unshrink();
+        npcGroup.isShrunken = false;
         StartCoroutine(ActivateNormalVersion(npcGroup.normalNpc, effect));
     }
 

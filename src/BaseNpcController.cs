@@ -753,11 +753,12 @@ public class BaseNpcController : MonoBehaviour, IShrinkable
         }
 
         // Short, interrupting states are never stored as previous, so ChangeToPreviousState
-        // returns to the behaviour that was running before a ragdoll, knockdown, confusion or
-        // suspicion.
+        // returns to the behaviour that was running before a ragdoll, knockdown, takedown,
+        // confusion or suspicion.
         if (this.currentState != null && this.currentState.GetType() != typeof(RagdollState) &&
             this.currentState.GetType() != typeof(GetUpFromRagdollState) &&
             this.currentState.GetType() != typeof(KnockedDownState) &&
+            this.currentState.GetType() != typeof(TakeDownState) &&
             this.currentState.GetType() != typeof(ConfusedState) &&
             this.currentState.GetType() != typeof(SuspiciousState))
         {

@@ -89,6 +89,11 @@ public class GameManager : MonoBehaviour
         player.Initialize(saveData);
         aiDirectorInstance.Initialize(saveData);
         aiDirectorInstance.ActivateNpcs();
+        // A shrunken NPC carried at the checkpoint goes back in hand once the NPCs exist.
+        foreach (BaseNpcController npc in FindObjectsOfType<BaseNpcController>())
+        {
+            if (npc.group.isHeld) PlayerTargetingSystem.instance.RestoreNpc(npc);
+        }
         ObjectiveSystem objectiveSystem = FindObjectOfType<ObjectiveSystem>();
         if (objectiveSystem) objectiveSystem.Initialize(saveData);
         if (MissionReportTracker.instance)

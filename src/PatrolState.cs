@@ -67,6 +67,7 @@ public class PatrolState : State
             switch(controller.patrolRoute.patrolPoints[controller.patrolIndex].npcIdleAction)
             {
                 case IdleAction.GoToilet:
+                    if (!controller.Status.NeedsToilet) break;
                     controller.ChangeState<ToiletState>();
                     // The index advances after ChangeState, so returning to patrol heads for the
                     // following point, wrapping at the end.

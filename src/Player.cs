@@ -179,13 +179,6 @@ public class Player : MonoBehaviour, IShrinkable
         // Starts fall recovery from the spawn or restored position.
         lastSafePosition = transform.position;
 
-        foreach (var npcControl in FindObjectsOfType<BaseNpcController>())
-        {
-            if (npcControl.group.isHeld)
-            {
-                PlayerTargetingSystem.instance.RestoreNpc(npcControl);
-            }
-        }
         // One second delay before input is accepted.
         Invoke("EnablePlayer", 1f);
         initialized = true;

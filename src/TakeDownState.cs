@@ -63,6 +63,7 @@ public class TakeDownState : State
 			// Ragdolls once layer 0 is in the realization clip and at least 90% through it.
 			if (currentInfo.normalizedTime >= 0.9f && currentInfo.shortNameHash == AnimationInfo.SHRINK_REALIZATION)
 			{
+				controller.ragdollDuration = 10f;
 				controller.RagdollWithoutForce();
 			}
 

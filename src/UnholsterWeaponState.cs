@@ -15,7 +15,10 @@ public class UnholsterWeaponState : State
 	{
 		// An NPC already holding a weapon skips the draw and goes straight to chase.
 		if (controller.WeaponManager.WeaponEquipped)
+		{
 			controller.ChangeState<ChaseState>();
+			return;
+		}
 
 		currentSubState = UnholsterWeaponSubState.UnholsterWeapon;
 		controller.StopMovement();

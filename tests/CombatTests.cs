@@ -169,6 +169,11 @@ public class CombatTests : GameTest
         Assert.False(guard.IsTakedownable);
         Engine.RunUntil(() => guard.currentState is RagdollState, 2f);
         Assert.InRange(Time.time - start, 0.9f, 1.1f);
+
+        // Ten seconds out, two getting up, then a moment of confusion and back to what he was doing.
+        Engine.RunUntil(() => guard.currentState is ConfusedState, 15f);
+        Assert.InRange(Time.time - start, 12.9f, 13.4f);
+        Engine.RunUntil(() => guard.currentState is PatrolState, 2f);
         Assert.Empty(Debug.errors);
     }
 
@@ -261,6 +266,24 @@ public class CombatTests : GameTest
         // Nothing in her hand to holster: she goes on her round at once.
         Assert.IsType<PatrolState>(manager.currentState);
         Engine.RunUntil(() => Vector3.Distance(new Vector3(-16, 0, 26), manager.transform.position) < 0.5f, 6f);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void ArmedGuardToldToUnholsterChasesOn()
+    {
+        NpcSpawn spawn = null;
+        NpcScene.Load(() => spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(0, 0, 24), route: TwoPoints(new Vector3(0, 0, 24), new Vector3(6, 0, 24))));
+        NpcScene.WaitForPlayer();
+        BaseNpcController guard = NpcScene.Npc(spawn);
+        // Seen where she starts, at the origin: after StopMovement an NPC takes that target for the one he has.
+        Alarm.VerifyPlayerPosition();
+        Alarm.Alert();
+        Engine.RunUntil(() => guard.WeaponManager.WeaponEquipped, 3f);
+
+        guard.ChangeToStateName(StateName.UnholsterWeapon);
+        Assert.IsType<ChaseState>(guard.currentState);
+        Engine.RunUntil(() => guard.IsInCombat, 10f);
         Assert.Empty(Debug.errors);
     }
 

@@ -219,6 +219,38 @@ public class InteractionTests : InLevelTest
         Assert.Empty(Debug.errors);
     }
 
+    [Fact]
+    public void ShrunkenGuardCarriedAtTheCheckpointIsCarriedAfterTheLoad()
+    {
+        System.Action extras = () =>
+        {
+            // The puppet and gadget that carry a shrunken guard; the director's guard on a ledge, where his shrunken
+            // copy (pickable, as the level's are) is at the player's eye height.
+            BuildShrunkenGuard();
+            Object.FindObjectOfType<PickedUpNpcManager>().pickedUpNpcPrefabs[0].npcId = 0;
+            GameObject small = Object.FindObjectOfType<AIDirector>(true).npcAgentPrefabs[0].GetComponent<BaseNpcController>().shrunkenVersion.gameObject;
+            small.tag = "PickableNpc";
+            small.layer = 0;
+            NpcScene.Spawn(NpcType.Agent, new Vector3(4, Eyes - 0.18f, 3));
+        };
+        NpcScene.Load(extras);
+        NpcScene.WaitForPlayer();
+        BaseNpcController guard = AIDirector.instance.npcs.Single();
+        NpcScene.ShootShrinkRay(guard.transform.position + Vector3.up * 0.2f);
+        Engine.RunUntil(() => guard.group.shrunkenNpc.IsActive, 2f);
+        Player.instance.transform.position = new Vector3(4, 0, 1.2f); // his shrunken copy is in sight
+        Engine.Run(0.2f);
+        Press("Use");
+        Assert.True(PlayerTargetingSystem.instance.carryingNpc);
+        GameManager.instance.SaveQuickSave();
+
+        NpcScene.Load(extras);
+        guard = AIDirector.instance.npcs.Single();
+        Assert.True(PlayerTargetingSystem.instance.carryingNpc);
+        Assert.False(guard.gameObject.activeSelf || guard.group.shrunkenNpc.gameObject.activeSelf);
+        Assert.Empty(Debug.errors);
+    }
+
     /// <summary>A toilet stall: the toilet, whose trigger takes thrown puppets, and the stall's three-part door
     /// that the player opens and closes; at the far end of the carriage, out of the guard's sight.</summary>
     static void BuildToiletStall()

@@ -166,6 +166,25 @@ public class NpcTests : GameTest
     }
 
     [Fact]
+    public void GuardGoesToTheToiletOnHisRouteOnlyWhenHeNeedsTo()
+    {
+        NpcSpawn spawn = null;
+        NpcScene.Load(() =>
+        {
+            var route = NpcScene.Route((new Vector3(10, 0, 28), IdleAction.GoToilet, 0f), (new Vector3(4, 0, 28), IdleAction.None, 0.5f));
+            spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(10, 0, 28), route: route);
+            NpcScene.Toilet(new Vector3(16, 0, 30));
+        });
+        BaseNpcController guard = NpcScene.Npc(spawn);
+
+        Engine.RunUntil(() => guard.currentState is ToiletState, 2f);
+        Engine.RunUntil(() => guard.currentState is PatrolState, 30f);
+        Engine.Run(20f);
+        Assert.IsType<PatrolState>(guard.currentState);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
     public void EveryKindWithAShrunkenCopySwapsBothWaysAndStaysShrunkenOnLoad()
     {
         Action extras = () =>
@@ -202,6 +221,7 @@ public class NpcTests : GameTest
         Assert.False(conductor.gameObject.activeInHierarchy);
         Assert.True(conductor.group.isShrunken && conductor.group.shrunkenNpc.IsActive);
         Assert.Equal(new Vector3(-8, 0, 20), conductor.group.shrunkenNpc.transform.position);
+        Assert.All(AIDirector.instance.npcs.Where(n => n != conductor), n => Assert.False(n.group.isShrunken || n.group.shrunkenNpc.gameObject.activeSelf, n.npcType + " grown back"));
         Assert.Empty(Debug.errors);
     }
 
