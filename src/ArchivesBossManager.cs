@@ -25,6 +25,17 @@ public class ArchivesBossManager : Manager
         sabotageComputer2.ID = 1;
     }
 
+    /// <summary>
+    /// Computer two sabotaged before computer one is only queued in the checkpoint: once the load
+    /// has restored the queue, it is sabotaged again.
+    /// </summary>
+    private System.Collections.IEnumerator Start()
+    {
+        yield return new WaitUntil(() => GameManager.instance.initialized);
+        if (ObjectiveSystem.instance.objectivesToBeCompleted.Exists(o => o.objectiveToComplete == "archivesboss.sabotage_computer_two"))
+            SabotageSecond();
+    }
+
     public void ReleaseElevatorLockdown()
     {
         ObjectiveSystem.instance.CheckObjectiveInfo(new ObjectiveInfo("archivesboss.release_elevator_lockdown", "archivesboss.find_something_to_sabotage_first_computer"));

@@ -84,6 +84,16 @@ public class Labs2Manager : Manager
         ActivateSwitchMarkers();
     }
 
+    /// <summary>
+    /// On a load the power comes back after look_around, whose replay marked all three switches.
+    /// </summary>
+    [ObjectiveCompletionMethod("labsredux.turn_on_the_power_for_manual_override")]
+    void PowerTurnedOn()
+    {
+        for (int i = 0; i < electroSwitches.Length; i++)
+            ObjectiveSystem.instance.objectiveMarkerManager.DeactivateObjectiveMarker("LabsRedux.switch" + i);
+    }
+
     private void ActivateSwitchMarkers()
     {
         // Only switches still off get a marker, so markers are not restored for switches already
@@ -101,6 +111,7 @@ public class Labs2Manager : Manager
     public void TurnElectroSwitchOn(int id)
     {
         electroSwitches[id] = true;
+        ObjectiveSystem.instance.objectiveMarkerManager.DeactivateObjectiveMarker("LabsRedux.switch" + id);
 
         foreach (bool electroSwitch in electroSwitches)
         {

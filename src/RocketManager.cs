@@ -59,7 +59,7 @@ public class RocketManager : Manager
         // fade and the delayed TimeEnds are scheduled only one time.
         if (timer > 0f)
         {
-            timer -= Time.deltaTime;
+            timer = Mathf.Max(0f, timer - Time.deltaTime);
         }
         else
         {

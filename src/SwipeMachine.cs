@@ -89,9 +89,9 @@ public class SwipeMachine : InteractableItem
                 if (cubicle.cubicleNumberText)
                 {
                     cubicleID = cubicle.cubicleNumberText.text;
-                    // Delayed so the server's completion text already exists before the cubicle
-                    // number is appended.
-                    Invoke("AddCubicleIdToServer", 0.5f);
+                    // Delayed past every Start, so the server's completion text exists, but not
+                    // past the next frame, where a load replays the hack.
+                    Invoke("AddCubicleIdToServer", 0f);
                     print("Correct Keycard [" + correctCode + "] spawned into cubicle " + cubicleID);
                 }
             }

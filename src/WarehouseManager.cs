@@ -55,7 +55,7 @@ public class WarehouseManager : Manager
     {
         if (timeToCatchTheRocket > 0f)
         {
-            timeToCatchTheRocket -= Time.deltaTime;
+            timeToCatchTheRocket = Mathf.Max(0f, timeToCatchTheRocket - Time.deltaTime);
         }
         else
         {

@@ -167,6 +167,24 @@ public class ArchivesBossTests : LevelMissionTest
     }
 
     [Fact]
+    public void ComputerTwoSabotagedFirstStaysSabotagedAfterTheCheckpoint()
+    {
+        StartScene(Scene, BuildBossRoom);
+        Enter(Object.FindObjectOfType<ObjectiveTrigger>());
+        Use(activationComputer);
+        Throw(magnet2, computer2);
+        Assert.True(Current("archivesboss.sabotage_computer_one"));
+
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Scene);
+        WaitForLevelStart();
+        Assert.True(computer2.magnet.gameObject.activeSelf);
+        Assert.Equal("Offline", computer2.rend.sharedMaterial.name);
+        Throw(magnet1, computer1);
+        Assert.True(unplug.interactable);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
     public void MechBossChasesThePlayerItSeesUntilFiveSecondsAfterTheLastSighting()
     {
         StartScene(Scene, BuildBossRoom);

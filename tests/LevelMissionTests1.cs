@@ -110,6 +110,7 @@ public class LevelMissionTests : InLevelTest
 
         server = Interactable<Hackable>("Server", -4, s => s.InsertFloppy);
         SetField(server, "noHackingGame", true);
+        server.hackableObjectIdForSave = "office.hack_server";
         var screen = Add<TextMeshProUGUI>("Screen", Vector3.zero, server.transform);
         screen.text = "Valid keycard in cubicle ";
         SetField(server, "screenTextField", screen);
@@ -172,6 +173,7 @@ public class LevelMissionTests : InLevelTest
         // Back at the checkpoint: the keycards lie where they lay, the valid one still opens the vault.
         Load("OfficeScene");
         Assert.Equal((code, cubicle), (swipeMachine.correctCode, swipeMachine.cubicleID));
+        Assert.Equal("Valid keycard in cubicle " + cubicle, server.GetComponentInChildren<TextMeshProUGUI>().text);
         Assert.True(Current("office.pick_up_stopwatch"));
         Use(stopwatch);
         Assert.True(Gadget(WeaponType.Stopwatch).isEnabled);
@@ -523,6 +525,7 @@ public class LevelMissionTests : InLevelTest
             Use(electro);
             Engine.Run(1.1f);
             Assert.False(electro.interactable);
+            Assert.False(electro.GetComponentInChildren<ObjectiveMarker>(true).gameObject.activeSelf);
         }
         Assert.True(computer.interactable);
         Assert.Equal("ComputerOnline", computer.GetComponentInChildren<MeshRenderer>().sharedMaterial.name);
@@ -539,6 +542,9 @@ public class LevelMissionTests : InLevelTest
         Engine.Run(0.6f);
         Assert.True(Playing(blastDoor, "CloseDoor"));
         Assert.False(testo.activeSelf || realtimeLights.activeSelf);
+        // Back from the checkpoint at the escape: the power is on, its switches unmarked.
+        Load("LabsReduxScene");
+        Assert.All(powerSwitches, s => Assert.False(s.GetComponentInChildren<ObjectiveMarker>(true).gameObject.activeSelf));
         ReportJobsGame.Enter(labs2Triggers[2]);
         Assert.True(Completed("labsredux.investigate_the_commotion"));
         Engine.Run(15f);

@@ -164,6 +164,15 @@ public class WarehouseTests : LevelMissionTest
         Assert.Equal("RocketScene", PlayerPrefs.GetString("NextLevel"));
         Assert.Empty(Debug.errors);
     }
+
+    [Fact]
+    public void CountdownStopsAtZero()
+    {
+        StartScene(Scene, BuildWarehouse);
+        Engine.RunUntil(() => { Assert.Matches("^0:0[0-9]$", warehouse.countdownText.text); return !warehouse.enabled; }, 6f);
+        Assert.Equal("0:00", warehouse.countdownText.text);
+        Assert.Empty(Debug.errors);
+    }
 }
 
 /// <summary>Job 37, General Fat's residence: ResidenceManager's lockdown, corn and table scene with the broadcast

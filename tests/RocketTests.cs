@@ -102,6 +102,15 @@ public class RocketTests : LevelMissionTest
     }
 
     [Fact]
+    public void CountdownStopsAtZero()
+    {
+        StartScene(Scene, () => { BuildRocket(); rocket.difficultyVariables[0].rocketTimeLimit = 1.5f; });
+        Engine.RunUntil(() => { Assert.Matches("^0:0[0-9]$", rocket.countdownText.text); return !rocket.enabled; }, 2f);
+        Assert.Equal("0:00", rocket.countdownText.text);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
     public void PuzzlesLiftTheElevatorsAndTheChosenTargetEndsTheCountdown()
     {
         Objectives(Scene, "rocket.switchpuzzle", "rocket.gradientpuzzle", "rocket.find_switches", "rocket.select_target");
