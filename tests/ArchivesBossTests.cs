@@ -168,7 +168,6 @@ public class ArchivesBossTests : LevelMissionTest
     public void ComputerTwoSabotagedFirstStaysSabotagedAfterTheCheckpoint()
     {
         StartScene(Scene, BuildBossRoom);
-        Enter(Object.FindObjectOfType<ObjectiveTrigger>());
         Use(activationComputer);
         Throw(magnet2, computer2);
         Assert.True(Current("archivesboss.sabotage_computer_one"));
