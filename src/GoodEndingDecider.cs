@@ -10,11 +10,11 @@ public class GoodEndingDecider : MonoBehaviour
 {
     void Awake()
     {
-        // Without archives save data the Eierkopf alive ending plays.
+        // Without archives save data the Eierkop alive ending plays.
         if (!MissionReportDataSerialization.CheckIfMissionReportDataExists("ArchivesScene"))
         {
             Debug.LogError("Missing savedata for Archives");
-            SceneManager.LoadScene("CutsceneEndingGoodEierkopfAlive");
+            SceneManager.LoadScene("CutsceneEndingGoodEierkopAlive");
             return;
         }
 
@@ -26,7 +26,7 @@ public class GoodEndingDecider : MonoBehaviour
         {
             if (objective.id.Equals("archives.eierkopf_london") || objective.id.Equals("archives.eierkopf_DC"))
             {
-                SceneManager.LoadScene("CutsceneEndingGoodEierkopfAlive");
+                SceneManager.LoadScene("CutsceneEndingGoodEierkopAlive");
                 return;
             }
             else if (objective.id.Equals("archives.eierkopf_cuba"))

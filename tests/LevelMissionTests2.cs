@@ -321,8 +321,8 @@ public class HomeAndEndingsTests : LevelMissionTest
         Engine.RunUntil(() => DialogueManager.instance.AudioSource.isPlaying, 2f);
         Assert.Equal("Audrey_HomeSweetHome", DialogueManager.instance.AudioSource.clip.name);
 
-        foreach (string ending in new[] { "Alive", "Cuba", "Hamsterwheel", "Dead" })
-            SceneManager.RegisterScene("CutsceneEndingGoodEierkopf" + ending, () => Add<UnlockQuaternion>("UnlockQuaternion", Vector3.zero));
+        foreach (string ending in new[] { "EierkopAlive", "EierkopfCuba", "EierkopfHamsterwheel", "EierkopfDead" })
+            SceneManager.RegisterScene("CutsceneEndingGood" + ending, () => Add<UnlockQuaternion>("UnlockQuaternion", Vector3.zero));
         SceneManager.RegisterScene("CutsceneEndingGood", () => Add<GoodEndingDecider>("GoodEndingDecider", Vector3.zero));
         SceneManager.RegisterScene("CutsceneIntro", () => { });
         MissionReportDataSerialization.SaveMissionReportData(new MissionReportData
@@ -333,7 +333,7 @@ public class HomeAndEndingsTests : LevelMissionTest
         LevelProgressSerialization.UnlockLevel("CutsceneEndingGood");
         SceneManager.LoadScene("CutsceneEndingGood");
         Engine.Run(0.1f);
-        Assert.Equal("CutsceneEndingGoodEierkopfAlive", ActiveScene);
+        Assert.Equal("CutsceneEndingGoodEierkopAlive", ActiveScene);
         Assert.Contains(LevelProgressSerialization.GetLevelProgressData().levelProgressData, l => l.levelName == "CutsceneQuaternionIntro" && l.unlocked);
 
         Engine.Batch(() => Add<OpenIntroCutsceneScene>("IntroButton", Vector3.zero).OpenIntroCutsceneSceneFunction());
