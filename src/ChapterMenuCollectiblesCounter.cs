@@ -9,8 +9,6 @@ public class ChapterMenuCollectiblesCounter : MonoBehaviour
 
     void Start()
     {
-        // Counts every enum name, including any placeholder value, so the total here may differ
-        // from the codex count.
         int totalCollectibles = Enum.GetNames(typeof(HiddenCollectible)).Length;
         int unlockedCollectibles = CollectibleSerialization.CountUnlockedCollectibles();
         collectiblesText.text = unlockedCollectibles.ToString() + "/" + totalCollectibles.ToString();

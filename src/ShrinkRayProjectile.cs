@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Shrinks anything shrinkable under the hit root, then always destroys itself, unlike the base class.
+/// Shrinks anything shrinkable under the hit root, then always destroys itself.
 /// </summary>
 public class ShrinkRayProjectile : Projectile
 {

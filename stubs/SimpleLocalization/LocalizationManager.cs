@@ -32,7 +32,6 @@ namespace Assets.SimpleLocalization
 
         static string BuiltInRoot => Path.Combine(Application.streamingAssetsPath, "Localization");
 
-        /// <summary>Setting it raises LocalizationChanged, even when the value is the same.</summary>
         // Called by the stand-in engine's Reset: a fresh start of the program.
         internal static void Reset()
         {
@@ -42,6 +41,7 @@ namespace Assets.SimpleLocalization
             LocalizationChanged = null;
         }
 
+        /// <summary>Setting it raises LocalizationChanged, even when the value is the same.</summary>
         public static string Language
         {
             get => language;
