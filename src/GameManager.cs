@@ -72,16 +72,8 @@ public class GameManager : MonoBehaviour
         crouchToggle = settings.crouchToggle;
     }
 
-    private void OnDestroy()
-    {
-        if (instance == this) instance = null;
-    }
-
     private IEnumerator Start()
     {
-        if (!player) player = FindObjectOfType<Player>();
-        if (!aiDirectorInstance) aiDirectorInstance = FindObjectOfType<AIDirector>();
-
         Save.SaveData saveData = save.Read() ? save.saveData : null;
         restoringSave = saveData != null;
         if (saveData?.randoms != null) randoms = saveData.randoms;
