@@ -148,7 +148,10 @@ public class AIDirector : MonoBehaviour
             // The spawn id is copied onto the controller so the saved entry can be matched back to
             // this NPC below and when saving again.
             npc.spawnHash = npcSpawn.IdForSave;
-            npc.isTutorial |= npcSpawn.isTutorial;
+            if (npcSpawn.isTutorial)
+            {
+                npc.isTutorial = true;
+            }
             npcSpawn.LinkedNpcGroup = npc.group;
 
             if (saveData != null && saveData.npcs.Count > 0)

@@ -90,11 +90,16 @@ public class GameManager : MonoBehaviour
         }
         retriesAfterRestart = null;
 
-        FindObjectOfType<DialogueManager>()?.Initialize();
-        FindObjectOfType<CollectiblePopup>()?.Initialize();
-        FindObjectOfType<MusicManager>()?.Initialize();
-        FindObjectOfType<TutorialManager>()?.Initialize();
-        FindObjectOfType<SwipeMachine>()?.Initialize();
+        DialogueManager dialogueManager = FindObjectOfType<DialogueManager>();
+        if (dialogueManager) dialogueManager.Initialize();
+        CollectiblePopup collectiblePopup = FindObjectOfType<CollectiblePopup>();
+        if (collectiblePopup) collectiblePopup.Initialize();
+        MusicManager musicManager = FindObjectOfType<MusicManager>();
+        if (musicManager) musicManager.Initialize();
+        TutorialManager tutorialManager = FindObjectOfType<TutorialManager>();
+        if (tutorialManager) tutorialManager.Initialize();
+        SwipeMachine swipeMachine = FindObjectOfType<SwipeMachine>();
+        if (swipeMachine) swipeMachine.Initialize();
 
         UpdatePostProcessing(settings.vignette, settings.bloom, settings.ssao);
 

@@ -112,7 +112,8 @@ public class HGDance : HackingGame
         base.Initialize();
         // The screen text field holds the full target text; it is cached on the first try and
         // revealed letter by letter as points come in, from the first letter on each try.
-        screenText ??= screenTextField.text;
+        if (screenText == null)
+            screenText = screenTextField.text;
         screenTextField.text = string.Empty;
         stringIndex = addLetters = 0;
     }

@@ -9,7 +9,7 @@ public abstract class HackingGame : MonoBehaviour
     /// The terminal that built this game sets itself here; without one the fallback takes the first
     /// Hackable in the scene.
     /// </summary>
-    protected internal Hackable hackable;
+    [HideInInspector] public Hackable hackable;
     protected bool hackingCompleted;
     protected int mistakes;
     

@@ -140,7 +140,10 @@ public class MusicManager : MonoBehaviour
         // The flag stops Update from fading back to calm or alarm music afterwards.
         gameOverMusicPlaying = true;
 
-        if (alternativeMusic) StartCoroutine(Fade(alternativeAudioSource, gameOverAudioSource));
+        if (alternativeMusic)
+        {
+            StartCoroutine(Fade(alternativeAudioSource, gameOverAudioSource));
+        }
         else if (normalAudioSource.isPlaying)
         {
             StartCoroutine(Fade(normalAudioSource, gameOverAudioSource));

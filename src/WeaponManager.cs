@@ -65,10 +65,10 @@ public class WeaponManager : MonoBehaviour
     /// </summary>
     public void Init()
     {
-        if (weaponPrefab)
+        if (weaponPrefab && GetComponentInChildren<WeaponPosition>() && GetComponentInChildren<HolsterPosition>())
         {
-            WeaponPositionInHand = GetComponentInChildren<WeaponPosition>()?.transform;
-            WeaponHolster = GetComponentInChildren<HolsterPosition>()?.transform;
+            WeaponPositionInHand = GetComponentInChildren<WeaponPosition>().transform;
+            WeaponHolster = GetComponentInChildren<HolsterPosition>().transform;
         }
 
         if (!weaponPrefab || !WeaponPositionInHand || !WeaponHolster)
