@@ -67,7 +67,7 @@ namespace Example
             targetTime = targetTime,
         };
 
-        static PostProcessProfile Profile(string name)
+        internal static PostProcessProfile Profile(string name)
         {
             var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
             profile.name = name;

@@ -253,7 +253,7 @@ namespace Example
             manager.normalVolume = Add<PostProcessVolume>("NormalVolume", manager.transform, Vector3.zero);
             manager.shrunkenVolume = Add<PostProcessVolume>("ShrunkenVolume", manager.transform, Vector3.zero);
             manager.stopwatchVolume = Add<PostProcessVolume>("StopwatchVolume", manager.transform, Vector3.zero);
-            manager.stopwatchVolume.sharedProfile = Profile();
+            manager.stopwatchVolume.sharedProfile = Assets.Profile("Stopwatch");
             foreach (var volume in new[] { manager.normalVolume, manager.shrunkenVolume, manager.stopwatchVolume }) volume.isGlobal = true;
         }
 
@@ -460,14 +460,5 @@ namespace Example
         public static T Prefab<T>(string name) where T : Component => Engine.MakePrefab(Add<T>(name));
 
         public static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
-
-        public static PostProcessProfile Profile()
-        {
-            var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
-            profile.AddSettings<Vignette>();
-            profile.AddSettings<Bloom>();
-            profile.AddSettings<AmbientOcclusion>();
-            return profile;
-        }
     }
 }

@@ -47,7 +47,7 @@ namespace Example
         }
 
         /// <summary>Sets a private [SerializeField] as the inspector does.</summary>
-        internal static void SetField(object target, string field, object value)
+        public static void SetField(object target, string field, object value)
             => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 
         /// <summary>A menu's root: its own canvas, drawn above the scene's (MenuManager stacks the next ones).</summary>

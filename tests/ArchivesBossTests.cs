@@ -28,8 +28,8 @@ public class ArchivesBossTests : LevelMissionTest
         trigger.isTrigger = true;
         var computer = trigger.gameObject.AddComponent<MechBossSabotageComputer>();
         computer.audioSource = computer.gameObject.AddComponent<AudioSource>();
-        computer.sabotageSoundEffect = ReportJobsGame.Clip("Sabotage", 1);
-        computer.shutdownSoundEffect = ReportJobsGame.Clip("Shutdown", 1);
+        computer.sabotageSoundEffect = Example.LevelScene.Clip("Sabotage", 1);
+        computer.shutdownSoundEffect = Example.LevelScene.Clip("Shutdown", 1);
         computer.computerReflectionProbe = computer.gameObject.AddComponent<ReflectionProbe>();
         computer.rend = Add<MeshRenderer>("Case", Vector3.zero, computer.transform);
         computer.rend.material = Mat("Online");

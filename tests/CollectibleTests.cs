@@ -11,11 +11,10 @@ using Xunit;
 using static ReportJobsGame;
 using Object = UnityEngine.Object;
 
-public class CollectibleTests : GameTest
+public class CollectibleTests : InLevelTest
 {
     public CollectibleTests()
     {
-        SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
         // A fresh program start: the game's static read cache of collectibles.json is empty.
         SetStaticField(typeof(CollectibleSerialization), "collectibleDataCache", null);
     }
@@ -49,14 +48,14 @@ public class CollectibleTests : GameTest
         animator.runtimeAnimatorController = animations;
         SetField(popup, "animator", animator);
 
-        discoBall = Item<CollectableItem>("DiscoBall", "Interactable", new Vector3(3, 0.2f, 3));
+        discoBall = Item<CollectableItem>("DiscoBall", "Interactable", new Vector3(3, Eyes, 3));
         SetField(discoBall, "hiddenCollectible", HiddenCollectible.DiscoBall);
-        SetField(discoBall, "pickupSound", Clip("Pickup", 0.5f));
-        bananaNote = Item<CollectibleStory>("BananaNote", "Interactable", new Vector3(4, 0.2f, 3));
+        SetField(discoBall, "pickupSound", LevelScene.Clip("Pickup", 0.5f));
+        bananaNote = Item<CollectibleStory>("BananaNote", "Interactable", new Vector3(4, Eyes, 3));
         SetField(bananaNote, "storyCollectible", StoryCollectible.Banana);
 
         TrainManager train = Object.FindObjectOfType<TrainManager>(true);
-        bananas = Item<EquippableItem>("Bananas", "Equippable", new Vector3(5, 0.2f, 3));
+        bananas = Item<EquippableItem>("Bananas", "Equippable", new Vector3(5, Eyes, 3));
         bananas.gadgetName = "Banana";
         bananas.equipEvent.AddPersistentListener(train.BananaEquipped);
         var tutorials = Object.FindObjectOfType<VideoTutorialCanvas>(true);
@@ -112,10 +111,8 @@ public class CollectibleTests : GameTest
     }
 }
 
-public class MusicTests : GameTest
+public class MusicTests : InLevelTest
 {
-    public MusicTests() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
-
     VinylRecordPlayer recordPlayer;
     VinylRecord record;
     PickableItem crate;
@@ -133,10 +130,10 @@ public class MusicTests : GameTest
         SetField(recordPlayer, "handlePlayPos", 25f);
         SetField(recordPlayer, "vinylRecordPos", Add<Transform>("RecordPosition", new Vector3(0, 0.4f, 0), box.transform));
 
-        record = Item<VinylRecord>("VinylRecord", "Pickable", new Vector3(3, 0.2f, 3));
+        record = Item<VinylRecord>("VinylRecord", "Pickable", new Vector3(3, Eyes, 3));
         record.gameObject.AddComponent<Rigidbody>();
-        record.audioClip = Clip("Record", 180);
-        crate = Item<PickableItem>("Crate", "Pickable", new Vector3(4, 0.2f, 3));
+        record.audioClip = LevelScene.Clip("Record", 180);
+        crate = Item<PickableItem>("Crate", "Pickable", new Vector3(4, Eyes, 3));
         crate.gameObject.AddComponent<Rigidbody>();
     }
 
@@ -178,6 +175,7 @@ public class MusicTests : GameTest
         Assert.False(PlayerTargetingSystem.instance.carrying);
 
         Engine.Run(0.5f);
+        AimAt(record);
         Press("Use");
         Assert.True(PlayerTargetingSystem.instance.carrying && record.isHeld);
         Assert.False(recordPlayer.isPlaying);

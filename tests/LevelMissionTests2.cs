@@ -186,10 +186,10 @@ public class ResidenceTests : LevelMissionTest
         residence.difficultyVariables = new DifficultyVariables[0];
         SetField(residence, "firstRoomLockdownTime", 1f);
         SetField(residence, "investigateMarkerPos2", new Vector3(0, 0, 20));
-        SetField(residence, "slavdaTheme", Clip("SlavdaTheme", 60));
-        SetField(residence, "startingLines", new[] { Clip("StartingLines", 17.5f) });
-        SetField(residence, "eierkopfCuba", Clip("EierkopfCuba", 7));
-        SetField(residence, "torchedCorn", Clip("TorchedCorn", 4.5f));
+        SetField(residence, "slavdaTheme", LevelScene.Clip("SlavdaTheme", 60));
+        SetField(residence, "startingLines", new[] { LevelScene.Clip("StartingLines", 17.5f) });
+        SetField(residence, "eierkopfCuba", LevelScene.Clip("EierkopfCuba", 7));
+        SetField(residence, "torchedCorn", LevelScene.Clip("TorchedCorn", 4.5f));
         foreach (string node in new[] { "resetCarCanvas", "bridgeBlocker", "diningRoomDoorBlocker", "hallwayDoorBlocker" })
             SetField(residence, node, Add<Transform>(node, Vector3.zero).gameObject);
         residence.greenhouseCornPlants = Add<Transform>("GreenhouseCorn", Vector3.zero).gameObject;
@@ -240,8 +240,6 @@ public class ResidenceTests : LevelMissionTest
         diningRoomDone = Trigger("OutOfTheDiningRoom", residence.EscapeDiningRoomDone);
         escape = Trigger("ResidenceExit", residence.EscapeResidence);
     }
-
-    static AudioClip Clip(string name, float seconds) => ReportJobsGame.Clip(name, seconds);
 
     [Fact]
     public void TheTableSceneHandsOverSlavdaThatCarriesThePlayerOut()
@@ -309,7 +307,7 @@ public class HomeAndEndingsTests : LevelMissionTest
         Add<HomeManager>("HomeManager", Vector3.zero);
         DialogueSO dialogue = GameObject.Find("DialogueManager").GetComponent<DialogueManager>().dialogueData;
         CharacterOneLiners audrey = dialogue.characterOneLiners.Single(c => c.characterName == "Audrey");
-        audrey.oneLiners = audrey.oneLiners.Append(new OneLiner { eventName = "EnterHome", dialogueLines = new[] { ReportJobsGame.Clip("Audrey_HomeSweetHome", 2) } }).ToArray();
+        audrey.oneLiners = audrey.oneLiners.Append(new OneLiner { eventName = "EnterHome", dialogueLines = new[] { LevelScene.Clip("Audrey_HomeSweetHome", 2) } }).ToArray();
     }
 
     [Fact]

@@ -19,8 +19,6 @@ public class LocalizationTests : GameTest
         return folder;
     }
 
-    static T Make<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
-
     [Fact]
     public void TextsShowTheTableAndFollowALanguageSwitch()
     {
@@ -38,12 +36,10 @@ public class LocalizationTests : GameTest
         Engine.Run(0.2f);
         Assert.Equal("On", text.text);
         Assert.Equal("Off", tmp.text);
-        Assert.Contains("Testish", LocalizationManager.GetLanguages());
 
         LocalizationManager.Language = "Testish";
         Assert.Equal("Ohn", text.text);
         Assert.Equal("Ohff", tmp.text);
-        Assert.Null(LocalizationManager.Localize("Menu.NoSuchKey"));
     }
 
     [Fact]

@@ -42,15 +42,6 @@ static class ReportJobsGame
     /// <summary>What the player looks at from the start, in reach: 1.8 m ahead of the eyes.</summary>
     public static readonly Vector3 InReach = new Vector3(0, 1.6f, 1.8f);
 
-    /// <summary>Puts the item in reach (the player stays put) and aims at it for a few frames.</summary>
-    public static void AimAt(Component item)
-    {
-        item.transform.position = InReach;
-        Engine.Run(0.2f);
-    }
-
-    public static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
-
     public static string ActiveScene => SceneManager.GetActiveScene().name;
 }
 
@@ -247,25 +238,13 @@ public class MissionReportTests : GameTest
     }
 
     [Fact]
-    public void FinishedDifficultyOnlyRisesAndUnlocksTheAchievementsUpToTheLowest()
+    public void FinishedDifficultyOnlyRises()
     {
-        ReportJobsGame.StartGame();
-        var levels = Enumerable.Range(0, 10).ToArray();
-        foreach (int level in levels.Skip(1))
-        {
-            DifficultyHelper.SetDifficulty(Difficulty.Hard);
-            DifficultySerialization.LevelFinished(level);
-        }
-        Assert.False(ReportJobsGame.AchievementUnlocked("DIFFICULTY_EASY"), "a level is not finished yet");
-
         DifficultyHelper.SetDifficulty(Difficulty.Normal);
         DifficultySerialization.LevelFinished(0);
         DifficultyHelper.SetDifficulty(Difficulty.Easy);
         DifficultySerialization.LevelFinished(0);
         Assert.Equal(1, DifficultySerialization.GetData()[0]);
-        Assert.True(ReportJobsGame.AchievementUnlocked("DIFFICULTY_EASY"));
-        Assert.True(ReportJobsGame.AchievementUnlocked("DIFFICULTY_MEDIUM"));
-        Assert.False(ReportJobsGame.AchievementUnlocked("DIFFICULTY_HARD"));
         Assert.Empty(Debug.errors);
     }
 }

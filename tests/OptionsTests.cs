@@ -37,13 +37,6 @@ public class OptionsTests : GameTest
     /// <summary>A tab of the options menu: its panel fades in within half a second.</summary>
     static void Tab(string tab) => Click(tab, 0.6f);
 
-    static T Make<T>(string name) where T : Component
-    {
-        T component = null;
-        Engine.Batch(() => component = new GameObject(name).AddComponent<T>());
-        return component;
-    }
-
     static SettingsData Saved(Action<SettingsData> change)
     {
         SettingsData settings = SettingsSerialization.GetDefaultSettings();
