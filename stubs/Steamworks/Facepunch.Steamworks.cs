@@ -18,14 +18,12 @@ namespace Facepunch.Steamworks
     {
         public static Client Instance { get; private set; }
 
-        public uint AppId { get; }
         public Achievements Achievements { get; } = new Achievements();
         public Workshop Workshop { get; } = new Workshop();
 
         // Starts the client and makes it Client.Instance (it replaces any earlier one).
         public Client(uint appId)
         {
-            AppId = appId;
             Instance = this;
         }
 
@@ -64,13 +62,6 @@ namespace Facepunch.Steamworks
         public bool Trigger(bool apply = true)
         {
             State = true;
-            return true;
-        }
-
-        // Locks the achievement again.
-        public bool Reset()
-        {
-            State = false;
             return true;
         }
     }

@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement
     internal sealed class SceneData
     {
         internal string name;
-        internal int buildIndex;
         internal bool loaded;
     }
 
@@ -20,10 +19,8 @@ namespace UnityEngine.SceneManagement
         internal SceneData data;
         internal Scene(SceneData data) { this.data = data; }
         public string name => data?.name;
-        public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.loaded;
         public bool IsValid() => isLoaded;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects()
         {
             SceneData d = data;
@@ -45,8 +42,6 @@ namespace UnityEngine.SceneManagement
         static readonly List<(AsyncOperation op, int frame)> pending = new List<(AsyncOperation, int)>();
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         /// <summary>Host hook: what a scene file would hold. The builder creates the scene's objects; the scene's
         /// build index is its place in the order of registration.</summary>
@@ -64,32 +59,18 @@ namespace UnityEngine.SceneManagement
             loadedScenes.Clear();
             pending.Clear();
             dontDestroy = null;
-            active = new SceneData { name = "Untitled", buildIndex = -1, loaded = true };
+            active = new SceneData { name = "Untitled", loaded = true };
             loadedScenes.Add(active);
-            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
+            sceneLoaded = null;
         }
 
-        public static int sceneCount => loadedScenes.Count;
-        public static int sceneCountInBuildSettings => registry.Count;
         public static Scene GetActiveScene() => new Scene(active);
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            Scene old = GetActiveScene();
-            active = scene.data;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
-        public static Scene GetSceneAt(int index) => new Scene(loadedScenes[index]);
-        public static Scene GetSceneByName(string name) => new Scene(loadedScenes.FirstOrDefault(s => s.name == name));
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(loadedScenes.FirstOrDefault(s => s.buildIndex == index));
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(sceneBuildIndex, mode);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
         {
             if (sceneBuildIndex < 0 || sceneBuildIndex >= registry.Count)
@@ -114,15 +95,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            var op = new AsyncOperation();
-            if (scene.isLoaded) Unload(scene.data);
-            op.Complete();
-            return op;
-        }
-
         /// <summary>Runs at the start of each frame: scene loads asked for in an earlier frame take place.</summary>
         internal static void ProcessPending()
         {
@@ -139,7 +111,7 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single)
                 foreach (SceneData s in loadedScenes.ToArray())
                     if (s != dontDestroy) Unload(s);
-            var data = new SceneData { name = registry[index].name, buildIndex = index, loaded = true };
+            var data = new SceneData { name = registry[index].name, loaded = true };
             loadedScenes.Add(data);
             if (mode == LoadSceneMode.Single) active = data;
             Time.levelLoadTime = Time.time;
@@ -153,14 +125,13 @@ namespace UnityEngine.SceneManagement
             s.loaded = false;
             loadedScenes.Remove(s);
             if (active == s) active = loadedScenes.FirstOrDefault(x => x != dontDestroy);
-            sceneUnloaded?.Invoke(new Scene(s));
         }
 
         internal static void MoveToDontDestroyOnLoad(GameObject root)
         {
             if (dontDestroy == null)
             {
-                dontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, loaded = true };
+                dontDestroy = new SceneData { name = "DontDestroyOnLoad", loaded = true };
                 loadedScenes.Add(dontDestroy);
             }
             root.sceneRef = new Scene(dontDestroy);

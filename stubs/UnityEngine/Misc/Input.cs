@@ -1,5 +1,5 @@
-// Stand-in for Unity's legacy Input manager: keys, mouse buttons, axes and the mouse position, set by the
-// host. As in Unity, what the host does between frames is seen in the next frame (Time.frameCount + 1).
+// Stand-in for Unity's legacy Input manager: keys pressed by the host (mouse buttons, axes and the mouse position
+// stay at rest). As in Unity, what the host does between frames is seen in the next frame (Time.frameCount + 1).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,28 +17,6 @@ namespace UnityEngine
 
         /// <summary>Host hook: the key is pressed during the next frame and released in the one after.</summary>
         public static void PressKey(KeyCode key) => keys[key] = (NextFrame, NextFrame + 1);
-
-        /// <summary>Host hook: the key goes down in the next frame and stays down until ReleaseKey.</summary>
-        public static void HoldKey(KeyCode key) => keys[key] = (NextFrame, -1);
-
-        /// <summary>Host hook: a held key comes up in the next frame.</summary>
-        public static void ReleaseKey(KeyCode key)
-        {
-            if (keys.TryGetValue(key, out var k) && k.up == -1) keys[key] = (k.down, NextFrame);
-        }
-
-        /// <summary>Host hook: a mouse button (0 left, 1 right, 2 middle) pressed for one frame.</summary>
-        public static void PressMouseButton(int button) => PressKey(KeyCode.Mouse0 + button);
-        /// <summary>Host hook: a mouse button held down until ReleaseMouseButton.</summary>
-        public static void HoldMouseButton(int button) => HoldKey(KeyCode.Mouse0 + button);
-        /// <summary>Host hook: a held mouse button comes up in the next frame.</summary>
-        public static void ReleaseMouseButton(int button) => ReleaseKey(KeyCode.Mouse0 + button);
-
-        /// <summary>Host hook: an axis ("Horizontal", "Mouse ScrollWheel" ...) keeps this value until set again.</summary>
-        public static void SetAxis(string axisName, float value) => axes[axisName] = value;
-
-        /// <summary>Host hook: the mouse position in screen pixels.</summary>
-        public static void SetMousePosition(Vector3 position) => mouse = position;
 
         /// <summary>Releases every key and button and zeroes every axis (also a host hook for a fresh start).</summary>
         public static void ResetInputAxes()

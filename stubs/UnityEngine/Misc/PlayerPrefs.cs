@@ -45,9 +45,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Prefs.ints.ContainsKey(key) || Prefs.floats.ContainsKey(key) || Prefs.strings.ContainsKey(key);
 
-        public static void DeleteKey(string key) { Remove(key); Save(); }
-        public static void DeleteAll() { prefs = new Stored(); loadedFrom = FilePath; Save(); }
-
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Prefs, Formatting.Indented));
 
         // A key holds one value of one type, as in Unity.

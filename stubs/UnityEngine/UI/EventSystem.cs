@@ -14,9 +14,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
-
-    public enum MoveDirection { Left = 0, Up = 1, Right = 2, Down = 3, None = 4 }
 
     public class BaseEventData
     {
@@ -40,13 +37,6 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
     }
 
-    public class AxisEventData : BaseEventData
-    {
-        public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 moveVector { get; set; }
-        public MoveDirection moveDir { get; set; }
-    }
-
     /// <summary>Unity's base of the UI components: the messages are protected virtual so UI types can override them.</summary>
     public abstract class UIBehaviour : MonoBehaviour
     {
@@ -59,7 +49,7 @@ namespace UnityEngine.EventSystems
     }
 
     /// <summary>Keeps the selected GameObject. Selecting sends OnDeselect to the old selection's handlers and OnSelect
-    /// to the new one's. The first enabled EventSystem is current. Input (move, submit, pointer) reaches the UI through
+    /// to the new one's. The first enabled EventSystem is current. Input (submit, pointer) reaches the UI through
     /// ExecuteEvents, as Unity's input modules deliver it.</summary>
     public class EventSystem : UIBehaviour
     {
@@ -143,7 +133,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, e) => h.OnPointerUp((PointerEventData)e);
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, e) => h.OnPointerClick((PointerEventData)e);
         public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, e) => h.OnSubmit(e);
-        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, e) => h.OnMove((AxisEventData)e);
 
         /// <summary>Calls the handler on each component of the target that implements T and is active and enabled;
         /// returns whether any did. A handler's exception is logged, as in Unity.</summary>

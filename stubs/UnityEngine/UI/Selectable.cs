@@ -1,7 +1,6 @@
 // Stand-in for Unity's UI Selectable, Navigation and Button: selection through the EventSystem, interactability
-// (own flag and parent CanvasGroups), move navigation, and Button's onClick on submit or click.
+// (own flag and parent CanvasGroups), and Button's onClick on submit or click.
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -28,12 +27,9 @@ namespace UnityEngine.UI
         public static Navigation defaultNavigation => new Navigation { m_Mode = Mode.Automatic };
     }
 
-    public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler,
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler,
         IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        // The enabled selectables, which automatic navigation chooses from.
-        static readonly List<Selectable> s_Selectables = new List<Selectable>();
-
         [SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
         [SerializeField] bool m_Interactable = true;
 
@@ -70,18 +66,6 @@ namespace UnityEngine.UI
             return true;
         }
 
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            s_Selectables.Add(this);
-        }
-
-        protected override void OnDisable()
-        {
-            s_Selectables.Remove(this);
-            base.OnDisable();
-        }
-
         public virtual void Select()
         {
             if (EventSystem.current == null || EventSystem.current.alreadySelecting) return;
@@ -101,51 +85,6 @@ namespace UnityEngine.UI
             if (eventData.button != PointerEventData.InputButton.Left) return;
             if (IsInteractable() && m_Navigation.mode != Navigation.Mode.None && EventSystem.current != null)
                 EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-        }
-
-        public virtual void OnMove(AxisEventData eventData)
-        {
-            Selectable next = null;
-            switch (eventData.moveDir)
-            {
-                case MoveDirection.Left: next = FindSelectableOnLeft(); break;
-                case MoveDirection.Right: next = FindSelectableOnRight(); break;
-                case MoveDirection.Up: next = FindSelectableOnUp(); break;
-                case MoveDirection.Down: next = FindSelectableOnDown(); break;
-            }
-            if (next != null && next.IsActive()) eventData.selectedObject = next.gameObject;
-        }
-
-        public virtual Selectable FindSelectableOnLeft() => Find(m_Navigation.selectOnLeft, Navigation.Mode.Horizontal, Vector3.left);
-        public virtual Selectable FindSelectableOnRight() => Find(m_Navigation.selectOnRight, Navigation.Mode.Horizontal, Vector3.right);
-        public virtual Selectable FindSelectableOnUp() => Find(m_Navigation.selectOnUp, Navigation.Mode.Vertical, Vector3.up);
-        public virtual Selectable FindSelectableOnDown() => Find(m_Navigation.selectOnDown, Navigation.Mode.Vertical, Vector3.down);
-
-        Selectable Find(Selectable explicitTarget, Navigation.Mode axis, Vector3 localDirection)
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) return explicitTarget;
-            return (m_Navigation.mode & axis) != 0 ? FindSelectable(transform.rotation * localDirection) : null;
-        }
-
-        /// <summary>Automatic navigation: of the other interactable selectables ahead in the direction, the one that
-        /// is most nearly in line and nearest (the greatest dot / squared distance).</summary>
-        public Selectable FindSelectable(Vector3 direction)
-        {
-            s_Selectables.RemoveAll(s => s == null);
-            direction = direction.normalized;
-            Vector3 from = transform.position;
-            Selectable best = null;
-            float bestScore = float.NegativeInfinity;
-            foreach (Selectable sel in s_Selectables)
-            {
-                if (sel == this || sel == null || !sel.IsInteractable() || sel.navigation.mode == Navigation.Mode.None) continue;
-                Vector3 offset = sel.transform.position - from;
-                float dot = Vector3.Dot(direction, offset);
-                if (dot <= 0f) continue;
-                float score = dot / offset.sqrMagnitude;
-                if (score > bestScore) { bestScore = score; best = sel; }
-            }
-            return best;
         }
     }
 
