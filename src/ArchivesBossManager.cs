@@ -26,14 +26,17 @@ public class ArchivesBossManager : Manager
     }
 
     /// <summary>
-    /// Computer two sabotaged before computer one is only queued in the checkpoint: once the load
-    /// has restored the queue, it is sabotaged again.
+    /// Computer two sabotaged before computer one is only queued in the checkpoint: once GameManager
+    /// has restored the queue, it is sabotaged again, and this disables itself.
     /// </summary>
-    private System.Collections.IEnumerator Start()
+    private void Update()
     {
-        yield return new WaitUntil(() => GameManager.instance.initialized);
+        if (!GameManager.instance.initialized)
+            return;
+
         if (ObjectiveSystem.instance.objectivesToBeCompleted.Exists(o => o.objectiveToComplete == "archivesboss.sabotage_computer_two"))
             SabotageSecond();
+        this.enabled = false;
     }
 
     public void ReleaseElevatorLockdown()

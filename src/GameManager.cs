@@ -72,16 +72,8 @@ public class GameManager : MonoBehaviour
         crouchToggle = settings.crouchToggle;
     }
 
-    private void OnDestroy()
-    {
-        if (instance == this) instance = null;
-    }
-
     private IEnumerator Start()
     {
-        if (!player) player = FindObjectOfType<Player>();
-        if (!aiDirectorInstance) aiDirectorInstance = FindObjectOfType<AIDirector>();
-
         Save.SaveData saveData = save.Read() ? save.saveData : null;
         restoringSave = saveData != null;
         if (saveData?.randoms != null) randoms = saveData.randoms;
@@ -103,11 +95,16 @@ public class GameManager : MonoBehaviour
         }
         retriesAfterRestart = null;
 
-        FindObjectOfType<DialogueManager>()?.Initialize();
-        FindObjectOfType<CollectiblePopup>()?.Initialize();
-        FindObjectOfType<MusicManager>()?.Initialize();
-        FindObjectOfType<TutorialManager>()?.Initialize();
-        FindObjectOfType<SwipeMachine>()?.Initialize();
+        DialogueManager dialogueManager = FindObjectOfType<DialogueManager>();
+        if (dialogueManager) dialogueManager.Initialize();
+        CollectiblePopup collectiblePopup = FindObjectOfType<CollectiblePopup>();
+        if (collectiblePopup) collectiblePopup.Initialize();
+        MusicManager musicManager = FindObjectOfType<MusicManager>();
+        if (musicManager) musicManager.Initialize();
+        TutorialManager tutorialManager = FindObjectOfType<TutorialManager>();
+        if (tutorialManager) tutorialManager.Initialize();
+        SwipeMachine swipeMachine = FindObjectOfType<SwipeMachine>();
+        if (swipeMachine) swipeMachine.Initialize();
 
         UpdatePostProcessing(settings.vignette, settings.bloom, settings.ssao);
 

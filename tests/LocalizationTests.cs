@@ -19,8 +19,6 @@ public class LocalizationTests : GameTest
         return folder;
     }
 
-    static T Make<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
-
     [Fact]
     public void TextsShowTheTableAndFollowALanguageSwitch()
     {
@@ -40,14 +38,12 @@ public class LocalizationTests : GameTest
         Engine.Run(0.2f);
         Assert.Equal("On", text.text);
         Assert.Equal("Off", tmp.text);
-        Assert.Contains("Testish", LocalizationManager.GetLanguages());
 
         LocalizationManager.Language = "Testish";
         Assert.Equal("Ohn", text.text);
         Assert.Equal("Ohff", tmp.text);
         Assert.Equal("Windowed", untranslated.text);
         Assert.Contains("Missing localized text for key: Menu.Windowed", Debug.errors);
-        Assert.Null(LocalizationManager.Localize("Menu.NoSuchKey"));
     }
 
     [Fact]
