@@ -18,6 +18,8 @@ namespace Example
             // LocalizationTest sets its inspector language in Start; ApplySettingsOnGameAwake, starting after it,
             // puts the saved language in its place.
             Add<LocalizationTest>("LocalizationTest", null).localizationLanguage = LocalizationTest.LocalizationLanguage.English;
+            // It starts before ApplySettingsOnGameAwake, so a language saved as an index is applied as "English".
+            Add<ConvertSettingsLanguageToString>("ConvertSettingsLanguageToString", null);
             Add<ApplySettingsOnGameAwake>("ApplySettingsOnGameAwake", null);
             Add<SteamworksManager>("SteamworksManager", null);
 
@@ -53,7 +55,8 @@ namespace Example
             SetField(loading, "loadingScreens", screens);
         }
 
-        /// <summary>The new-game cutscene: after it, the first level loads.</summary>
+        /// <summary>The new-game cutscene with its subtitles (the language's NewGame.srt): after it, the first level
+        /// loads.</summary>
         public static void BuildNewGame()
         {
             CreateInputSystem();
@@ -62,6 +65,12 @@ namespace Example
             change.timeToWait = 5f;
             change.sceneToLoad = Scenes.Level;
             change.useAsync = true;
+            SubtitleDisplayer subtitles = Node("Subtitles", null, typeof(RectTransform), typeof(Canvas)).AddComponent<SubtitleDisplayer>();
+            subtitles.Text = Text("Subtitle Text", subtitles.transform);
+            subtitles.Text2 = Text("Subtitle Shadow", subtitles.transform);
+            LocalizeSubtitleDisplayer localize = subtitles.gameObject.AddComponent<LocalizeSubtitleDisplayer>();
+            localize.fileName = "NewGame.srt";
+            localize.subDisplayer = subtitles;
         }
 
         /// <summary>The credits: they scroll up, then the main menu comes back.</summary>

@@ -1,6 +1,7 @@
 // The example host: starts the game in MenuScene as Unity would and runs the player loop. Each typed line is
-// input: the name of a Rewired action presses it for one frame, the name of a button clicks it. "wait N" runs
-// N seconds, "quit", the Quit button or the end of input stops.
+// input: the name of a button clicks it, the name of a Rewired action presses it for one frame, "<Action> <value>"
+// sets an axis until it is set again, "hold <Action>" / "release <Action>" hold and let go of a button. "wait N"
+// runs N seconds, "quit", the Quit button or the end of input stops.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -24,7 +25,14 @@ namespace Example
                 line = line.Trim();
                 if (line == "quit") break;
                 if (line.StartsWith("wait ") && float.TryParse(line.Substring(5), out float seconds)) Engine.Run(seconds);
-                else if (line.Length > 0 && !Scenes.Click(line)) Scenes.Press(line);
+                else if (line.StartsWith("hold ")) Rewired.ReInput.HoldButton(line.Substring(5).Trim());
+                else if (line.StartsWith("release ")) Rewired.ReInput.ReleaseButton(line.Substring(8).Trim());
+                else if (line.Length > 0 && !Scenes.Click(line))
+                {
+                    int space = line.LastIndexOf(' ');
+                    if (space > 0 && float.TryParse(line.Substring(space + 1), out float value)) Rewired.ReInput.SetAxis(line.Substring(0, space).TrimEnd(), value);
+                    else Scenes.Press(line);
+                }
                 Engine.Run(0.5f);
                 PrintState();
                 if (Application.quitRequested) break;

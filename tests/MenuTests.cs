@@ -76,6 +76,8 @@ public class MenuTests : GameTest
         Assert.Equal(Difficulty.Hard, DifficultyHelper.GetDifficulty());
         Assert.Equal(2, PlayerPrefs.GetInt("Difficulty"));
         Assert.Equal(Scenes.NewGame, ActiveScene);
+        Engine.Run(0.5f);
+        Assert.Equal("The night train leaves the city at midnight.", Object.FindObjectOfType<SubtitleDisplayer>().Text.text);
 
         Engine.RunUntil(() => ActiveScene == Scenes.Level, 10f);
     }

@@ -103,6 +103,16 @@ public class ObjectiveTests : InLevelTest
     }
 
     [Fact]
+    public void AnotherLevelsObjectiveShowsItsEnglishTitle()
+    {
+        AddOfficeObjectives();
+        StartLevel(BuildObjectivesHud);
+        Objectives.AddObjective("office.find_correct_keycard");
+        Engine.Step();
+        Assert.Equal("Find the right keycard", CurrentObjectivesCanvas.instance.objectivesPanel.GetComponentInChildren<UIObjective>().objectiveText.text);
+    }
+
+    [Fact]
     public void CheckpointRestoresCompletedObjectivesOnceWithoutTheirVideoAgain()
     {
         AddOfficeObjectives();

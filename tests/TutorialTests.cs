@@ -82,6 +82,17 @@ public class TutorialTests : InLevelTest
         Assert.Empty(Debug.errors);
     }
 
+    [Fact]
+    public void TipCardOfAPickupTutorialShowsItsEnglishText()
+    {
+        StartLevel(BuildTutorialPopups);
+        TutorialManager.instance.AddNewTutorial("Pickup");
+        Engine.Run(0.3f);
+        TutorialCanvas canvas = Object.FindObjectOfType<TutorialCanvas>();
+        Assert.Equal("Picking up", canvas.titleText.text);
+        Assert.Equal("Look at an item and press Use to take it.", canvas.contentText.text);
+    }
+
     /// <summary>The player's HUD, whose gadget panel the tutorial carriage empties.</summary>
     static void BuildPlayerCanvas()
     {
