@@ -82,6 +82,8 @@ public class MenuTests : GameTest
         Assert.Equal(Scenes.NewGame, ActiveScene);
         Assert.False(File.Exists(oldSave));
         Assert.True(LevelProgressSerialization.GetLevelProgressData().levelProgressData.Single(p => p.levelName == Scenes.Level).unlocked);
+        Engine.Run(0.5f);
+        Assert.Equal("The night train leaves the city at midnight.", Object.FindObjectOfType<SubtitleDisplayer>().Text.text);
 
         Engine.RunUntil(() => ActiveScene == Scenes.Level, 10f);
     }
