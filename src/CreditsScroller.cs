@@ -22,11 +22,6 @@ public class CreditsScroller : MonoBehaviour
         instance = this;
     }
 
-    private void OnDestroy()
-    {
-        if (instance == this) instance = null;
-    }
-
     private void Update()
     {
         float step = scrollSpeed * Time.deltaTime;

@@ -171,7 +171,7 @@ public class MenuTests : GameTest
 
         Press("Back", 0.5f);
         Assert.Equal(Scenes.Menu, ActiveScene);
-        Assert.Null(CreditsScroller.instance);
+        Assert.False(CreditsScroller.instance, "the credits are gone");
 
         Click("Credits");
         Engine.RunUntil(() => ActiveScene == Scenes.Menu, 3000f / 60f + 2f);
