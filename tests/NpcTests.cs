@@ -165,8 +165,9 @@ public class NpcTests : GameTest
         Assert.Empty(Debug.errors);
     }
 
-    [Fact]
-    public void GuardGoesToTheToiletOnHisRouteOnlyWhenHeNeedsTo()
+    /// <summary>A guard whose route leads to a toilet, and the guard's puppet that the director puts there when
+    /// he is shrunk on it.</summary>
+    static NpcSpawn ToiletGoerScene()
     {
         NpcSpawn spawn = null;
         NpcScene.Load(() =>
@@ -174,13 +175,36 @@ public class NpcTests : GameTest
             var route = NpcScene.Route((new Vector3(10, 0, 28), IdleAction.GoToilet, 0f), (new Vector3(4, 0, 28), IdleAction.None, 0.5f));
             spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(10, 0, 28), route: route);
             NpcScene.Toilet(new Vector3(16, 0, 30));
+            var puppet = Add<Puppet>("AgentPuppet", Vector3.zero);
+            puppet.npcType = NpcType.Agent;
+            puppet.rb = Add<SphereCollider>("Hip", Vector3.zero, puppet.transform).gameObject.AddComponent<Rigidbody>();
+            puppet.rb.isKinematic = true;
+            Object.FindObjectOfType<AIDirector>(true).puppets = new[] { Engine.MakePrefab(puppet) };
         });
-        BaseNpcController guard = NpcScene.Npc(spawn);
+        return spawn;
+    }
+
+    [Fact]
+    public void GuardGoesToTheToiletOnHisRouteOnlyWhenHeNeedsTo()
+    {
+        BaseNpcController guard = NpcScene.Npc(ToiletGoerScene());
 
         Engine.RunUntil(() => guard.currentState is ToiletState, 2f);
         Engine.RunUntil(() => guard.currentState is PatrolState, 30f);
         Engine.Run(20f);
         Assert.IsType<PatrolState>(guard.currentState);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void GuardShrunkOnTheToiletIsReplacedByOnePuppet()
+    {
+        BaseNpcController guard = NpcScene.Npc(ToiletGoerScene());
+        Engine.RunUntil(() => guard.SittingOnToilet, 20f);
+        NpcScene.ShootShrinkRay(guard.transform.position + Vector3.up);
+        Engine.Run(1f);
+        Assert.False(guard.gameObject.activeInHierarchy);
+        Assert.Single(Object.FindObjectsOfType<Puppet>());
         Assert.Empty(Debug.errors);
     }
 
