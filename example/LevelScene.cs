@@ -2,6 +2,7 @@
 // the player with its systems and cameras, the HUD canvases the player reads, post-processing, the AI director with
 // its A* graph, one guard per difficulty group spawned from an NpcSpawn on a patrol route, objectives, dialogue,
 // music, the mission report tracker, the menus and the train's mission script.
+using System.Linq;
 using Pathfinding;
 using RootMotion.Dynamics;
 using RootMotion.FinalIK;
@@ -48,14 +49,15 @@ namespace Example
                 new GameManager.DifficultySettings { difficulty = Difficulty.Hard, detectionTimeMultiplier = 0.75f },
             };
 
-            var floor = Add<BoxCollider>("Floor", null, new Vector3(0, -0.52f, 10));
-            floor.size = new Vector3(60, 1, 60);
+            var floor = Add<BoxCollider>("Floor", null, new Vector3(0, -0.52f, -5));
+            floor.size = new Vector3(60, 1, 90);
             floor.gameObject.layer = FloorLayer;
             // A row of seats that hides part of the carriage: cover for searching guards.
             Add<BoxCollider>("Seats", null, new Vector3(-6, 1, 6)).size = new Vector3(6, 2, 0.5f);
 
             game.player = BuildPlayer();
             BuildCanvases();
+            BuildCollectiblePopup();
             BuildPostProcessing();
             game.aiDirectorInstance = BuildAIDirector();
             BuildObjectives();
@@ -335,7 +337,12 @@ namespace Example
             var trigger = proximity.gameObject.AddComponent<CapsuleCollider>();
             trigger.isTrigger = true;
             trigger.center = new Vector3(0, 0.9f, 0);
+            trigger.radius = 1.2f;
             proximity.gameObject.layer = ProximityLayer;
+            proximity.colliderNormalRadius = 1.2f;
+            proximity.colliderAlertedRadius = 2f;
+            // The body, whose shader has the see-through value that Spytacles fades in.
+            Add<SkinnedMeshRenderer>("Body", root.transform).sharedMaterial = new Material(new Shader("Npc/SeeThrough", "_SeeThroughTransparency"));
             var voice = root.AddComponent<EnemyDialogueManager>();
             voice.dialogueAudioSource = root.AddComponent<AudioSource>();
             var puppet = Add<PuppetMaster>("PuppetMaster", root.transform, Vector3.zero);
@@ -382,6 +389,10 @@ namespace Example
 
         /// <summary>The train's mission: its start objective, and one guard group per difficulty, each with a spawn on
         /// the carriage's patrol route; TrainManager (Manager.Awake) turns on the chosen difficulty's group.</summary>
+        /// <summary>The train: the guard's carriage ahead of the player's start, and behind it the carriages of the
+        /// mission, one after another down the train: a gadget to take in each and past it the spot that counts as
+        /// past its guard, the cabin's exit where the conductor comes in, the eavesdrop spot with its checkpoint and
+        /// the hiding place that the eavesdrop opens.</summary>
         static void BuildTrain()
         {
             // The first objective is given by a trigger around the player's start; its marker shows the bananas.
@@ -389,9 +400,6 @@ namespace Example
             trigger.isTrigger = true;
             trigger.size = new Vector3(3, 2, 3);
             trigger.gameObject.AddComponent<ObjectiveTrigger>().objectiveId = Assets.TrainObjectives[0];
-            var marker = Add<ObjectiveMarker>("BananasMarker");
-            marker.objectiveId = Assets.TrainObjectives[0];
-            marker.followTarget = Child("Bananas", null, new Vector3(-3, 1, 4));
 
             var route = Add<PatrolRoute>("PatrolRoute", null, new Vector3(0, 0, 12));
             route.loop = true;
@@ -415,7 +423,95 @@ namespace Example
                 spawn.patrolRoute = route;
                 train.difficultyVariables[i] = new DifficultyVariables { difficulty = difficulties[i], guardsParent = guards };
             }
+
+            var fader = Add<FaderCanvas>("FaderCanvas");
+            fader.gameObject.AddComponent<Canvas>();
+            fader.fadeImage = Add<Image>("FadeImage", fader.transform);
+            var videos = Object.FindObjectOfType<VideoTutorialCanvas>(true);
+            videos.tutorials = new[] { "bananas", "airbagmines", "teleporter", "shrinkray" }.Select(name => new GameObjectToTutorialName
+            {
+                tutorialName = name, tutorialGameObject = Add<Image>(name + "Video", videos.transform).gameObject,
+            }).ToArray();
+            foreach (var video in videos.tutorials) video.tutorialGameObject.SetActive(false);
+
+            // Down the train: each gadget at eye height, 1.8 m before the spot past its guard.
+            var gadgets = new (string name, UnityEngine.Events.UnityAction equipped)[]
+            {
+                ("Banana", train.BananaEquipped), ("Mine", train.AirbagMineEquipped), ("Teleporter", train.TeleporterEquipped), ("ShrinkRay", train.ShrinkRayEquipped),
+            };
+            for (int i = 0; i < gadgets.Length; i++)
+            {
+                var pickup = Add<BoxCollider>(gadgets[i].name + "Pickup", null, new Vector3(0, 1.6f, -4 - 8 * i));
+                pickup.size = Vector3.one * 0.4f;
+                pickup.tag = "Equippable";
+                var equippable = pickup.gameObject.AddComponent<EquippableItem>();
+                equippable.gadgetName = gadgets[i].name;
+                equippable.equipEvent.AddPersistentListener(gadgets[i].equipped);
+                if (i == 0)
+                {
+                    var marker = Add<ObjectiveMarker>("BananasMarker");
+                    marker.objectiveId = Assets.TrainObjectives[0];
+                    marker.followTarget = pickup.transform;
+                }
+                var passed = Add<BoxCollider>(Assets.TrainObjectives[2 * i + 1], null, new Vector3(0, 1, -8 - 8 * i));
+                passed.isTrigger = true;
+                passed.size = new Vector3(8, 2, 1);
+                var completion = passed.gameObject.AddComponent<ObjectiveCompleteTrigger>();
+                completion.objectiveId = Assets.TrainObjectives[2 * i + 1];
+                completion.nextObjectiveId = Assets.TrainObjectives[2 * i + 2];
+            }
+            var conductor = Add<Transform>("Conductor", null, new Vector3(2, 0, -38)).gameObject;
+            conductor.SetActive(false);
+            Menus.SetField(train, "conductor", conductor);
+
+            var checkpoint = Add<BoxCollider>("TrainCheckpoint", null, new Vector3(0, 0, -40));
+            checkpoint.isTrigger = true;
+            checkpoint.size = new Vector3(8, 2, 1);
+            checkpoint.gameObject.AddComponent<TrainCheckpoint>();
+            PlayerTrigger("EavesdropPosition", new Vector3(0, 1, -44), train.AtEavesdropPosition);
+            train.hideCompleteTrigger = PlayerTrigger("HidingPlace", new Vector3(0, 1, -48), train.Hide).gameObject;
+            train.hideCompleteTrigger.SetActive(false);
         }
+
+        /// <summary>A trigger box that calls the method when the player enters it, as wired in the inspector.</summary>
+        public static PlayerTriggerEvent PlayerTrigger(string name, Vector3 position, UnityEngine.Events.UnityAction onEnter)
+        {
+            var box = Add<BoxCollider>(name, null, position);
+            box.isTrigger = true;
+            box.size = new Vector3(8, 2, 2);
+            var trigger = box.gameObject.AddComponent<PlayerTriggerEvent>();
+            trigger.onTriggerEnterEvent.AddPersistentListener(onEnter);
+            return trigger;
+        }
+
+        /// <summary>The popup that names a collectible when it is found; it knows every collectible, named by its
+        /// words.</summary>
+        static void BuildCollectiblePopup()
+        {
+            var popup = Add<CollectiblePopup>("CollectiblePopup");
+            popup.gameObject.AddComponent<Canvas>();
+            var data = ScriptableObject.CreateInstance<CollectibleDataSO>();
+            data.hiddenCollectibles = ((HiddenCollectible[])System.Enum.GetValues(typeof(HiddenCollectible)))
+                .Select(c => new HiddenCollectibleInfo { name = Words(c.ToString()), hiddenCollectible = c }).ToArray();
+            data.storyCollectibles = ((StoryCollectible[])System.Enum.GetValues(typeof(StoryCollectible)))
+                .Select(c => new StoryCollectibleInfo { name = Words(c.ToString()), storyCollectible = c }).ToArray();
+            popup.collectibleDataSO = data;
+            Menus.SetField(popup, "showPopupDuration", 3f);
+            foreach (string kind in new[] { "hidden", "story" })
+            {
+                var canvas = Add<Transform>(kind + "CollectibleCanvas", popup.transform).gameObject;
+                Menus.SetField(popup, kind + "CollectibleCanvas", canvas);
+                Menus.SetField(popup, kind + "CollectibleNameText", Add<TMPro.TextMeshProUGUI>("Name", canvas.transform));
+            }
+            var animations = new RuntimeAnimatorController();
+            foreach (string state in new[] { "HiddenCollectiblePopupOpen", "HiddenCollectiblePopupClose", "StoryCollectiblePopupOpen", "StoryCollectiblePopupClose" })
+                animations.SetStateLength(state, 0.5f);
+            var animator = popup.gameObject.AddComponent<Animator>();
+            animator.runtimeAnimatorController = animations;
+            Menus.SetField(popup, "animator", animator);
+        }
+
+        static string Words(string name) => System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");
 
         // ----- objectives, dialogue -----
 

@@ -19,47 +19,17 @@ public class CollectibleTests : InLevelTest
         SetStaticField(typeof(CollectibleSerialization), "collectibleDataCache", null);
     }
 
-    CollectiblePopup popup;
     CollectableItem discoBall;
     CollectibleStory bananaNote;
-    EquippableItem bananas;
 
-    /// <summary>The popup that names what was found, a hidden collectible, the banana crate that gives the
-    /// bananas (and their story page) and the story item that shows once that page is found.</summary>
+    /// <summary>A hidden collectible and the story item that shows once the bananas' story page is found.</summary>
     void Collectibles()
     {
-        popup = Add<CollectiblePopup>("CollectiblePopup", Vector3.zero);
-        popup.gameObject.AddComponent<Canvas>();
-        var data = ScriptableObject.CreateInstance<CollectibleDataSO>();
-        data.hiddenCollectibles = new[] { new HiddenCollectibleInfo { name = "Disco Ball", hiddenCollectible = HiddenCollectible.DiscoBall } };
-        data.storyCollectibles = new[] { new StoryCollectibleInfo { name = "Bananas", storyCollectible = StoryCollectible.Banana } };
-        popup.collectibleDataSO = data;
-        SetField(popup, "showPopupDuration", 3f);
-        foreach (string kind in new[] { "hidden", "story" })
-        {
-            var canvas = Add<Transform>(kind + "CollectibleCanvas", Vector3.zero, popup.transform).gameObject;
-            SetField(popup, kind + "CollectibleCanvas", canvas);
-            SetField(popup, kind + "CollectibleNameText", Add<TextMeshProUGUI>("Name", Vector3.zero, canvas.transform));
-        }
-        var animations = new RuntimeAnimatorController();
-        foreach (string state in new[] { "HiddenCollectiblePopupOpen", "HiddenCollectiblePopupClose", "StoryCollectiblePopupOpen", "StoryCollectiblePopupClose" })
-            animations.SetStateLength(state, 0.5f);
-        var animator = popup.gameObject.AddComponent<Animator>();
-        animator.runtimeAnimatorController = animations;
-        SetField(popup, "animator", animator);
-
         discoBall = Item<CollectableItem>("DiscoBall", "Interactable", new Vector3(3, Eyes, 3));
         SetField(discoBall, "hiddenCollectible", HiddenCollectible.DiscoBall);
         SetField(discoBall, "pickupSound", LevelScene.Clip("Pickup", 0.5f));
         bananaNote = Item<CollectibleStory>("BananaNote", "Interactable", new Vector3(4, Eyes, 3));
         SetField(bananaNote, "storyCollectible", StoryCollectible.Banana);
-
-        TrainManager train = Object.FindObjectOfType<TrainManager>(true);
-        bananas = Item<EquippableItem>("Bananas", "Equippable", new Vector3(5, Eyes, 3));
-        bananas.gadgetName = "Banana";
-        bananas.equipEvent.AddPersistentListener(train.BananaEquipped);
-        var tutorials = Object.FindObjectOfType<VideoTutorialCanvas>(true);
-        tutorials.tutorials = new[] { new GameObjectToTutorialName { tutorialName = "bananas", tutorialGameObject = Add<Transform>("BananasTutorial", Vector3.zero, tutorials.transform).gameObject } };
     }
 
     static CollectibleData Saved => JsonConvert.DeserializeObject<CollectibleData>(File.ReadAllText(Path.Combine(Application.persistentDataPath, "collectibles.json")));
@@ -75,6 +45,7 @@ public class CollectibleTests : InLevelTest
         File.WriteAllText(Path.Combine(dataPath, "collectibles.json"), JsonConvert.SerializeObject(earlier));
         StartGame();
         StartLevel(Collectibles);
+        var popup = Object.FindObjectOfType<CollectiblePopup>();
         Animator animator = popup.GetComponent<Animator>();
         Transform hiddenCanvas = popup.transform.Find("hiddenCollectibleCanvas"), storyCanvas = popup.transform.Find("storyCollectibleCanvas");
         Assert.True(discoBall.gameObject.activeSelf);
@@ -93,11 +64,11 @@ public class CollectibleTests : InLevelTest
 
         // The bananas' story page, found while the first popup is still open, takes its place.
         Engine.Run(1f);
-        AimAt(bananas);
+        AimAt(GameObject.Find("BananaPickup").transform);
         Press("Use");
         Assert.Contains(StoryCollectible.Banana, Saved.storyCollectibleData);
         Assert.True(storyCanvas.gameObject.activeSelf);
-        Assert.Equal("Bananas", storyCanvas.GetComponentInChildren<TextMeshProUGUI>().text);
+        Assert.Equal("Banana", storyCanvas.GetComponentInChildren<TextMeshProUGUI>().text);
         Assert.True(InState(animator, 2, "StoryCollectiblePopupOpen"));
         Assert.True(InState(animator, 1, "HiddenCollectiblePopupClose"));
         Engine.Run(3.5f);

@@ -244,13 +244,7 @@ public class GadgetTests : GameTest
     [Fact]
     public void SpytaclesShowTheGuardThroughWallsForAWhile()
     {
-        StartLevel(() =>
-        {
-            // The guard's body, whose shader has the see-through value that Spytacles fades in.
-            var body = new GameObject("Body").AddComponent<SkinnedMeshRenderer>();
-            body.transform.SetParent(Object.FindObjectOfType<AIDirector>().npcAgentPrefabs[0].transform, false);
-            body.sharedMaterial = new Material(new Shader("Npc/SeeThrough", "_SeeThroughTransparency"));
-        });
+        StartLevel();
         Give(WeaponType.Spytacles, 1);
         Select(WeaponType.Spytacles);
         Material body = Guard.MeshRenderer.material;

@@ -20,22 +20,6 @@ public abstract class InLevelTest : GameTest
         SetField(targeting, "inventory", targeting.gameObject.AddComponent<Inventory>());
     }
 
-    /// <summary>The popup that names a story collectible when it is found.</summary>
-    protected static void BuildCollectiblePopup(StoryCollectible collectible)
-    {
-        var popup = Add<CollectiblePopup>("CollectiblePopup", Vector3.zero);
-        popup.collectibleDataSO = ScriptableObject.CreateInstance<CollectibleDataSO>();
-        popup.collectibleDataSO.storyCollectibles = new[] { new StoryCollectibleInfo { name = collectible.ToString(), storyCollectible = collectible } };
-        popup.collectibleDataSO.hiddenCollectibles = new HiddenCollectibleInfo[0];
-        foreach (string kind in new[] { "hidden", "story" })
-        {
-            var canvas = Add<Canvas>(kind + "CollectibleCanvas", Vector3.zero, popup.transform);
-            SetField(popup, kind + "CollectibleCanvas", canvas.gameObject);
-            SetField(popup, kind + "CollectibleNameText", Add<TextMeshProUGUI>("Name", Vector3.zero, canvas.transform));
-        }
-        SetField(popup, "animator", popup.gameObject.AddComponent<Animator>());
-    }
-
     /// <summary>Eye height: items on shelves at this height are in the player's line of sight.</summary>
     protected const float Eyes = 1.6f;
 

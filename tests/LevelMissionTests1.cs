@@ -105,7 +105,6 @@ public class LevelMissionTests : InLevelTest
         office = Add<OfficeManager>("OfficeManager", Vector3.zero);
         office.levelId = (int)SceneNameAsEnum.Office;
         FaderAndTutorials("stopwatch");
-        BuildCollectiblePopup(StoryCollectible.Stopwatch);
         AddInventory();
 
         server = Interactable<Hackable>("Server", -4, s => s.InsertFloppy);
@@ -349,7 +348,6 @@ public class LevelMissionTests : InLevelTest
     void Labs()
     {
         FaderAndTutorials("spytacles");
-        BuildCollectiblePopup(StoryCollectible.Spytacles);
         labs = Add<LabsManager>("LabsManager", Vector3.zero);
         labs.levelId = (int)SceneNameAsEnum.Labs;
         labsExit = Interactable<InteractableItem>("LabsExit", 4, _ => labs.ExitLabs);
@@ -698,7 +696,6 @@ public class LevelMissionTests : InLevelTest
     {
         foreach (NpcSpawn guard in Object.FindObjectsOfType<NpcSpawn>(true)) guard.gameObject.SetActive(false);
         FaderAndTutorials("bananas", "airbagmines", "teleporter", "shrinkray");
-        BuildCollectiblePopup(StoryCollectible.Banana);
         TrainManager train = Object.FindObjectOfType<TrainManager>(true);
         var conductor = Add<Transform>("Conductor", new Vector3(0, 0, 20)).gameObject;
         conductor.SetActive(false);

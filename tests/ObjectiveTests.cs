@@ -55,7 +55,7 @@ public class ObjectiveTests : InLevelTest
         // The player stands in the start trigger, which gives the first objective.
         Assert.Equal(new[] { "train.grab_bananas" }, Ids(Objectives.currentObjectives));
         Assert.True(marker.activeSelf);
-        Assert.Equal(new Vector3(-3, 1, 4), marker.transform.position);
+        Assert.Equal(GameObject.Find("BananaPickup").transform.position, marker.transform.position);
         Assert.Equal("Grab the bananas", panel.GetComponentInChildren<UIObjective>().objectiveText.text);
         Assert.True(DialogueManager.instance.playing);
         Assert.Equal("Audrey_GrabBananas", DialogueManager.instance.AudioSource.clip.name);
@@ -122,7 +122,6 @@ public class ObjectiveTests : InLevelTest
             item.nextObjectiveId = "train.get_past_first_guard";
             // The office's mission script, whose stopwatch pickup unlocks its story page and shows its video.
             Add<OfficeManager>("OfficeManager", Vector3.zero);
-            BuildCollectiblePopup(StoryCollectible.Stopwatch);
             var videos = Object.FindObjectOfType<VideoTutorialCanvas>(true);
             videos.tutorials = new[] { new GameObjectToTutorialName { tutorialName = "stopwatch", tutorialGameObject = Add<Transform>("StopwatchVideo", Vector3.zero, videos.transform).gameObject } };
         });

@@ -50,7 +50,6 @@ public class RocketTests : LevelMissionTest
         rocket.rocketEndButton = Usable<RocketEndButton>("EndButton", new Vector3(0, Eyes, 8), rocket.EndTime);
         rocket.rocketEndButton.gameObject.AddComponent<Animator>();
         start = Trigger("RocketStart", rocket.GiveStartingObjectives);
-        BuildCollectiblePopup(StoryCollectible.Rocket);
 
         // The first floor: the LEDs light in the order the switches flip them (switch 0 flips both).
         var order = Add<SwitchOrderPuzzle>("SwitchOrderPuzzle", Vector3.zero);

@@ -116,7 +116,6 @@ public class TutorialTests : InLevelTest
     static void BuildTutorialCarriage()
     {
         BuildPlayerCanvas();
-        BuildCollectiblePopup(StoryCollectible.Banana);
         BuildVideoTutorials();
         var system = Add<TutorialEquipSystem>("TutorialEquipSystem", Vector3.zero);
         TrainDoorSlide Door(string name, float x)
