@@ -5,6 +5,7 @@
 using Pathfinding;
 using RootMotion.Dynamics;
 using RootMotion.FinalIK;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
@@ -160,6 +161,8 @@ namespace Example
             targeting.interactDistance = 2.5f;
             Menus.SetField(targeting, "crosshairDefault", new Sprite());
             Menus.SetField(targeting, "crosshairInteractable", new Sprite());
+            // The player's inventory, beside its targeting.
+            Menus.SetField(targeting, "inventory", camera.gameObject.AddComponent<Inventory>());
             return player;
         }
 
@@ -260,6 +263,57 @@ namespace Example
             var tutorials = Add<VideoTutorialCanvas>("VideoTutorialCanvas");
             tutorials.gameObject.AddComponent<Canvas>();
             tutorials.gameObject.AddComponent<CanvasGroup>();
+
+            // The player's HUD: the gadget panel with its ammo counter and cooldown, the crouch icons, fading in and out.
+            var hud = Add<PlayerCanvas>("PlayerCanvas");
+            hud.gameObject.AddComponent<Canvas>();
+            hud.gameObject.AddComponent<CanvasGroup>();
+            Transform t = hud.transform;
+            Menus.SetField(hud, "itemPanels", new[] { new ItemPanel { animator = Add<Animator>("ItemPanel", t) } });
+            foreach (string panel in new[] { "objAmmoPanel", "objCooldownPanel", "normalCrouchElement", "shrunkCrouchElement" })
+                Menus.SetField(hud, panel, Add<RectTransform>(panel, t).gameObject);
+            foreach (string image in new[] { "imgStandCrouch", "imgStandCrouchHurt", "imgStandCrouchShrunk", "imgStandCrouchShrunkHurt", "imgStandCrouchShrunkShadow" })
+                Menus.SetField(hud, image, Add<Image>(image, t));
+            var header = Add<TextMeshProUGUI>("AmmoHeader", t).gameObject.AddComponent<LocalizeTextMeshProText>();
+            header.localizationKey = "Menu.Ammo";
+            Menus.SetField(hud, "tmpAmmoHeaderLocalize", header);
+            Menus.SetField(hud, "tmpAmmoCounter", Add<TextMeshProUGUI>("AmmoCounter", t));
+            Menus.SetField(hud, "inventoryCanvasGroup", Add<CanvasGroup>("Inventory", t));
+            Menus.SetField(hud, "cooldownSlider", Add<Slider>("Cooldown", t));
+            foreach (string duration in new[] { "waitBeforeFade", "fadeInDuration", "fadeOutDuration" }) Menus.SetField(hud, duration, 0.5f);
+
+            var fader = Add<FaderCanvas>("FaderCanvas");
+            fader.gameObject.AddComponent<Canvas>();
+            fader.fadeImage = Add<Image>("FadeImage", fader.transform);
+
+            // The objectives HUD: a panel that lists one entry per current objective.
+            var objectives = Add<CurrentObjectivesCanvas>("CurrentObjectivesCanvas");
+            objectives.gameObject.AddComponent<Canvas>();
+            objectives.objectivesPanel = Child("ObjectivesPanel", objectives.transform, Vector3.zero);
+            var entry = Add<UIObjective>("UIObjective");
+            entry.objectiveText = Add<TextMeshProUGUI>("Title", entry.transform);
+            foreach (string icon in new[] { "completedIcon", "failedIcon", "primaryIcon", "optionalIcon" })
+            {
+                GameObject go = Child(icon, entry.transform, Vector3.zero).gameObject;
+                go.SetActive(false);
+                Menus.SetField(entry, icon, go);
+            }
+            objectives.objectivePrefab = Engine.MakePrefab(entry);
+
+            var subtitles = Add<SubtitleCanvas>("SubtitleCanvas");
+            subtitles.gameObject.AddComponent<Canvas>();
+            subtitles.subtitleText = Add<TextMeshProUGUI>("Subtitle", subtitles.transform);
+
+            // The pop-up tutorials: GameManager initializes the level's one TutorialManager, which opens its canvas.
+            var popups = Add<TutorialManager>("TutorialManager");
+            popups.gameObject.AddComponent<AudioSource>();
+            popups.newTutorialSound = Clip("NewTutorial", 0.5f);
+            var popup = Add<TutorialCanvas>("TutorialCanvas");
+            popup.gameObject.AddComponent<Canvas>();
+            popup.mainPanel = Child("Panel", popup.transform, Vector3.zero);
+            popup.titleText = Add<TextMeshProUGUI>("Title", popup.mainPanel);
+            popup.contentText = Add<TextMeshProUGUI>("Content", popup.mainPanel);
+            popups.tutorialCanvasPrefab = Engine.MakePrefab(popup).gameObject;
         }
 
         static void BuildPostProcessing()

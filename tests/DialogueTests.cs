@@ -1,23 +1,16 @@
 // Job 15, dialogue and subtitles: the level's dialogue lines with their subtitles, Audrey's one-liners, skipping,
-// and the guards' voices, through the example's TrainScene with the subtitle HUD added as the level holds it.
+// and the guards' voices, through the example's TrainScene and its subtitle HUD.
 using TMPro;
 using UnityEngine;
 using Xunit;
 
 public class DialogueTests : InLevelTest
 {
-    static void BuildSubtitleCanvas()
-    {
-        var canvas = Add<SubtitleCanvas>("SubtitleCanvas", Vector3.zero);
-        canvas.gameObject.AddComponent<Canvas>();
-        canvas.subtitleText = Add<TextMeshProUGUI>("Subtitle", Vector3.zero, canvas.transform);
-    }
-
     [Fact]
     public void LinesPlayWithSubtitlesOneLinersWaitTheirTurnSkipStopsAndGuardsSpeak()
     {
         // The first objective's entry line, given by the start trigger the player stands in.
-        StartLevel(BuildSubtitleCanvas, waitForPlayer: false);
+        StartLevel(waitForPlayer: false);
         DialogueManager dialogue = DialogueManager.instance;
         AudioSource voice = dialogue.AudioSource;
         TMP_Text subtitle = SubtitleCanvas.instance.subtitleText;

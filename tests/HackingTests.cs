@@ -119,7 +119,6 @@ public class HackingTests : InLevelTest
     {
         StartLevel(() =>
         {
-            AddInventory();
             FloppyDisk("NotesFloppy", new Vector3(-3, Eyes, 3), "Shopping list");
             FloppyDisk("HackFloppy", new Vector3(-1, Eyes, 3), "HACK");
             var terminal = Terminal("ServerTerminal", new Vector3(3, Eyes, 3), CharGridPrefab());

@@ -59,7 +59,6 @@ public class InteractionTests : InLevelTest
         ManualDoorAnim door = null;
         StartLevel(() =>
         {
-            AddInventory();
             crate = OnShelf<PickableItem>("Crate", "Pickable", new Vector3(3, Eyes, 3));
             keycard = Item<Keycard>("Keycard", "InventoryItem", new Vector3(4, Eyes, 3));
             keycard.ID = 1234;

@@ -1,6 +1,6 @@
 // Base of the later levels' mission tests (jobs 36 to 41): each test registers its level's scene as the example's
-// level builder makes every level (LevelScene.BuildLevel) plus the player's HUD, the screen fader and the level's
-// mission script with the objects it references, and plays the mission through them.
+// level builder makes every level (LevelScene.BuildLevel) plus the level's mission script with the objects it
+// references, and plays the mission through them.
 using System;
 using System.Linq;
 using Example;
@@ -8,7 +8,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 public abstract class LevelMissionTest : InLevelTest
@@ -16,7 +15,7 @@ public abstract class LevelMissionTest : InLevelTest
     /// <summary>Registers the level's scene (built again at each reload) and starts it.</summary>
     protected static void StartScene(string scene, Action build)
     {
-        SceneManager.RegisterScene(scene, () => { LevelScene.BuildLevel(); BuildHud(); build(); });
+        SceneManager.RegisterScene(scene, () => { LevelScene.BuildLevel(); build(); });
         SceneManager.LoadScene(scene);
         WaitForLevelStart();
     }
@@ -30,29 +29,6 @@ public abstract class LevelMissionTest : InLevelTest
             sceneName = scene,
             objectives = ids.Select(id => new Objective { id = id, showOnMissionReport = id == ids.Last() }).ToArray(),
         }).ToArray();
-    }
-
-    /// <summary>The HUD every level holds beside the example's canvases: the player's gadget panel and the fader.</summary>
-    static void BuildHud()
-    {
-        var hud = Add<PlayerCanvas>("PlayerCanvas", Vector3.zero);
-        hud.gameObject.AddComponent<Canvas>();
-        Transform t = hud.transform;
-        SetField(hud, "itemPanels", new[] { new ItemPanel { animator = Add<Animator>("ItemPanel", Vector3.zero, t) } });
-        foreach (string panel in new[] { "objAmmoPanel", "objCooldownPanel", "normalCrouchElement", "shrunkCrouchElement" })
-            SetField(hud, panel, Add<RectTransform>(panel, Vector3.zero, t).gameObject);
-        foreach (string image in new[] { "imgStandCrouch", "imgStandCrouchHurt", "imgStandCrouchShrunk", "imgStandCrouchShrunkHurt", "imgStandCrouchShrunkShadow" })
-            SetField(hud, image, Add<Image>(image, Vector3.zero, t));
-        var header = Add<TextMeshProUGUI>("AmmoHeader", Vector3.zero, t).gameObject.AddComponent<LocalizeTextMeshProText>();
-        header.localizationKey = "Menu.Ammo";
-        SetField(hud, "tmpAmmoHeaderLocalize", header);
-        SetField(hud, "tmpAmmoCounter", Add<TextMeshProUGUI>("AmmoCounter", Vector3.zero, t));
-        SetField(hud, "inventoryCanvasGroup", Add<CanvasGroup>("Inventory", Vector3.zero, t));
-        SetField(hud, "cooldownSlider", Add<Slider>("Cooldown", Vector3.zero, t));
-
-        var fader = Add<FaderCanvas>("FaderCanvas", Vector3.zero);
-        fader.gameObject.AddComponent<Canvas>();
-        fader.fadeImage = Add<Image>("FadeImage", Vector3.zero, fader.transform);
     }
 
     /// <summary>Something the player uses, wired in the inspector to the method.</summary>

@@ -1,7 +1,6 @@
 // Job 27, objectives: given by triggers, completed by items, triggers and mission scripts, chained to the
 // next one, shown by markers and the objectives HUD, and restored from the checkpoint.
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -11,29 +10,11 @@ public class ObjectiveTests : InLevelTest
 
     static string[] Ids(System.Collections.Generic.List<Objective> list) => list.Select(o => o.id).ToArray();
 
-    /// <summary>The objectives HUD: a panel that lists one entry per current objective.</summary>
-    static void BuildObjectivesHud()
-    {
-        var canvas = Add<CurrentObjectivesCanvas>("CurrentObjectivesCanvas", Vector3.zero);
-        canvas.gameObject.AddComponent<Canvas>();
-        canvas.objectivesPanel = Add<Transform>("ObjectivesPanel", Vector3.zero, canvas.transform);
-        var entry = Add<UIObjective>("UIObjective", Vector3.zero);
-        entry.objectiveText = Add<TextMeshProUGUI>("Title", Vector3.zero, entry.transform);
-        foreach (string icon in new[] { "completedIcon", "failedIcon", "primaryIcon", "optionalIcon" })
-        {
-            GameObject go = Add<Transform>(icon, Vector3.zero, entry.transform).gameObject;
-            go.SetActive(false);
-            SetField(entry, icon, go);
-        }
-        canvas.objectivePrefab = Engine.MakePrefab(entry);
-    }
-
     [Fact]
     public void ObjectivesAreGivenCompletedChainedAndShown()
     {
         StartLevel(() =>
         {
-            BuildObjectivesHud();
             // The bananas: equipping them completes the first objective and gives the next.
             var bananas = Item<EquippableItem>("BananaCrate", "Equippable", new Vector3(-3, Eyes, 4));
             bananas.gadgetName = "Banana";
@@ -102,7 +83,7 @@ public class ObjectiveTests : InLevelTest
     public void AnotherLevelsObjectiveShowsItsEnglishTitle()
     {
         AddOfficeObjectives();
-        StartLevel(BuildObjectivesHud);
+        StartLevel();
         Objectives.AddObjective("office.find_correct_keycard");
         Engine.Step();
         Assert.Equal("Find the right keycard", CurrentObjectivesCanvas.instance.objectivesPanel.GetComponentsInChildren<UIObjective>().Last().objectiveText.text);
@@ -114,7 +95,6 @@ public class ObjectiveTests : InLevelTest
         AddOfficeObjectives();
         StartLevel(() =>
         {
-            AddInventory();
             // A keycard that is the first objective's item.
             var keycard = Item<Keycard>("Keycard", "InventoryItem", new Vector3(3, Eyes, 3));
             var item = keycard.gameObject.AddComponent<ObjectiveItem>();

@@ -45,12 +45,12 @@ public class OptionsTests : GameTest
         return settings;
     }
 
-    /// <summary>A second language, as a workshop item brings one.</summary>
+    /// <summary>A second language, as a workshop item brings one, with the level HUD's ammo header.</summary>
     void AddWorkshopLanguage(string name)
     {
         string folder = Path.Combine(dataPath, "workshop", name);
         Directory.CreateDirectory(folder);
-        File.WriteAllText(Path.Combine(folder, LocalizationManager.TableFileName), "Key,Text\nMenu.On,Ohn\nMenu.Off,Ohff\n");
+        File.WriteAllText(Path.Combine(folder, LocalizationManager.TableFileName), "Key,Text\nMenu.On,Ohn\nMenu.Off,Ohff\nMenu.Ammo,Ahmmo\n");
         LocalizationManager.AddWorkshopPath(Path.Combine(dataPath, "workshop"));
     }
 

@@ -3,7 +3,6 @@
 // taken (TutorialEquipSystem, TutorialEquipItem) with the toilet agent to shrink (TutorialToiletAgent); through
 // the example's TrainScene with the tutorial's objects added as the level holds them.
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,15 +11,6 @@ public class TutorialTests : InLevelTest
 {
     static void BuildTutorialPopups()
     {
-        var manager = Add<TutorialManager>("TutorialManager", Vector3.zero);
-        manager.gameObject.AddComponent<AudioSource>();
-        manager.newTutorialSound = AudioClip.Create("NewTutorial", 500, 1, 1000, false);
-        var canvas = Add<TutorialCanvas>("TutorialCanvas", Vector3.zero);
-        canvas.gameObject.AddComponent<Canvas>();
-        canvas.mainPanel = Add<Transform>("Panel", Vector3.zero, canvas.transform);
-        canvas.titleText = Add<TextMeshProUGUI>("Title", Vector3.zero, canvas.mainPanel);
-        canvas.contentText = Add<TextMeshProUGUI>("Content", Vector3.zero, canvas.mainPanel);
-        manager.tutorialCanvasPrefab = Engine.MakePrefab(canvas).gameObject;
         foreach (string id in new[] { "Movement", "Crouch", "Flying" })
         {
             var trigger = Add<BoxCollider>(id + "Trigger", TriggerSpot());
@@ -93,29 +83,10 @@ public class TutorialTests : InLevelTest
         Assert.Equal("Look at an item and press Use to take it.", canvas.contentText.text);
     }
 
-    /// <summary>The player's HUD, whose gadget panel the tutorial carriage empties.</summary>
-    static void BuildPlayerCanvas()
-    {
-        var hud = Add<PlayerCanvas>("PlayerCanvas", Vector3.zero);
-        hud.gameObject.AddComponent<Canvas>();
-        hud.gameObject.AddComponent<CanvasGroup>();
-        SetField(hud, "itemPanels", new[] { new ItemPanel { animator = Add<Animator>("ShrinkRayPanel", Vector3.zero, hud.transform) } });
-        SetField(hud, "objAmmoPanel", Add<Transform>("AmmoPanel", Vector3.zero, hud.transform).gameObject);
-        SetField(hud, "objCooldownPanel", Add<Transform>("CooldownPanel", Vector3.zero, hud.transform).gameObject);
-        var ammoHeader = Add<TextMeshProUGUI>("AmmoHeader", Vector3.zero, hud.transform).gameObject.AddComponent<LocalizeTextMeshProText>();
-        ammoHeader.localizationKey = "Menu.Ammo";
-        SetField(hud, "tmpAmmoHeaderLocalize", ammoHeader);
-        SetField(hud, "tmpAmmoCounter", Add<TextMeshProUGUI>("AmmoCounter", Vector3.zero, hud.transform));
-        SetField(hud, "inventoryCanvasGroup", Add<CanvasGroup>("Inventory", Vector3.zero, hud.transform));
-        SetField(hud, "cooldownSlider", Add<Slider>("Cooldown", Vector3.zero, hud.transform));
-        foreach (string duration in new[] { "waitBeforeFade", "fadeInDuration", "fadeOutDuration" }) SetField(hud, duration, 0.5f);
-    }
-
     /// <summary>The tutorial carriage: five sliding doors, the banana crate behind the first and the agent
     /// in the toilet to shrink.</summary>
     static void BuildTutorialCarriage()
     {
-        BuildPlayerCanvas();
         BuildCollectiblePopup(StoryCollectible.Banana);
         BuildVideoTutorials();
         var system = Add<TutorialEquipSystem>("TutorialEquipSystem", Vector3.zero);
