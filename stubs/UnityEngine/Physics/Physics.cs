@@ -159,14 +159,24 @@ namespace UnityEngine
                 if (body && !body.isKinematic && body.gameObject.activeInHierarchy) Move(body, colliders, dt);
 
             var now = new HashSet<(Collider, Collider)>();
-            Dictionary<Collider, Shape> shapes = colliders.Where(c => c).ToDictionary(c => c, c => c.WorldShape());
-            foreach (Collider a in shapes.Keys.Where(c => c.isTrigger))
-                foreach (Collider b in shapes.Keys)
-                    if ((!b.isTrigger || a.GetInstanceID() < b.GetInstanceID()) && (IsBody(a) || IsBody(b)) && !Ignored(a, b)
-                        && !a.transform.IsChildOf(b.transform) && !b.transform.IsChildOf(a.transform)
-                        && (a.attachedRigidbody == null || a.attachedRigidbody != b.attachedRigidbody)
-                        && shapes[a].Overlaps(shapes[b]))
-                        now.Add((a, b));
+            var parts = colliders.Where(c => c).Select(c => (collider: c, shape: c.WorldShape(), body: c.attachedRigidbody)).ToArray();
+            var bounds = parts.Select(p => p.shape.Bound()).ToArray();
+            for (int i = 0; i < parts.Length; i++)
+            {
+                var (a, shape, body) = parts[i];
+                if (!(a is CharacterController) && body == null) continue;
+                for (int j = 0; j < parts.Length; j++)
+                {
+                    Collider b = parts[j].collider;
+                    if (i == j || !(a.isTrigger || b.isTrigger) || (body != null && body == parts[j].body) || Ignored(a, b)
+                        || (bounds[i].center - bounds[j].center).magnitude > bounds[i].radius + bounds[j].radius
+                        || a.transform.IsChildOf(b.transform) || b.transform.IsChildOf(a.transform) || !shape.Overlaps(parts[j].shape))
+                        continue;
+                    // One entry a pair: the trigger first, and of two triggers the one of lower id.
+                    if (!a.isTrigger || (b.isTrigger && b.GetInstanceID() < a.GetInstanceID())) now.Add((b, a));
+                    else now.Add((a, b));
+                }
+            }
             foreach (var pair in now)
                 if (!triggerPairs.Contains(pair)) Send(pair.Item1, pair.Item2, "OnTriggerEnter");
             foreach (var pair in triggerPairs)
@@ -174,7 +184,6 @@ namespace UnityEngine
             triggerPairs = now;
         }
 
-        static bool IsBody(Collider c) => c is CharacterController || c.attachedRigidbody != null;
         static bool Live(Collider c) => c && c.enabled && c.gameObject.activeInHierarchy;
 
         /// <summary>Both objects get the message with the other's collider, and so does a body's object when the

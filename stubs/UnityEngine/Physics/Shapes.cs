@@ -17,6 +17,8 @@ namespace UnityEngine
         /// <summary>The shape as a capsule that it holds: the segment a-b and a radius (a box's along its longest
         /// axis, as thick as its thinnest side), the spheres that a moving body sweeps.</summary>
         public abstract (Vector3 a, Vector3 b, float r) Core();
+        /// <summary>A sphere around the shape: shapes whose spheres are apart cannot overlap.</summary>
+        public abstract (Vector3 center, float radius) Bound();
 
         public float Distance(Vector3 p) => (p - ClosestPoint(p)).magnitude;
     }
@@ -92,6 +94,7 @@ namespace UnityEngine
         }
 
         public override (Vector3 a, Vector3 b, float r) Core() => (a, b, radius);
+        public override (Vector3 center, float radius) Bound() => ((a + b) * 0.5f, (b - a).magnitude * 0.5f + radius);
 
         public override bool Overlaps(Shape other)
         {
@@ -201,6 +204,8 @@ namespace UnityEngine
             Vector3 end = Axis(longest) * (half[longest] - r);
             return (center - end, center + end, r);
         }
+
+        public override (Vector3 center, float radius) Bound() => (center, half.magnitude);
 
         public override bool Overlaps(Shape shape)
         {
