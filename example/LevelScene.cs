@@ -446,7 +446,7 @@ namespace Example
         /// <summary>The train: the guard's carriage ahead of the player's start, and behind it the carriages of the
         /// mission, one after another down the train: a gadget to take in each and past it the spot that counts as
         /// past its guard, the cabin's exit where the conductor comes in, the eavesdrop spot with its checkpoint and
-        /// the hiding place that the eavesdrop opens.</summary>
+        /// the hiding place that the eavesdrop opens; and the videos of the gadgets.</summary>
         static void BuildTrain()
         {
             // The first objective is given by a trigger around the player's start; its marker shows the bananas.
@@ -478,9 +478,6 @@ namespace Example
                 train.difficultyVariables[i] = new DifficultyVariables { difficulty = difficulties[i], guardsParent = guards };
             }
 
-            var fader = Add<FaderCanvas>("FaderCanvas");
-            fader.gameObject.AddComponent<Canvas>();
-            fader.fadeImage = Add<Image>("FadeImage", fader.transform);
             var videos = Object.FindObjectOfType<VideoTutorialCanvas>(true);
             videos.tutorials = new[] { "bananas", "airbagmines", "teleporter", "shrinkray" }.Select(name => new GameObjectToTutorialName
             {
@@ -532,7 +529,7 @@ namespace Example
         {
             var box = Add<BoxCollider>(name, null, position);
             box.isTrigger = true;
-            box.size = new Vector3(8, 2, 2);
+            box.size = new Vector3(2, 2, 2);
             var trigger = box.gameObject.AddComponent<PlayerTriggerEvent>();
             trigger.onTriggerEnterEvent.AddPersistentListener(onEnter);
             return trigger;

@@ -13,13 +13,6 @@ public abstract class InLevelTest : GameTest
     /// <summary>The game has been started before: its settings file exists.</summary>
     protected InLevelTest() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
 
-    /// <summary>The player's inventory, which the player prefab holds beside its targeting.</summary>
-    protected static void AddInventory()
-    {
-        var targeting = UnityEngine.Object.FindObjectOfType<PlayerTargetingSystem>(true);
-        SetField(targeting, "inventory", targeting.gameObject.AddComponent<Inventory>());
-    }
-
     /// <summary>Eye height: items on shelves at this height are in the player's line of sight.</summary>
     protected const float Eyes = 1.6f;
 

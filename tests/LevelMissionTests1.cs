@@ -59,14 +59,11 @@ public class LevelMissionTests : InLevelTest
     }
 
     /// <summary>A trigger box of the level that calls the method when the player walks in.</summary>
-    static PlayerTriggerEvent Trigger(string name, UnityAction onEnter) => ReportJobsGame.PlayerTrigger(name, TriggerSpot(), onEnter);
+    static PlayerTriggerEvent Trigger(string name, UnityAction onEnter) => LevelScene.PlayerTrigger(name, TriggerSpot(), onEnter);
 
-    /// <summary>What every level's end fades with, and the video tutorials the level's pickups show.</summary>
-    static void FaderAndTutorials(params string[] tutorials)
+    /// <summary>The video tutorials that the level's pickups show.</summary>
+    static void Tutorials(params string[] tutorials)
     {
-        var fader = Add<FaderCanvas>("FaderCanvas", Vector3.zero);
-        fader.gameObject.AddComponent<Canvas>();
-        fader.fadeImage = Add<UnityEngine.UI.Image>("FadeImage", Vector3.zero, fader.transform);
         Object.FindObjectOfType<VideoTutorialCanvas>(true).tutorials = tutorials.Select(name => new GameObjectToTutorialName
         {
             tutorialName = name, tutorialGameObject = Add<Transform>(name + "Video", Vector3.zero, Object.FindObjectOfType<VideoTutorialCanvas>(true).transform).gameObject,
@@ -104,8 +101,7 @@ public class LevelMissionTests : InLevelTest
     {
         office = Add<OfficeManager>("OfficeManager", Vector3.zero);
         office.levelId = (int)SceneNameAsEnum.Office;
-        FaderAndTutorials("stopwatch");
-        AddInventory();
+        Tutorials("stopwatch");
 
         server = Interactable<Hackable>("Server", -4, s => s.InsertFloppy);
         SetField(server, "noHackingGame", true);
@@ -244,7 +240,6 @@ public class LevelMissionTests : InLevelTest
     /// switch, the freight elevator, the four laser grids and the triggers along the way down.</summary>
     void Operation()
     {
-        FaderAndTutorials();
         operation = Add<OperationManager>("OperationManager", Vector3.zero);
         operation.levelId = (int)SceneNameAsEnum.Operation;
         operation.blastDoorsAnim = Add<Animator>("BlastDoors", new Vector3(0, 0, 10));
@@ -347,7 +342,7 @@ public class LevelMissionTests : InLevelTest
     /// hamster cage the head scientist can end up in, and the exit that opens once he is caught.</summary>
     void Labs()
     {
-        FaderAndTutorials("spytacles");
+        Tutorials("spytacles");
         labs = Add<LabsManager>("LabsManager", Vector3.zero);
         labs.levelId = (int)SceneNameAsEnum.Labs;
         labsExit = Interactable<InteractableItem>("LabsExit", 4, _ => labs.ExitLabs);
@@ -471,7 +466,6 @@ public class LevelMissionTests : InLevelTest
     /// the blast door, the super soldier Testo behind it, the realtime lights and the triggers to the elevator.</summary>
     void LabsRedux()
     {
-        FaderAndTutorials();
         labs2 = Add<Labs2Manager>("Labs2Manager", Vector3.zero);
         labs2.levelId = (int)SceneNameAsEnum.LabsRedux;
         computer = Interactable<InteractableItem>("Computer", 4, _ => labs2.OpenBlastDoor);
@@ -599,7 +593,6 @@ public class LevelMissionTests : InLevelTest
     /// three missile lines' terminals and London's missile silo, and the boss room's door.</summary>
     void Archives()
     {
-        FaderAndTutorials();
         archives = Add<ArchivesManager>("ArchivesManager", Vector3.zero);
         archives.levelId = (int)SceneNameAsEnum.Archives;
         archives.markerHeadScientist = Add<Transform>("HeadScientistMarker", Vector3.zero);
@@ -686,68 +679,32 @@ public class LevelMissionTests : InLevelTest
 
     // ----- 30 Train -----
 
-    EquippableItem[] trainGadgets;
-    ObjectiveCompleteTrigger[] guardsPassed;
-    PlayerTriggerEvent eavesdropPosition;
-
-    /// <summary>The train's carriages up to the eavesdrop spot: a gadget to pick up in each, the spots past its
-    /// guard (kept out of the way here), the cabin's exit, and the conductor who shows up with the shrink ray.</summary>
-    void TrainCarriages()
-    {
-        foreach (NpcSpawn guard in Object.FindObjectsOfType<NpcSpawn>(true)) guard.gameObject.SetActive(false);
-        FaderAndTutorials("bananas", "airbagmines", "teleporter", "shrinkray");
-        TrainManager train = Object.FindObjectOfType<TrainManager>(true);
-        var conductor = Add<Transform>("Conductor", new Vector3(0, 0, 20)).gameObject;
-        conductor.SetActive(false);
-        SetField(train, "conductor", conductor);
-        var gadgets = new (string name, UnityAction equipped)[]
-        {
-            ("Banana", train.BananaEquipped), ("Mine", train.AirbagMineEquipped), ("Teleporter", train.TeleporterEquipped), ("ShrinkRay", train.ShrinkRayEquipped),
-        };
-        trainGadgets = gadgets.Select((g, i) =>
-        {
-            var pickup = Item<EquippableItem>(g.name + "Pickup", "Equippable", new Vector3(-3 + 2 * i, Eyes, 4));
-            pickup.gadgetName = g.name;
-            pickup.equipEvent.AddPersistentListener(g.equipped);
-            return pickup;
-        }).ToArray();
-        guardsPassed = new[] { ("train.get_past_first_guard", "train.grab_airbag_mines"), ("train.get_past_second_guard", "train.grab_teleporter"),
-            ("train.get_past_third_guard", "train.grab_shrinkray"), ("train.escape_the_cabin", "train.go_to_eavesdrop_position") }
-            .Select(o =>
-            {
-                var trigger = Add<BoxCollider>(o.Item1, TriggerSpot()).gameObject.AddComponent<ObjectiveCompleteTrigger>();
-                trigger.GetComponent<BoxCollider>().isTrigger = true;
-                (trigger.objectiveId, trigger.nextObjectiveId) = o;
-                return trigger;
-            }).ToArray();
-        eavesdropPosition = Trigger("EavesdropPosition", train.AtEavesdropPosition);
-    }
-
     [Fact]
-    public void TrainGadgetsGuardsAndCabinLeadToTheEavesdrop()
+    public void TrainFromTheStartTriggerThroughTheGadgetsGuardsAndEavesdropToTheReport()
     {
-        StartMission(Scenes.Level, TrainCarriages);
-        Assert.Empty(AIDirector.instance.npcs);
-        var gadgets = new[] { (WeaponType.Banana, StoryCollectible.Banana), (WeaponType.AirbagMine, StoryCollectible.AirbagMine),
-            (WeaponType.Teleporter, StoryCollectible.Teleporter), (WeaponType.ShrinkRay, StoryCollectible.ShrinkRay) };
+        StartMission(Scenes.Level, () => { });
+        var gadgets = new[] { ("Banana", WeaponType.Banana, StoryCollectible.Banana), ("Mine", WeaponType.AirbagMine, StoryCollectible.AirbagMine),
+            ("Teleporter", WeaponType.Teleporter, StoryCollectible.Teleporter), ("ShrinkRay", WeaponType.ShrinkRay, StoryCollectible.ShrinkRay) };
         for (int i = 0; i < gadgets.Length; i++)
         {
             Assert.True(Current(Example.Assets.TrainObjectives[2 * i]));
-            Use(trainGadgets[i]);
+            Use(GameObject.Find(gadgets[i].Item1 + "Pickup").transform);
             Assert.True(Completed(Example.Assets.TrainObjectives[2 * i]) && Current(Example.Assets.TrainObjectives[2 * i + 1]));
-            Assert.True(Gadget(gadgets[i].Item1).isEnabled);
-            Assert.Equal(gadgets[i].Item1, Player.instance.playerWeaponSystem.CurrentWeapon.weaponType);
-            Assert.True(Found(gadgets[i].Item2));
+            Assert.True(Gadget(gadgets[i].Item2).isEnabled);
+            Assert.Equal(gadgets[i].Item2, Player.instance.playerWeaponSystem.CurrentWeapon.weaponType);
+            Assert.True(Found(gadgets[i].Item3));
             Assert.True(VideoTutorialCanvas.instance.TutorialOpen);
             Press("Skip Dialogue");
-            ReportJobsGame.Enter(guardsPassed[i]);
+            ReportJobsGame.Enter(GameObject.Find(Example.Assets.TrainObjectives[2 * i + 1]).transform);
         }
         Assert.True(GameObject.Find("Conductor"), "the conductor comes with the shrink ray");
         Assert.True(Completed("train.escape_the_cabin") && Current("train.go_to_eavesdrop_position"));
 
-        ReportJobsGame.Enter(eavesdropPosition);
+        ReportJobsGame.Enter(GameObject.Find("EavesdropPosition").transform);
         Assert.True(Completed("train.go_to_eavesdrop_position") && Current("train.eavesdrop"));
-        Assert.True(TrainManager.instance.EavesdropStarted);
-        Assert.Empty(Debug.errors);
+        Engine.Run(60.5f);
+        Assert.True(Completed("train.eavesdrop") && Current("train.hide"));
+        ReportJobsGame.Enter(GameObject.Find("HidingPlace").transform);
+        Finished(Scenes.Level, SceneNameAsEnum.Train, "OfficeScene");
     }
 }

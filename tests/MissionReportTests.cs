@@ -23,17 +23,6 @@ static class ReportJobsGame
         Engine.Run(1f);
     }
 
-    /// <summary>A trigger box that calls the method when the player enters it, as wired in the inspector.</summary>
-    public static PlayerTriggerEvent PlayerTrigger(string name, Vector3 position, UnityEngine.Events.UnityAction onEnter)
-    {
-        var box = GameTest.Add<BoxCollider>(name, position);
-        box.isTrigger = true;
-        box.size = new Vector3(2, 2, 2);
-        var trigger = box.gameObject.AddComponent<PlayerTriggerEvent>();
-        trigger.onTriggerEnterEvent.AddPersistentListener(onEnter);
-        return trigger;
-    }
-
     /// <summary>The player steps into a trigger, and physics tells it.</summary>
     public static void Enter(Component trigger)
     {
@@ -58,30 +47,17 @@ public class MissionReportTests : GameTest
     PlayerTriggerEvent hideTrigger;
     TrainCheckpoint checkpoint;
 
-    /// <summary>The train's end as the level holds it: the screen fader, the eavesdrop spot, the hiding place
-    /// that the eavesdrop opens, and a checkpoint; the last carriages, out of the guard's sight.</summary>
+    /// <summary>The train's end as the level holds it: the eavesdrop spot, the hiding place that the eavesdrop opens,
+    /// and the checkpoint before them; the last carriages, out of the guard's sight.</summary>
     void TrainEnd()
     {
-        var fader = Add<FaderCanvas>("FaderCanvas", Vector3.zero);
-        fader.gameObject.AddComponent<Canvas>();
-        fader.fadeImage = Add<Image>("FadeImage", Vector3.zero, fader.transform);
-
-        TrainManager train = Object.FindObjectOfType<TrainManager>(true);
-        eavesdropTrigger = ReportJobsGame.PlayerTrigger("EavesdropPosition", new Vector3(0, 1, -10), train.AtEavesdropPosition);
-        hideTrigger = ReportJobsGame.PlayerTrigger("HidingPlace", new Vector3(6, 1, -10), train.Hide);
-        hideTrigger.gameObject.SetActive(false);
-        train.hideCompleteTrigger = hideTrigger.gameObject;
-
-        checkpoint = Add<BoxCollider>("Checkpoint", new Vector3(-6, 0, -15)).gameObject.AddComponent<TrainCheckpoint>();
-        checkpoint.GetComponent<BoxCollider>().isTrigger = true;
+        eavesdropTrigger = GameObject.Find("EavesdropPosition").GetComponent<PlayerTriggerEvent>();
+        hideTrigger = TrainManager.instance.hideCompleteTrigger.GetComponent<PlayerTriggerEvent>();
+        checkpoint = Object.FindObjectOfType<TrainCheckpoint>();
     }
 
     /// <summary>The player walks to the eavesdrop spot.</summary>
-    void Eavesdrop()
-    {
-        Player.instance.transform.position = eavesdropTrigger.transform.position + Vector3.down;
-        ReportJobsGame.Enter(eavesdropTrigger);
-    }
+    void Eavesdrop() => ReportJobsGame.Enter(eavesdropTrigger);
 
     static MissionReportCanvas Report => MissionReportCanvas.instance;
 
@@ -103,7 +79,8 @@ public class MissionReportTests : GameTest
         DifficultyHelper.SetDifficulty(Difficulty.Hard);
         LevelProgressSerialization.UnlockLevel(Scenes.Level);
         ReportJobsGame.StartGame();
-        StartLevel(TrainEnd);
+        StartLevel();
+        TrainEnd();
         GameManager.instance.SaveQuickSave();
 
         Eavesdrop();
@@ -115,7 +92,6 @@ public class MissionReportTests : GameTest
         Assert.True(hideTrigger.gameObject.activeSelf);
 
         float time = MissionReportTracker.instance.time;
-        Player.instance.transform.position = hideTrigger.transform.position + Vector3.down;
         ReportJobsGame.Enter(hideTrigger);
         Assert.True(FaderCanvas.instance.isFading);
         Engine.RunUntil(() => ReportJobsGame.ActiveScene == Scenes.Report, 5f);
@@ -160,12 +136,9 @@ public class MissionReportTests : GameTest
     public void CaughtWhileEavesdroppingStopsTheEavesdropUntilThePlayerIsBack()
     {
         ReportJobsGame.StartGame();
-        StartLevel(() =>
-        {
-            TrainEnd();
-            // The train's guards send the player back to the checkpoint instead of raising the alarm.
-            foreach (NpcSpawn spawn in Object.FindObjectsOfType<NpcSpawn>(true)) spawn.isTutorial = true;
-        });
+        // The train's guards send the player back to the checkpoint instead of raising the alarm.
+        StartLevel(() => { foreach (NpcSpawn spawn in Object.FindObjectsOfType<NpcSpawn>(true)) spawn.isTutorial = true; });
+        TrainEnd();
         ReportJobsGame.Enter(checkpoint);
         BaseNpcController guard = AIDirector.instance.npcs.Single();
 
