@@ -1,9 +1,12 @@
 // The example host: starts the game in MenuScene as Unity would and runs the player loop. Each typed line is
 // input: the name of a button clicks it, the name of a Rewired action presses it for one frame, "<Action> <value>"
 // sets an axis until it is set again, "hold <Action>" / "release <Action>" hold and let go of a button. "wait N"
-// runs N seconds, "quit", the Quit button or the end of input stops.
+// runs N seconds, "quit", the Quit button or the end of input stops. After each line it prints the scene, its
+// buttons and the texts on screen that changed.
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -39,11 +42,20 @@ namespace Example
             }
         }
 
+        static readonly Dictionary<TMP_Text, string> shown = new Dictionary<TMP_Text, string>();
+
+        /// <summary>The scene, its buttons, and the texts on screen that are new since the last line.</summary>
         static void PrintState()
         {
             string buttons = string.Join(", ", UnityEngine.Object.FindObjectsOfType<Button>()
                 .Where(b => b.IsInteractable()).Select(b => b.name).Distinct());
             Console.WriteLine("[" + SceneManager.GetActiveScene().name + "] buttons: " + buttons);
+            foreach (TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
+                if (!shown.TryGetValue(text, out string before) || before != text.text)
+                {
+                    shown[text] = text.text;
+                    Console.WriteLine("  " + text.name + ": " + text.text);
+                }
         }
     }
 }
