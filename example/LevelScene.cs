@@ -1,7 +1,7 @@
 // The example host's level scene, "TrainScene", built as Unity would load it: the GameManager that starts the level,
 // the player with its systems and cameras, the HUD canvases the player reads, post-processing, the AI director with
-// its A* graph, one guard per difficulty group spawned from an NpcSpawn on a patrol route, objectives, dialogue,
-// music, the mission report tracker, the menus and the train's mission script.
+// its A* graph and a prefab for every NPC kind, one guard per difficulty group spawned from an NpcSpawn on a patrol
+// route, objectives, dialogue, music, the mission report tracker, the menus and the train's mission script.
 using System.Linq;
 using Pathfinding;
 using RootMotion.Dynamics;
@@ -340,7 +340,7 @@ namespace Example
             alarm.latestPlayerPositionEffectPrefab = Prefab<Transform>("LatestPlayerPositionEffect");
             go.AddComponent<ItemFinder>();
             go.AddComponent<EnemyNavigationHelper>().sightBlockingLayers = 1;
-            director.npcAgentPrefabs = new[] { AgentPrefab() };
+            BuildNpcPrefabs(director);
 
             var alarmBox = Add<AlarmBox>("AlarmBox", null, new Vector3(8, 0, 16));
             alarmBox.npcPosition = Child("NpcPosition", alarmBox.transform, new Vector3(0, 0, -0.8f));
@@ -352,36 +352,65 @@ namespace Example
             return director;
         }
 
-        /// <summary>The guard prefab: an NpcAgent with the parts BaseNpcController looks up under its root.</summary>
-        public static GameObject AgentPrefab()
+        /// <summary>One prefab per NPC kind in the director's lists, sharing the spot indicator and the rifle;
+        /// conductors, scientists, agents, the office manager, the head scientist and the hacker have shrunken copies.</summary>
+        static void BuildNpcPrefabs(AIDirector director)
         {
-            var agent = Add<NpcAgent>("NpcAgent");
-            GameObject root = agent.gameObject;
+            SpotStatusIndicator indicator = SpotStatusIndicatorPrefab();
+            AssaultRifle rifle = RiflePrefab();
+            GameObject Npc<T>(NpcType type, bool armed, GameObject shrunken = null) where T : BaseNpcController
+                => NpcPrefab<T>(type, indicator, armed ? rifle : null, shrunken);
+
+            director.npcAgentPrefabs = new[] { Npc<NpcAgent>(NpcType.Agent, true, ShrunkenPrefab<ShrunkenNpcAgent>(NpcType.Agent)) };
+            director.npcStasiPrefabs = new[] { Npc<NpcAgent>(NpcType.Stasi, true, ShrunkenPrefab<ShrunkenNpcAgent>(NpcType.Stasi)) };
+            director.npcScientistPrefabs = new[] { Npc<NpcScientist>(NpcType.Scientist, false, ShrunkenPrefab<ShrunkenNpcScientist>(NpcType.Scientist)) };
+            director.npcConductorPrefabs = new[] { Npc<NpcConductor>(NpcType.Conductor, false, ShrunkenPrefab<ShrunkenNpcConductor>(NpcType.Conductor)) };
+            director.npcHeadScientistPrefab = Npc<NpcHeadScientist>(NpcType.HeadScientist, false, ShrunkenPrefab<ShrunkenNpcHeadScientist>(NpcType.HeadScientist));
+            director.npcOfficeManagerPrefab = Npc<NpcOfficeManager>(NpcType.OfficeManager, true, ShrunkenPrefab<ShrunkenNpcOfficeManager>(NpcType.OfficeManager));
+            director.npcTrainGeneralPrefab = Npc<NpcTrain>(NpcType.TrainGeneral, false);
+            director.npcTrainHeadScientistPrefab = Npc<NpcTrain>(NpcType.TrainHeadScientist, false);
+            director.npcTestoPrefab = Npc<NpcTesto>(NpcType.Testo, false);
+            director.npcHackerPrefab = Npc<NpcHacker>(NpcType.Hacker, false, ShrunkenPrefab<ShrunkenNpcHacker>(NpcType.Hacker));
+            director.shrinkEffect = ShrinkEffectPrefab();
+        }
+
+        /// <summary>The clips the NPC states wait on: the upper-body ones (weapon, alarm, confusion) on layer 1, the
+        /// rest on layer 0. Smoking runs from its start to its end clip without help, so the start trigger leads to
+        /// the end clip.</summary>
+        static RuntimeAnimatorController NpcAnimations()
+        {
+            var animations = new RuntimeAnimatorController();
+            foreach (string clip in new[] { "holster", "unholster", "shoot", "reload", "activateAlarm", "confused" })
+            {
+                animations.MapTrigger(clip, clip, 1);
+                animations.SetStateLength(clip, 0.6f);
+            }
+            animations.MapTrigger("startSmoking", "endSmoking");
+            animations.SetStateLength("endSmoking", 3f);
+            return animations;
+        }
+
+        /// <summary>An NPC prefab with the parts BaseNpcController looks up under its root; an armed one carries the
+        /// rifle, with the hand and holster anchors unless told otherwise.</summary>
+        public static GameObject NpcPrefab<T>(NpcType type, SpotStatusIndicator indicator, AssaultRifle rifle, GameObject shrunken,
+            bool anchors = true) where T : BaseNpcController
+        {
+            var npc = Add<T>(type.ToString());
+            GameObject root = npc.gameObject;
             root.tag = "Enemy";
             root.layer = EnemyLayer;
-            agent.npcType = NpcType.Agent;
-            agent.characterName = "Agent";
-            agent.enemySettings = ScriptableObject.CreateInstance<EnemySettingsSO>();
-            agent.spotStatusIndicatorPrefab = SpotStatusIndicatorPrefab();
+            npc.npcType = type;
+            npc.characterName = type.ToString();
+            npc.enemySettings = ScriptableObject.CreateInstance<EnemySettingsSO>();
+            npc.spotStatusIndicatorPrefab = indicator;
+            if (shrunken) npc.shrunkenVersion = shrunken.transform;
             var controller = root.AddComponent<CharacterController>();
             controller.center = new Vector3(0, 0.9f, 0);
             controller.height = 1.8f;
             controller.radius = 0.4f;
             root.AddComponent<AIPath>();
             root.AddComponent<Seeker>();
-            // Layer 1 holds the upper-body clips that the weapon and alarm code wait on.
-            var animations = new RuntimeAnimatorController();
-            foreach (string clip in new[] { "holster", "unholster", "shoot", "reload", "activateAlarm" })
-            {
-                animations.MapTrigger(clip, clip, 1);
-                animations.SetStateLength(clip, 0.6f);
-            }
-            root.AddComponent<Animator>().runtimeAnimatorController = animations;
-            root.AddComponent<AimIK>();
-            root.AddComponent<WeaponManager>().weaponPrefab = RiflePrefab();
-            Add<WeaponPosition>("WeaponPosition", root.transform, new Vector3(0.3f, 1.3f, 0.3f));
-            Add<HolsterPosition>("HolsterPosition", root.transform, new Vector3(0.3f, 1f, -0.2f));
-            agent.combatCollider = Child("CombatCollider", root.transform, Vector3.zero).gameObject;
+            root.AddComponent<Animator>().runtimeAnimatorController = NpcAnimations();
             root.AddComponent<LookAtIK>();
             root.AddComponent<Status>();
             var eyes = Add<EnemySight>("Eyes", root.transform, new Vector3(0, 1.6f, 0));
@@ -399,12 +428,76 @@ namespace Example
             Add<SkinnedMeshRenderer>("Body", root.transform).sharedMaterial = new Material(new Shader("Npc/SeeThrough", "_SeeThroughTransparency"));
             var voice = root.AddComponent<EnemyDialogueManager>();
             voice.dialogueAudioSource = root.AddComponent<AudioSource>();
-            var puppet = Add<PuppetMaster>("PuppetMaster", root.transform, Vector3.zero);
-            // The ragdoll's muscle: kinematic, as the stand-in PuppetMaster runs no ragdoll that would move it.
-            agent.puppetMasterHip = Add<Rigidbody>("Hip", puppet.transform, new Vector3(0, 1, 0));
-            agent.puppetMasterHip.isKinematic = true;
-            agent.humanoidHip = Child("HumanoidHip", root.transform, new Vector3(0, 1, 0));
+            Puppet(npc);
+            var magazines = root.AddComponent<MagazineManager>();
+            Menus.SetField(magazines, "magazinePrefabs", new[] { Prefab<Transform>("Magazine") });
+            Add<MagazinePosition>("MagazinePosition", root.transform, new Vector3(0.2f, 1.2f, 0.3f));
+            npc.combatCollider = Child("CombatCollider", root.transform, Vector3.zero).gameObject;
+            npc.enemyStatusIndicator = Add<EnemyStatusIndicator>("EnemyStatusIndicator", root.transform, new Vector3(0, 2, 0));
+            npc.enemyStatusIndicator.offScreenIcon = new Sprite();
+            npc.enemyStatusIndicator.onScreenIcon = new Sprite();
+            if (rifle)
+            {
+                root.AddComponent<AimIK>();
+                root.AddComponent<WeaponManager>().weaponPrefab = rifle;
+                if (anchors)
+                {
+                    Add<WeaponPosition>("WeaponPosition", root.transform, new Vector3(0.3f, 1.3f, 0.3f));
+                    Add<HolsterPosition>("HolsterPosition", root.transform, new Vector3(0.3f, 1f, -0.2f));
+                }
+            }
             return Engine.MakePrefab(root);
+        }
+
+        /// <summary>A shrunken NPC: a fifth of the size, no senses, and a pickup the player can carry.</summary>
+        static GameObject ShrunkenPrefab<T>(NpcType type) where T : BaseNpcController
+        {
+            var npc = Add<T>("Shrunken" + type);
+            GameObject root = npc.gameObject;
+            root.tag = "Enemy";
+            root.layer = EnemyLayer;
+            npc.npcType = type;
+            npc.characterName = type.ToString();
+            npc.isShrunkenVersion = true;
+            npc.enemySettings = ScriptableObject.CreateInstance<EnemySettingsSO>();
+            var controller = root.AddComponent<CharacterController>();
+            controller.center = new Vector3(0, 0.18f, 0);
+            controller.height = 0.36f;
+            controller.radius = 0.1f;
+            root.AddComponent<AIPath>();
+            root.AddComponent<Seeker>();
+            root.AddComponent<Animator>().runtimeAnimatorController = NpcAnimations();
+            root.AddComponent<Status>();
+            Puppet(npc);
+            root.AddComponent<Rigidbody>().isKinematic = true;
+            var pickup = root.AddComponent<ShrunkenNpcPickup>();
+            pickup.npcType = type;
+            pickup.isNpc = true;
+            return Engine.MakePrefab(root);
+        }
+
+        /// <summary>The ragdoll: one kinematic muscle at the hip, which lies where the NPC stands, as the stand-in
+        /// PuppetMaster runs no ragdoll that would move it.</summary>
+        static void Puppet(BaseNpcController npc)
+        {
+            var puppet = Add<PuppetMaster>("PuppetMaster", npc.transform, Vector3.zero);
+            npc.puppetMasterHip = Add<Rigidbody>("Hip", puppet.transform, Vector3.zero);
+            npc.puppetMasterHip.isKinematic = true;
+            puppet.muscles = new[] { new Muscle { transform = npc.puppetMasterHip.transform, rigidbody = npc.puppetMasterHip } };
+            npc.humanoidHip = Child("HumanoidHip", npc.transform, new Vector3(0, 1, 0));
+        }
+
+        /// <summary>The shrink effect: a silhouette that scales over half a second and then removes the effect.</summary>
+        static Transform ShrinkEffectPrefab()
+        {
+            var effect = Add<ShrinkEffect>("ShrinkEffect");
+            effect.effectDuration = 0.5f;
+            effect.normalScale = Vector3.one;
+            effect.shrunkenScale = Vector3.one * 0.2f;
+            var silhouette = Add<LerpScale>("Silhouette", effect.transform, Vector3.zero);
+            silhouette.gameObject.SetActive(false);
+            effect.silhouettes = new[] { silhouette };
+            return Engine.MakePrefab(effect).transform;
         }
 
         /// <summary>The guard's rifle: its shots are projectiles that hurt the player.</summary>

@@ -331,7 +331,7 @@ public class CombatTests : GameTest
         {
             AIDirector director = Object.FindObjectOfType<AIDirector>(true);
             director.npcScientistPrefabs = director.npcScientistPrefabs
-                .Append(NpcScene.NpcPrefab<NpcScientist>(NpcType.Scientist, NpcScene.Indicator, NpcScene.Rifle, null, anchors: false)).ToArray();
+                .Append(Example.LevelScene.NpcPrefab<NpcScientist>(NpcType.Scientist, Example.LevelScene.SpotStatusIndicatorPrefab(), Example.LevelScene.RiflePrefab(), null, anchors: false)).ToArray();
             spawn = NpcScene.Spawn(NpcType.Scientist, new Vector3(0, 0, 24), start: StateName.IdleSit, prefab: 1);
         });
         BaseNpcController scientist = NpcScene.Npc(spawn);

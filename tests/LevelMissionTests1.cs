@@ -489,7 +489,7 @@ public class LevelMissionTests : InLevelTest
         AIDirector director = Object.FindObjectOfType<AIDirector>(true);
         var indicator = director.npcAgentPrefabs[0].GetComponent<BaseNpcController>().spotStatusIndicatorPrefab;
         var testo = new GameObject("Testo");
-        Object.Instantiate(NpcScene.NpcPrefab<NpcTesto>(NpcType.Testo, indicator, null, null), testo.transform);
+        Object.Instantiate(LevelScene.NpcPrefab<NpcTesto>(NpcType.Testo, indicator, null, null), testo.transform);
         director.npcTestoPrefab = Engine.MakePrefab(testo);
         NpcScene.Spawn(NpcType.Testo, new Vector3(0, 0, 40));
 

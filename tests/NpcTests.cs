@@ -1,14 +1,10 @@
-// The NPC jobs, driven through the example's TrainScene with extra NPC kinds and props built on top of it (NpcScene
+// The NPC jobs, driven through the example's TrainScene with the NPCs and props each test places in it (NpcScene
 // below): spawning by type with shrink and unshrink swaps, the daily routines (patrol, work, smoking, coffee, toilet)
 // and the needs that drive them, and the save of every spawned NPC.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Example;
 using static Example.LevelScene;
-using Pathfinding;
-using RootMotion.Dynamics;
-using RootMotion.FinalIK;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -305,19 +301,17 @@ public class NpcTests : GameTest
 }
 
 /// <summary>
-/// Extra NPC kinds and props on top of the example's TrainScene, built in the scene's own batch as a scene file
-/// would hold them: one prefab per NPC kind (with its shrunken copy), spawns, patrol and working routes, smoking
-/// areas, coffee makers, toilets, and the director's shrink effect. The level's own guard spawns are switched off so
-/// that each test places the NPCs it needs.
+/// Spawns and props on top of the example's TrainScene, whose director holds a prefab for every NPC kind, built in
+/// the scene's own batch as a scene file would hold them: spawns, patrol and working routes, smoking areas, coffee
+/// makers and toilets. The level's own guard spawns are switched off so that each test places the NPCs it needs.
 /// </summary>
 internal static class NpcScene
 {
-    /// <summary>Loads the level without its guards, with the NPC prefabs and the objects that extras builds, and
+    /// <summary>Loads the level without its guards, with the objects that extras builds, and
     /// waits for the level start (not for the player).</summary>
     public static void Load(Action extras) => GameTest.StartLevel(() =>
     {
         foreach (NpcSpawn levelGuard in Object.FindObjectsOfType<NpcSpawn>(true)) levelGuard.gameObject.SetActive(false);
-        Prefabs(Object.FindObjectOfType<AIDirector>(true));
         extras?.Invoke();
     }, waitForPlayer: false);
 
@@ -398,155 +392,5 @@ internal static class NpcScene
         toilet.censorBox.SetActive(false);
         toilet.puppetSpawnPoint = Child("PuppetSpawnPoint", toilet.transform, new Vector3(0, 0.5f, 0));
         return toilet;
-    }
-
-    // ----- prefabs -----
-
-    /// <summary>One prefab per NPC kind in the director's lists; conductors, scientists, agents, the office manager,
-    /// the head scientist and the hacker have shrunken copies.</summary>
-    static void Prefabs(AIDirector director)
-    {
-        Indicator = SpotStatusIndicatorPrefab();
-        Rifle = RiflePrefab();
-        GameObject Npc<T>(NpcType type, bool armed, GameObject shrunken = null) where T : BaseNpcController
-            => NpcPrefab<T>(type, Indicator, armed ? Rifle : null, shrunken);
-
-        director.npcAgentPrefabs = new[] { Npc<NpcAgent>(NpcType.Agent, true, ShrunkenPrefab<ShrunkenNpcAgent>(NpcType.Agent)) };
-        director.npcStasiPrefabs = new[] { Npc<NpcAgent>(NpcType.Stasi, true, ShrunkenPrefab<ShrunkenNpcAgent>(NpcType.Stasi)) };
-        director.npcScientistPrefabs = new[] { Npc<NpcScientist>(NpcType.Scientist, false, ShrunkenPrefab<ShrunkenNpcScientist>(NpcType.Scientist)) };
-        director.npcConductorPrefabs = new[] { Npc<NpcConductor>(NpcType.Conductor, false, ShrunkenPrefab<ShrunkenNpcConductor>(NpcType.Conductor)) };
-        director.npcHeadScientistPrefab = Npc<NpcHeadScientist>(NpcType.HeadScientist, false, ShrunkenPrefab<ShrunkenNpcHeadScientist>(NpcType.HeadScientist));
-        director.npcOfficeManagerPrefab = Npc<NpcOfficeManager>(NpcType.OfficeManager, true, ShrunkenPrefab<ShrunkenNpcOfficeManager>(NpcType.OfficeManager));
-        director.npcTrainGeneralPrefab = Npc<NpcTrain>(NpcType.TrainGeneral, false);
-        director.npcTrainHeadScientistPrefab = Npc<NpcTrain>(NpcType.TrainHeadScientist, false);
-        director.npcTestoPrefab = Npc<NpcTesto>(NpcType.Testo, false);
-        director.npcHackerPrefab = Npc<NpcHacker>(NpcType.Hacker, false, ShrunkenPrefab<ShrunkenNpcHacker>(NpcType.Hacker));
-        director.shrinkEffect = ShrinkEffectPrefab();
-    }
-
-    /// <summary>The prefabs of the NPCs' spot indicator and rifle in the scene being built.</summary>
-    public static SpotStatusIndicator Indicator;
-    public static AssaultRifle Rifle;
-
-    /// <summary>The clips the NPC states wait on: the upper-body ones on layer 1, the rest on layer 0. Smoking runs
-    /// from its start to its end clip without help, so the start trigger leads to the end clip.</summary>
-    static RuntimeAnimatorController NpcAnimations()
-    {
-        var animations = new RuntimeAnimatorController();
-        foreach (string clip in new[] { "holster", "unholster", "shoot", "reload", "activateAlarm", "confused" })
-        {
-            animations.MapTrigger(clip, clip, 1);
-            animations.SetStateLength(clip, 0.6f);
-        }
-        animations.MapTrigger("startSmoking", "endSmoking");
-        animations.SetStateLength("endSmoking", 3f);
-        return animations;
-    }
-
-    /// <summary>An NPC prefab with the parts BaseNpcController looks up under its root; an armed one carries the
-    /// rifle, with the hand and holster anchors unless told otherwise.</summary>
-    public static GameObject NpcPrefab<T>(NpcType type, SpotStatusIndicator indicator, AssaultRifle rifle, GameObject shrunken,
-        bool anchors = true) where T : BaseNpcController
-    {
-        var npc = Add<T>(type.ToString());
-        GameObject root = npc.gameObject;
-        root.tag = "Enemy";
-        root.layer = EnemyLayer;
-        npc.npcType = type;
-        npc.characterName = type.ToString();
-        npc.enemySettings = ScriptableObject.CreateInstance<EnemySettingsSO>();
-        npc.spotStatusIndicatorPrefab = indicator;
-        if (shrunken) npc.shrunkenVersion = shrunken.transform;
-        var controller = root.AddComponent<CharacterController>();
-        controller.center = new Vector3(0, 0.9f, 0);
-        controller.height = 1.8f;
-        controller.radius = 0.4f;
-        root.AddComponent<AIPath>();
-        root.AddComponent<Seeker>();
-        root.AddComponent<Animator>().runtimeAnimatorController = NpcAnimations();
-        root.AddComponent<LookAtIK>();
-        root.AddComponent<Status>();
-        var eyes = Add<EnemySight>("Eyes", root.transform, new Vector3(0, 1.6f, 0));
-        eyes.raycastLayers = (1 << 0) | (1 << PlayerLayer) | (1 << FloorLayer);
-        root.AddComponent<EnemySpotting>();
-        var proximity = Add<EnemyProximity>("Proximity", root.transform, Vector3.zero);
-        var trigger = proximity.gameObject.AddComponent<CapsuleCollider>();
-        trigger.isTrigger = true;
-        trigger.center = new Vector3(0, 0.9f, 0);
-        trigger.radius = 1.2f;
-        proximity.gameObject.layer = ProximityLayer;
-        proximity.colliderNormalRadius = 1.2f;
-        proximity.colliderAlertedRadius = 2f;
-        var voice = root.AddComponent<EnemyDialogueManager>();
-        voice.dialogueAudioSource = root.AddComponent<AudioSource>();
-        Puppet(npc);
-        var magazines = root.AddComponent<MagazineManager>();
-        GameTest.SetField(magazines, "magazinePrefabs", new[] { Prefab<Transform>("Magazine") });
-        Add<MagazinePosition>("MagazinePosition", root.transform, new Vector3(0.2f, 1.2f, 0.3f));
-        npc.combatCollider = Child("CombatCollider", root.transform, Vector3.zero).gameObject;
-        npc.enemyStatusIndicator = Add<EnemyStatusIndicator>("EnemyStatusIndicator", root.transform, new Vector3(0, 2, 0));
-        npc.enemyStatusIndicator.offScreenIcon = new Sprite();
-        npc.enemyStatusIndicator.onScreenIcon = new Sprite();
-        if (rifle)
-        {
-            root.AddComponent<AimIK>();
-            root.AddComponent<WeaponManager>().weaponPrefab = rifle;
-            if (anchors)
-            {
-                Add<WeaponPosition>("WeaponPosition", root.transform, new Vector3(0.3f, 1.3f, 0.3f));
-                Add<HolsterPosition>("HolsterPosition", root.transform, new Vector3(0.3f, 1f, -0.2f));
-            }
-        }
-        return Engine.MakePrefab(root);
-    }
-
-    /// <summary>A shrunken NPC: a fifth of the size, no senses, and a pickup the player can carry.</summary>
-    static GameObject ShrunkenPrefab<T>(NpcType type) where T : BaseNpcController
-    {
-        var npc = Add<T>("Shrunken" + type);
-        GameObject root = npc.gameObject;
-        root.tag = "Enemy";
-        root.layer = EnemyLayer;
-        npc.npcType = type;
-        npc.characterName = type.ToString();
-        npc.isShrunkenVersion = true;
-        npc.enemySettings = ScriptableObject.CreateInstance<EnemySettingsSO>();
-        var controller = root.AddComponent<CharacterController>();
-        controller.center = new Vector3(0, 0.18f, 0);
-        controller.height = 0.36f;
-        controller.radius = 0.1f;
-        root.AddComponent<AIPath>();
-        root.AddComponent<Seeker>();
-        root.AddComponent<Animator>().runtimeAnimatorController = NpcAnimations();
-        root.AddComponent<Status>();
-        Puppet(npc);
-        root.AddComponent<Rigidbody>().isKinematic = true;
-        var pickup = root.AddComponent<ShrunkenNpcPickup>();
-        pickup.npcType = type;
-        pickup.isNpc = true;
-        return Engine.MakePrefab(root);
-    }
-
-    /// <summary>The ragdoll: one kinematic muscle at the hip, which lies where the NPC stands (no ragdoll moves it).</summary>
-    static void Puppet(BaseNpcController npc)
-    {
-        var puppet = Add<PuppetMaster>("PuppetMaster", npc.transform, Vector3.zero);
-        npc.puppetMasterHip = Add<Rigidbody>("Hip", puppet.transform, Vector3.zero);
-        npc.puppetMasterHip.isKinematic = true;
-        puppet.muscles = new[] { new Muscle { transform = npc.puppetMasterHip.transform, rigidbody = npc.puppetMasterHip } };
-        npc.humanoidHip = Child("HumanoidHip", npc.transform, new Vector3(0, 1, 0));
-    }
-
-    /// <summary>The shrink effect: a silhouette that scales over half a second and then removes the effect.</summary>
-    static Transform ShrinkEffectPrefab()
-    {
-        var effect = Add<ShrinkEffect>("ShrinkEffect");
-        effect.effectDuration = 0.5f;
-        effect.normalScale = Vector3.one;
-        effect.shrunkenScale = Vector3.one * 0.2f;
-        var silhouette = Add<LerpScale>("Silhouette", effect.transform, Vector3.zero);
-        silhouette.gameObject.SetActive(false);
-        effect.silhouettes = new[] { silhouette };
-        return Engine.MakePrefab(effect).transform;
     }
 }
