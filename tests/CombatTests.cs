@@ -90,13 +90,9 @@ public class CombatTests : GameTest
         NpcScene.Load(() =>
         {
             spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(0, 0, 20), route: TwoPoints(new Vector3(0, 0, 20), new Vector3(0, 0, 30)));
-            peel = Example.LevelScene.Add<BananaTrap>("BananaPeel", null, new Vector3(0, 0, 25));
-            peel.gameObject.AddComponent<AudioSource>();
-            var trigger = peel.gameObject.AddComponent<BoxCollider>();
-            trigger.isTrigger = true;
-            trigger.center = new Vector3(0, 0.1f, 0);
-            trigger.size = new Vector3(0.5f, 0.2f, 0.5f);
-            peel.trigger = trigger;
+            // A peel that a thrown banana left on his route.
+            GameObject peelPrefab = Object.FindObjectOfType<Banana>(true).projectilePrefab.GetComponent<BananaThrowable>().bananaPeel;
+            peel = Object.Instantiate(peelPrefab, new Vector3(0, 0, 25), Quaternion.identity).GetComponent<BananaTrap>();
             peel.ragdollDuration = 3f;
         });
         BaseNpcController guard = NpcScene.Npc(spawn);
