@@ -155,8 +155,10 @@ namespace UnityEngine
         internal static void Simulate(float dt)
         {
             Collider[] colliders = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
+            // The solid colliders with their bodies, looked up once for all the moves of the step.
+            var solids = colliders.Where(c => !c.isTrigger).Select(c => (collider: c, body: c.attachedRigidbody)).ToArray();
             foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
-                if (body && !body.isKinematic && body.gameObject.activeInHierarchy) Move(body, colliders, dt);
+                if (body && !body.isKinematic && body.gameObject.activeInHierarchy) Move(body, solids, dt);
 
             var now = new HashSet<(Collider, Collider)>();
             var parts = colliders.Where(c => c).Select(c => (collider: c, shape: c.WorldShape(), body: c.attachedRigidbody)).ToArray();
@@ -203,7 +205,7 @@ namespace UnityEngine
         /// by its velocity; the spheres at the ends of its solid colliders are swept along the move, and at the
         /// first solid collider of another body it stops and keeps only its sliding speed, less friction. A contact
         /// that is new gets OnCollisionEnter, on both objects.</summary>
-        static void Move(Rigidbody body, Collider[] colliders, float dt)
+        static void Move(Rigidbody body, (Collider collider, Rigidbody body)[] solids, float dt)
         {
             if (body.useGravity) body.velocity += gravity * dt;
             body.velocity *= Mathf.Clamp01(1f - body.drag * dt);
@@ -216,7 +218,7 @@ namespace UnityEngine
             float length = move.magnitude;
             if (length < 1e-7f) return;
             Vector3 dir = move / length;
-            Collider[] own = colliders.Where(c => !c.isTrigger && c.attachedRigidbody == body).ToArray();
+            Collider[] own = solids.Where(s => s.body == body).Select(s => s.collider).ToArray();
             RaycastHit first = default;
             Collider mine = null;
             float nearest = float.PositiveInfinity;
@@ -224,9 +226,9 @@ namespace UnityEngine
             {
                 (Vector3 a, Vector3 b, float r) = c.WorldShape().Core();
                 foreach (Vector3 start in new[] { a, b })
-                    foreach (Collider other in colliders)
+                    foreach ((Collider other, Rigidbody attached) in solids)
                     {
-                        if (other.isTrigger || other.attachedRigidbody == body || Ignored(c, other)) continue;
+                        if (attached == body || Ignored(c, other)) continue;
                         RaycastHit hit = default;
                         if (Test(other, start, dir, Mathf.Max(r - Skin, 0.001f), length + Skin, ref hit) && hit.distance < nearest)
                         {
