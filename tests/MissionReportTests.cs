@@ -24,11 +24,7 @@ static class ReportJobsGame
     }
 
     /// <summary>The player steps into a trigger, and physics tells it.</summary>
-    public static void Enter(Component trigger)
-    {
-        Player.instance.transform.position = trigger.transform.position;
-        Engine.Run(0.1f);
-    }
+    public static void Enter(Component trigger) => GameTest.Carry(Player.instance, trigger);
 
     public static bool AchievementUnlocked(string id) => SteamworksManager.Instance.AchievementIsUnlocked(id);
 
