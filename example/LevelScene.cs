@@ -534,8 +534,6 @@ namespace Example
             return indicator;
         }
 
-        /// <summary>The train's mission: its start objective, and one guard group per difficulty, each with a spawn on
-        /// the carriage's patrol route; TrainManager (Manager.Awake) turns on the chosen difficulty's group.</summary>
         /// <summary>The train: the guard's carriage ahead of the player's start, and behind it the carriages of the
         /// mission, one after another down the train: a gadget to take in each and past it the spot that counts as
         /// past its guard, the cabin's exit where the conductor comes in, the eavesdrop spot with its checkpoint and
@@ -568,6 +566,8 @@ namespace Example
                 var guards = new GameObject("Guards" + difficulties[i]);
                 var spawn = Add<NpcSpawn>("NpcSpawn", guards.transform, new Vector3(2 * i - 2, 0, 12));
                 spawn.patrolRoute = route;
+                // The train is the tutorial: a guard who spots the player sends her back to the checkpoint.
+                spawn.isTutorial = true;
                 train.difficultyVariables[i] = new DifficultyVariables { difficulty = difficulties[i], guardsParent = guards };
             }
 

@@ -116,7 +116,7 @@ public class MusicTests : InLevelTest
     void StartLevelWithRecordPlayer()
     {
         StartGame();
-        StartLevel(RecordPlayer);
+        StartLevel(() => { RecordPlayer(); OrdinaryGuard(); });
     }
 
     /// <summary>The player brings the record to the record player.</summary>

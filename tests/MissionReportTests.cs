@@ -132,8 +132,7 @@ public class MissionReportTests : GameTest
     public void CaughtWhileEavesdroppingStopsTheEavesdropUntilThePlayerIsBack()
     {
         ReportJobsGame.StartGame();
-        // The train's guards send the player back to the checkpoint instead of raising the alarm.
-        StartLevel(() => { foreach (NpcSpawn spawn in Object.FindObjectsOfType<NpcSpawn>(true)) spawn.isTutorial = true; });
+        StartLevel();
         TrainEnd();
         ReportJobsGame.Enter(checkpoint);
         BaseNpcController guard = AIDirector.instance.npcs.Single();
