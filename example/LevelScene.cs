@@ -161,6 +161,7 @@ namespace Example
             targeting.carryParent = Child("CarryParent", camera.transform, new Vector3(0, 0, 1.2f));
             targeting.interactTargetLayers = 1;
             targeting.interactDistance = 2.5f;
+            Menus.SetField(targeting, "throwForce", 8f);
             Menus.SetField(targeting, "crosshairDefault", new Sprite());
             Menus.SetField(targeting, "crosshairInteractable", new Sprite());
             // The player's inventory, beside its targeting.

@@ -54,13 +54,16 @@ public class InteractionTests : InLevelTest
         Press("Use");
         Assert.True(targeting.carrying && crate.isHeld && crate.picked);
         Assert.Equal(WeaponState.Holstered, weapons.weaponState);
-        Player.instance.transform.position += Vector3.right;
+        Player.instance.transform.position += Vector3.left;
         Engine.Step();
         Assert.Equal(targeting.carryParent.position, crate.transform.position);
+        Vector3 thrownFrom = crate.transform.position;
         Press("Fire");
         Assert.False(targeting.carrying || crate.isHeld);
         Assert.False(crate.rb.isKinematic);
         Assert.Equal(WeaponState.EquipAnim, weapons.weaponState);
+        Engine.Run(0.3f);
+        Assert.True(crate.transform.position.z > thrownFrom.z + 1f, "the crate flies ahead");
 
         AimAt(keycard);
         Press("Use");
