@@ -285,6 +285,11 @@ namespace Example
             Menus.SetField(hud, "cooldownSlider", Add<Slider>("Cooldown", t));
             foreach (string duration in new[] { "waitBeforeFade", "fadeInDuration", "fadeOutDuration" }) Menus.SetField(hud, duration, 0.5f);
 
+            // The guards' status icons: an arrow to each guard that is spotting the player, growing with his meter.
+            var statusIcons = Add<EnemyStatusIndicatorCanvas>("EnemyStatusIndicatorCanvas");
+            statusIcons.gameObject.AddComponent<Canvas>();
+            statusIcons.gameObject.AddComponent<CanvasGroup>();
+
             var fader = Add<FaderCanvas>("FaderCanvas");
             fader.gameObject.AddComponent<Canvas>();
             fader.fadeImage = Add<Image>("FadeImage", fader.transform);
@@ -536,8 +541,8 @@ namespace Example
         }
 
         /// <summary>The train: the guard's carriage ahead of the player's start, and behind it the carriages of the
-        /// mission, one after another down the train: a gadget to take in each and past it the spot that counts as
-        /// past its guard, the cabin's exit where the conductor comes in, the eavesdrop spot with its checkpoint and
+        /// mission, one after another down the train: a gadget to take in each (the bananas and mines with a box of
+        /// them beside) and past it the spot that counts as past its guard, the cabin's exit where the conductor comes in, the eavesdrop spot with its checkpoint and
         /// the hiding place that the eavesdrop opens; and the videos of the gadgets.</summary>
         static void BuildTrain()
         {
@@ -597,6 +602,18 @@ namespace Example
                     var marker = Add<ObjectiveMarker>("BananasMarker");
                     marker.objectiveId = Assets.TrainObjectives[0];
                     marker.followTarget = pickup.transform;
+                }
+                if (i < 2)
+                {
+                    // Beside the bananas and the mines, an endless box of them that comes back whenever they run out.
+                    var box = Add<BoxCollider>(gadgets[i].name + "Ammo", null, new Vector3(1, 1.6f, -4 - 8 * i));
+                    box.size = Vector3.one * 0.4f;
+                    box.tag = "Ammo";
+                    var ammo = box.gameObject.AddComponent<AmmoInfinite>();
+                    Menus.SetField(ammo, "ammoForWeapon", i == 0 ? WeaponType.Banana : WeaponType.AirbagMine);
+                    Menus.SetField(ammo, "ammoCount", 3);
+                    Menus.SetField(ammo, "pickupCollider", box);
+                    Menus.SetField(ammo, "ammoBox", Child(gadgets[i].name + "Box", box.transform, Vector3.zero).gameObject);
                 }
                 var passed = Add<BoxCollider>(Assets.TrainObjectives[2 * i + 1], null, new Vector3(0, 1, -8 - 8 * i));
                 passed.isTrigger = true;

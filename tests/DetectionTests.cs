@@ -20,13 +20,7 @@ public class DetectionTests : GameTest
     public void GuardWhoSpotsThePlayerRaisesTheAlarmAtTheBox()
     {
         NpcSpawn spawn = null;
-        NpcScene.Load(() =>
-        {
-            spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(2, 0, -8));
-            var hud = Example.LevelScene.Add<EnemyStatusIndicatorCanvas>("EnemyStatusIndicatorCanvas");
-            hud.gameObject.AddComponent<Canvas>();
-            hud.gameObject.AddComponent<CanvasGroup>();
-        });
+        NpcScene.Load(() => spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(2, 0, -8)));
         BaseNpcController guard = NpcScene.Npc(spawn);
         AlarmBox box = Object.FindObjectOfType<AlarmBox>();
 

@@ -292,26 +292,25 @@ public class GadgetTests : GameTest
     [Fact]
     public void AnEndlessAmmoBoxComesBackWhenItsGadgetIsEmpty()
     {
-        GameObject crate = null;
-        StartLevel(() =>
-        {
-            var ammo = Item<AmmoInfinite>("Ammo");
-            SetField(ammo, "ammoForWeapon", WeaponType.Banana);
-            SetField(ammo, "ammoCount", 2);
-            SetField(ammo, "pickupCollider", ammo.GetComponent<Collider>());
-            crate = new GameObject("BananaCrate");
-            crate.transform.SetParent(ammo.transform, false);
-            SetField(ammo, "ammoBox", crate);
-        });
-        Weapons bananas = Give(WeaponType.Banana, 0);
+        StartLevel();
+        // The train's bananas, with their box beside them.
+        Weapons bananas = Slot(WeaponType.Banana);
+        GameObject pickup = GameObject.Find("BananaPickup"), crate = GameObject.Find("BananaAmmo").transform.Find("BananaBox").gameObject;
+        Player.instance.transform.position = pickup.transform.position - new Vector3(0, 1.6f, 1.8f);
+        Engine.Run(0.2f);
+        Press("Use");
+        Press("Skip Dialogue");
+        Assert.True(bananas.isEnabled);
+        Assert.Equal(0, bananas.ammo);
+        Player.instance.transform.position += Vector3.right;
         Engine.Run(0.2f);
         Assert.True(crate.activeSelf);
 
         Press("Use");
-        Assert.Equal(2, bananas.ammo);
+        Assert.Equal(3, bananas.ammo);
         Assert.False(crate.activeSelf);
         Select(WeaponType.Banana);
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < 3; i++)
         {
             Press("Fire");
             Engine.Run(1.5f);
