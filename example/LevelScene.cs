@@ -375,7 +375,10 @@ namespace Example
             director.npcOfficeManagerPrefab = Npc<NpcOfficeManager>(NpcType.OfficeManager, true, ShrunkenPrefab<ShrunkenNpcOfficeManager>(NpcType.OfficeManager));
             director.npcTrainGeneralPrefab = Npc<NpcTrain>(NpcType.TrainGeneral, false);
             director.npcTrainHeadScientistPrefab = Npc<NpcTrain>(NpcType.TrainHeadScientist, false);
-            director.npcTestoPrefab = Npc<NpcTesto>(NpcType.Testo, false);
+            // Testo's controller stands under his prefab's root, which Labs Redux hides.
+            var testo = new GameObject("Testo");
+            Object.Instantiate(Npc<NpcTesto>(NpcType.Testo, false), testo.transform);
+            director.npcTestoPrefab = Engine.MakePrefab(testo);
             director.npcHackerPrefab = Npc<NpcHacker>(NpcType.Hacker, false, ShrunkenPrefab<ShrunkenNpcHacker>(NpcType.Hacker));
             director.shrinkEffect = ShrinkEffectPrefab();
         }

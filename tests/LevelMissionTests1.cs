@@ -485,12 +485,6 @@ public class LevelMissionTests : InLevelTest
         foreach (ElectroSwitch electro in powerSwitches)
             Add<ObjectiveMarker>("Marker", Vector3.up, electro.transform).objectiveId = "LabsRedux.switch" + GetField<int>(electro, "id");
 
-        // Testo: the director spawns him from his prefab, his controller under the prefab's root.
-        AIDirector director = Object.FindObjectOfType<AIDirector>(true);
-        var indicator = director.npcAgentPrefabs[0].GetComponent<BaseNpcController>().spotStatusIndicatorPrefab;
-        var testo = new GameObject("Testo");
-        Object.Instantiate(LevelScene.NpcPrefab<NpcTesto>(NpcType.Testo, indicator, null, null), testo.transform);
-        director.npcTestoPrefab = Engine.MakePrefab(testo);
         NpcScene.Spawn(NpcType.Testo, new Vector3(0, 0, 40));
 
         labs2Triggers = new UnityAction[] { labs2.GiveStartingObjectives, labs2.EscapeSuperSoldier, labs2.InvestigateCommotion, labs2.ExitLabs2 }
