@@ -543,10 +543,11 @@ namespace Example
             return indicator;
         }
 
-        /// <summary>The train: the guard's carriage ahead of the player's start, and behind it the carriages of the
-        /// mission, one after another down the train: a gadget to take in each (the bananas and mines with a box of
-        /// them beside) and past it the spot that counts as past its guard, the cabin's exit where the conductor comes in, the eavesdrop spot with its checkpoint and
-        /// the hiding place that the eavesdrop opens; and the videos of the gadgets.</summary>
+        /// <summary>The train: the tutorial guards' carriage ahead of the player's start, and behind it the carriages of
+        /// the mission, one after another down the train: a gadget to take in each (the bananas and mines with a box
+        /// of them beside) and past it the spot that counts as past its guard, the conductor who comes in with the
+        /// shrink ray, the eavesdrop spot with its checkpoint and the hiding place that the eavesdrop opens; and the
+        /// videos of the gadgets.</summary>
         static void BuildTrain()
         {
             // The first objective is given by a trigger around the player's start; its marker shows the bananas.
@@ -625,9 +626,13 @@ namespace Example
                 completion.objectiveId = Assets.TrainObjectives[2 * i + 1];
                 completion.nextObjectiveId = Assets.TrainObjectives[2 * i + 2];
             }
-            var conductor = Add<Transform>("Conductor", null, new Vector3(2, 0, -38)).gameObject;
-            conductor.SetActive(false);
-            Menus.SetField(train, "conductor", conductor);
+            // The tutorial's conductor, who comes in behind the player once she takes the shrink ray, facing her.
+            var conductor = Add<NpcSpawn>("Conductor", null, new Vector3(0, 0, -26));
+            conductor.transform.rotation = Quaternion.Euler(0, 180, 0);
+            conductor.npcType = NpcType.Conductor;
+            conductor.isTutorial = true;
+            conductor.gameObject.SetActive(false);
+            Menus.SetField(train, "conductor", conductor.gameObject);
 
             var checkpoint = Add<BoxCollider>("TrainCheckpoint", null, new Vector3(0, 0, -40));
             checkpoint.isTrigger = true;

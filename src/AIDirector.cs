@@ -83,11 +83,20 @@ public class AIDirector : MonoBehaviour
 
     #region Spawn Npc
 
-    private void InitNpcSpawns(Save.SaveData saveData = null)
+    /// <summary>
+    /// Spawns the NPC of a spawn point turned on after the level start, and activates it.
+    /// </summary>
+    public void SpawnLateNpc(NpcSpawn npcSpawn)
+    {
+        InitNpcSpawns(null, npcSpawn);
+        ActivateNpcGroup(npcSpawn.LinkedNpcGroup);
+    }
+
+    private void InitNpcSpawns(Save.SaveData saveData = null, params NpcSpawn[] npcSpawns)
     {
         // Spawn points under an inactive parent or disabled in the scene get no NPC and are not
         // looked up in the save.
-        var npcSpawns = FindObjectsOfType<NpcSpawn>();
+        if (npcSpawns.Length == 0) npcSpawns = FindObjectsOfType<NpcSpawn>();
         foreach (var npcSpawn in npcSpawns)
         {
             if (!npcSpawn.gameObject.activeInHierarchy)

@@ -60,6 +60,13 @@ public class NpcSpawn : MonoBehaviour
 		}
 	}
 
+	private void OnEnable()
+	{
+		// A spawn point turned on after the level start, as the train's conductor is, gets its NPC then.
+		if (LinkedNpcGroup == null && GameManager.instance && GameManager.instance.initialized)
+			AIDirector.instance.SpawnLateNpc(this);
+	}
+
 	public void ActivateNpcSpawn()
 	{
 		// The spawn hides itself after activating its group so it runs only once.

@@ -248,20 +248,19 @@ public class NpcTests : GameTest
     [Fact]
     public void TutorialAndLinkedGroupReachEverySpawnKind()
     {
-        NpcSpawn spawn = null;
-        Transform checkpoint = null;
-        NpcScene.Load(() =>
-        {
-            spawn = NpcScene.Spawn(NpcType.Conductor, new Vector3(0, 0, 8), yaw: 180);
-            spawn.isTutorial = true;
-            var trigger = LevelScene.Add<BoxCollider>("TrainCheckpoint", null, new Vector3(0, 0, -10));
-            trigger.isTrigger = true;
-            checkpoint = trigger.gameObject.AddComponent<TrainCheckpoint>().transform;
-        });
+        GameTest.StartLevel();
+        // The train's conductor comes in at the cabin's exit once the player takes the shrink ray.
+        NpcSpawn spawn = Object.FindObjectsOfType<NpcSpawn>(true).Single(s => s.npcType == NpcType.Conductor);
+        Assert.DoesNotContain(AIDirector.instance.npcs, n => n.npcType == NpcType.Conductor);
+        Player.instance.transform.position = GameObject.Find("ShrinkRayPickup").transform.position - new Vector3(0, 1.6f, 1.8f);
+        Engine.Run(0.2f);
+        GameTest.Press("Use");
         BaseNpcController conductor = NpcScene.Npc(spawn);
-        // The player passes the checkpoint and walks on.
+        Assert.True(conductor.IsActive && conductor.isTutorial);
+        // The player passes the checkpoint and walks back into the conductor's sight.
+        Transform checkpoint = Object.FindObjectOfType<TrainCheckpoint>().transform;
         ReportJobsGame.Enter(checkpoint);
-        Player.instance.transform.position = Vector3.zero;
+        Player.instance.transform.position = spawn.transform.position + spawn.transform.forward * 6f;
 
         // Seen by the tutorial's conductor, the player is sent back to the checkpoint: no alarm.
         Engine.RunUntil(() => Player.instance.transform.position == checkpoint.position, 10f);
