@@ -142,9 +142,12 @@ public class MusicTests : InLevelTest
         Assert.Same(recordPlayer.transform.Find("RecordPosition"), record.transform.parent);
         Assert.False(PlayerTargetingSystem.instance.carrying);
 
+        // Lifted from close by, the record stays in the record player's trigger, in the player's hands.
         Engine.Run(0.5f);
-        AimAt(record);
+        Player.instance.transform.position = record.transform.position - new Vector3(0, Eyes, 1.2f);
+        Engine.Run(0.2f);
         Press("Use");
+        Engine.Run(0.2f);
         Assert.True(PlayerTargetingSystem.instance.carrying && record.isHeld);
         Assert.False(recordPlayer.isPlaying);
         Assert.Equal("normal", Playing);

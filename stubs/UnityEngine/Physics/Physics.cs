@@ -172,7 +172,7 @@ namespace UnityEngine
                     Collider b = parts[j].collider;
                     if (i == j || !(a.isTrigger || b.isTrigger) || (body != null && body == parts[j].body) || Ignored(a, b)
                         || (bounds[i].center - bounds[j].center).magnitude > bounds[i].radius + bounds[j].radius
-                        || a.transform.IsChildOf(b.transform) || b.transform.IsChildOf(a.transform) || !shape.Overlaps(parts[j].shape))
+                        || !shape.Overlaps(parts[j].shape))
                         continue;
                     // One entry a pair: the trigger first, and of two triggers the one of lower id.
                     if (!a.isTrigger || (b.isTrigger && b.GetInstanceID() < a.GetInstanceID())) now.Add((b, a));
