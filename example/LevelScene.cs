@@ -151,7 +151,7 @@ namespace Example
                 Weapon<Teleporter>(viewModels.transform, WeaponType.Teleporter, "Teleporter", false, 1),
                 Weapon<Stopwatch>(viewModels.transform, WeaponType.Stopwatch, "Stopwatch", false, 0),
                 Weapon<Spytacles>(viewModels.transform, WeaponType.Spytacles, "Spytacles", false, 0),
-                Weapon<NpcDangle>(viewModels.transform, WeaponType.GuardDangle, "GuardDangle", false, 1),
+                Weapon<NpcDangle>(viewModels.transform, WeaponType.GuardDangle, "GuardDangle", true, 1),
             };
             BuildGadgets(weaponSystem.weapons, camera.transform);
             weaponSystem.weapons[0].viewModel.SetActive(true);
@@ -254,6 +254,11 @@ namespace Example
             Menus.SetField(weapons[5].gadget, "spytaclesEffectPrefab", Engine.MakePrefab(effect));
             Menus.SetField(weapons[5].gadget, "effectDistance", 20f);
             Menus.SetField(weapons[5].gadget, "effectDuration", 5f);
+
+            // The guard dangle holds a picked-up NPC's puppet, which the player's PickedUpNpcManager puts there.
+            var dangle = (NpcDangle)weapons[6].gadget;
+            dangle.shrunkenNpcPosition = Child("ShrunkenNpcPosition", dangle.transform, new Vector3(0, -0.1f, 0.3f));
+            camera.gameObject.AddComponent<PickedUpNpcManager>().shrunkenNpcPosition = dangle.shrunkenNpcPosition;
         }
 
         static void BuildCanvases()
@@ -341,6 +346,11 @@ namespace Example
             go.AddComponent<ItemFinder>();
             go.AddComponent<EnemyNavigationHelper>().sightBlockingLayers = 1;
             BuildNpcPrefabs(director);
+            // A puppet for each kind with a shrunken copy: the body the player carries in its place, and the one that
+            // a guard shrunk on the toilet leaves there.
+            director.puppets = new[] { NpcType.Agent, NpcType.Stasi, NpcType.Scientist, NpcType.Conductor, NpcType.HeadScientist,
+                NpcType.OfficeManager, NpcType.Hacker }.Select(PuppetPrefab).ToArray();
+            Object.FindObjectOfType<PickedUpNpcManager>().pickedUpNpcPrefabs = director.puppets;
 
             var alarmBox = Add<AlarmBox>("AlarmBox", null, new Vector3(8, 0, 16));
             alarmBox.npcPosition = Child("NpcPosition", alarmBox.transform, new Vector3(0, 0, -0.8f));
@@ -449,13 +459,13 @@ namespace Example
             return Engine.MakePrefab(root);
         }
 
-        /// <summary>A shrunken NPC: a fifth of the size, no senses, and a pickup the player can carry.</summary>
+        /// <summary>A shrunken NPC: a fifth of the size, no senses, and a pickup the player can carry, tagged and on
+        /// the layer that the player's targeting picks up.</summary>
         static GameObject ShrunkenPrefab<T>(NpcType type) where T : BaseNpcController
         {
             var npc = Add<T>("Shrunken" + type);
             GameObject root = npc.gameObject;
-            root.tag = "Enemy";
-            root.layer = EnemyLayer;
+            root.tag = "PickableNpc";
             npc.npcType = type;
             npc.characterName = type.ToString();
             npc.isShrunkenVersion = true;
@@ -485,6 +495,20 @@ namespace Example
             npc.puppetMasterHip.isKinematic = true;
             puppet.muscles = new[] { new Muscle { transform = npc.puppetMasterHip.transform, rigidbody = npc.puppetMasterHip } };
             npc.humanoidHip = Child("HumanoidHip", npc.transform, new Vector3(0, 1, 0));
+        }
+
+        /// <summary>The limp body that stands in for a shrunken NPC: its hip, the one muscle of its PuppetMaster, is
+        /// the body that is thrown or falls; it is kinematic until then.</summary>
+        static Puppet PuppetPrefab(NpcType type)
+        {
+            var puppet = Add<Puppet>(type + "Puppet");
+            puppet.npcType = type;
+            var master = Add<PuppetMaster>("PuppetMaster", puppet.transform, Vector3.zero);
+            puppet.rb = Add<Rigidbody>("Hip", master.transform, new Vector3(0, 0.1f, 0));
+            puppet.rb.isKinematic = true;
+            puppet.rb.gameObject.AddComponent<SphereCollider>().radius = 0.1f;
+            master.muscles = new[] { new Muscle { transform = puppet.rb.transform, rigidbody = puppet.rb } };
+            return Engine.MakePrefab(puppet);
         }
 
         /// <summary>The shrink effect: a silhouette that scales over half a second and then removes the effect.</summary>

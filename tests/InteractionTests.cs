@@ -129,61 +129,46 @@ public class InteractionTests : InLevelTest
         Assert.Empty(Debug.errors);
     }
 
-    /// <summary>A shrunken guard lying in the level, the puppet the player carries in its place (under the
-    /// guard-dangle gadget, where PickedUpNpcManager spawns it) and the gadget enabled, as a level holds them.</summary>
-    static void BuildShrunkenGuard()
+    /// <summary>The director's guard on a ledge, where his shrunken copy is at the player's eye height.</summary>
+    static void GuardOnALedge() => NpcScene.Spawn(NpcType.Agent, new Vector3(4, Eyes - 0.18f, 3));
+
+    /// <summary>The player shrinks the guard with the shrink ray, and looks at his shrunken copy from in front.</summary>
+    static BaseNpcController ShrinkTheGuard()
     {
-        var guard = Item<ShrunkenNpcAgent>("ShrunkenGuard", "PickableNpc", new Vector3(-4, Eyes, 3));
-        guard.npcType = NpcType.Agent;
-        guard.enemySettings = ScriptableObject.CreateInstance<EnemySettingsSO>();
-        guard.group = new NpcGroup { shrunkenNpc = guard };
-        var pickup = guard.gameObject.AddComponent<ShrunkenNpcPickup>();
-        pickup.npcType = NpcType.Agent;
-        pickup.npcId = 2;
-
-        // The puppet prefab is saved inactive: the carry shows it. Its hip is a muscle of its PuppetMaster.
-        var puppet = Add<Puppet>("GuardPuppet", Vector3.zero);
-        puppet.npcType = NpcType.Agent;
-        puppet.npcId = 2;
-        puppet.rb = Add<SphereCollider>("Hip", Vector3.zero, Add<Transform>("PuppetMaster", Vector3.zero, puppet.transform)).gameObject.AddComponent<Rigidbody>();
-        puppet.rb.isKinematic = true;
-        puppet.gameObject.SetActive(false);
-        Engine.MakePrefab(puppet);
-
-        PlayerWeaponSystem weaponSystem = UnityEngine.Object.FindObjectOfType<PlayerWeaponSystem>(true);
-        Weapons dangle = weaponSystem.weapons.Single(w => w.weaponType == WeaponType.GuardDangle);
-        dangle.isEnabled = true;
-        var manager = Add<PickedUpNpcManager>("PickedUpNpcManager", Vector3.zero, weaponSystem.viewModels.transform);
-        manager.pickedUpNpcPrefabs = new[] { puppet };
-        manager.shrunkenNpcPosition = Add<Transform>("ShrunkenNpcPosition", new Vector3(0, -0.1f, 0.3f), dangle.viewModel.transform);
-        dangle.viewModel.GetComponent<NpcDangle>().shrunkenNpcPosition = manager.shrunkenNpcPosition;
+        BaseNpcController guard = AIDirector.instance.npcs.Single();
+        NpcScene.ShootShrinkRay(guard.transform.position + Vector3.up * 0.2f);
+        Engine.RunUntil(() => guard.group.shrunkenNpc.IsActive, 2f);
+        Player.instance.transform.position = new Vector3(4, 0, 1.2f);
+        Engine.Run(0.2f);
+        return guard.group.shrunkenNpc;
     }
 
     [Fact]
     public void CarriedShrunkenGuardIsItsPuppetOnTheDangleUntilThrown()
     {
-        StartLevel(BuildShrunkenGuard);
+        NpcScene.Load(GuardOnALedge);
+        NpcScene.WaitForPlayer();
         PlayerTargetingSystem targeting = PlayerTargetingSystem.instance;
         PlayerWeaponSystem weapons = PlayerWeaponSystem.instance;
         int selected = 0;
         weapons.weaponSelectEvent.AddListener(_ => selected++);
-        var guard = Find<ShrunkenNpcAgent>("ShrunkenGuard");
+        BaseNpcController small = ShrinkTheGuard();
 
-        AimAt(guard);
         Assert.Equal(ItemType.PickableNpc, targeting.targetItem);
         Press("Use");
         Assert.Equal(1, selected);
-        Assert.True(targeting.carryingNpc && guard.group.isHeld);
-        Assert.False(guard.gameObject.activeSelf);
+        Assert.True(targeting.carryingNpc && small.group.isHeld);
+        Assert.False(small.gameObject.activeSelf);
         Transform held = PickedUpNpcManager.instance.shrunkenNpcPosition;
         Puppet puppet = Assert.Single(held.GetComponentsInChildren<Puppet>(true));
+        Assert.Equal(NpcType.Agent, puppet.npcType);
         Assert.Same(puppet.gameObject, targeting.objOnHand.go);
         Engine.Run(0.5f);
         Assert.Equal(WeaponType.GuardDangle, weapons.CurrentWeapon.weaponType);
         Assert.True(puppet.gameObject.activeInHierarchy);
 
         Press("Fire");
-        Assert.False(targeting.carryingNpc || guard.group.isHeld || guard.group.shouldSpawn);
+        Assert.False(targeting.carryingNpc || small.group.isHeld || small.group.shouldSpawn);
         Engine.Run(0.5f);
         Assert.True(puppet.launched);
         Assert.Null(puppet.transform.parent);
@@ -197,30 +182,15 @@ public class InteractionTests : InLevelTest
     [Fact]
     public void ShrunkenGuardCarriedAtTheCheckpointIsCarriedAfterTheLoad()
     {
-        System.Action extras = () =>
-        {
-            // The puppet and gadget that carry a shrunken guard; the director's guard on a ledge, where his shrunken
-            // copy (pickable, as the level's are) is at the player's eye height.
-            BuildShrunkenGuard();
-            Object.FindObjectOfType<PickedUpNpcManager>().pickedUpNpcPrefabs[0].npcId = 0;
-            GameObject small = Object.FindObjectOfType<AIDirector>(true).npcAgentPrefabs[0].GetComponent<BaseNpcController>().shrunkenVersion.gameObject;
-            small.tag = "PickableNpc";
-            small.layer = 0;
-            NpcScene.Spawn(NpcType.Agent, new Vector3(4, Eyes - 0.18f, 3));
-        };
-        NpcScene.Load(extras);
+        NpcScene.Load(GuardOnALedge);
         NpcScene.WaitForPlayer();
-        BaseNpcController guard = AIDirector.instance.npcs.Single();
-        NpcScene.ShootShrinkRay(guard.transform.position + Vector3.up * 0.2f);
-        Engine.RunUntil(() => guard.group.shrunkenNpc.IsActive, 2f);
-        Player.instance.transform.position = new Vector3(4, 0, 1.2f); // his shrunken copy is in sight
-        Engine.Run(0.2f);
+        ShrinkTheGuard();
         Press("Use");
         Assert.True(PlayerTargetingSystem.instance.carryingNpc);
         GameManager.instance.SaveQuickSave();
 
-        NpcScene.Load(extras);
-        guard = AIDirector.instance.npcs.Single();
+        NpcScene.Load(GuardOnALedge);
+        BaseNpcController guard = AIDirector.instance.npcs.Single();
         Assert.True(PlayerTargetingSystem.instance.carryingNpc);
         Assert.False(guard.gameObject.activeSelf || guard.group.shrunkenNpc.gameObject.activeSelf);
         Assert.Empty(Debug.errors);

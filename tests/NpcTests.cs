@@ -161,8 +161,7 @@ public class NpcTests : GameTest
         Assert.Empty(Debug.errors);
     }
 
-    /// <summary>A guard whose route leads to a toilet, and the guard's puppet that the director puts there when
-    /// he is shrunk on it.</summary>
+    /// <summary>A guard whose route leads to a toilet.</summary>
     static NpcSpawn ToiletGoerScene()
     {
         NpcSpawn spawn = null;
@@ -171,11 +170,6 @@ public class NpcTests : GameTest
             var route = NpcScene.Route((new Vector3(10, 0, 28), IdleAction.GoToilet, 0f), (new Vector3(4, 0, 28), IdleAction.None, 0.5f));
             spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(10, 0, 28), route: route);
             NpcScene.Toilet(new Vector3(16, 0, 30));
-            var puppet = Add<Puppet>("AgentPuppet", Vector3.zero);
-            puppet.npcType = NpcType.Agent;
-            puppet.rb = Add<SphereCollider>("Hip", Vector3.zero, puppet.transform).gameObject.AddComponent<Rigidbody>();
-            puppet.rb.isKinematic = true;
-            Object.FindObjectOfType<AIDirector>(true).puppets = new[] { Engine.MakePrefab(puppet) };
         });
         return spawn;
     }
@@ -200,7 +194,7 @@ public class NpcTests : GameTest
         NpcScene.ShootShrinkRay(guard.transform.position + Vector3.up);
         Engine.Run(1f);
         Assert.False(guard.gameObject.activeInHierarchy);
-        Assert.Single(Object.FindObjectsOfType<Puppet>());
+        Assert.Equal(NpcType.Agent, Assert.Single(Object.FindObjectsOfType<Puppet>()).npcType);
         Assert.Empty(Debug.errors);
     }
 
