@@ -569,6 +569,7 @@ public class AIDirector : MonoBehaviour
         // The puppet is chosen by type and by the npcId on the shrunken prefab's pickup, and
         // placed at the NPC's reserved toilet.
         SpawnPuppet(npcController.npcType, npcController.shrunkenVersion.root.GetComponentInChildren<ShrunkenNpcPickup>().npcId, npcController.ReservedToilet);
+        npcController.ReservedToilet.Reserver = null;
         // Clearing shouldSpawn makes this NPC be skipped when the game is next loaded from a save.
         npcController.group.shouldSpawn = false;
         npcController.Deactivate();

@@ -191,10 +191,13 @@ public class NpcTests : GameTest
     {
         BaseNpcController guard = NpcScene.Npc(ToiletGoerScene());
         Engine.RunUntil(() => guard.SittingOnToilet, 20f);
+        Toilet toilet = guard.ReservedToilet;
         NpcScene.ShootShrinkRay(guard.transform.position + Vector3.up);
         Engine.Run(1f);
         Assert.False(guard.gameObject.activeInHierarchy);
         Assert.Equal(NpcType.Agent, Assert.Single(Object.FindObjectsOfType<Puppet>()).npcType);
+        // The toilet is free again for the next guard whose round leads there.
+        Assert.Same(toilet, AIDirector.instance.ItemFinder.GetRandomAvailableToilet(toilet.transform.position));
         Assert.Empty(Debug.errors);
     }
 
