@@ -414,6 +414,15 @@ namespace Example
             npc.enemySettings = ScriptableObject.CreateInstance<EnemySettingsSO>();
             npc.spotStatusIndicatorPrefab = indicator;
             if (shrunken) npc.shrunkenVersion = shrunken.transform;
+            // The hacker is the seated informant too: the trigger around his seat is his first collider, the one that
+            // his Hacker turns off when the player walks in.
+            if (npc is NpcHacker)
+            {
+                var seat = root.AddComponent<SphereCollider>();
+                seat.isTrigger = true;
+                seat.center = new Vector3(0, 0.9f, 0);
+                seat.radius = 2f;
+            }
             var controller = root.AddComponent<CharacterController>();
             controller.center = new Vector3(0, 0.9f, 0);
             controller.height = 1.8f;
@@ -455,6 +464,12 @@ namespace Example
                     Add<WeaponPosition>("WeaponPosition", root.transform, new Vector3(0.3f, 1.3f, 0.3f));
                     Add<HolsterPosition>("HolsterPosition", root.transform, new Vector3(0.3f, 1f, -0.2f));
                 }
+            }
+            if (npc is NpcHacker)
+            {
+                var hacker = root.AddComponent<Hacker>();
+                hacker.animator = root.GetComponent<Animator>();
+                hacker.skinnedMeshRenderer = root.GetComponentInChildren<SkinnedMeshRenderer>();
             }
             return Engine.MakePrefab(root);
         }

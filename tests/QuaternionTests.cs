@@ -40,7 +40,9 @@ public class QuaternionTests : LevelMissionTest
         switchRoomDoor.locked = true;
         SetField(quaternion, "switchRoomDoor", switchRoomDoor);
         SetField(quaternion, "lockedDoors", new[] { switchRoomDoor });
-        SetField(quaternion, "hackerSpawns", new Transform[0]);
+        // The hacker's spawn in the east, seated on a ledge where his shrunken copy is at the player's eye height.
+        NpcSpawn hacker = NpcScene.Spawn(NpcType.Hacker, new Vector3(-3, Eyes - 0.18f, 5), start: StateName.IdleSit);
+        SetField(quaternion, "hackerSpawns", new[] { hacker.transform });
         SetField(quaternion, "searchForIntelMarker", Add<Transform>("SearchForIntelMarker", Vector3.zero));
         SetField(quaternion, "searchForIntelMarkerLastPos", Add<Transform>("SearchForIntelMarkerLastPos", Vector3.zero));
         SetField(quaternion, "framedPortrait", Usable<InteractableItem>("FramedPortrait", new Vector3(-6, Eyes, 5)));
@@ -69,12 +71,7 @@ public class QuaternionTests : LevelMissionTest
         lever.gameObject.AddComponent<Animator>();
         SetField(quaternion, "switchForDoors", lever);
 
-        // The hacker sits in the east; the glass he is put in, with its trigger and the collider the player grabs.
-        var hackerTrigger = Add<BoxCollider>("Hacker", new Vector3(-3, 1, 5));
-        hackerTrigger.isTrigger = true;
-        var hacker = hackerTrigger.gameObject.AddComponent<Hacker>();
-        hacker.animator = hacker.gameObject.AddComponent<Animator>();
-        hacker.skinnedMeshRenderer = hacker.gameObject.AddComponent<SkinnedMeshRenderer>();
+        // The glass the hacker is put in, with its trigger and the collider the player grabs.
         var glassTrigger = Add<SphereCollider>("BeerGlass", new Vector3(3, Eyes, 5));
         glassTrigger.isTrigger = true;
         glassTrigger.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.4f;
@@ -88,9 +85,6 @@ public class QuaternionTests : LevelMissionTest
         var exchange = exchangeTrigger.gameObject.AddComponent<DrinkExchangeGlassMover>();
         exchange.beerGlassTargetPos = Add<Transform>("ExchangeWestEnd", new Vector3(3, Eyes, 5));
         exchange.beerGlassTransferDuration = 0.5f;
-        var shrunkenHacker = Add<Puppet>("ShrunkenHacker", new Vector3(-3, 1, 6));
-        shrunkenHacker.npcType = NpcType.Hacker;
-        shrunkenHacker.gameObject.AddComponent<BoxCollider>();
 
         start = Trigger("QuaternionStart", quaternion.GiveStartingObjectives);
         var eastSideTriggers = Node("EastSideTriggers");
@@ -119,11 +113,22 @@ public class QuaternionTests : LevelMissionTest
         Engine.Run(0.5f);
         Enter(eastSide);
         Enter(toEastSide);
-        Enter(Object.FindObjectOfType<Hacker>());
+
+        // The player walks up to the hacker, who gives him the shrink ray; shrunk with it, the hacker is small.
+        BaseNpcController hacker = Object.FindObjectOfType<NpcHacker>();
+        Player.instance.transform.position = new Vector3(-3, 0, 3.2f);
+        Engine.Run(1.2f); // the shrink ray is taken out
+        Assert.True(Current("quaternion.shrink_hacker"));
         Assert.True(PlayerWeaponSystem.instance.weapons[0].isEnabled);
-        quaternion.CompleteShrinkHacker(); // the hacker NPC's reply to the shrink ray
-        GameObject.Find("ShrunkenHacker").transform.position = glass.transform.position; // dropped into the glass
-        Engine.Run(0.1f);
+        Press("Fire");
+        Engine.RunUntil(() => hacker.group.shrunkenNpc.IsActive, 2f);
+        Assert.True(Current("quaternion.put_hacker_in_pint"));
+        // He picks up the small one in front of him and, a metre before the pint, throws him in.
+        Engine.Run(0.2f);
+        Press("Use");
+        Puppet puppet = PickedUpNpcManager.instance.shrunkenNpcPosition.GetComponentInChildren<Puppet>(true);
+        Player.instance.transform.position += glass.transform.position + Vector3.back - puppet.transform.position;
+        Press("Fire", 1f);
         Assert.True(Current("quaternion.take_pint_to_exchange"));
 
         Use(glass);
