@@ -116,7 +116,8 @@ public class MusicTests : InLevelTest
     void StartLevelWithRecordPlayer()
     {
         StartGame();
-        StartLevel(() => { RecordPlayer(); OrdinaryGuard(); });
+        NpcScene.Load(() => { RecordPlayer(); NpcScene.OrdinaryGuard(); });
+        NpcScene.WaitForPlayer();
     }
 
     /// <summary>The player brings the record to the record player.</summary>

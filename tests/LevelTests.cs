@@ -21,7 +21,7 @@ public class LevelTests : GameTest
     [Fact]
     public void LevelStartsFreshThenFromTheCheckpoint()
     {
-        StartLevel(OrdinaryGuard, waitForPlayer: false);
+        NpcScene.Load(NpcScene.OrdinaryGuard);
         Assert.Same(GameManager.instance.player, Player.instance);
         Assert.Same(GameManager.instance.aiDirectorInstance, AIDirector.instance);
         BaseNpcController guard = Guard;
@@ -113,7 +113,7 @@ public class LevelTests : GameTest
     [Fact]
     public void DeathOpensGameOverWhoseChoicesWork()
     {
-        StartLevel(OrdinaryGuard, waitForPlayer: false);
+        NpcScene.Load(NpcScene.OrdinaryGuard);
         Player.instance.transform.position = new Vector3(1, 0, 3);
         GameManager.instance.SaveQuickSave();
 

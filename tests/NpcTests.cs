@@ -342,6 +342,10 @@ internal static class NpcScene
         return spawn;
     }
 
+    /// <summary>An ordinary guard on the carriage's route, in place of the train's tutorial guards that Load leaves
+    /// out: he raises the alarm.</summary>
+    public static void OrdinaryGuard() => Spawn(NpcType.Agent, new Vector3(0, 0, 12), route: Object.FindObjectOfType<PatrolRoute>());
+
     public static PatrolRoute Route(params (Vector3 position, IdleAction action, float wait)[] points)
     {
         var route = Add<PatrolRoute>("PatrolRoute");
