@@ -4,10 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class GadgetTests : GameTest
+public class GadgetTests : InLevelTest
 {
-    public GadgetTests() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
-
     /// <summary>A small box in the level, eye high and some way ahead of the player's start, with the tag the
     /// player's targeting sorts by.</summary>
     static T Item<T>(string tag, float ahead = 1.5f) where T : Component
@@ -295,15 +293,14 @@ public class GadgetTests : GameTest
         StartLevel();
         // The train's bananas, with their box beside them.
         Weapons bananas = Slot(WeaponType.Banana);
-        GameObject pickup = GameObject.Find("BananaPickup"), crate = GameObject.Find("BananaAmmo").transform.Find("BananaBox").gameObject;
-        Player.instance.transform.position = pickup.transform.position - new Vector3(0, 1.6f, 1.8f);
-        Engine.Run(0.2f);
+        Transform ammo = GameObject.Find("BananaAmmo").transform;
+        GameObject crate = ammo.Find("BananaBox").gameObject;
+        AimAt(GameObject.Find("BananaPickup").transform);
         Press("Use");
         Press("Skip Dialogue");
         Assert.True(bananas.isEnabled);
         Assert.Equal(0, bananas.ammo);
-        Player.instance.transform.position += Vector3.right;
-        Engine.Run(0.2f);
+        AimAt(ammo);
         Assert.True(crate.activeSelf);
 
         Press("Use");

@@ -9,10 +9,8 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class NpcTests : GameTest
+public class NpcTests : InLevelTest
 {
-    public NpcTests() => SettingsSerialization.SaveSettingsData(SettingsSerialization.GetDefaultSettings());
-
     [Fact]
     public void SpawnsEachKindInItsRoutineAndSwapsShrunkenCopies()
     {
@@ -245,13 +243,12 @@ public class NpcTests : GameTest
     [Fact]
     public void TutorialAndLinkedGroupReachEverySpawnKind()
     {
-        GameTest.StartLevel();
-        // The train's conductor comes in at the cabin's exit once the player takes the shrink ray.
+        StartLevel();
+        // The train's conductor comes in behind the player once she takes the shrink ray.
         NpcSpawn spawn = Object.FindObjectsOfType<NpcSpawn>(true).Single(s => s.npcType == NpcType.Conductor);
         Assert.DoesNotContain(AIDirector.instance.npcs, n => n.npcType == NpcType.Conductor);
-        Player.instance.transform.position = GameObject.Find("ShrinkRayPickup").transform.position - new Vector3(0, 1.6f, 1.8f);
-        Engine.Run(0.2f);
-        GameTest.Press("Use");
+        AimAt(GameObject.Find("ShrinkRayPickup").transform);
+        Press("Use");
         BaseNpcController conductor = NpcScene.Npc(spawn);
         Assert.True(conductor.IsActive && conductor.isTutorial);
         // The player passes the checkpoint and walks back into the conductor's sight.
