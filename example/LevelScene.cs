@@ -352,10 +352,6 @@ namespace Example
             go.AddComponent<ItemFinder>();
             go.AddComponent<EnemyNavigationHelper>().sightBlockingLayers = 1;
             BuildNpcPrefabs(director);
-            // A puppet for each kind with a shrunken copy: the body the player carries in its place, and the one that
-            // a guard shrunk on the toilet leaves there.
-            director.puppets = new[] { NpcType.Agent, NpcType.Stasi, NpcType.Scientist, NpcType.Conductor, NpcType.HeadScientist,
-                NpcType.OfficeManager, NpcType.Hacker }.Select(PuppetPrefab).ToArray();
             Object.FindObjectOfType<PickedUpNpcManager>().pickedUpNpcPrefabs = director.puppets;
 
             var alarmBox = Add<AlarmBox>("AlarmBox", null, new Vector3(8, 0, 16));
@@ -369,27 +365,37 @@ namespace Example
         }
 
         /// <summary>One prefab per NPC kind in the director's lists, sharing the spot indicator and the rifle;
-        /// conductors, scientists, agents, the office manager, the head scientist and the hacker have shrunken copies.</summary>
+        /// conductors, scientists, agents, the office manager, the head scientist and the hacker have shrunken copies
+        /// and puppets.</summary>
         static void BuildNpcPrefabs(AIDirector director)
         {
             SpotStatusIndicator indicator = SpotStatusIndicatorPrefab();
             AssaultRifle rifle = RiflePrefab();
             GameObject Npc<T>(NpcType type, bool armed, GameObject shrunken = null) where T : BaseNpcController
                 => NpcPrefab<T>(type, indicator, armed ? rifle : null, shrunken);
+            // A shrunken copy comes with its puppet: the body the player carries in its place, and the one that a guard
+            // shrunk on the toilet leaves there.
+            var puppets = new System.Collections.Generic.List<Puppet>();
+            GameObject Shrunken<T>(NpcType type) where T : BaseNpcController
+            {
+                puppets.Add(PuppetPrefab(type));
+                return ShrunkenPrefab<T>(type);
+            }
 
-            director.npcAgentPrefabs = new[] { Npc<NpcAgent>(NpcType.Agent, true, ShrunkenPrefab<ShrunkenNpcAgent>(NpcType.Agent)) };
-            director.npcStasiPrefabs = new[] { Npc<NpcAgent>(NpcType.Stasi, true, ShrunkenPrefab<ShrunkenNpcAgent>(NpcType.Stasi)) };
-            director.npcScientistPrefabs = new[] { Npc<NpcScientist>(NpcType.Scientist, false, ShrunkenPrefab<ShrunkenNpcScientist>(NpcType.Scientist)) };
-            director.npcConductorPrefabs = new[] { Npc<NpcConductor>(NpcType.Conductor, false, ShrunkenPrefab<ShrunkenNpcConductor>(NpcType.Conductor)) };
-            director.npcHeadScientistPrefab = Npc<NpcHeadScientist>(NpcType.HeadScientist, false, ShrunkenPrefab<ShrunkenNpcHeadScientist>(NpcType.HeadScientist));
-            director.npcOfficeManagerPrefab = Npc<NpcOfficeManager>(NpcType.OfficeManager, true, ShrunkenPrefab<ShrunkenNpcOfficeManager>(NpcType.OfficeManager));
+            director.npcAgentPrefabs = new[] { Npc<NpcAgent>(NpcType.Agent, true, Shrunken<ShrunkenNpcAgent>(NpcType.Agent)) };
+            director.npcStasiPrefabs = new[] { Npc<NpcAgent>(NpcType.Stasi, true, Shrunken<ShrunkenNpcAgent>(NpcType.Stasi)) };
+            director.npcScientistPrefabs = new[] { Npc<NpcScientist>(NpcType.Scientist, false, Shrunken<ShrunkenNpcScientist>(NpcType.Scientist)) };
+            director.npcConductorPrefabs = new[] { Npc<NpcConductor>(NpcType.Conductor, false, Shrunken<ShrunkenNpcConductor>(NpcType.Conductor)) };
+            director.npcHeadScientistPrefab = Npc<NpcHeadScientist>(NpcType.HeadScientist, false, Shrunken<ShrunkenNpcHeadScientist>(NpcType.HeadScientist));
+            director.npcOfficeManagerPrefab = Npc<NpcOfficeManager>(NpcType.OfficeManager, true, Shrunken<ShrunkenNpcOfficeManager>(NpcType.OfficeManager));
             director.npcTrainGeneralPrefab = Npc<NpcTrain>(NpcType.TrainGeneral, false);
             director.npcTrainHeadScientistPrefab = Npc<NpcTrain>(NpcType.TrainHeadScientist, false);
             // Testo's controller stands under his prefab's root, which Labs Redux hides.
             var testo = new GameObject("Testo");
             Object.Instantiate(Npc<NpcTesto>(NpcType.Testo, false), testo.transform);
             director.npcTestoPrefab = Engine.MakePrefab(testo);
-            director.npcHackerPrefab = Npc<NpcHacker>(NpcType.Hacker, false, ShrunkenPrefab<ShrunkenNpcHacker>(NpcType.Hacker));
+            director.npcHackerPrefab = Npc<NpcHacker>(NpcType.Hacker, false, Shrunken<ShrunkenNpcHacker>(NpcType.Hacker));
+            director.puppets = puppets.ToArray();
             director.shrinkEffect = ShrinkEffectPrefab();
         }
 
