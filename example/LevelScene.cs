@@ -15,9 +15,10 @@ namespace Example
 {
     public static class LevelScene
     {
-        // The project's layers (Tags and Layers settings): the names src/ looks up, one for NPCs, one for mines and
-        // one for the NPCs' proximity triggers.
-        public const int PlayerLayer = 8, EnemyLayer = 9, FloorLayer = 10, VehicleLayer = 11, MineLayer = 12, ProximityLayer = 13;
+        // The project's layers (Tags and Layers settings): the names src/ looks up, one for NPCs, one for mines, one
+        // for the NPCs' proximity triggers and the puppets' layer, which the cage and the bag take.
+        public const int PlayerLayer = 8, EnemyLayer = 9, FloorLayer = 10, VehicleLayer = 11, MineLayer = 12, ProximityLayer = 13,
+            PuppetLayer = 18;
 
         public static void Build()
         {
@@ -536,6 +537,7 @@ namespace Example
             var master = Add<PuppetMaster>("PuppetMaster", puppet.transform, Vector3.zero);
             puppet.rb = Add<Rigidbody>("Hip", master.transform, new Vector3(0, 0.1f, 0));
             puppet.rb.isKinematic = true;
+            puppet.rb.gameObject.layer = PuppetLayer;
             puppet.rb.gameObject.AddComponent<SphereCollider>().radius = 0.1f;
             master.muscles = new[] { new Muscle { transform = puppet.rb.transform, rigidbody = puppet.rb } };
             return Engine.MakePrefab(puppet);

@@ -367,7 +367,7 @@ public class LevelMissionTests : InLevelTest
         SetField(purse, "rend", bag);
         SetField(purse, "interactableShader", new Shader("Outline", "_Color"));
 
-        hamsterCage = Add<HamsterCage>("HamsterCage", new Vector3(-8, 0, 8));
+        hamsterCage = Add<HamsterCage>("HamsterCage", new Vector3(-8, Eyes, 8)); // on a bench, at the height he is thrown from
         var cageTrigger = hamsterCage.gameObject.AddComponent<BoxCollider>();
         cageTrigger.isTrigger = true;
         SetField(hamsterCage, "trigger", cageTrigger);
@@ -377,22 +377,28 @@ public class LevelMissionTests : InLevelTest
         SetField(hamsterCage, "animator", hamsterCage.gameObject.AddComponent<Animator>());
         SetField(hamsterCage, "vfx", Add<Transform>("Sparkles", Vector3.zero, hamsterCage.transform).gameObject);
         foreach (string hidden in new[] { "EierkopfConcussed", "EierkopfHamster", "Sparkles" }) GameObject.Find(hidden).SetActive(false);
+        // The head scientist on a ledge, where his shrunken copy is at the player's eye height.
+        NpcScene.Spawn(NpcType.HeadScientist, new Vector3(-6, Eyes - 0.18f, 12));
 
         labsTriggers = new UnityAction[] { labs.GiveStartingObjectives, labs.EnterMainLabs, labs.CaptureHeadScientist }
             .Select(call => Trigger(call.Method.Name, call)).ToArray();
     }
 
-    /// <summary>The shrunken head scientist that the player carries, thrown into a trigger: his puppet's hip is on
-    /// the puppets' layer (18), and physics tells the trigger.</summary>
-    static void ThrowHeadScientistInto(Component trigger)
+    /// <summary>The player walks up behind the director's head scientist, shrinks him with the ray, picks up his
+    /// small copy and, a metre before the trigger, throws him in: the trigger takes him, and no kill is counted.</summary>
+    static void ShrinkAndThrowHeadScientistInto(Component trigger)
     {
-        var puppet = Add<Puppet>("HeadScientistPuppet", trigger.transform.position);
-        puppet.npcType = NpcType.HeadScientist;
-        var hip = Add<BoxCollider>("Hip", Vector3.zero, puppet.transform);
-        hip.gameObject.layer = 18;
-        puppet.rb = hip.gameObject.AddComponent<Rigidbody>();
-        Engine.Run(0.1f);
+        BaseNpcController headScientist = Object.FindObjectOfType<NpcHeadScientist>();
+        Player.instance.transform.position = headScientist.transform.position + new Vector3(0, 0.18f - Eyes, -1.8f);
+        Press("Fire");
+        Engine.RunUntil(() => headScientist.group.shrunkenNpc.IsActive, 2f);
+        Engine.Run(0.2f);
+        Press("Use");
+        Puppet puppet = PickedUpNpcManager.instance.shrunkenNpcPosition.GetComponentInChildren<Puppet>(true);
+        Player.instance.transform.position += trigger.transform.position + Vector3.back - puppet.transform.position;
+        Press("Fire", 1f);
         Assert.False(puppet.gameObject.activeSelf);
+        Assert.Equal(0, MissionReportTracker.instance.kills);
     }
 
     [Fact]
@@ -419,7 +425,7 @@ public class LevelMissionTests : InLevelTest
         Assert.True(Completed("labs.capture_headscientist") && labsExit.interactable);
         Assert.Contains("labs.throw_headscientist_into_bag_and_pick_it_up", File.ReadAllText(SaveFile));
 
-        ThrowHeadScientistInto(purse);
+        ShrinkAndThrowHeadScientistInto(purse);
         Assert.True(ReportJobsGame.AchievementUnlocked("KIDNAP_COMPLETE"));
         Engine.Run(2.5f);
         Assert.True(purse.interactable);
@@ -441,7 +447,7 @@ public class LevelMissionTests : InLevelTest
         StartMission("LabsScene", Labs, LabsObjectives);
         ObjectiveSystem.instance.AddObjective("labs.capture_headscientist");
         ReportJobsGame.Enter(labsTriggers[2]);
-        ThrowHeadScientistInto(hamsterCage);
+        ShrinkAndThrowHeadScientistInto(hamsterCage);
         Assert.True(Failed("labs.throw_headscientist_into_bag_and_pick_it_up") && Current("labs.exit_labs"));
         Assert.True(ReportJobsGame.AchievementUnlocked("KIDNAP_COMPLETE"));
         Assert.Equal(1, PlayerPrefs.GetInt("EierkopfInHamsterWheel"));
