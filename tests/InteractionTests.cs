@@ -23,6 +23,17 @@ public abstract class InLevelTest : GameTest
         Player.instance.transform.position = item.transform.position - new Vector3(0, Eyes, 1.8f);
         Engine.Run(0.2f);
     }
+
+    /// <summary>The player picks up the shrunken NPC in front of him and, a metre before the trigger, throws him in.</summary>
+    protected static Puppet CarryAndThrowInto(Component trigger)
+    {
+        Engine.Run(0.2f);
+        Press("Use");
+        Puppet puppet = PickedUpNpcManager.instance.shrunkenNpcPosition.GetComponentInChildren<Puppet>(true);
+        Player.instance.transform.position += trigger.transform.position + Vector3.back - puppet.transform.position;
+        Press("Fire", 1f);
+        return puppet;
+    }
 }
 
 public class InteractionTests : InLevelTest

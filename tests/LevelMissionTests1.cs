@@ -392,11 +392,7 @@ public class LevelMissionTests : InLevelTest
         Player.instance.transform.position = headScientist.transform.position + new Vector3(0, 0.18f - Eyes, -1.8f);
         Press("Fire");
         Engine.RunUntil(() => headScientist.group.shrunkenNpc.IsActive, 2f);
-        Engine.Run(0.2f);
-        Press("Use");
-        Puppet puppet = PickedUpNpcManager.instance.shrunkenNpcPosition.GetComponentInChildren<Puppet>(true);
-        Player.instance.transform.position += trigger.transform.position + Vector3.back - puppet.transform.position;
-        Press("Fire", 1f);
+        Puppet puppet = CarryAndThrowInto(trigger);
         Assert.False(puppet.gameObject.activeSelf);
         Assert.Equal(0, MissionReportTracker.instance.kills);
     }

@@ -124,11 +124,7 @@ public class QuaternionTests : LevelMissionTest
         Engine.RunUntil(() => hacker.group.shrunkenNpc.IsActive, 2f);
         Assert.True(Current("quaternion.put_hacker_in_pint"));
         // He picks up the small one in front of him and, a metre before the pint, throws him in.
-        Engine.Run(0.2f);
-        Press("Use");
-        Puppet puppet = PickedUpNpcManager.instance.shrunkenNpcPosition.GetComponentInChildren<Puppet>(true);
-        Player.instance.transform.position += glass.transform.position + Vector3.back - puppet.transform.position;
-        Press("Fire", 1f);
+        CarryAndThrowInto(glass);
         Assert.True(Current("quaternion.take_pint_to_exchange"));
 
         Use(glass);
