@@ -153,6 +153,17 @@ public class OptionsTests : GameTest
     }
 
     [Fact]
+    public void AMissingSavedLanguageBecomesEnglishAndKeepsTheOtherSavedOptions()
+    {
+        Saved(s => { s.language = "Testish"; s.sensitivity = 2f; s.fieldOfView = 75f; s.musicVolume = 50f; });
+        StartMenu();
+        Click("Options");
+        SettingsData saved = SettingsSerialization.GetSettingsData();
+        Assert.Equal(("English", 2f, 75f, 50f), (saved.language, saved.sensitivity, saved.fieldOfView, saved.musicVolume));
+        Assert.Equal("English", LocalizationManager.Language);
+    }
+
+    [Fact]
     public void LanguageSavedAsAnIndexBecomesEnglishAndAFirstStartHasNoSettingsYet()
     {
         Make<ConvertSettingsLanguageToString>("Convert");
