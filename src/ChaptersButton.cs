@@ -33,7 +33,8 @@ public class ChaptersButton : Button
 
     public override void OnPointerDown(PointerEventData eventData)
     {
-        chaptersMenuScroll.useMouse = true;
+        // After the base press, whose selection turns mouse mode off in OnSelect.
         base.OnPointerDown(eventData);
+        chaptersMenuScroll.useMouse = true;
     }
 }

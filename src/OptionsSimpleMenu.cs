@@ -5,7 +5,7 @@ using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 /// <summary>
-/// Options screen. It edits local indices and slider values, and only Apply saves and applies them.
+/// Options screen. It edits local indices and slider values, and only Apply and Defaults save and apply them.
 /// </summary>
 public class OptionsSimpleMenu : SimpleMenu<OptionsSimpleMenu>
 {
@@ -90,9 +90,11 @@ public class OptionsSimpleMenu : SimpleMenu<OptionsSimpleMenu>
 
     public void OnDefaultsPressed()
     {
-        // Sliders and labels are refreshed from the stored options afterwards.
+        // GetDefaultOptions stores the defaults; the sliders and labels are refreshed from them and
+        // they are applied as Apply does.
         OptionsSimpleDataSerialization.GetDefaultOptions();
         UpdateOptionsUI();
+        OnApplySettingsPressed();
     }
 
     public void OnApplySettingsPressed()
@@ -136,13 +138,13 @@ public class OptionsSimpleMenu : SimpleMenu<OptionsSimpleMenu>
 
         resolutionText.text = $"{options.resolutionWidth} x {options.resolutionHeight}";
 
-        // The index follows the current screen resolution, not the saved one. With no match, the
-        // previous index is kept.
+        // The index follows the saved resolution shown above. With no match, the previous index is
+        // kept.
         for (int i = 0; i < supportedResolutions.Length; i++)
         {
-            if (supportedResolutions[i].width == Screen.currentResolution.width)
+            if (supportedResolutions[i].width == options.resolutionWidth)
             {
-                if (supportedResolutions[i].height == Screen.currentResolution.height)
+                if (supportedResolutions[i].height == options.resolutionHeight)
                 {
                     selectedResolutionIndex = i;
                 }

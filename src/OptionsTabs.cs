@@ -140,6 +140,8 @@ public class OptionsTabs : MonoBehaviour
             {
                 tabPanels[i].gameObject.SetActive(false);
                 tabPanels[i].alpha = 0f;
+                // A tab left by a stopped fade keeps no partial scale.
+                tabButtons[i].localScale = new Vector3(unactiveScale, unactiveScale, 1f);
             }
         }
 
