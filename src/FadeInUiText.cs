@@ -25,9 +25,9 @@ public class FadeInUiText : MonoBehaviour
     {
         if (fading)
         {
-            // Unscaled time keeps fading while Time.timeScale is 0; alpha equals elapsed seconds,
-            // clamped at 1.
-            t += Time.unscaledDeltaTime;
+            // Unscaled time keeps fading while Time.timeScale is 0; alpha reaches 1 after duration
+            // seconds and stays clamped there.
+            t += Time.unscaledDeltaTime / duration;
             text.color = new Color(text.color.r, text.color.g, text.color.b, Mathf.Lerp(0, 1, t));
         }
     }

@@ -69,6 +69,8 @@ public class FaderCanvas : MonoBehaviour {
 	//Coroutine:
 	IEnumerator Fade (float startAlpha, float endAlpha)
 	{
+		// The image is hidden when the canvas was enabled without a fade; a fade shows it again.
+		fadeImage.enabled = true;
 		currentAlpha = startAlpha;
 		isFading = true;
 		float elapsedTime = 0;

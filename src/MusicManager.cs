@@ -140,6 +140,14 @@ public class MusicManager : MonoBehaviour
         // The flag stops Update from fading back to calm or alarm music afterwards.
         gameOverMusicPlaying = true;
 
+        // A cross-fade between calm and alarm music that still runs would go on raising its track
+        // under the game-over music: it stops here with the alarm track, and the calm one fades out.
+        if (changingMusic)
+        {
+            StopAllCoroutines();
+            alertedAudioSource.Stop();
+        }
+
         if (alternativeMusic)
         {
             StartCoroutine(Fade(alternativeAudioSource, gameOverAudioSource));

@@ -229,10 +229,11 @@ public class ObjectiveSystem : MonoBehaviour
         {
             if (add)
             {
-                // AddObjective refuses completed ids, so objective can stay null here and be added
-                // to completedObjectives as null.
+                // AddObjective refuses completed and unknown ids, so objective can stay null here:
+                // then nothing is completed.
                 AddObjective(objectiveId);
                 objective = GetObjectiveFromCurrentObjectivesById(objectiveId);
+                if (objective == null) return false;
             }
             else
             {

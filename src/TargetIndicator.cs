@@ -74,6 +74,16 @@ public class TargetIndicator : MonoBehaviour {
 		DeactivateIndicator();
 	}
 
+	// The icons live on the shared indicator canvas, so they go with their target.
+	void OnDestroy() {
+		if (pointer) {
+			Destroy(pointer.gameObject);
+		}
+		if (target) {
+			Destroy(target.gameObject);
+		}
+	}
+
 	void SpawnIndicatorIcons() {
 		if (offScreenIcon) {
 			Image obj = new GameObject(transform.name + "OffScreenIcon").AddComponent<Image>();

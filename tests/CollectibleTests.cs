@@ -180,6 +180,21 @@ public class MusicTests : InLevelTest
     }
 
     [Fact]
+    public void GameOverWhileTheAlarmMusicFadesInPlaysOnlyTheGameOverMusic()
+    {
+        StartLevelWithRecordPlayer();
+        BaseNpcController guard = AIDirector.instance.npcs.Single();
+        Player.instance.transform.position = guard.transform.position + guard.transform.forward * 6f;
+        Engine.RunUntil(() => AIDirector.instance.AlarmSystem.AlarmActive, 30f);
+        Engine.Run(0.3f);
+        Assert.Equal("normal,alerted", Playing);
+
+        Player.instance.playerHealthSystem.TakeDamage(200);
+        Engine.Run(1.1f);
+        Assert.Equal("gameover", Playing);
+    }
+
+    [Fact]
     public void ARecordReachingThePlayerOnItsOwnLeavesWhatThePlayerCarriesInHand()
     {
         StartLevelWithRecordPlayer();

@@ -89,6 +89,20 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void NewGameLeavesAPartlyWrittenProgressFileAsItWas()
+    {
+        string progress = Path.Combine(dataPath, "progress.json");
+        const string partlyWritten = "{\"levelProgressData\":[{\"levelName\":\"TrainScene\",\"unlocked\":true},{\"levelName\":\"OfficeSc";
+        File.WriteAllText(progress, partlyWritten);
+        StartGame();
+        Click("New Game");
+        Click("Normal");
+        Click("Start");
+        Assert.Equal(Scenes.NewGame, ActiveScene);
+        Assert.Equal(partlyWritten, File.ReadAllText(progress));
+    }
+
+    [Fact]
     public void ContinueLoadsTheSavedLevelThroughTheLoadingScreen()
     {
         PlayerPrefs.SetString("NextLevel", Scenes.Level);

@@ -129,6 +129,17 @@ public class MissionReportTests : GameTest
     }
 
     [Fact]
+    public void AFaderThatDoesNotFadeOnStartStillFadesOutTheScreen()
+    {
+        StartLevel(() => Object.FindObjectOfType<FaderCanvas>().fadeOnStart = false);
+        Assert.False(FaderCanvas.instance.fadeImage.enabled);
+        FaderCanvas.instance.FadeOut(1f);
+        Engine.Run(1.1f);
+        Assert.True(FaderCanvas.instance.fadeImage.enabled, "the screen did not darken");
+        Assert.Equal(1f, FaderCanvas.instance.fadeImage.color.a);
+    }
+
+    [Fact]
     public void CaughtWhileEavesdroppingStopsTheEavesdropUntilThePlayerIsBack()
     {
         ReportJobsGame.StartGame();

@@ -127,4 +127,14 @@ public class ObjectiveTests : InLevelTest
         Assert.Null(GameObject.Find("Keycard"));
         Assert.Empty(Debug.errors);
     }
+
+    [Fact]
+    public void CompletingWithAddAnObjectiveAlreadyCompletedOrUnknownCompletesNothing()
+    {
+        StartLevel();
+        Assert.True(Objectives.CompleteObjective("train.grab_bananas"));
+        Assert.False(Objectives.CompleteObjective("train.grab_bananas", true));
+        Assert.False(Objectives.CompleteObjective("train.no_such_objective", true));
+        Assert.Equal(new[] { "train.grab_bananas" }, Ids(Objectives.completedObjectives));
+    }
 }
