@@ -119,10 +119,11 @@ public class HGCharGrid : HackingGame
             mistakeIcon.SetActive(false);
 
 		// Unparenting and reparenting in random order shuffles which screen slot each cell
-		// occupies, while its id stays the same.
+		// occupies, while its id stays the same. Cells solved on an earlier try scroll again.
 		foreach (GridElement gridElement in gridElements)
 		{
 			gridElement.transform.SetParent(null);
+			gridElement.locked = false;
 			gridElement.SetColor(clrScroll);
 		}
 
@@ -218,6 +219,10 @@ public class HGCharGrid : HackingGame
 
     public void ButtonClick(int btnId)
     {
+        // Clicks during the fade after completion count for nothing.
+        if (hackingCompleted)
+            return;
+
         bool completed = true;
         bool onTargetHit = false;
 

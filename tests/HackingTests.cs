@@ -208,6 +208,27 @@ public class HackingTests : InLevelTest
     }
 
     [Fact]
+    public void GridTakenUpAgainScrollsTheLetterSolvedBefore()
+    {
+        StartLevel(() => Terminal("ServerTerminal", new Vector3(3, Eyes, 3), CharGridPrefab()));
+        Player.instance.floppies.Add("HACK");
+        AimAt(GameObject.Find("ServerTerminal").transform);
+        Press("Use");
+        Engine.Run(3f);
+        var grid = GameObject.Find("ServerTerminal").GetComponentInChildren<HGCharGrid>();
+        int solved = GetField<int>(GetField<System.Collections.IList>(grid, "answerElements")[0], "correctId");
+        var cell = grid.GetComponentsInChildren<HGCharGrid_Button>().Single(c => c.id == solved);
+        cell.button.onClick.Invoke();
+        string answer = cell.GetComponentInChildren<TMP_Text>().text;
+        Press("Back");
+        Engine.Run(3f);
+
+        Press("Use");
+        Engine.RunUntil(() => cell.GetComponentInChildren<TMP_Text>().text != answer, 3f);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
     public void HackLeftBeforeTheViewReachedTheScreenGivesThePlayerBack()
     {
         StartLevel(() => Terminal("ServerTerminal", new Vector3(3, Eyes, 3), CharGridPrefab()));
