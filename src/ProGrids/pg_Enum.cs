@@ -66,7 +66,7 @@ namespace ProGrids
 				case SnapUnit.Foot:
 					return .3048f;
 				case SnapUnit.Yard:
-					return 1.09361f;
+					return .9144f;
 				case SnapUnit.Parsec:
 					return 5f;
 				default:
