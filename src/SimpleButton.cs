@@ -8,14 +8,18 @@ public class SimpleButton : MonoBehaviour
     public Vector3 rotation;
     public UnityEvent onClick;
 
+    private bool pressed;
+
     private void Update()
     {
-        // Fires on every frame a hand overlaps the box, not once per press.
-        if (Physics.CheckBox(transform.position, halfExtents, Quaternion.Euler(rotation), playerHandsLayer))
+        // Fires once when a hand comes into the box, not on every frame it stays there.
+        bool handInBox = Physics.CheckBox(transform.position, halfExtents, Quaternion.Euler(rotation), playerHandsLayer);
+        if (handInBox && !pressed)
         {
             onClick.Invoke();
             print("HIT!");
         }
+        pressed = handInBox;
     }
 
     private void OnDrawGizmos()

@@ -264,4 +264,20 @@ public class InteractionTests : InLevelTest
         }
         Assert.Empty(Debug.errors);
     }
+
+    [Fact]
+    public void ButtonClicksOnceWhileAHandRestsOnIt()
+    {
+        int clicks = 0;
+        StartLevel(() =>
+        {
+            var button = Add<SimpleButton>("WallButton", TriggerSpot());
+            button.halfExtents = new Vector3(0.5f, 1f, 0.5f);
+            button.playerHandsLayer = 1 << Example.LevelScene.PlayerLayer;
+            button.onClick.AddPersistentListener(() => clicks++);
+        });
+        Carry(Player.instance, Find<SimpleButton>("WallButton"));
+        Engine.Run(1f);
+        Assert.Equal(1, clicks);
+    }
 }
