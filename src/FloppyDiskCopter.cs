@@ -13,6 +13,8 @@ public class FloppyDiskCopter : FloppyDisk
     /// </summary>
     private readonly string[] copter1 = new string[14];
     private readonly string[] copter2 = new string[14];
+    private string[] copter1Start;
+    private string[] copter2Start;
 
     private int x;
 
@@ -52,20 +54,28 @@ public class FloppyDiskCopter : FloppyDisk
         copter2[12] = "\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0I\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0I";
         copter2[13] = "\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0---------------/";
 
+        copter1Start = (string[])copter1.Clone();
+        copter2Start = (string[])copter2.Clone();
+
         // The component stays off until the floppy is used; enabling it resets the animation in
         // OnEnable.
         enabled = false;
     }
 
     /// <summary>
-    /// Only the frame index and timer are reset; the row shifts already applied to the arrays are
-    /// kept.
+    /// The frame index, the timer and the rows as Start built them are reset, so each use flies the
+    /// copter from the left again. The first OnEnable comes before Start, with no rows to reset.
     /// </summary>
     private void OnEnable()
     {
         donePrinting = false;
         x = 0;
         timer = 0;
+        if (copter1Start != null)
+        {
+            copter1Start.CopyTo(copter1, 0);
+            copter2Start.CopyTo(copter2, 0);
+        }
     }
 
     public override void OnEject()

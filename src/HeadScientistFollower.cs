@@ -16,6 +16,9 @@ public class HeadScientistFollower : MonoBehaviour
     private void OnTriggerEnter(Collider other)
     {
         npcController = other.transform.root.GetComponentInChildren<BaseNpcController>();
+        // The player or a prop has no NPC controller; the trigger waits on for an NPC.
+        if (!npcController)
+            return;
         npc = npcController.humanoidHip;
         // Disabled so a later entry cannot switch the followed NPC.
         trigger.enabled = false;
