@@ -62,8 +62,7 @@ public class ArchivesKey : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks a random active spawn; when none are active it falls back to the first entry, which
-    /// can still be inactive.
+    /// Picks a random active spawn; when none are active it returns null, so the key falls loose.
     /// </summary>
     NpcSpawn DrawAgent()
     {
@@ -84,7 +83,7 @@ public class ArchivesKey : MonoBehaviour
             return _possibleAgents[_index];
         }
 
-        return npcSpawns[0];
+        return null;
     }
 
     private void Update()

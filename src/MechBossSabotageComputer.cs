@@ -50,8 +50,8 @@ public class MechBossSabotageComputer : MonoBehaviour
 		rend.material = offlineMat;
 		foreach (var screen in screens)
 		{
-			// Screens are switched on here, while Shutdown switches them off.
-			screen.SetActive(true);
+			// Screens are switched off, as Shutdown leaves them.
+			screen.SetActive(false);
 		}
 		// The reflection probe is re-rendered so reflections pick up the offline material.
 		computerReflectionProbe.RenderProbe();

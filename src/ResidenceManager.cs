@@ -286,8 +286,8 @@ public class ResidenceManager : Manager
     public void CompleteCheckTheTable()
     {
         ObjectiveSystem.instance.CompleteObjective("residence.check_the_table", false);
-        // Waits for the TV broadcast before handing out the car objective.
-        Invoke("GiveGetIntoSlavda", 29f);
+        // The TV broadcast has ended with the speech: the car objective follows at once.
+        GiveGetIntoSlavda();
     }
 
     public void GiveGetIntoSlavda()

@@ -156,6 +156,8 @@ public class TrainManager : Manager
 	IEnumerator YouGotCaught()
 	{
 		youGotCaughtRoutine = true;
+		// Being caught stops the eavesdrop timer at once.
+		EavesdropStarted = false;
 		youGotCaughtCanvasGroup.alpha = 0f;
 		youGotCaughtCanvas.SetActive(true);
 
@@ -185,11 +187,10 @@ public class TrainManager : Manager
 
 		Player.instance.isDisabled = false;
 
-		// Being caught mid-eavesdrop fails the objective and re-adds it; the timer stops and
-		// restarts only when the player reaches the position again.
+		// Being caught mid-eavesdrop fails the objective and re-adds it; the timer restarts only
+		// when the player reaches the position again.
 		if (gotToEavesdropPosition && !eavesdropCompleted)
 		{
-			EavesdropStarted = false;
 			ObjectiveSystem.instance.FailObjective("train.eavesdrop");
 			ObjectiveSystem.instance.AddObjective("train.eavesdrop");
 		}

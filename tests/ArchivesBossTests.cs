@@ -149,6 +149,7 @@ public class ArchivesBossTests : LevelMissionTest
         Assert.True(computer1.magnet.gameObject.activeSelf);
         Assert.Equal("Offline", computer1.rend.sharedMaterial.name);
         Assert.False(computer1.sparks[0].activeSelf, "the sparks of the sabotage fly again");
+        Assert.False(computer1.screens[0].activeSelf, "the shut-down computer's screen is on");
         Throw(magnet2, computer1);
         Assert.True(PlayerTargetingSystem.instance.carrying);
         Assert.False(unplug.interactable);

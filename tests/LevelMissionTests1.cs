@@ -600,6 +600,12 @@ public class LevelMissionTests : InLevelTest
         ((BurnBookPile)books).bookRenderer = Add<MeshRenderer>("BookPile", Vector3.zero, books.transform);
         ((BurnBookPile)books).bookRenderer.sharedMaterial = new Material(new Shader("Standard", "_Color"));
         key = Interactable<InteractableItem>("Key", -5, _ => archives.GetKey);
+        // The key's guard is one of the hard difficulty's, not there on Normal: the key falls loose onto its shelf.
+        key.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        Shelf("Key", key.transform.position);
+        var hardGuards = Add<Transform>("HardGuards", Vector3.zero).gameObject;
+        archives.difficultyVariables = new[] { new DifficultyVariables { difficulty = Difficulty.Hard, guardsParent = hardGuards } };
+        key.gameObject.AddComponent<ArchivesKey>().npcSpawns = new[] { Add<NpcSpawn>("KeyGuardSpawn", Vector3.zero, hardGuards.transform) };
         targetingChip = Interactable<InteractableItem>("TargetingChip", -4, _ => archives.GetTargetingChip);
         evidenceBag = Interactable<EvidenceBag>("EvidenceBag", -3, _ => archives.GetEvidence);
 
@@ -635,6 +641,7 @@ public class LevelMissionTests : InLevelTest
 
         Use(books);
         Assert.True(Completed("archives.burn_books") && ReportJobsGame.AchievementUnlocked("BOOKBURN"));
+        Assert.False(key.GetComponent<Rigidbody>().isKinematic, "the key hangs on a guard who is not there");
         Use(key);
         Assert.True(archives.lockedDoorForKey.interactable && Current("archives.get_targetingchip"));
         // The chip alone leads nowhere: without the head scientist the evidence must go too.

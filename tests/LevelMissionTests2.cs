@@ -259,7 +259,6 @@ public class ResidenceTests : LevelMissionTest
         Assert.False(Completed("residence.check_the_table"));
         Engine.Run(0.4f);
         Assert.True(Completed("residence.check_the_table"));
-        Engine.Run(29f);
         Assert.Equal("Black", tv.rend.sharedMaterials[1].name);
         Assert.True(Current("residence.get_into_the_miniature_car"));
 

@@ -138,7 +138,8 @@ public class MissionReportTests : GameTest
         BaseNpcController guard = AIDirector.instance.npcs.Single();
 
         Eavesdrop();
-        Engine.Run(20f);
+        // Caught shortly before the minute is up: the caught screen outlasts the rest of it.
+        Engine.Run(56f);
         Player.instance.transform.position = guard.transform.position + guard.transform.forward * 6f;
         Engine.RunUntil(() => TrainManager.instance.youGotCaughtRoutine, 20f);
         Engine.RunUntil(() => !TrainManager.instance.youGotCaughtRoutine, 10f);
