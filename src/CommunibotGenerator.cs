@@ -27,8 +27,8 @@ public class CommunibotGenerator : MonoBehaviour
 		var origMoveAmount = moveAmount;
 		for (float i = 0; i < 1.0f; i += Time.deltaTime)
 		{
-			// Scales the jitter by i, which rises from 0 to 1 during the fade.
-			moveAmount = origMoveAmount * i;
+			// Scales the jitter by 1 - i, which falls from 1 to 0 during the fade.
+			moveAmount = origMoveAmount * (1.0f - i);
 			audioSource.volume = 1.0f - i;
 			yield return null;
 		}

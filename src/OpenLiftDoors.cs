@@ -17,8 +17,8 @@ public class OpenLiftDoors : MonoBehaviour
     {
         if (startAsOpened)
         {
-            // Passes false, so even a start-opened door plays the normal opening animation.
-            Open(false);
+            // Passes true, so a start-opened door is open at once instead of playing its opening.
+            Open(true);
         }
     }
 

@@ -81,8 +81,8 @@ public class RocketManager : Manager
 
 
         // Initialization waits until GameManager reports ready, because it reaches into player
-        // systems that GameManager sets up.
-        if (!initialized && GameManager.instance.initialized)
+        // systems that GameManager sets up; without a GameManager it runs at once.
+        if (!initialized && (!GameManager.instance || GameManager.instance.initialized))
         {
             Initialize();
             initialized = true;

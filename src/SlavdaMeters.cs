@@ -42,7 +42,7 @@ public class SlavdaMeters : MonoBehaviour
         if (randomTimer < 0)
         {
             randomTimer = 1 + 2*Random.value;
-            randomAngleTarget = Random.Range(0f, 360f);
+            randomAngleTarget = Random.Range(0f, 270f);
         }
 
         // Fractional part of velocity/3, scaled to 180°. The needle sweeps and snaps back every 3

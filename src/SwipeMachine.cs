@@ -118,7 +118,8 @@ public class SwipeMachine : InteractableItem
     }
 
     /// <summary>
-    /// Only the oldest held keycard is tried and it is consumed whether it matches or not.
+    /// Only the oldest held keycard is tried and it is consumed whether it matches or not; a wrong
+    /// one sounds invalid and the prompt returns for the cards still held.
     /// </summary>
     public void Interact()
     {
@@ -132,6 +133,11 @@ public class SwipeMachine : InteractableItem
 
         if (id == correctCode)
             DoorUnlocked();
+        else
+        {
+            audioSource.PlayOneShot(invalidKeyCardSound);
+            EnablePrompt();
+        }
     }
 
     void OnTriggerEnter(Collider other)

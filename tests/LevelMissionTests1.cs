@@ -121,6 +121,8 @@ public class LevelMissionTests : InLevelTest
         swipeMachine.doors = Add<Animator>("VaultDoors", new Vector3(0, 0, 8));
         swipeMachine.screenText = Add<TextMeshProUGUI>("SwipeScreen", Vector3.zero, swipeMachine.transform);
         swipeMachine.accessGrantedTxt = "ACCESS GRANTED";
+        swipeMachine.audioSource = swipeMachine.gameObject.AddComponent<AudioSource>();
+        swipeMachine.invalidKeyCardSound = LevelScene.Clip("InvalidKeycard", 1);
         lamps = Add<MeshRenderer>("Lamps", Vector3.zero, swipeMachine.transform);
         var unlit = new Material(new Shader("Unlit/Color", "_Color"));
         lamps.materials = new[] { unlit, unlit, unlit };
