@@ -96,7 +96,7 @@ namespace Example
             Menus.SetField(movement, "groundCheckLayers", (LayerMask)(1 << FloorLayer));
             Menus.SetField(movement, "groundCheckPos", Child("GroundCheck", root.transform, new Vector3(0, 0.1f, 0)));
             Menus.SetField(movement, "groundCheckPos2", Child("GroundCheck2", root.transform, new Vector3(0, -0.2f, 0)));
-            movement.gravity = -20f;
+            movement.gravity = 20f;
             movement.antiBumbFactor = 0.75f;
 
             var health = root.AddComponent<PlayerHealth>();

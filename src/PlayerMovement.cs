@@ -142,9 +142,9 @@ public class PlayerMovement : MonoBehaviour
         }
         else if (!IsGrounded)
         {
-            // Added positive each airborne frame; it is assigned to vel.y below, so the direction
-            // is set by the sign of the gravity field.
-            ySpeed += Player.instance.isShrunken ? gravity / 2 * Time.unscaledDeltaTime : gravity * Time.unscaledDeltaTime;
+            // Taken off each airborne frame; it is assigned to vel.y below, so a positive gravity
+            // pulls the player down.
+            ySpeed -= Player.instance.isShrunken ? gravity / 2 * Time.unscaledDeltaTime : gravity * Time.unscaledDeltaTime;
             waitingForLanding = true;
         }
         else

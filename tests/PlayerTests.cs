@@ -117,6 +117,19 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void AJumpComesDownOntoTheFloorAgain()
+    {
+        Player player = StartLevel();
+        Press("Jump");
+        Engine.Run(0.3f);
+        Assert.False(player.IsGrounded);
+        Engine.Run(2f);
+        Assert.True(player.IsGrounded, "the player lands again");
+        Assert.InRange(player.transform.position.y, 0f, 0.2f);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
     public void FallingOffTheCarriageReturnsThePlayerToTheLastSafePosition()
     {
         Player player = StartLevel();
