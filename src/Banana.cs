@@ -17,6 +17,8 @@ public class Banana : Gadget
     private void OnEnable()
     {
         throwHold = false;
+        // OnDisable may have cancelled the EquipNew that shows the next banana.
+        viewmodelBanana.SetActive(true);
     }
 
     private void OnDisable()

@@ -190,6 +190,21 @@ public class GadgetTests : InLevelTest
     }
 
     [Fact]
+    public void ABananaPutAwayJustAfterItsThrowIsInHandWhenDrawnAgain()
+    {
+        StartLevel();
+        Give(WeaponType.Banana, 2);
+        Select(WeaponType.Banana);
+        // A short press throws 0.7 s later; the ray is drawn so that the bananas are put away just after it.
+        Press("Fire", 0.3f);
+        Press("Action1", 0.6f);
+        Assert.NotNull(Object.FindObjectOfType<BananaThrowable>());
+        Select(WeaponType.Banana);
+        Assert.True(((Banana)Weapons.CurrentWeapon.gadget).viewmodelBanana.activeSelf, "the next banana is in hand");
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
     public void AnAirbagMineIsPlantedOnlyOnASurfaceInReachAndThrowsAGuard()
     {
         StartLevel();
