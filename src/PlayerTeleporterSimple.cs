@@ -100,10 +100,10 @@ public class PlayerTeleporterSimple : MonoBehaviour {
                 invalidTeleportEffect.SetActive(true);
                 CalculateSecondRayPosition(mainHit.distance);
             }
+        } else {
+            // A miss probes from the full range; a wall hit keeps its own distance.
+            CalculateSecondRayPosition(range);
         }
-        // Also reached after a wall hit, so that branch's position is overwritten with the full
-        // range.
-        CalculateSecondRayPosition(range);
         if (Physics.Raycast(secondaryRay.position, secondaryRay.forward, out RaycastHit secondaryHit, range * 1.5f, floorAndWallLayer)) {
             if (secondaryHit.normal == Vector3.up) {
                 

@@ -303,6 +303,27 @@ public class GadgetTests : InLevelTest
     }
 
     [Fact]
+    public void TheSimpleTeleporterAimedAtTheSeatsStopsBeforeThem()
+    {
+        Player player = StartLevel();
+        player.transform.position = new Vector3(-6, 0, 0); // facing the row of seats, whose front is 5.75 m ahead
+        var eye = new GameObject("Teleporter");
+        eye.SetActive(false);
+        eye.transform.SetParent(player.normalCamera.transform, false);
+        var teleporter = eye.AddComponent<PlayerTeleporterSimple>();
+        teleporter.mainRay = eye.transform;
+        teleporter.secondaryRay = Add<Transform>("SecondRay", Vector3.zero, eye.transform);
+        teleporter.validTeleportEffectPrefab = Engine.MakePrefab(new GameObject("Valid"));
+        teleporter.invalidTeleportEffectPrefab = Engine.MakePrefab(new GameObject("Invalid"));
+        teleporter.floorAndWallLayer = 1 | 1 << LayerMask.NameToLayer("Floor");
+        eye.SetActive(true);
+        Input.PressKey(KeyCode.Y);
+        Engine.Run(0.5f);
+        Assert.InRange(player.transform.position.z, 4f, 5.75f);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
     public void AnEndlessAmmoBoxComesBackWhenItsGadgetIsEmpty()
     {
         StartLevel();
