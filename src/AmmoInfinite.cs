@@ -35,8 +35,8 @@ public class AmmoInfinite : InventoryItem
             Initialize();
         }
         
-        // weapon stays null if no weapon matches, and this line reads it every frame.
-        if (initialized && weapon.ammo <= 0 && !ammoBox.activeSelf)
+        // weapon stays null if no weapon matches; such a box is never respawned.
+        if (initialized && weapon != null && weapon.ammo <= 0 && !ammoBox.activeSelf)
         {
             Debug.Log("Spawning new ammo!");
             SpawnNewAmmo();
@@ -45,7 +45,7 @@ public class AmmoInfinite : InventoryItem
     
     public override void OnPickup()
     {
-        if (weapon.ammo < 999 - ammoCount)
+        if (weapon != null && weapon.ammo < 999 - ammoCount)
             weapon.ammo += ammoCount;
 
         if (PlayerCanvas.instance)

@@ -354,6 +354,16 @@ public class GadgetTests : InLevelTest
     }
 
     [Fact]
+    public void AnEndlessAmmoBoxForNoGadgetOfThePlayersIsTakenWithoutErrors()
+    {
+        StartLevel(() => SetField(GameObject.Find("BananaAmmo").GetComponent<AmmoInfinite>(), "ammoForWeapon", WeaponType.None));
+        AimAt(GameObject.Find("BananaAmmo").transform);
+        Press("Use");
+        Engine.Run(0.5f);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
     public void AHeldStaplerShootsItsStaplesThenIsThrownAway()
     {
         Stapler stapler = null;
