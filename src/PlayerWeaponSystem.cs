@@ -185,8 +185,8 @@ public class PlayerWeaponSystem : MonoBehaviour
 		CurrentWeapon.gadget.animator.SetTrigger("Holster");
 		StartWaitAnim("Holster");
 
-		// WaitAnim sets the state back to Idle when the holster animation ends or its object goes
-		// inactive. Until then the old view model stays visible.
+		// WaitAnim sets the state back to Idle (unless carrying) when the holster animation ends or
+		// its object goes inactive. Until then the old view model stays visible.
 		while (weaponState == WeaponState.HolsterAnim) {
 			yield return null;
 		}
@@ -237,7 +237,9 @@ public class PlayerWeaponSystem : MonoBehaviour
 			yield return null;
 		}
 
-		weaponState = WeaponState.Idle;
+		// A carried NPC keeps CarryGadget; its throw switches weapons, which ends it.
+		if (weaponState != WeaponState.CarryGadget)
+			weaponState = WeaponState.Idle;
 	}
 
 	public void Holster(bool holster = true) {
