@@ -49,6 +49,8 @@ public class PickableItem : MonoBehaviour
     {
 
         picked = true;
+        // A pending switch to discrete collision from an earlier drop would cut the next throw's.
+        CancelInvoke("CollisionToDiscrete");
 
         pickupEvent.Invoke();
 

@@ -253,6 +253,8 @@ public class PlayerExtraMovement : MonoBehaviour
         // SmoothDamp converges on the target; the exact values are then written after the loop.
         while (transform.localPosition != targetPos)
         {
+            // The side-step owns x, so a lean held meanwhile neither stalls nor snaps the crouch.
+            targetPos.x = transform.localPosition.x;
             transform.localPosition = Vector3.SmoothDamp(transform.localPosition, targetPos,
                 ref refVelocityPos, crouchSmoothTime, float.PositiveInfinity, Time.unscaledDeltaTime);
             characterController.height = Mathf.SmoothDamp(characterController.height,

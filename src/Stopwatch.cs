@@ -134,7 +134,8 @@ public class Stopwatch : Gadget
         Time.fixedDeltaTime = DefaultFixedTimestep;
         Time.timeScale = 1f;
         Player.LockPlayerActions(false);
-        PostProcessingManager.instance.FadeToNewVolume(0.5f, Player.instance.isShrunken ? PostProcessStyle.Shrunken : PostProcessStyle.Normal);
+        if (PostProcessingManager.instance)
+            PostProcessingManager.instance.FadeToNewVolume(0.5f, Player.instance.isShrunken ? PostProcessStyle.Shrunken : PostProcessStyle.Normal);
     }
     
     public override void FireRelease()
