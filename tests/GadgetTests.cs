@@ -190,6 +190,21 @@ public class GadgetTests : InLevelTest
     }
 
     [Fact]
+    public void ABananaPutAwayJustAfterItsThrowIsInHandWhenDrawnAgain()
+    {
+        StartLevel();
+        Give(WeaponType.Banana, 2);
+        Select(WeaponType.Banana);
+        // A short press throws 0.7 s later; the ray is drawn so that the bananas are put away just after it.
+        Press("Fire", 0.3f);
+        Press("Action1", 0.6f);
+        Assert.NotNull(Object.FindObjectOfType<BananaThrowable>());
+        Select(WeaponType.Banana);
+        Assert.True(((Banana)Weapons.CurrentWeapon.gadget).viewmodelBanana.activeSelf, "the next banana is in hand");
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
     public void AnAirbagMineIsPlantedOnlyOnASurfaceInReachAndThrowsAGuard()
     {
         StartLevel();
@@ -288,6 +303,27 @@ public class GadgetTests : InLevelTest
     }
 
     [Fact]
+    public void TheSimpleTeleporterAimedAtTheSeatsStopsBeforeThem()
+    {
+        Player player = StartLevel();
+        player.transform.position = new Vector3(-6, 0, 0); // facing the row of seats, whose front is 5.75 m ahead
+        var eye = new GameObject("Teleporter");
+        eye.SetActive(false);
+        eye.transform.SetParent(player.normalCamera.transform, false);
+        var teleporter = eye.AddComponent<PlayerTeleporterSimple>();
+        teleporter.mainRay = eye.transform;
+        teleporter.secondaryRay = Add<Transform>("SecondRay", Vector3.zero, eye.transform);
+        teleporter.validTeleportEffectPrefab = Engine.MakePrefab(new GameObject("Valid"));
+        teleporter.invalidTeleportEffectPrefab = Engine.MakePrefab(new GameObject("Invalid"));
+        teleporter.floorAndWallLayer = 1 | 1 << LayerMask.NameToLayer("Floor");
+        eye.SetActive(true);
+        Input.PressKey(KeyCode.Y);
+        Engine.Run(0.5f);
+        Assert.InRange(player.transform.position.z, 4f, 5.75f);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
     public void AnEndlessAmmoBoxComesBackWhenItsGadgetIsEmpty()
     {
         StartLevel();
@@ -314,6 +350,16 @@ public class GadgetTests : InLevelTest
         }
         Assert.Equal(0, bananas.ammo);
         Assert.True(crate.activeSelf);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void AnEndlessAmmoBoxForNoGadgetOfThePlayersIsTakenWithoutErrors()
+    {
+        StartLevel(() => SetField(GameObject.Find("BananaAmmo").GetComponent<AmmoInfinite>(), "ammoForWeapon", WeaponType.None));
+        AimAt(GameObject.Find("BananaAmmo").transform);
+        Press("Use");
+        Engine.Run(0.5f);
         Assert.Empty(Debug.errors);
     }
 
