@@ -41,9 +41,11 @@ public class RagdollState : State
 
     public override void StateEnd(BaseNpcController controller)
     {
-        // Runs on every exit, so leaving early still restores kinematic mode and the animator.
+        // Runs on every exit, so leaving early still restores kinematic mode, the animator and
+        // collisions.
         controller.PuppetMaster.mode = PuppetMaster.Mode.Kinematic;
         controller.Animator.enabled = true;
+        controller.CharacterController.detectCollisions = true;
     }
 
     public override void StateUpdate(BaseNpcController controller)
@@ -140,8 +142,8 @@ public class RagdollState : State
         } else {
             controller.PuppetMaster.mode = PuppetMaster.Mode.Kinematic;
             controller.CharacterController.detectCollisions = true;
-            // Collisions are restored before the state changes, because StateEnd does not restore
-            // them.
+            // Collisions are restored before the state changes; StateEnd restores them too, on any
+            // exit.
             controller.ChangeState<ConfusedState>();
         }
     }

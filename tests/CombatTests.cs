@@ -220,6 +220,24 @@ public class CombatTests : GameTest
     }
 
     [Fact]
+    public void TestoThrownByAMineAndHitByTheShrinkRayChasesWithHisCollisionsOn()
+    {
+        NpcSpawn spawn = null;
+        NpcScene.Load(() => spawn = NpcScene.Spawn(NpcType.Testo, new Vector3(0, 0, 20)));
+        BaseNpcController testo = NpcScene.Npc(spawn);
+        Object.Instantiate(Object.FindObjectOfType<AirbagMine>(true).projectilePrefab, testo.transform.position, Quaternion.identity)
+            .GetComponent<Mine>().Arm();
+        Engine.RunUntil(() => testo.currentState is RagdollState, 2f);
+        Engine.Run(0.5f);
+
+        // Still down, he is hit by the shrink ray and gets straight up to chase the player.
+        NpcScene.ShootShrinkRay(testo.transform.position + Vector3.up);
+        Engine.RunUntil(() => testo.currentState is TestoChaseState, 1f);
+        Assert.True(testo.CharacterController.detectCollisions);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
     public void TestoChasingAtTheCheckpointChasesOnAfterLoad()
     {
         Action extras = () => NpcScene.Spawn(NpcType.Testo, new Vector3(0, 0, 10), yaw: 180,
