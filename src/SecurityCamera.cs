@@ -85,15 +85,17 @@ public class SecurityCamera : MonoBehaviour
     }
 
     /// <summary>
-    /// Any collider flips the flag, and any exit clears it even when another is still inside.
+    /// Only the player's colliders (those under the root tagged Player) flip the flag.
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
-        playerInVisionCone = true;
+        if (other.transform.root.CompareTag("Player"))
+            playerInVisionCone = true;
     }
 
     private void OnTriggerExit(Collider other)
     {
-        playerInVisionCone = false;
+        if (other.transform.root.CompareTag("Player"))
+            playerInVisionCone = false;
     }
 }

@@ -52,25 +52,30 @@ public class DetectionTests : GameTest
         Assert.Empty(Debug.errors);
     }
 
+    /// <summary>A camera above the carriage looking back at the player's start, its cone from x -5 to 5 and z -3 to
+    /// 7, and a crate in its view.</summary>
+    static SecurityCamera Camera()
+    {
+        var camera = Example.LevelScene.Add<SecurityCamera>("SecurityCamera", null, new Vector3(0, 3, 8));
+        camera.transform.rotation = Quaternion.Euler(0, 180, 0);
+        camera.cameraObj = Example.LevelScene.Child("CameraObj", camera.transform, Vector3.zero);
+        camera.visionBlockingLayers = 1;
+        camera.spotStatusIndicator = Example.LevelScene.SpotStatusIndicator(camera.transform, Vector3.up * 0.5f);
+        // The view cone is a trigger on the Ignore Raycast layer, so it blocks no sight line.
+        camera.gameObject.layer = 2;
+        var cone = camera.gameObject.AddComponent<BoxCollider>();
+        cone.isTrigger = true;
+        cone.center = new Vector3(0, -2, 6);
+        cone.size = new Vector3(10, 4, 10);
+        Example.LevelScene.Add<BoxCollider>("Crate", null, new Vector3(0, 1.25f, 4)).size = new Vector3(3, 2.5f, 0.3f);
+        return camera;
+    }
+
     [Fact]
     public void SecurityCameraRaisesTheAlarmOnlyWhenItsViewIsClear()
     {
         SecurityCamera camera = null;
-        NpcScene.Load(() =>
-        {
-            camera = Example.LevelScene.Add<SecurityCamera>("SecurityCamera", null, new Vector3(0, 3, 8));
-            camera.transform.rotation = Quaternion.Euler(0, 180, 0);
-            camera.cameraObj = Example.LevelScene.Child("CameraObj", camera.transform, Vector3.zero);
-            camera.visionBlockingLayers = 1;
-            camera.spotStatusIndicator = Example.LevelScene.SpotStatusIndicator(camera.transform, Vector3.up * 0.5f);
-            // The view cone is a trigger on the Ignore Raycast layer, so it blocks no sight line.
-            camera.gameObject.layer = 2;
-            var cone = camera.gameObject.AddComponent<BoxCollider>();
-            cone.isTrigger = true;
-            cone.center = new Vector3(0, -2, 6);
-            cone.size = new Vector3(10, 4, 10);
-            Example.LevelScene.Add<BoxCollider>("Crate", null, new Vector3(0, 1.25f, 4)).size = new Vector3(3, 2.5f, 0.3f);
-        });
+        NpcScene.Load(() => camera = Camera());
 
         // In the camera's cone but behind a crate: nothing happens.
         Engine.Run(3f);
@@ -85,6 +90,22 @@ public class DetectionTests : GameTest
         Assert.True(Alarm.PlayerLocationKnown);
         Assert.Equal(new Vector3(4, 0, 0), Alarm.latestPlayerPosition);
         Assert.Equal(1, MissionReportTracker.instance.alarms);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void SecurityCameraTakesNoGuardInItsConeForThePlayer()
+    {
+        NpcScene.Load(() =>
+        {
+            Camera();
+            NpcScene.Spawn(NpcType.Agent, new Vector3(-2, 0, 9), yaw: 180,
+                route: NpcScene.Route((new Vector3(-2, 0, 9), IdleAction.None, 0f), (new Vector3(-2, 0, 3), IdleAction.None, 5f)));
+        });
+        // Beside the cone, in the camera's line of sight, the player watches the guard walk into it.
+        PlacePlayer(new Vector3(10, 0, -1));
+        Engine.Run(6f);
+        Assert.False(Alarm.AlarmActive);
         Assert.Empty(Debug.errors);
     }
 
