@@ -172,11 +172,13 @@ public class AIDirector : MonoBehaviour
                 npc.transform.rotation = npcData.rotation;
                 // The saved state is stored as a type name and rebuilt with its parameterless
                 // constructor; a name that no longer resolves to a State type leaves the NPC
-                // without a usable state.
-                npc.currentState = System.Activator.CreateInstance(System.Type.GetType(npcData.state)) as State;
+                // without a state, so activating it enters its starting state.
+                var stateType = System.Type.GetType(npcData.state);
+                npc.currentState = stateType == null ? null : System.Activator.CreateInstance(stateType) as State;
                 if (npcData.previousState != null)
                 {
-                    npc.previousState = System.Activator.CreateInstance(System.Type.GetType(npcData.previousState)) as State;
+                    var previousStateType = System.Type.GetType(npcData.previousState);
+                    npc.previousState = previousStateType == null ? null : System.Activator.CreateInstance(previousStateType) as State;
                 }
 
                 npc.patrolIndex = npcData.patrolIndex;

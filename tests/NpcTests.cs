@@ -2,6 +2,7 @@
 // below): spawning by type with shrink and unshrink swaps, the daily routines (patrol, work, smoking, coffee, toilet)
 // and the needs that drive them, and the save of every spawned NPC.
 using System;
+using System.IO;
 using System.Linq;
 using Example;
 using static Example.LevelScene;
@@ -289,6 +290,23 @@ public class NpcTests : InLevelTest
         Assert.IsType<IdleSitState>(hacker.currentState);
         Assert.Equal(new Vector3(6, 0, 24), hacker.transform.position);
         Assert.NotNull(Object.FindObjectOfType<NpcAgent>());
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void GuardSavedInAStateSinceRenamedStartsHisRoundOnLoad()
+    {
+        Action extras = () => NpcScene.Spawn(NpcType.Agent, new Vector3(-6, 0, 24));
+        NpcScene.Load(extras);
+        GameManager.instance.SaveQuickSave();
+        // The checkpoint was saved by an older version of the game, whose patrol state had another name.
+        string save = Application.persistentDataPath + "/TrainScene_save.json";
+        File.WriteAllText(save, File.ReadAllText(save).Replace("\"PatrolState\"", "\"PatrollingState\""));
+
+        NpcScene.Load(extras);
+        NpcAgent guard = Object.FindObjectOfType<NpcAgent>();
+        Assert.True(guard.IsActive);
+        Assert.IsType<PatrolState>(guard.currentState);
         Assert.Empty(Debug.errors);
     }
 }
