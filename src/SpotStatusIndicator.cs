@@ -15,6 +15,7 @@ public class SpotStatusIndicator : MonoBehaviour
     private Material exclamationMarkMat;
     public bool hideIndicator;
     private float timeSinceLastSet;
+    private Vector3 exclamationMarkScale;
 
     private void Awake()
     {
@@ -22,6 +23,7 @@ public class SpotStatusIndicator : MonoBehaviour
         questionMarkMat.color = startColor;
         exclamationMarkMat = exclamationMark.GetComponent<Renderer>().material;
         exclamationMarkMat.color = endColor;
+        exclamationMarkScale = exclamationMark.localScale;
     }
 
     private void Update()
@@ -59,6 +61,8 @@ public class SpotStatusIndicator : MonoBehaviour
         }
 
         questionMark.localScale = Vector3.Lerp(Vector3.zero, cubeMaxScale, t);
+        // The exclamation mark gets back the scale a hidden indicator took from it.
+        exclamationMark.localScale = exclamationMarkScale;
         questionMarkMat.color = Color.Lerp(startColor, endColor, t);
     }
 }

@@ -52,6 +52,21 @@ public class DetectionTests : GameTest
         Assert.Empty(Debug.errors);
     }
 
+    [Fact]
+    public void SpotIndicatorHiddenForAMomentShowsTheExclamationMarkAgain()
+    {
+        NpcSpawn spawn = null;
+        NpcScene.Load(() => spawn = NpcScene.Spawn(NpcType.Agent, new Vector3(2, 0, -8)));
+        SpotStatusIndicator indicator = NpcScene.Npc(spawn).spotStatusIndicator;
+        indicator.hideIndicator = true;
+        Engine.Step();
+        indicator.hideIndicator = false;
+
+        Engine.RunUntil(() => indicator.exclamationMark.gameObject.activeSelf, 5f);
+        Assert.Equal(Vector3.one, indicator.exclamationMark.localScale);
+        Assert.Empty(Debug.errors);
+    }
+
     /// <summary>A camera above the carriage looking back at the player's start, its cone from x -5 to 5 and z -3 to
     /// 7, and a crate in its view.</summary>
     static SecurityCamera Camera()
