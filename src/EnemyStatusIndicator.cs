@@ -223,8 +223,9 @@ public class EnemyStatusIndicator : MonoBehaviour
 					screen.y * target.transform.parent.GetComponent<RectTransform>().pivot.y);
 
 				// normalized is centre-relative but localPosition is pivot-relative; e.g. pivot
-				// (0,0) on 1920x1080 adds (960, 540).
-				target.rectTransform.localPosition = normalized * targetCanvasScaleFactor + new Vector3(screenOffset.x, screenOffset.y);
+				// (0,0) on 1920x1080 adds (960, 540). Pixels are divided by the canvas's scale
+				// factor into its units.
+				target.rectTransform.localPosition = (normalized + new Vector3(screenOffset.x, screenOffset.y)) / targetCanvasScaleFactor;
 			}
 			if (pointer != null && pointer.gameObject.activeSelf)
 				pointer.gameObject.SetActive(false);
@@ -263,7 +264,7 @@ public class EnemyStatusIndicator : MonoBehaviour
 				if (float.IsInfinity(Mathf.Abs(rotPosOnScreen.x)) || float.IsInfinity(Mathf.Abs(rotPosOnScreen.y)))
 					return;
 
-				pointer.rectTransform.localPosition = rotPosOnScreen*pointerCanvasScaleFactor;
+				pointer.rectTransform.localPosition = rotPosOnScreen/pointerCanvasScaleFactor;
 
 
 				if (!pointer.gameObject.activeSelf)

@@ -67,6 +67,22 @@ public class DetectionTests : GameTest
         Assert.Empty(Debug.errors);
     }
 
+    [Fact]
+    public void OffScreenArrowKeepsItsPlaceOnAScaledCanvas()
+    {
+        NpcScene.Load(() => NpcScene.Spawn(NpcType.Agent, new Vector3(2, 0, -8)));
+        Image arrow = null;
+        Engine.RunUntil(() => (arrow = EnemyStatusIndicatorCanvas.instance.GetComponentsInChildren<Image>().SingleOrDefault()) != null, 2f);
+        Engine.Step();
+        Vector3 place = arrow.rectTransform.localPosition;
+
+        // On a screen twice the size the canvas's scaler was set for, it doubles the canvas's scale factor.
+        EnemyStatusIndicatorCanvas.instance.GetComponent<Canvas>().scaleFactor = 2f;
+        Engine.Step();
+        Assert.Equal(place / 2f, arrow.rectTransform.localPosition, new Vector3Comparer(0.01f));
+        Assert.Empty(Debug.errors);
+    }
+
     /// <summary>A camera above the carriage looking back at the player's start, its cone from x -5 to 5 and z -3 to
     /// 7, and a crate in its view.</summary>
     static SecurityCamera Camera()
