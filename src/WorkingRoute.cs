@@ -15,10 +15,12 @@ public class WorkingRoute : MonoBehaviour
         {
 			for (int i = 0; i < workingPoints.Count; i++) 
             {
+				if (workingPoints[i] == null)
+					continue;
 				Vector3 position = workingPoints[i].transform.position;
 
-				// The last point closes the loop back to index 0. A null entry skips only the
-				// segment leading to it.
+				// The last point closes the loop back to index 0. A null entry skips the segments
+				// leading to it and from it.
 				if (i >= workingPoints.Count - 1) 
                 {
 					if (workingPoints[0] != null)
@@ -65,12 +67,14 @@ public class WorkingRoute : MonoBehaviour
 	{
 		foreach (WorkingPoint workingPoint in workingPoints) 
 		{
-			DestroyImmediate(workingPoint.gameObject);
+			if (workingPoint != null)
+				DestroyImmediate(workingPoint.gameObject);
 		}
 
-		foreach (Transform child in transform)
+		// Backwards, as destroying a child shifts the indices of those after it.
+		for (int i = transform.childCount - 1; i >= 0; i--)
         {
-			DestroyImmediate(child.gameObject);
+			DestroyImmediate(transform.GetChild(i).gameObject);
         }
 
         workingPoints = new List<WorkingPoint>();
