@@ -24,6 +24,8 @@ public class WorkState : State
 	{
 		currentSubState = WorkSubState.GetWorkingPoint;
 		animationStarted = false;
+		correctAnimPlaying = false;
+		timeWaited = 0.0f;
 		// Only the speed is set here; movement resumes in MoveToWorkingPoint.
 		controller.AiPath.maxSpeed = controller.walkingMovementSpeed;
 	}
