@@ -444,11 +444,11 @@ public class AIDirector : MonoBehaviour
             ActivateNpcGroup(npcGroup);
         }
 
-        // These single NPCs are activated in their normal form directly, so a shrunken state on
-        // them is not honoured here, unlike the head scientist.
+        // The single NPCs that can be shrunk (the office manager, the head scientist and the
+        // hacker) are activated in the form their group is in; the others in their normal form.
         if (npcOfficeManager != null)
         {
-            npcOfficeManager.normalNpc.Activate();
+            ActivateNpcGroup(npcOfficeManager);
         }
         if (npcHeadScientist != null)
         {
@@ -471,7 +471,7 @@ public class AIDirector : MonoBehaviour
         
         if (npcHackerGroup != null)
         {
-            npcHackerGroup.normalNpc.Activate();
+            ActivateNpcGroup(npcHackerGroup);
         }
     }
 

@@ -242,6 +242,28 @@ public class NpcTests : InLevelTest
     }
 
     [Fact]
+    public void OfficeManagerAndHackerShrunkAtTheCheckpointStaySmallOnLoad()
+    {
+        Action extras = () =>
+        {
+            NpcScene.Spawn(NpcType.OfficeManager, new Vector3(0, 0, 20));
+            NpcScene.Spawn(NpcType.Hacker, new Vector3(8, 0, 20), start: StateName.IdleSit);
+        };
+        NpcScene.Load(extras);
+        foreach (BaseNpcController npc in AIDirector.instance.npcs.ToArray())
+        {
+            NpcScene.ShootShrinkRay(npc.transform.position + Vector3.up);
+            Engine.Run(1f);
+        }
+        GameManager.instance.SaveQuickSave();
+
+        NpcScene.Load(extras);
+        Assert.All(AIDirector.instance.npcs, n => Assert.False(n.gameObject.activeInHierarchy, n.npcType + " grown"));
+        Assert.All(AIDirector.instance.npcs, n => Assert.True(n.group.shrunkenNpc.IsActive, n.npcType + " small"));
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
     public void TutorialAndLinkedGroupReachEverySpawnKind()
     {
         StartLevel();
