@@ -172,11 +172,13 @@ public class AIDirector : MonoBehaviour
                 npc.transform.rotation = npcData.rotation;
                 // The saved state is stored as a type name and rebuilt with its parameterless
                 // constructor; a name that no longer resolves to a State type leaves the NPC
-                // without a usable state.
-                npc.currentState = System.Activator.CreateInstance(System.Type.GetType(npcData.state)) as State;
+                // without a state, so activating it enters its starting state.
+                var stateType = System.Type.GetType(npcData.state);
+                npc.currentState = stateType == null ? null : System.Activator.CreateInstance(stateType) as State;
                 if (npcData.previousState != null)
                 {
-                    npc.previousState = System.Activator.CreateInstance(System.Type.GetType(npcData.previousState)) as State;
+                    var previousStateType = System.Type.GetType(npcData.previousState);
+                    npc.previousState = previousStateType == null ? null : System.Activator.CreateInstance(previousStateType) as State;
                 }
 
                 npc.patrolIndex = npcData.patrolIndex;
@@ -442,11 +444,11 @@ public class AIDirector : MonoBehaviour
             ActivateNpcGroup(npcGroup);
         }
 
-        // These single NPCs are activated in their normal form directly, so a shrunken state on
-        // them is not honoured here, unlike the head scientist.
+        // The single NPCs that can be shrunk (the office manager, the head scientist and the
+        // hacker) are activated in the form their group is in; the others in their normal form.
         if (npcOfficeManager != null)
         {
-            npcOfficeManager.normalNpc.Activate();
+            ActivateNpcGroup(npcOfficeManager);
         }
         if (npcHeadScientist != null)
         {
@@ -469,7 +471,7 @@ public class AIDirector : MonoBehaviour
         
         if (npcHackerGroup != null)
         {
-            npcHackerGroup.normalNpc.Activate();
+            ActivateNpcGroup(npcHackerGroup);
         }
     }
 

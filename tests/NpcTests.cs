@@ -2,6 +2,7 @@
 // below): spawning by type with shrink and unshrink swaps, the daily routines (patrol, work, smoking, coffee, toilet)
 // and the needs that drive them, and the save of every spawned NPC.
 using System;
+using System.IO;
 using System.Linq;
 using Example;
 using static Example.LevelScene;
@@ -241,6 +242,28 @@ public class NpcTests : InLevelTest
     }
 
     [Fact]
+    public void OfficeManagerAndHackerShrunkAtTheCheckpointStaySmallOnLoad()
+    {
+        Action extras = () =>
+        {
+            NpcScene.Spawn(NpcType.OfficeManager, new Vector3(0, 0, 20));
+            NpcScene.Spawn(NpcType.Hacker, new Vector3(8, 0, 20), start: StateName.IdleSit);
+        };
+        NpcScene.Load(extras);
+        foreach (BaseNpcController npc in AIDirector.instance.npcs.ToArray())
+        {
+            NpcScene.ShootShrinkRay(npc.transform.position + Vector3.up);
+            Engine.Run(1f);
+        }
+        GameManager.instance.SaveQuickSave();
+
+        NpcScene.Load(extras);
+        Assert.All(AIDirector.instance.npcs, n => Assert.False(n.gameObject.activeInHierarchy, n.npcType + " grown"));
+        Assert.All(AIDirector.instance.npcs, n => Assert.True(n.group.shrunkenNpc.IsActive, n.npcType + " small"));
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
     public void TutorialAndLinkedGroupReachEverySpawnKind()
     {
         StartLevel();
@@ -289,6 +312,23 @@ public class NpcTests : InLevelTest
         Assert.IsType<IdleSitState>(hacker.currentState);
         Assert.Equal(new Vector3(6, 0, 24), hacker.transform.position);
         Assert.NotNull(Object.FindObjectOfType<NpcAgent>());
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void GuardSavedInAStateSinceRenamedStartsHisRoundOnLoad()
+    {
+        Action extras = () => NpcScene.Spawn(NpcType.Agent, new Vector3(-6, 0, 24));
+        NpcScene.Load(extras);
+        GameManager.instance.SaveQuickSave();
+        // The checkpoint was saved by an older version of the game, whose patrol state had another name.
+        string save = Application.persistentDataPath + "/TrainScene_save.json";
+        File.WriteAllText(save, File.ReadAllText(save).Replace("\"PatrolState\"", "\"PatrollingState\""));
+
+        NpcScene.Load(extras);
+        NpcAgent guard = Object.FindObjectOfType<NpcAgent>();
+        Assert.True(guard.IsActive);
+        Assert.IsType<PatrolState>(guard.currentState);
         Assert.Empty(Debug.errors);
     }
 }
