@@ -120,6 +120,14 @@ public class MusicTests : InLevelTest
         NpcScene.WaitForPlayer();
     }
 
+    /// <summary>The player stands six metres before the level's guard until he raises the alarm.</summary>
+    static void RaiseTheAlarm()
+    {
+        BaseNpcController guard = AIDirector.instance.npcs.Single();
+        Player.instance.transform.position = guard.transform.position + guard.transform.forward * 6f;
+        Engine.RunUntil(() => AIDirector.instance.AlarmSystem.AlarmActive, 30f);
+    }
+
     /// <summary>The player brings the record to the record player.</summary>
     void PutOnRecord()
     {
@@ -153,9 +161,7 @@ public class MusicTests : InLevelTest
         Assert.False(recordPlayer.isPlaying);
         Assert.Equal("normal", Playing);
 
-        BaseNpcController guard = AIDirector.instance.npcs.Single();
-        Player.instance.transform.position = guard.transform.position + guard.transform.forward * 6f;
-        Engine.RunUntil(() => AIDirector.instance.AlarmSystem.AlarmActive, 30f);
+        RaiseTheAlarm();
         Engine.Run(1.1f);
         Assert.Equal("alerted", Playing);
 
@@ -183,9 +189,7 @@ public class MusicTests : InLevelTest
     public void GameOverWhileTheAlarmMusicFadesInPlaysOnlyTheGameOverMusic()
     {
         StartLevelWithRecordPlayer();
-        BaseNpcController guard = AIDirector.instance.npcs.Single();
-        Player.instance.transform.position = guard.transform.position + guard.transform.forward * 6f;
-        Engine.RunUntil(() => AIDirector.instance.AlarmSystem.AlarmActive, 30f);
+        RaiseTheAlarm();
         Engine.Run(0.3f);
         Assert.Equal("normal,alerted", Playing);
 
