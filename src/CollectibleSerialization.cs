@@ -26,8 +26,8 @@ public class CollectibleSerialization : MonoBehaviour
     {
         var currentData = Read();
 
-        // Read returns null when the file is missing or cannot be parsed; a missing file starts an
-        // empty record, while an unreadable one is kept rather than written over.
+        // Read returns null when the file is missing or cannot be parsed, so start from an empty
+        // record.
         if (currentData != null)
         {
             foreach (var foundCollectibles in currentData.hiddenCollectibleData)
@@ -36,7 +36,6 @@ public class CollectibleSerialization : MonoBehaviour
                 if (foundCollectibles == collectible) return;
             }
         }
-        else if (File.Exists(path + "/collectibles.json")) return;
         else currentData = new CollectibleData();
         
         currentData.hiddenCollectibleData.Add(collectible);
@@ -73,7 +72,6 @@ public class CollectibleSerialization : MonoBehaviour
                 if (foundCollectibles == collectible) return;
             }
         }
-        else if (File.Exists(path + "/collectibles.json")) return;
         else currentData = new CollectibleData();
         
         currentData.storyCollectibleData.Add(collectible);

@@ -21,7 +21,6 @@ public class DifficultySerialization : MonoBehaviour
     public static void LevelFinished(int level)
     {
         int[] data = Read();
-        if (data == null) return;
 
         string stringg = string.Empty;
         foreach (int i in data)
@@ -62,7 +61,6 @@ public class DifficultySerialization : MonoBehaviour
     {
         // get data and check the lowest difficulty on a completed level, if the level is not completed the value will be -1
         int[] data = Read();
-        if (data == null) return;
         // Starts at 2, the highest difficulty this check handles.
         int lowest = 2;
         // The last entry of the array is left out of the check.
@@ -134,15 +132,10 @@ public class DifficultySerialization : MonoBehaviour
 
             return difficultyData;
         }
-        catch (FileNotFoundException)
+        catch
         {
             // every level is -1
             return new int[] { -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 };
-        }
-        catch
-        {
-            // A file that is there but cannot be read gives null, so it is not written over.
-            return null;
         }
     }
 

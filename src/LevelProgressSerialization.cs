@@ -19,8 +19,7 @@ public static class LevelProgressSerialization
 	public static void UnlockLevel(string levelNameAsString)
 	{
 		LevelProgressData progressData = Read();
-		// A missing or unreadable file reads as null; a new data set is started only for a missing
-		// file, so an unreadable one keeps its progress rather than being written over.
+		// A missing or unreadable file reads as null, and a new data set is started.
 		if (progressData is not null)
 		{
 			foreach (LevelProgress levelProgress in progressData.levelProgressData)
@@ -38,7 +37,6 @@ public static class LevelProgressSerialization
 		}
 		else
 		{
-			if (File.Exists(path + "/progress.json")) return;
 			progressData = new LevelProgressData();
 			progressData.levelProgressData.Add(new LevelProgress(levelNameAsString, true, false, false, false, 9999f, 0));
 		}

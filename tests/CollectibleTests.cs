@@ -80,6 +80,19 @@ public class CollectibleTests : InLevelTest
         Assert.True(bananaNote.gameObject.activeSelf);
         Assert.Empty(Debug.errors);
     }
+
+    [Fact]
+    public void ACollectibleFoundOverADamagedFileIsShownAndSaved()
+    {
+        File.WriteAllText(Path.Combine(dataPath, "collectibles.json"), "{ lost");
+        StartGame();
+        StartLevel(Collectibles);
+        var popup = Object.FindObjectOfType<CollectiblePopup>();
+        AimAt(discoBall);
+        Press("Use");
+        Assert.Equal(new[] { HiddenCollectible.DiscoBall }, Saved.hiddenCollectibleData);
+        Assert.Equal("Disco Ball", popup.transform.Find("hiddenCollectibleCanvas").GetComponentInChildren<TextMeshProUGUI>().text);
+    }
 }
 
 public class MusicTests : InLevelTest

@@ -89,7 +89,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void NewGameLeavesAPartlyWrittenProgressFileAsItWas()
+    public void NewGameWritesOverAPartlyWrittenProgressFileAndUnlocksTheTrain()
     {
         string progress = Path.Combine(dataPath, "progress.json");
         const string partlyWritten = "{\"levelProgressData\":[{\"levelName\":\"TrainScene\",\"unlocked\":true},{\"levelName\":\"OfficeSc";
@@ -99,7 +99,7 @@ public class MenuTests : GameTest
         Click("Normal");
         Click("Start");
         Assert.Equal(Scenes.NewGame, ActiveScene);
-        Assert.Equal(partlyWritten, File.ReadAllText(progress));
+        Assert.True(LevelProgressSerialization.GetLevelProgressData().levelProgressData.Single(p => p.levelName == Scenes.Level).unlocked);
     }
 
     [Fact]
