@@ -8,17 +8,17 @@ public class EnemyHearing : MonoBehaviour
 {
 	[NonSerialized]
 	public Vector3 lastSoundPosition = Vector3.zero;
-	private BaseNpcController baseBaseNpcController;
+	private BaseNpcController baseNpcController;
 
-	public void Init(BaseNpcController baseBaseNpcController)
+	public void Init(BaseNpcController baseNpcController)
 	{
-		this.baseBaseNpcController = baseBaseNpcController;
+		this.baseNpcController = baseNpcController;
 	}
 
 	private void OnTriggerEnter(Collider other)
 	{
 		// Sounds are ignored until Init has set the controller.
-		if (!baseBaseNpcController) return;
+		if (!baseNpcController) return;
 		
 		// Stores the position of whatever entered the trigger, with no check on what it is.
 		lastSoundPosition = other.transform.position;

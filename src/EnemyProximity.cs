@@ -6,14 +6,14 @@ using UnityEngine;
 /// </summary>
 public class EnemyProximity : MonoBehaviour
 {
-	private BaseNpcController baseBaseNpcController;
+	private BaseNpcController baseNpcController;
 	private CapsuleCollider capsuleCollider;
 	public float colliderNormalRadius = 0.5f;
 	public float colliderAlertedRadius = 0.5f;
 
-	public void Init(BaseNpcController baseBaseNpcController)
+	public void Init(BaseNpcController baseNpcController)
 	{
-		this.baseBaseNpcController = baseBaseNpcController;
+		this.baseNpcController = baseNpcController;
 		capsuleCollider = GetComponent<CapsuleCollider>();
 	}
 	
@@ -38,10 +38,10 @@ public class EnemyProximity : MonoBehaviour
 	private void OnTriggerEnter(Collider other)
 	{
 		// Does nothing before Init or while no director exists.
-		if (!baseBaseNpcController || !AIDirector.instance) return;
+		if (!baseNpcController || !AIDirector.instance) return;
 		
 		// Records the player's own position, not the collider that entered.
 		AIDirector.instance.AlarmSystem.latestPlayerPosition = Player.instance.transform.position;
-		baseBaseNpcController.ProximityAlert();
+		baseNpcController.ProximityAlert();
 	}
 }
