@@ -692,7 +692,7 @@ public class AIDirector : MonoBehaviour
         if (closestAvailableAgent != null)
         {
             // Only the single nearest available agent reacts; others in range are left alone.
-            closestAvailableAgent.normalNpc.Suspicision(targetPos, approach);
+            closestAvailableAgent.normalNpc.Suspicion(targetPos, approach);
         }
     }
 }

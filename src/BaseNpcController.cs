@@ -609,7 +609,7 @@ public class BaseNpcController : MonoBehaviour, IShrinkable
         }
     }
 
-    public void Suspicision(Vector3 targetPos, bool approach)
+    public void Suspicion(Vector3 targetPos, bool approach)
     {
         // While spotting or in combat the earlier suspicious position is kept. The approach flag
         // and the state change still apply.
