@@ -86,10 +86,9 @@ public class ItemFinder : MonoBehaviour
     }
     
     /// <summary>
-    /// Despite the name, this picks the closest toilet that has no reserver; null when all are
-    /// taken.
+    /// Picks the closest toilet that has no reserver; null when all are taken.
     /// </summary>
-    public Toilet GetRandomAvailableToilet(Vector3 myPosition)
+    public Toilet GetClosestAvailableToilet(Vector3 myPosition)
     {
         Toilet returnedToilet = toilets.Where(x => !x.Reserver).OrderBy(x => (x.transform.position - myPosition).sqrMagnitude).FirstOrDefault();
         return returnedToilet;

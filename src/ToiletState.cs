@@ -85,7 +85,7 @@ public class ToiletState : State
 	void ReserveToilet(BaseNpcController controller)
 	{
         // With no free toilet this sub-state simply retries every frame.
-        Toilet newToilet = AIDirector.instance.ItemFinder.GetRandomAvailableToilet(controller.transform.position);
+        Toilet newToilet = AIDirector.instance.ItemFinder.GetClosestAvailableToilet(controller.transform.position);
         if (newToilet != null)
         {
             controller.ReservedToilet = newToilet;

@@ -196,7 +196,7 @@ public class NpcTests : InLevelTest
         Assert.False(guard.gameObject.activeInHierarchy);
         Assert.Equal(NpcType.Agent, Assert.Single(Object.FindObjectsOfType<Puppet>()).npcType);
         // The toilet is free again for the next guard whose round leads there.
-        Assert.Same(toilet, AIDirector.instance.ItemFinder.GetRandomAvailableToilet(toilet.transform.position));
+        Assert.Same(toilet, AIDirector.instance.ItemFinder.GetClosestAvailableToilet(toilet.transform.position));
         Assert.Empty(Debug.errors);
     }
 
