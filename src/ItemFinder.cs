@@ -68,8 +68,7 @@ public class ItemFinder : MonoBehaviour
     public AlarmBox GetClosestAlarmBox(Vector3 myPosition)
     {
         // Closest by squared distance; null when the list is empty.
-        AlarmBox chosenAlarmBox = alarmBoxes.OrderBy(x => (x.transform.position - myPosition).sqrMagnitude).FirstOrDefault();
-        return chosenAlarmBox;
+        return alarmBoxes.OrderBy(x => (x.transform.position - myPosition).sqrMagnitude).FirstOrDefault();
     }
     
     // Random as it doesn't really matter. The actual search is done by the searchPoints
@@ -81,8 +80,7 @@ public class ItemFinder : MonoBehaviour
     
     public SmokingArea GetClosestSmokingArea(Vector3 myPosition)
     {
-        SmokingArea smokingArea = smokingAreas.OrderBy(x => (x.transform.position - myPosition).sqrMagnitude).FirstOrDefault();
-        return smokingArea;
+        return smokingAreas.OrderBy(x => (x.transform.position - myPosition).sqrMagnitude).FirstOrDefault();
     }
     
     /// <summary>
@@ -90,13 +88,11 @@ public class ItemFinder : MonoBehaviour
     /// </summary>
     public Toilet GetClosestAvailableToilet(Vector3 myPosition)
     {
-        Toilet returnedToilet = toilets.Where(x => !x.Reserver).OrderBy(x => (x.transform.position - myPosition).sqrMagnitude).FirstOrDefault();
-        return returnedToilet;
+        return toilets.Where(x => !x.Reserver).OrderBy(x => (x.transform.position - myPosition).sqrMagnitude).FirstOrDefault();
     }
 
     public CoffeeMaker GetClosestCoffeeMaker(Vector3 myPosition)
     {
-        CoffeeMaker returnedCoffeeMaker = coffeeMakers.OrderBy(x => (x.transform.position - myPosition).sqrMagnitude).FirstOrDefault();
-        return returnedCoffeeMaker;
+        return coffeeMakers.OrderBy(x => (x.transform.position - myPosition).sqrMagnitude).FirstOrDefault();
     }
 }

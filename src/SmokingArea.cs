@@ -8,7 +8,6 @@ public class SmokingArea : MonoBehaviour
     public NpcPosition GetEmptyNpcPosition()
     {
         // First free position in array order, or null when all are taken.
-        NpcPosition npcPosition = npcPositions.Where(x => !x.reserved).FirstOrDefault();
-        return npcPosition;
+        return npcPositions.Where(x => !x.reserved).FirstOrDefault();
     }
 }
