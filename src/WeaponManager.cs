@@ -115,7 +115,7 @@ public class WeaponManager : MonoBehaviour
     /// </summary>
     private void Equipping(BaseNpcController controller)
     {
-        AnimatorStateInfo currentState = controller.Animator.GetCurrentAnimatorStateInfo(1);
+        AnimatorStateInfo stateInfo = controller.Animator.GetCurrentAnimatorStateInfo(1);
 
         if (!animationStarted)
         {
@@ -130,13 +130,13 @@ public class WeaponManager : MonoBehaviour
                 // The trigger takes effect a frame or more later, so progress must not be read
                 // until the state hash matches, or normalizedTime would belong to the previous
                 // clip.
-                correctAnimationPlaying = currentState.shortNameHash == AnimationInfo.UNHOLSTER;
+                correctAnimationPlaying = stateInfo.shortNameHash == AnimationInfo.UNHOLSTER;
             }
             else
             {
                 // The weapon moves to the hand at 60% of the clip, which is where the draw is
                 // expected to happen, not at the end.
-                if (currentState.normalizedTime >= 0.6f && currentState.shortNameHash == AnimationInfo.UNHOLSTER && !WeaponEquipped)
+                if (stateInfo.normalizedTime >= 0.6f && stateInfo.shortNameHash == AnimationInfo.UNHOLSTER && !WeaponEquipped)
                 {
                     Weapon.transform.position = WeaponPositionInHand.position;
                     Weapon.transform.rotation = WeaponPositionInHand.rotation;
@@ -147,7 +147,7 @@ public class WeaponManager : MonoBehaviour
                 // Until the clip reaches 1 the routine waits; once it finishes or the animator
                 // leaves the state, the hand placement is enforced again and the manager goes
                 // Idle.
-                if (currentState.normalizedTime < 1f && currentState.shortNameHash == AnimationInfo.UNHOLSTER)
+                if (stateInfo.normalizedTime < 1f && stateInfo.shortNameHash == AnimationInfo.UNHOLSTER)
                 {
                     return;
                 }
@@ -168,7 +168,7 @@ public class WeaponManager : MonoBehaviour
     /// </summary>
     private void Unequipping(BaseNpcController controller)
     {
-        AnimatorStateInfo currentState = controller.Animator.GetCurrentAnimatorStateInfo(1);
+        AnimatorStateInfo stateInfo = controller.Animator.GetCurrentAnimatorStateInfo(1);
 
         if (!animationStarted)
         {
@@ -180,11 +180,11 @@ public class WeaponManager : MonoBehaviour
         {
             if (!correctAnimationPlaying)
             {
-                correctAnimationPlaying = currentState.shortNameHash == AnimationInfo.HOLSTER;
+                correctAnimationPlaying = stateInfo.shortNameHash == AnimationInfo.HOLSTER;
             }
             else
             {
-                if (currentState.normalizedTime >= 0.6f && currentState.shortNameHash == AnimationInfo.HOLSTER && WeaponEquipped)
+                if (stateInfo.normalizedTime >= 0.6f && stateInfo.shortNameHash == AnimationInfo.HOLSTER && WeaponEquipped)
                 {
                     Weapon.transform.position = WeaponHolster.position;
                     Weapon.transform.rotation = WeaponHolster.rotation;
@@ -192,7 +192,7 @@ public class WeaponManager : MonoBehaviour
                     controller.Animator.SetBool(AnimationInfo.BOOL_WEAPON_EQUIPPED, false);
                 }
 
-                if (currentState.normalizedTime < 1f && currentState.shortNameHash == AnimationInfo.HOLSTER)
+                if (stateInfo.normalizedTime < 1f && stateInfo.shortNameHash == AnimationInfo.HOLSTER)
                 {
                     return;
                 }
