@@ -810,12 +810,12 @@ public class BaseNpcController : MonoBehaviour, IShrinkable
     public void ChangeToPreviousState()
     {
         currentState.StateEnd(this);
-        State temp = currentState;
+        State endedState = currentState;
         
         currentState = states.FirstOrDefault(x => x.GetType() == previousState?.GetType()) ?? 
                        (previousState == null ? null : (State)Activator.CreateInstance(previousState.GetType()));
 
-        previousState = temp;
+        previousState = endedState;
         
         currentState.StateStart(this);
     }

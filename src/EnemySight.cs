@@ -69,10 +69,10 @@ public class EnemySight : MonoBehaviour
 			if (Physics.Raycast(transform.position, directionToTarget, out RaycastHit hit, 100f, raycastLayers, QueryTriggerInteraction.Ignore))
 			{
 				// Try and get an NPC Controller
-				BaseNpcController bnc = hit.collider.transform.root.GetComponentInChildren<BaseNpcController>();
+				BaseNpcController hitController = hit.collider.transform.root.GetComponentInChildren<BaseNpcController>();
 					
 				// If we didn't hit a base npc controller, then it's something else
-				if (bnc == null || bnc != baseNpcController)
+				if (hitController == null || hitController != baseNpcController)
 				{
 					// If the thing we hit is the player, then update the player in sight status
 					if (hit.collider.transform.root.CompareTag("Player"))

@@ -21,7 +21,7 @@ public class RagdollState : State
     private float t;
     private bool ragdollInitiated;
     private float getUpDuration = 2;
-    private Vector3 puppetMasterAveragePosition;
+    private Vector3 hipPosition;
 
     public override void StateStart(BaseNpcController controller)
     {
@@ -116,9 +116,9 @@ public class RagdollState : State
         
         // The root is moved to where the hip ended up, so getting up happens where the body lies
         // rather than where it fell from.
-        puppetMasterAveragePosition = controller.puppetMasterHip.transform.position;
+        hipPosition = controller.puppetMasterHip.transform.position;
         
-        controller.transform.position = puppetMasterAveragePosition;
+        controller.transform.position = hipPosition;
         
         currentSubState = RagdollSubState.GetUpFromRagdoll;
     }
