@@ -609,7 +609,7 @@ public class BaseNpcController : MonoBehaviour, IShrinkable
         }
     }
 
-    public void Suspicision(Vector3 targetPos, bool approach)
+    public void Suspicion(Vector3 targetPos, bool approach)
     {
         // While spotting or in combat the earlier suspicious position is kept. The approach flag
         // and the state change still apply.
@@ -810,12 +810,12 @@ public class BaseNpcController : MonoBehaviour, IShrinkable
     public void ChangeToPreviousState()
     {
         currentState.StateEnd(this);
-        State temp = currentState;
+        State endedState = currentState;
         
         currentState = states.FirstOrDefault(x => x.GetType() == previousState?.GetType()) ?? 
                        (previousState == null ? null : (State)Activator.CreateInstance(previousState.GetType()));
 
-        previousState = temp;
+        previousState = endedState;
         
         currentState.StateStart(this);
     }
