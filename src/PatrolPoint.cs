@@ -6,7 +6,7 @@ public class PatrolPoint : MonoBehaviour
     /// <summary>
     /// The value is never read here.
     /// </summary>
-    public float waitTime; // Not used so far
+    public float waitTime;
 
     private void OnDrawGizmos()
     {
