@@ -5,17 +5,17 @@ public class Ammo : InventoryItem
     [SerializeField] WeaponType weapon;
     [SerializeField] int ammoCount = 1;
     
-    private int idhack;
+    private int spawnPositionHash;
 
     /// <summary>
     /// The pickup is identified by a hash of its world position taken in Awake; before Awake the
     /// current position is hashed instead.
     /// </summary>
-    public int saveID => idhack == 0 ? transform.position.GetHashCode() : idhack;
+    public int saveID => spawnPositionHash == 0 ? transform.position.GetHashCode() : spawnPositionHash;
 
     private void Awake()
     {
-        idhack = transform.position.GetHashCode();
+        spawnPositionHash = transform.position.GetHashCode();
     }
 
     public override void OnPickup()

@@ -35,12 +35,12 @@ public class PickableItem : MonoBehaviour
     /// The save ID comes from the spawn position hash taken in Awake, so moving an object in the
     /// scene changes its ID; a hash of zero falls back to the current position.
     /// </summary>
-    public int saveID => idhack == 0 ? transform.position.GetHashCode() : idhack;
-    private int idhack;
+    public int saveID => spawnPositionHash == 0 ? transform.position.GetHashCode() : spawnPositionHash;
+    private int spawnPositionHash;
 
     private void Awake()
     {
-        idhack = transform.position.GetHashCode();
+        spawnPositionHash = transform.position.GetHashCode();
         rb = GetComponent<Rigidbody>();
         defaultLayer = gameObject.layer;
     }
