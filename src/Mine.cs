@@ -92,11 +92,11 @@ public class Mine : MonoBehaviour
         // call MineActivation.
         Collider[] affected = Physics.OverlapSphere(knockbackSpherePosition.position, knockbackSphereRadius, affectedLayers, QueryTriggerInteraction.Ignore);
 
-        foreach (Collider document in affected)
+        foreach (Collider hitCollider in affected)
         {
             // Looks up the controller from the hierarchy root, so a hit on any child collider
             // finds the NPC.
-            BaseNpcController npc = document.transform.root.GetComponentInChildren<BaseNpcController>();
+            BaseNpcController npc = hitCollider.transform.root.GetComponentInChildren<BaseNpcController>();
             if (npc)
             {                
                 npc.MineActivation(forceAmount, transform.position, ragdollDuration);

@@ -42,15 +42,15 @@ public class ShrinkRay : Gadget {
 			projectile = Instantiate(projectilePrefab, Player.instance.weaponCamera.transform.position, Player.instance.weaponCamera.transform.rotation).transform;
 
 			// Counts shots across sessions; the achievement unlocks from the 25th shot on.
-			int i = PlayerPrefs.GetInt("SHRINKAMMO", 0);
-			i++;
+			int shotCount = PlayerPrefs.GetInt("SHRINKAMMO", 0);
+			shotCount++;
 
-			if (i > 24 && SteamworksManager.Instance)
+			if (shotCount > 24 && SteamworksManager.Instance)
 			{
 				SteamworksManager.Instance.UnlockAchievement("SHRINKAMMO");
 			}
 
-			PlayerPrefs.SetInt("SHRINKAMMO", i);
+			PlayerPrefs.SetInt("SHRINKAMMO", shotCount);
 
 			animator.SetTrigger("Fire");
 

@@ -8,11 +8,11 @@ public class ShrinkRayProjectile : Projectile
 	protected override void OnImpact(Transform hitTransform, Vector3 hitPoint, Vector3 hitNormal)
 	{
 		// The lookup goes through root, so hitting any child collider still finds the NPC.
-		IShrinkable ebController = hitTransform.root.GetComponentInChildren<IShrinkable>();
+		IShrinkable shrinkable = hitTransform.root.GetComponentInChildren<IShrinkable>();
 
-		if (ebController != null)
+		if (shrinkable != null)
 		{
-			ebController.OnWasHitWithShrinkRay();
+			shrinkable.OnWasHitWithShrinkRay();
 		}
 
         if (impactEffect != null)
