@@ -153,13 +153,13 @@ public class NewTeleporter : MonoBehaviour
             {
                 Vector3 floorPos = checkForward + transform.forward * 0.35f;
                 // this floor raycast will be wrong if our forward perception was wrong (something is too close)
-                if (Physics.Raycast(floorPos, Vector3.down, out var hit3, 0.5f, collisionLayers, QueryTriggerInteraction.Ignore))
+                if (Physics.Raycast(floorPos, Vector3.down, out var ledgeHit, 0.5f, collisionLayers, QueryTriggerInteraction.Ignore))
                 {
                     // Only a floor-like surface ends the search; a slope only backs the target
                     // away from the wall.
-                    if (hit3.normal.y > 0.85f)
+                    if (ledgeHit.normal.y > 0.85f)
                     {
-                        okPosition = hit3.point + Vector3.up * 0.05f;
+                        okPosition = ledgeHit.point + Vector3.up * 0.05f;
                         break;
                     }
                     else
@@ -174,9 +174,9 @@ public class NewTeleporter : MonoBehaviour
         // spagettin' check for headroom
         float headroom = 0;
         // Same headroom rule as the open-air case: keep 1.5 units clear above the landing point.
-        if (Physics.Raycast(teleportPos, Vector3.up, out var hit2, 1.5f, collisionLayers, QueryTriggerInteraction.Ignore))
+        if (Physics.Raycast(teleportPos, Vector3.up, out var ceilingHit, 1.5f, collisionLayers, QueryTriggerInteraction.Ignore))
         {
-            headroom = 1.5f - hit2.distance;
+            headroom = 1.5f - ceilingHit.distance;
             Vector3 afterTeleportation = teleportPos;
             afterTeleportation.y -= headroom;
             return afterTeleportation;
