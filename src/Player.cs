@@ -305,10 +305,10 @@ public class Player : MonoBehaviour, IShrinkable
                 normalCamera.fieldOfView = Mathf.Lerp(fovNormal, fovShrunken, t);
                 // Controller step offset, skin width and min move distance scale down to 10% when
                 // small, e.g. step 0.3 becomes 0.03.
-                var t2 = Mathf.Lerp(1, 0.1f, t);
-                characterController.stepOffset = defaultStepOffset * t2;
-                characterController.skinWidth = defaultSkinWidth * t2;
-                characterController.minMoveDistance = defaultMinMoveDistance * t2;
+                var controllerScale = Mathf.Lerp(1, 0.1f, t);
+                characterController.stepOffset = defaultStepOffset * controllerScale;
+                characterController.skinWidth = defaultSkinWidth * controllerScale;
+                characterController.minMoveDistance = defaultMinMoveDistance * controllerScale;
             }
             else
             {
@@ -318,10 +318,10 @@ public class Player : MonoBehaviour, IShrinkable
                     weapon.viewModel.transform.localScale = Vector3.Lerp(viewModelShrunkenScale, viewModelNormalScale, t);
                 }
                 normalCamera.fieldOfView = Mathf.Lerp(fovShrunken, fovNormal, t);
-                var t2 = Mathf.Lerp(0.1f, 1, t);
-                characterController.stepOffset = defaultStepOffset * t2;
-                characterController.skinWidth = defaultSkinWidth * t2;
-                characterController.minMoveDistance = defaultMinMoveDistance * t2;
+                var controllerScale = Mathf.Lerp(0.1f, 1, t);
+                characterController.stepOffset = defaultStepOffset * controllerScale;
+                characterController.skinWidth = defaultSkinWidth * controllerScale;
+                characterController.minMoveDistance = defaultMinMoveDistance * controllerScale;
             }
             yield return null;
         }
@@ -340,10 +340,10 @@ public class Player : MonoBehaviour, IShrinkable
         {
             weapon.viewModel.transform.localScale = isShrunken ? viewModelShrunkenScale : viewModelNormalScale;
         }
-        var t2 = isShrunken ? 0.1f : 1;
-        characterController.stepOffset = defaultStepOffset * t2;
-        characterController.skinWidth = defaultSkinWidth * t2;
-        characterController.minMoveDistance = defaultMinMoveDistance * t2;
+        var controllerScale = isShrunken ? 0.1f : 1;
+        characterController.stepOffset = defaultStepOffset * controllerScale;
+        characterController.skinWidth = defaultSkinWidth * controllerScale;
+        characterController.minMoveDistance = defaultMinMoveDistance * controllerScale;
         normalCamera.fieldOfView = isShrunken
             ? fovShrunken
             : fovNormal;
