@@ -5,7 +5,6 @@ public class StapleCollision : MonoBehaviour
     private Rigidbody rb;
     private Collider boxCollider;
     public Transform stapler;
-    private Transform temp;
     private void Awake() {
         rb = GetComponent<Rigidbody>();
         boxCollider = GetComponent<Collider>();
