@@ -1,4 +1,4 @@
-// Job 20, weapons and gadgets, driven through the example's TrainScene: picking a gadget up, switching, firing
+// Weapons and gadgets, driven through the example's TrainScene: picking a gadget up, switching, firing
 // and ammo, and each gadget's effect on the player, the guard and the level.
 using System.Linq;
 using UnityEngine;

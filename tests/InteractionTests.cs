@@ -1,5 +1,5 @@
-// Job 21, interaction, inventory and carrying, and the part of job 11 that puts carried items, taken ammo
-// and open doors back after a checkpoint load; driven through the example's TrainScene with the level's
+// Interaction, inventory and carrying, and the checkpoint load putting carried items, taken ammo and open
+// doors back; driven through the example's TrainScene with the level's
 // items added by a small builder, as a level scene would hold them.
 using System.Linq;
 using TMPro;

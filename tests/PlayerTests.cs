@@ -1,4 +1,4 @@
-// The player job, driven through the example's TrainScene: walking and sprinting on the carriage floor, crouch,
+// The player, driven through the example's TrainScene: walking and sprinting on the carriage floor, crouch,
 // mouse look (inverted too), damage with regeneration, falling out of the level, and death.
 using UnityEngine;
 using Xunit;
