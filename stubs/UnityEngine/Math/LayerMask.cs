@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // Only the fields are data (as Unity serializes them); computed properties such as normalized stay out of JSON.
+    // Only the fields are data (as Unity serializes them); computed properties stay out of JSON.
     [Serializable, Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct LayerMask
     {
