@@ -1,4 +1,4 @@
-// Job 36, the archives' boss: ArchivesBossManager's lockdown, the magnets that sabotage the two computers (with
+// The archives' boss: ArchivesBossManager's lockdown, the magnets that sabotage the two computers (with
 // the checkpoint after each), the Communibot unplugged and the elevator out; and MechBoss, whose sight, gatling
 // gun and grab arm chase the player it sees until it has lost the player for five seconds.
 using UnityEngine;

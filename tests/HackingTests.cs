@@ -1,4 +1,4 @@
-// Job 28, hacking: floppies put into terminals (Hackable) that print their text or start a minigame (the letter
+// Hacking: floppies put into terminals (Hackable) that print their text or start a minigame (the letter
 // grid HGCharGrid, the dance HGDance, or none, HGNoHack), through the example's TrainScene with the terminals
 // added as a level holds them.
 using System;

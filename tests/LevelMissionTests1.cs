@@ -1,4 +1,4 @@
-// Jobs 30-35, the missions of the train, the office, the operation, the labs, the labs redux and the archives:
+// The missions of the train, the office, the operation, the labs, the labs redux and the archives:
 // each level's scene as its Unity scene holds it (LevelScene.BuildLevel plus the mission script and the level
 // objects its inspector fields and events reference), played from the level start to the mission report.
 using System;
@@ -86,7 +86,7 @@ public class LevelMissionTests : InLevelTest
         return data;
     }
 
-    // ----- 31 Office -----
+    // ----- Office -----
 
     OfficeManager office;
     Hackable server;
@@ -218,7 +218,7 @@ public class LevelMissionTests : InLevelTest
         Assert.Empty(Debug.errors);
     }
 
-    // ----- 32 Operation -----
+    // ----- Operation -----
 
     OperationManager operation;
     LaserGrid[] lasers;
@@ -324,7 +324,7 @@ public class LevelMissionTests : InLevelTest
         Finished("OperationScene", SceneNameAsEnum.Operation, "LabsScene");
     }
 
-    // ----- 33 Labs -----
+    // ----- Labs -----
 
     static readonly string[] LabsObjectives =
     {
@@ -458,7 +458,7 @@ public class LevelMissionTests : InLevelTest
         Assert.Empty(Debug.errors);
     }
 
-    // ----- 34 Labs Redux -----
+    // ----- Labs Redux -----
 
     Labs2Manager labs2;
     InteractableItem computer;
@@ -546,7 +546,7 @@ public class LevelMissionTests : InLevelTest
         Finished("LabsReduxScene", SceneNameAsEnum.LabsRedux, "GeneralFatResidenceScene");
     }
 
-    // ----- 35 Archives -----
+    // ----- Archives -----
 
     ArchivesManager archives;
     InteractableItem books, key, targetingChip, evidenceBag;
@@ -682,7 +682,7 @@ public class LevelMissionTests : InLevelTest
         Finished("ArchivesScene", SceneNameAsEnum.Archives, "ArchivesBossScene", continues: false);
     }
 
-    // ----- 30 Train -----
+    // ----- Train -----
 
     [Fact]
     public void TrainFromTheStartTriggerThroughTheGadgetsGuardsAndEavesdropToTheReport()

@@ -1,4 +1,4 @@
-// Base of the later levels' mission tests (jobs 36 to 41): each test registers its level's scene as the example's
+// Base of the later levels' mission tests: each test registers its level's scene as the example's
 // level builder makes every level (LevelScene.BuildLevel) plus the level's mission script with the objects it
 // references, and plays the mission through them.
 using System;
@@ -79,7 +79,7 @@ public abstract class LevelMissionTest : InLevelTest
     protected static string ActiveScene => SceneManager.GetActiveScene().name;
 }
 
-/// <summary>Job 38, the warehouse: WarehouseManager's welcoming party, the two routes to the rocket and the run for
+/// <summary>The warehouse: WarehouseManager's welcoming party, the two routes to the rocket and the run for
 /// the exit against its countdown.</summary>
 public class WarehouseTests : LevelMissionTest
 {
@@ -150,7 +150,7 @@ public class WarehouseTests : LevelMissionTest
     }
 }
 
-/// <summary>Job 37, General Fat's residence: ResidenceManager's lockdown, corn and table scene with the broadcast
+/// <summary>General Fat's residence: ResidenceManager's lockdown, corn and table scene with the broadcast
 /// built from the archives' outcome, and the escape in Slavda, the miniature car, with its checkpoints.</summary>
 public class ResidenceTests : LevelMissionTest
 {
@@ -295,7 +295,7 @@ public class ResidenceTests : LevelMissionTest
     }
 }
 
-/// <summary>Job 41, home and the endings: HomeManager greets the player home with the gadgets put away; the good
+/// <summary>Home and the endings: HomeManager greets the player home with the gadgets put away; the good
 /// ending's scene (GoodEndingDecider) plays the cutscene of Eierkopf's fate from the archives' report, after which
 /// Quaternion opens (UnlockQuaternion); the menu's intro button loads the intro cutscene.</summary>
 public class HomeAndEndingsTests : LevelMissionTest

@@ -1,4 +1,4 @@
-// The level jobs, driven through the example's TrainScene: level start with and without a checkpoint, the
+// The level, driven through the example's TrainScene: level start with and without a checkpoint, the
 // checkpoint save, pause, death and difficulty.
 using System.IO;
 using System.Linq;

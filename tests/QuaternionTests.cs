@@ -1,4 +1,4 @@
-// Job 40, Quaternion: QuaternionManager's border mission, from the bartender through the hacker in the pint, the
+// Quaternion: QuaternionManager's border mission, from the bartender through the hacker in the pint, the
 // intel and the tunnels' door switch, back to the bartender and the mission report; its checkpoint at the switch
 // and its area music.
 using System.Linq;

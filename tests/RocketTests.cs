@@ -1,4 +1,4 @@
-// Job 39, the rocket: RocketManager's countdown and its three puzzles that lift the elevators, the target puzzle
+// The rocket: RocketManager's countdown and its three puzzles that lift the elevators, the target puzzle
 // and the end button that launches the rocket at the chosen target into its ending.
 using System.Linq;
 using TMPro;

@@ -1,4 +1,4 @@
-// Job 29, the tutorial: pop-up tutorials given by triggers (TutorialManager, TutorialTrigger, TutorialCanvas),
+// The tutorial: pop-up tutorials given by triggers (TutorialManager, TutorialTrigger, TutorialCanvas),
 // video tutorials (VideoTutorialCanvas), and the train's tutorial carriage whose doors open as each gadget is
 // taken (TutorialEquipSystem, TutorialEquipItem) with the toilet agent to shrink (TutorialToiletAgent); through
 // the example's TrainScene with the tutorial's objects added as the level holds them.
