@@ -46,15 +46,15 @@ public class ElectroSwitch : InteractableItem
 	{
 		// Only the first level manager found is notified, so with several present the others are
 		// skipped.
-		if ((bool)Labs2Manager.instance)
+		if (Labs2Manager.instance)
 		{
 			Labs2Manager.instance.TurnElectroSwitchOn(id);
 		}
-		else if ((bool)OperationManager.instance)
+		else if (OperationManager.instance)
 		{
 			OperationManager.instance.FlipTheSwitch();
 		}
-		else if ((bool)QuaternionManager.instance)
+		else if (QuaternionManager.instance)
 		{
 			QuaternionManager.instance.FlipTheSwitch(false);
 		}

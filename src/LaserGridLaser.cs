@@ -26,7 +26,7 @@ public class LaserGridLaser : MonoBehaviour
 	
 	public void MyUpdate()
 	{
-		if (Physics.Raycast(transform.position, transform.forward, out var hit, laserLength, (int) collisionlayers))
+		if (Physics.Raycast(transform.position, transform.forward, out var hit, laserLength, collisionlayers))
 		{
 			lineRendererEndPosition = hit.point;
 			// The root tag is checked because colliders on child bones of the player carry no tag
