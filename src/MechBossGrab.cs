@@ -46,7 +46,7 @@ public class MechBossGrab : MonoBehaviour
         var base1 = Vector3.Distance(new Vector3(verticalPivot.position.x, Target.position.y, verticalPivot.position.z), Target.position);
         // Converts radians to degrees; the pivot tilts down by the height difference over the flat
         // distance.
-        var angle = 57.29578f * Mathf.Atan2(h, base1);
+        var angle = Mathf.Rad2Deg * Mathf.Atan2(h, base1);
         Quaternion verticalRotation = Quaternion.Euler(90f + angle - wantedXRotation, 0f, 0f);
         verticalPivot.localRotation = Quaternion.RotateTowards(verticalPivot.localRotation, verticalRotation, Time.deltaTime * axisSpeed);
     }
