@@ -13,7 +13,7 @@ public class MechBossGrab : MonoBehaviour
     private Player player;
 
     private float wantedXRotation;
-    private int randomDir = 1;
+    private int swingDirection = 1;
 
     [SerializeField] private float axisSpeed = 100f;
 
@@ -25,8 +25,8 @@ public class MechBossGrab : MonoBehaviour
     {
         // The swing turns back outside -40 to 20 degrees, so it can go slightly past either limit.
         if (wantedXRotation > 20f || wantedXRotation < -40f)
-            randomDir *= -1;
-        wantedXRotation += Time.deltaTime * randomDir * axisSpeed / 10f;
+            swingDirection *= -1;
+        wantedXRotation += Time.deltaTime * swingDirection * axisSpeed / 10f;
         randomXRotationArm.localRotation = Quaternion.Euler(wantedXRotation, 0f, 0f);
 
         if (player == null)
@@ -42,11 +42,11 @@ public class MechBossGrab : MonoBehaviour
         horizontalPivot.rotation = Quaternion.RotateTowards(horizontalPivot.rotation, rotation, Time.deltaTime * axisSpeed * 3f);
 
         // Vertical
-        var h = verticalPivot.position.y - Target.position.y;
-        var base1 = Vector3.Distance(new Vector3(verticalPivot.position.x, Target.position.y, verticalPivot.position.z), Target.position);
+        var heightDifference = verticalPivot.position.y - Target.position.y;
+        var flatDistance = Vector3.Distance(new Vector3(verticalPivot.position.x, Target.position.y, verticalPivot.position.z), Target.position);
         // Converts radians to degrees; the pivot tilts down by the height difference over the flat
         // distance.
-        var angle = Mathf.Rad2Deg * Mathf.Atan2(h, base1);
+        var angle = Mathf.Rad2Deg * Mathf.Atan2(heightDifference, flatDistance);
         Quaternion verticalRotation = Quaternion.Euler(90f + angle - wantedXRotation, 0f, 0f);
         verticalPivot.localRotation = Quaternion.RotateTowards(verticalPivot.localRotation, verticalRotation, Time.deltaTime * axisSpeed);
     }
