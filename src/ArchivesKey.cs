@@ -44,10 +44,10 @@ public class ArchivesKey : MonoBehaviour
 
         agent = _selectedNpcSpawn.LinkedNpcGroup.normalNpc.GetComponent<BaseNpcController>();
 
-        Transform _rightHand = agent.transform.Find("Humanoid/hip/upleg.L");
+        Transform _leftUpperLeg = agent.transform.Find("Humanoid/hip/upleg.L");
         // Attaches the key to the named leg bone and keeps it there with a fixed offset and
         // rotation.
-        transform.SetParent(_rightHand, true);
+        transform.SetParent(_leftUpperLeg, true);
 
         transform.localPosition = Vector3.zero;
         transform.localEulerAngles = Vector3.zero;
