@@ -76,11 +76,9 @@ public class ArchivesKey : MonoBehaviour
             }
         }
 
-        int _index = 0;
         if(_possibleAgents.Count > 0)
         {
-            _index = Random.Range(0, _possibleAgents.Count);
-            return _possibleAgents[_index];
+            return _possibleAgents[Random.Range(0, _possibleAgents.Count)];
         }
 
         return null;
