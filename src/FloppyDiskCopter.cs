@@ -16,7 +16,7 @@ public class FloppyDiskCopter : FloppyDisk
     private string[] copter1Start;
     private string[] copter2Start;
 
-    private int x;
+    private int frame;
 
     private float timer;
 
@@ -69,7 +69,7 @@ public class FloppyDiskCopter : FloppyDisk
     private void OnEnable()
     {
         donePrinting = false;
-        x = 0;
+        frame = 0;
         timer = 0;
         if (copter1Start != null)
         {
@@ -95,7 +95,7 @@ public class FloppyDiskCopter : FloppyDisk
         
         timer = 0;
 
-        if (x == 0)
+        if (frame == 0)
         {
             textToPrint = string.Empty;
 
@@ -121,7 +121,7 @@ public class FloppyDiskCopter : FloppyDisk
             }
         }
 
-        x = 1 - x;
+        frame = 1 - frame;
         // Rows 13 start at 24 and 25 characters and gain 2 each time they are drawn, so the
         // animation ends after about 26 frames per copter.
         if (copter1[13].Length > 76 || copter2[13].Length > 76)
