@@ -99,9 +99,9 @@ public class HGDance : HackingGame
 
         for (int i = 0; i < poolSize; i++)
         {
-            Transform o = Instantiate(arrowPrefab, arrowParent).transform;
-            o.localPosition = disabledPos;
-            arrowPool.Enqueue(new Arrows(o, o.GetComponent<SpriteRenderer>()));
+            Transform arrow = Instantiate(arrowPrefab, arrowParent).transform;
+            arrow.localPosition = disabledPos;
+            arrowPool.Enqueue(new Arrows(arrow, arrow.GetComponent<SpriteRenderer>()));
         }
 
         gameObject.SetActive(false);
@@ -315,11 +315,11 @@ public class HGDance : HackingGame
         }
     }
 
-    void DoHacking(int points, int i, int j)
+    void DoHacking(int points, int lane, int arrowIndex)
     {
         Hack(points);
-        // Removes the front arrow of the lane (j is always 0), which is the one scored.
-        RemoveArrow(i, j);
+        // Removes the front arrow of the lane (arrowIndex is always 0), which is the one scored.
+        RemoveArrow(lane, arrowIndex);
     }
 
     public void Hack(int amount)
@@ -365,11 +365,11 @@ public class HGDance : HackingGame
         }
     }
 
-    void RemoveArrow(int i, int j)
+    void RemoveArrow(int lane, int arrowIndex)
     {
-        arrowPool.Enqueue(arrowsActive[i][j]);
-        arrowsActive[i][j].transform.localPosition = disabledPos;
-        arrowsActive[i].Remove(arrowsActive[i][j]);
+        arrowPool.Enqueue(arrowsActive[lane][arrowIndex]);
+        arrowsActive[lane][arrowIndex].transform.localPosition = disabledPos;
+        arrowsActive[lane].Remove(arrowsActive[lane][arrowIndex]);
     }
 
     IEnumerator FadeAway()
