@@ -121,9 +121,9 @@ public class RocketGradientPuzzle : MonoBehaviour
     {
         // Checks targets rather than current angles, so the puzzle counts as solved at the moment
         // of the press, before the pieces finish turning.
-        foreach (int y in targetRotations)
+        foreach (int rotation in targetRotations)
         {
-            if (y != 180)
+            if (rotation != 180)
             {
                 return;
             }
