@@ -17,11 +17,11 @@ public class Bartender : InteractableItem
     /// <summary>
     /// Sample count read from the audio output each frame.
     /// </summary>
-    int qSamples = 1024; // array size
+    int sampleCount = 1024; // array size
 
     private void Start()
     {
-        samples = new float[qSamples];
+        samples = new float[sampleCount];
         StartCoroutine("Blink");
     }
 
@@ -33,14 +33,14 @@ public class Bartender : InteractableItem
         // Get the root mean square value of data from audio source
         float sum = 0f;
 
-        for (int i = 0; i < qSamples; i++)
+        for (int i = 0; i < sampleCount; i++)
         {
             sum += samples[i] * samples[i];
         }
 
         // Scaled so the loudness lands in blend shape weight range. For example, an RMS of 0.05
         // gives a weight of 50.
-        rmsValue = Mathf.Sqrt(sum / qSamples) * 1000;
+        rmsValue = Mathf.Sqrt(sum / sampleCount) * 1000;
     }
 
     IEnumerator Blink()

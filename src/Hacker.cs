@@ -20,11 +20,11 @@ public class Hacker : MonoBehaviour
     private float rmsValue;
     private float[] samples;
 
-    private int qSamples = 1024;
+    private int sampleCount = 1024;
 
     private void Start()
     {
-        samples = new float[qSamples];
+        samples = new float[sampleCount];
         trigger = GetComponent<Collider>();
 
         animator.SetTrigger(AnimationInfo.SIT);
@@ -41,11 +41,11 @@ public class Hacker : MonoBehaviour
         DialogueManager.instance.AudioSource.GetOutputData(samples, 0);
 
         float sum = 0f;
-        for (int i = 0; i < qSamples; i++)
+        for (int i = 0; i < sampleCount; i++)
         {
             sum += samples[i] * samples[i];
         }
-        rmsValue = Mathf.Sqrt(sum / qSamples) * 1000f;
+        rmsValue = Mathf.Sqrt(sum / sampleCount) * 1000f;
     }
 
     private System.Collections.IEnumerator Blink()
