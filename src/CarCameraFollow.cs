@@ -9,6 +9,6 @@ public class CarCameraFollow : MonoBehaviour
 	private void LateUpdate()
 	{
 		// Holds 10 units above and 10 behind on world z, ignoring the target's rotation.
-		base.transform.position = Vector3.Lerp(base.transform.position, new Vector3(followTransform.position.x, followTransform.position.y + 10f, followTransform.position.z - 10f), Time.deltaTime * followSpeed);
+		transform.position = Vector3.Lerp(transform.position, new Vector3(followTransform.position.x, followTransform.position.y + 10f, followTransform.position.z - 10f), Time.deltaTime * followSpeed);
 	}
 }

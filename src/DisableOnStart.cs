@@ -5,6 +5,6 @@ public class DisableOnStart : MonoBehaviour
 	private void Start()
 	{
 		// Runs in Start, so Awake and OnEnable on this object still run once before it hides.
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 	}
 }
