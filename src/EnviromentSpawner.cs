@@ -171,14 +171,14 @@ public class EnviromentSpawner : MonoBehaviour
 			// The last active rail anchors the chain; with none active, no rails are added.
 			if (railActive.Count > 0)
 			{
-				Vector3 checkPosDiff = railActive[railActive.Count - 1].position;
+				Vector3 lastRailPos = railActive[railActive.Count - 1].position;
 				// Appends rails one length apart in front of the last until reaching z = 140, so
 				// the track has no gaps.
-				while (checkPosDiff.z < 140)
+				while (lastRailPos.z < 140)
 				{
 					railActive.Add(GetRail());
-					railActive[railActive.Count - 1].position = checkPosDiff + railLength;
-					checkPosDiff = railActive[railActive.Count - 1].position;
+					railActive[railActive.Count - 1].position = lastRailPos + railLength;
+					lastRailPos = railActive[railActive.Count - 1].position;
 				}
 			}
 		}
