@@ -44,10 +44,10 @@ public class ArchivesKey : MonoBehaviour
 
         agent = _selectedNpcSpawn.LinkedNpcGroup.normalNpc.GetComponent<BaseNpcController>();
 
-        Transform _rightHand = agent.transform.Find("Humanoid/hip/upleg.L");
+        Transform _leftUpperLeg = agent.transform.Find("Humanoid/hip/upleg.L");
         // Attaches the key to the named leg bone and keeps it there with a fixed offset and
         // rotation.
-        transform.SetParent(_rightHand, true);
+        transform.SetParent(_leftUpperLeg, true);
 
         transform.localPosition = Vector3.zero;
         transform.localEulerAngles = Vector3.zero;
@@ -76,11 +76,9 @@ public class ArchivesKey : MonoBehaviour
             }
         }
 
-        int _index = 0;
         if(_possibleAgents.Count > 0)
         {
-            _index = Random.Range(0, _possibleAgents.Count);
-            return _possibleAgents[_index];
+            return _possibleAgents[Random.Range(0, _possibleAgents.Count)];
         }
 
         return null;
