@@ -1,5 +1,5 @@
-// Job 13, collectibles (CollectableItem, CollectibleStory, CollectibleSerialization, CollectiblePopup) and job 18,
-// music (MusicManager, VinylRecordPlayer), played in the example's level with the level's collectibles, popup and
+// Collectibles (CollectableItem, CollectibleStory, CollectibleSerialization, CollectiblePopup) and music
+// (MusicManager, VinylRecordPlayer), played in the example's level with the level's collectibles, popup and
 // record player added by a small builder, as a level scene would hold them.
 using System.IO;
 using System.Linq;

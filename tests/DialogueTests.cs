@@ -1,4 +1,4 @@
-// Job 15, dialogue and subtitles: the level's dialogue lines with their subtitles, Audrey's one-liners, skipping,
+// Dialogue and subtitles: the level's dialogue lines with their subtitles, Audrey's one-liners, skipping,
 // and the guards' voices, through the example's TrainScene and its subtitle HUD.
 using TMPro;
 using UnityEngine;

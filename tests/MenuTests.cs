@@ -1,4 +1,4 @@
-// The menu jobs run through the example's scenes: start and main menu, new game, continue, chapter select.
+// The menus, run through the example's scenes: start and main menu, new game, continue, chapter select.
 using System.IO;
 using System.Linq;
 using Assets.SimpleLocalization;

@@ -1,4 +1,4 @@
-// Job 12, mission end and report: the train's end (eavesdrop, hide, TrainManager's hand-off) through
+// Mission end and report: the train's end (eavesdrop, hide, TrainManager's hand-off) through
 // Manager.LevelFinished and MissionReportTracker into the example's MissionReportScene, whose MissionReportCanvas
 // shows the run, ranks it (SpyRankCalculator) and records progress, best scores and the finished difficulty.
 using System;

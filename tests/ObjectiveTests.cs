@@ -1,4 +1,4 @@
-// Job 27, objectives: given by triggers, completed by items, triggers and mission scripts, chained to the
+// Objectives: given by triggers, completed by items, triggers and mission scripts, chained to the
 // next one, shown by markers and the objectives HUD, and restored from the checkpoint.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The options, codex, Steam achievement and input device jobs, driven through the example's menu and level scenes.
+// The options, the codex, Steam achievements and input devices, driven through the example's menu and level scenes.
 using System;
 using System.IO;
 using System.Linq;
@@ -60,7 +60,7 @@ public class OptionsTests : GameTest
         return value;
     }
 
-    // ----- 5. Options -----
+    // ----- Options -----
 
     [Fact]
     public void OptionsChangedInTheLevelAreSavedAndAppliedOnApply()
@@ -177,7 +177,7 @@ public class OptionsTests : GameTest
         Assert.Equal("English", SettingsSerialization.Read().language);
     }
 
-    // ----- 6. Codex -----
+    // ----- Codex -----
 
     [Fact]
     public void CodexCountsTheUnlockedCollectiblesAndShowsTheirPages()
@@ -205,7 +205,7 @@ public class OptionsTests : GameTest
         Assert.Empty(Debug.errors);
     }
 
-    // ----- 16. Steam achievements -----
+    // ----- Steam achievements -----
 
     [Fact]
     public void FinishingTheLastLevelUnlocksTheDifficultyAchievementsUpToTheLowestDifficultyPlayed()
@@ -242,7 +242,7 @@ public class OptionsTests : GameTest
         Assert.Empty(Debug.errors);
     }
 
-    // ----- 17. Input devices and prompts -----
+    // ----- Input devices and prompts -----
 
     static readonly Guid DualShock = new Guid("cd9718bf-a87a-44bc-8716-60a0def28a9f");
 
