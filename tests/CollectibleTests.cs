@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;
 using Xunit;
-using static ReportJobsGame;
+using static GameFromMenu;
 using Object = UnityEngine.Object;
 
 public class CollectibleTests : InLevelTest

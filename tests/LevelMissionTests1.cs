@@ -24,7 +24,7 @@ public class LevelMissionTests : InLevelTest
             sceneName = scene, objectives = objectives.Select(id => new Objective { id = id }).ToArray(),
         }).ToArray();
         SceneManager.RegisterScene(scene, () => { if (scene == Scenes.Level) LevelScene.Build(); else LevelScene.BuildLevel(); build(); });
-        ReportJobsGame.StartGame();
+        GameFromMenu.StartGame();
         Load(scene);
     }
 
@@ -74,7 +74,7 @@ public class LevelMissionTests : InLevelTest
     /// level is recorded as finished on the difficulty played.</summary>
     static MissionReportData Finished(string scene, SceneNameAsEnum level, string nextLevel, bool continues = true)
     {
-        Engine.RunUntil(() => ReportJobsGame.ActiveScene == Scenes.Report, 5f);
+        Engine.RunUntil(() => GameFromMenu.ActiveScene == Scenes.Report, 5f);
         Engine.Run(0.2f);
         MissionReportData data = MissionReportDataSerialization.GetMissionReportDataOfLatestCompletedMission();
         Assert.Equal(scene, data.sceneName);
@@ -159,7 +159,7 @@ public class LevelMissionTests : InLevelTest
 
         Use(server);
         Assert.True(Current("office.pick_up_stopwatch"));
-        Assert.True(ReportJobsGame.AchievementUnlocked("SERVERCLEAR_COMPLETE"));
+        Assert.True(GameFromMenu.AchievementUnlocked("SERVERCLEAR_COMPLETE"));
         Assert.Contains("office.pick_up_stopwatch", File.ReadAllText(SaveFile));
         Engine.Run(1f);
         string cubicle = swipeMachine.cubicleID;
@@ -176,7 +176,7 @@ public class LevelMissionTests : InLevelTest
         Assert.True(Gadget(WeaponType.Stopwatch).isEnabled);
         Assert.Equal(WeaponType.Stopwatch, Player.instance.playerWeaponSystem.CurrentWeapon.weaponType);
         Assert.True(Found(StoryCollectible.Stopwatch));
-        Assert.True(ReportJobsGame.AchievementUnlocked("STOPWATCH_COMPLETE"));
+        Assert.True(GameFromMenu.AchievementUnlocked("STOPWATCH_COMPLETE"));
         Assert.True(VideoTutorialCanvas.instance.TutorialOpen);
         Press("Skip Dialogue");
         Assert.True(Current("office.find_correct_keycard"));
@@ -281,7 +281,7 @@ public class LevelMissionTests : InLevelTest
         Assert.False(Gadget(WeaponType.Spytacles).isEnabled);
         Assert.True(operation.blastDoorsPlayerBlock.activeSelf);
         Assert.DoesNotContain(lasers, l => l.LasersActive || l.pointLight.activeSelf);
-        ReportJobsGame.Enter(operationTriggers[0]);
+        GameFromMenu.Enter(operationTriggers[0]);
         Assert.True(Current("operation.open_blast_doors"));
 
         Use(blastDoorButton);
@@ -294,7 +294,7 @@ public class LevelMissionTests : InLevelTest
         Assert.True(Current("operation.make_your_way_to_blast_doors"));
 
         // Back through the blast doors, which close behind the player: a checkpoint.
-        ReportJobsGame.Enter(operationTriggers[1]);
+        GameFromMenu.Enter(operationTriggers[1]);
         Assert.True(operation.blastDoorsPlayerBlock.activeSelf);
         Assert.True(lasers[0].LasersActive && lasers[0].pointLight.activeSelf);
         Assert.True(Current("operation.activate_elevator"));
@@ -308,19 +308,19 @@ public class LevelMissionTests : InLevelTest
         Assert.Equal(new[] { false, true, true, false }, lasers.Select(l => l.LasersActive));
         Assert.True(Current("operation.survive_laser_corridor"));
         File.Delete(SaveFile);
-        ReportJobsGame.Enter(operationTriggers[2]);
+        GameFromMenu.Enter(operationTriggers[2]);
         Assert.True(File.Exists(SaveFile));
-        ReportJobsGame.Enter(operationTriggers[3]);
+        GameFromMenu.Enter(operationTriggers[3]);
         Assert.True(Current("operation.survive_second_laser_corridor"));
-        ReportJobsGame.Enter(operationTriggers[4]);
+        GameFromMenu.Enter(operationTriggers[4]);
         Assert.Equal(new[] { false, false, false, true }, lasers.Select(l => l.LasersActive));
         Assert.Contains("operation.descend_to_bottom", File.ReadAllText(SaveFile));
-        ReportJobsGame.Enter(operationTriggers[5]);
+        GameFromMenu.Enter(operationTriggers[5]);
         Assert.True(Current("operation.get_to_elevator"));
 
-        ReportJobsGame.Enter(operationTriggers[6]);
+        GameFromMenu.Enter(operationTriggers[6]);
         Assert.True(Completed("operation.get_to_elevator"));
-        Assert.True(ReportJobsGame.AchievementUnlocked("OPERATION_COMPLETE"));
+        Assert.True(GameFromMenu.AchievementUnlocked("OPERATION_COMPLETE"));
         Finished("OperationScene", SceneNameAsEnum.Operation, "LabsScene");
     }
 
@@ -409,22 +409,22 @@ public class LevelMissionTests : InLevelTest
         Assert.True(Playing(scientistInfoPanel, "Close"));
         Assert.False(Gadget(WeaponType.Spytacles).isEnabled || labsExit.interactable);
 
-        ReportJobsGame.Enter(labsTriggers[0]);
+        GameFromMenu.Enter(labsTriggers[0]);
         Use(spytacles);
         Assert.True(Gadget(WeaponType.Spytacles).isEnabled);
         Assert.True(Found(StoryCollectible.Spytacles));
-        Assert.True(ReportJobsGame.AchievementUnlocked("SPYTACLES_COMPLETE"));
+        Assert.True(GameFromMenu.AchievementUnlocked("SPYTACLES_COMPLETE"));
         Assert.True(VideoTutorialCanvas.instance.TutorialOpen);
         Press("Skip Dialogue");
         Use(mainLabsDoorsButton);
         Assert.True(Current("labs.sneak_into_mainlabs") && Current("labs.sabotage_assemblyline"));
-        ReportJobsGame.Enter(labsTriggers[1]);
-        ReportJobsGame.Enter(labsTriggers[2]);
+        GameFromMenu.Enter(labsTriggers[1]);
+        GameFromMenu.Enter(labsTriggers[2]);
         Assert.True(Completed("labs.capture_headscientist") && labsExit.interactable);
         Assert.Contains("labs.throw_headscientist_into_bag_and_pick_it_up", File.ReadAllText(SaveFile));
 
         ShrinkAndThrowHeadScientistInto(purse);
-        Assert.True(ReportJobsGame.AchievementUnlocked("KIDNAP_COMPLETE"));
+        Assert.True(GameFromMenu.AchievementUnlocked("KIDNAP_COMPLETE"));
         Engine.Run(2.5f);
         Assert.True(purse.interactable);
         Use(purse);
@@ -444,10 +444,10 @@ public class LevelMissionTests : InLevelTest
     {
         StartMission("LabsScene", Labs, LabsObjectives);
         ObjectiveSystem.instance.AddObjective("labs.capture_headscientist");
-        ReportJobsGame.Enter(labsTriggers[2]);
+        GameFromMenu.Enter(labsTriggers[2]);
         ShrinkAndThrowHeadScientistInto(hamsterCage);
         Assert.True(Failed("labs.throw_headscientist_into_bag_and_pick_it_up") && Current("labs.exit_labs"));
-        Assert.True(ReportJobsGame.AchievementUnlocked("KIDNAP_COMPLETE"));
+        Assert.True(GameFromMenu.AchievementUnlocked("KIDNAP_COMPLETE"));
         Assert.Equal(1, PlayerPrefs.GetInt("EierkopfInHamsterWheel"));
 
         Load("LabsScene");
@@ -503,7 +503,7 @@ public class LevelMissionTests : InLevelTest
             "labsredux.get_to_the_elevator");
         GameObject testo = Object.FindObjectOfType<NpcTesto>().transform.parent.gameObject;
         Assert.False(computer.interactable);
-        ReportJobsGame.Enter(labs2Triggers[0]);
+        GameFromMenu.Enter(labs2Triggers[0]);
         Assert.True(Current("labsredux.look_around"));
         // Looking around takes its time: then the power is to be turned on, at the marked switches.
         Engine.Run(26f);
@@ -527,8 +527,8 @@ public class LevelMissionTests : InLevelTest
         Assert.True(Playing(blastDoor, "OpenDoor"));
         Assert.True(Current("labsredux.escape_the_super_soldier"));
 
-        ReportJobsGame.Enter(labs2Triggers[1]);
-        Assert.True(ReportJobsGame.AchievementUnlocked("TESTO"));
+        GameFromMenu.Enter(labs2Triggers[1]);
+        Assert.True(GameFromMenu.AchievementUnlocked("TESTO"));
         Assert.Contains("labsredux.investigate_the_commotion", File.ReadAllText(SaveFile));
         Engine.Run(0.6f);
         Assert.True(Playing(blastDoor, "CloseDoor"));
@@ -536,12 +536,12 @@ public class LevelMissionTests : InLevelTest
         // Back from the checkpoint at the escape: the power is on, its switches unmarked.
         Load("LabsReduxScene");
         Assert.All(powerSwitches, s => Assert.False(s.GetComponentInChildren<ObjectiveMarker>(true).gameObject.activeSelf));
-        ReportJobsGame.Enter(labs2Triggers[2]);
+        GameFromMenu.Enter(labs2Triggers[2]);
         Assert.True(Completed("labsredux.investigate_the_commotion"));
         Engine.Run(15f);
         Assert.True(Current("labsredux.get_to_the_elevator"));
 
-        ReportJobsGame.Enter(labs2Triggers[3]);
+        GameFromMenu.Enter(labs2Triggers[3]);
         Assert.True(Completed("labsredux.get_to_the_elevator"));
         Finished("LabsReduxScene", SceneNameAsEnum.LabsRedux, "GeneralFatResidenceScene");
     }
@@ -638,11 +638,11 @@ public class LevelMissionTests : InLevelTest
             "archives.get_targetingchip", "archives.stop_missileline_cuba", "archives.stop_missileline_london",
             "archives.stop_missileline_washington", "archives.remove_parcel", "archives.send_evidence", "archives.enter_bossroom");
         Assert.False(archives.Eierkopf || archives.bossroomDoor.interactable || archives.lockedDoorForKey.interactable);
-        ReportJobsGame.Enter(Object.FindObjectOfType<PlayerTriggerEvent>());
+        GameFromMenu.Enter(Object.FindObjectOfType<PlayerTriggerEvent>());
         Assert.True(Current("archives.get_evidence") && Current("archives.burn_books") && Current("archives.get_key"));
 
         Use(books);
-        Assert.True(Completed("archives.burn_books") && ReportJobsGame.AchievementUnlocked("BOOKBURN"));
+        Assert.True(Completed("archives.burn_books") && GameFromMenu.AchievementUnlocked("BOOKBURN"));
         Assert.False(key.GetComponent<Rigidbody>().isKinematic, "the key hangs on a guard who is not there");
         Use(key);
         Assert.True(archives.lockedDoorForKey.interactable && Current("archives.get_targetingchip"));
@@ -700,16 +700,16 @@ public class LevelMissionTests : InLevelTest
             Assert.True(Found(gadgets[i].Item3));
             Assert.True(VideoTutorialCanvas.instance.TutorialOpen);
             Press("Skip Dialogue");
-            ReportJobsGame.Enter(GameObject.Find(Example.Assets.TrainObjectives[2 * i + 1]).transform);
+            GameFromMenu.Enter(GameObject.Find(Example.Assets.TrainObjectives[2 * i + 1]).transform);
         }
         Assert.True(GameObject.Find("Conductor"), "the conductor comes with the shrink ray");
         Assert.True(Completed("train.escape_the_cabin") && Current("train.go_to_eavesdrop_position"));
 
-        ReportJobsGame.Enter(GameObject.Find("EavesdropPosition").transform);
+        GameFromMenu.Enter(GameObject.Find("EavesdropPosition").transform);
         Assert.True(Completed("train.go_to_eavesdrop_position") && Current("train.eavesdrop"));
         Engine.Run(60.5f);
         Assert.True(Completed("train.eavesdrop") && Current("train.hide"));
-        ReportJobsGame.Enter(GameObject.Find("HidingPlace").transform);
+        GameFromMenu.Enter(GameObject.Find("HidingPlace").transform);
         Finished(Scenes.Level, SceneNameAsEnum.Train, "OfficeScene");
     }
 }

@@ -63,7 +63,7 @@ public abstract class LevelMissionTest : InLevelTest
         return trigger;
     }
 
-    protected static void Enter(Component trigger) => ReportJobsGame.Enter(trigger);
+    protected static void Enter(Component trigger) => GameFromMenu.Enter(trigger);
 
     /// <summary>The player walks up to the item, looks at it and presses Use.</summary>
     protected static void Use(Component item)

@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 
 /// <summary>The game run from its menu into the example's level (GameTest.StartLevel), and what its tests add to
 /// the level, as a level scene would hold it.</summary>
-static class ReportJobsGame
+static class GameFromMenu
 {
     /// <summary>The title screen first: it starts Steam, which stays for the whole program.</summary>
     public static void StartGame()
@@ -53,7 +53,7 @@ public class MissionReportTests : GameTest
     }
 
     /// <summary>The player walks to the eavesdrop spot.</summary>
-    void Eavesdrop() => ReportJobsGame.Enter(eavesdropTrigger);
+    void Eavesdrop() => GameFromMenu.Enter(eavesdropTrigger);
 
     static MissionReportCanvas Report => MissionReportCanvas.instance;
 
@@ -74,7 +74,7 @@ public class MissionReportTests : GameTest
     {
         DifficultyHelper.SetDifficulty(Difficulty.Hard);
         LevelProgressSerialization.UnlockLevel(Scenes.Level);
-        ReportJobsGame.StartGame();
+        GameFromMenu.StartGame();
         StartLevel();
         TrainEnd();
         GameManager.instance.SaveQuickSave();
@@ -88,9 +88,9 @@ public class MissionReportTests : GameTest
         Assert.True(hideTrigger.gameObject.activeSelf);
 
         float time = MissionReportTracker.instance.time;
-        ReportJobsGame.Enter(hideTrigger);
+        GameFromMenu.Enter(hideTrigger);
         Assert.True(FaderCanvas.instance.isFading);
-        Engine.RunUntil(() => ReportJobsGame.ActiveScene == Scenes.Report, 5f);
+        Engine.RunUntil(() => GameFromMenu.ActiveScene == Scenes.Report, 5f);
         Engine.Run(0.5f);
 
         MissionReportData data = MissionReportDataSerialization.GetMissionReportDataOfLatestCompletedMission();
@@ -118,13 +118,13 @@ public class MissionReportTests : GameTest
         Assert.True(Progress("OfficeScene").unlocked);
         Assert.Equal("OfficeScene", PlayerPrefs.GetString("NextLevel"));
         Assert.Equal(2, DifficultySerialization.GetData()[(int)SceneNameAsEnum.Train]);
-        Assert.True(ReportJobsGame.AchievementUnlocked("TRAIN_COMPLETE"));
+        Assert.True(GameFromMenu.AchievementUnlocked("TRAIN_COMPLETE"));
         Assert.False(File.Exists(Path.Combine(dataPath, Scenes.Level + "_save.json")));
         Assert.Empty(Debug.errors);
 
         Assert.True(Scenes.Click("Continue"));
         Engine.Step();
-        Assert.Equal(Scenes.Loading, ReportJobsGame.ActiveScene);
+        Assert.Equal(Scenes.Loading, GameFromMenu.ActiveScene);
         Assert.Equal("OfficeScene", PlayerPrefs.GetString("SceneToLoad"));
     }
 
@@ -142,10 +142,10 @@ public class MissionReportTests : GameTest
     [Fact]
     public void CaughtWhileEavesdroppingStopsTheEavesdropUntilThePlayerIsBack()
     {
-        ReportJobsGame.StartGame();
+        GameFromMenu.StartGame();
         StartLevel();
         TrainEnd();
-        ReportJobsGame.Enter(checkpoint);
+        GameFromMenu.Enter(checkpoint);
         BaseNpcController guard = AIDirector.instance.npcs.Single();
 
         Eavesdrop();
@@ -197,7 +197,7 @@ public class MissionReportTests : GameTest
 
         Assert.True(Scenes.Click("Restart"));
         Engine.Step();
-        Assert.Equal(Scenes.Level, ReportJobsGame.ActiveScene);
+        Assert.Equal(Scenes.Level, GameFromMenu.ActiveScene);
     }
 
     [Fact]
@@ -207,7 +207,7 @@ public class MissionReportTests : GameTest
         Assert.Equal(new[] { "No MissionReportData" }, Debug.errors);
         Assert.True(Scenes.Click("Back To Menu"));
         Engine.Step();
-        Assert.Equal(Scenes.Menu, ReportJobsGame.ActiveScene);
+        Assert.Equal(Scenes.Menu, GameFromMenu.ActiveScene);
     }
 
     [Fact]

@@ -276,7 +276,7 @@ public class NpcTests : InLevelTest
         Assert.True(conductor.IsActive && conductor.isTutorial);
         // The player passes the checkpoint and walks back into the conductor's sight.
         Transform checkpoint = Object.FindObjectOfType<TrainCheckpoint>().transform;
-        ReportJobsGame.Enter(checkpoint);
+        GameFromMenu.Enter(checkpoint);
         Player.instance.transform.position = spawn.transform.position + spawn.transform.forward * 6f;
 
         // Seen by the tutorial's conductor, the player is sent back to the checkpoint: no alarm.

@@ -19,7 +19,7 @@ public class TutorialTests : InLevelTest
         }
     }
 
-    static void Enter(string trigger) => ReportJobsGame.Enter(GameObject.Find(trigger).transform);
+    static void Enter(string trigger) => GameFromMenu.Enter(GameObject.Find(trigger).transform);
 
     [Fact]
     public void PopupsQueueUpUntilReadAndVideosHoldThePlayer()
