@@ -4,7 +4,7 @@ public class CatlandBook : InteractableItem
 {
 	private void Start()
 	{
-		if ((bool)SteamworksManager.Instance)
+		if (SteamworksManager.Instance)
 		{
 			// Shows the book only while the hidden achievement is still locked.
 			base.gameObject.SetActive(!SteamworksManager.Instance.AchievementIsUnlocked("HIDDEN_ACH"));
@@ -18,7 +18,7 @@ public class CatlandBook : InteractableItem
 
 	public override void Toggle()
 	{
-		if ((bool)SteamworksManager.Instance)
+		if (SteamworksManager.Instance)
 		{
 			SteamworksManager.Instance.UnlockAchievement("HIDDEN_ACH");
 		}
