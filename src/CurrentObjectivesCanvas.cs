@@ -44,8 +44,7 @@ public class CurrentObjectivesCanvas : HUDBase {
 		// Title key has the form "Objective.<id>_title".
 		newObjective.objectiveText.text = LocalizationManager.Localize("Objective." + objective.id + "_title");
 		newObjective.Setup(objective.optional);
-		KeyValuePair<Objective, UIObjective> newObjectiveKeyValuePair = new KeyValuePair<Objective, UIObjective>(objective, newObjective);
-		return newObjectiveKeyValuePair;
+		return new KeyValuePair<Objective, UIObjective>(objective, newObjective);
 	}
 
 	public void CompleteObjective() {

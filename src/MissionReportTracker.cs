@@ -60,7 +60,7 @@ public class MissionReportTracker : MonoBehaviour
     /// </summary>
     public MissionReportData GetMissionReportData()
     {
-        MissionReportData _data = new()
+        return new MissionReportData
         {
             sceneName = SceneManager.GetActiveScene().name,
             time = time,
@@ -77,7 +77,6 @@ public class MissionReportTracker : MonoBehaviour
                                 .Select(Enumerable.First).ToList()
                             : new List<Objective>()
         };
-        return _data;
     }
 
     public void SaveMissionReportData()
