@@ -7,7 +7,7 @@ public static class DifficultyHelper
 {
     public static Difficulty GetDifficulty()
     {
-        return (Difficulty)PlayerPrefs.GetInt("Difficulty", 1);
+        return (Difficulty)PlayerPrefs.GetInt("Difficulty", (int)Difficulty.Normal);
     }
 
     public static void SetDifficulty(Difficulty difficulty)

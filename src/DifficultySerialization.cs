@@ -32,8 +32,8 @@ public class DifficultySerialization : MonoBehaviour
         if (!PlayerPrefs.HasKey("Difficulty"))
         {
             Debug.LogWarning("Missing difficulty info from PlayerPrefs");
-            // A missing difficulty is saved as 1 before being used.
-            PlayerPrefs.SetInt("Difficulty", 1);
+            // A missing difficulty is saved as Normal before being used.
+            PlayerPrefs.SetInt("Difficulty", (int)Difficulty.Normal);
         }
 
         int finishedDifficulty = PlayerPrefs.GetInt("Difficulty");
@@ -61,8 +61,8 @@ public class DifficultySerialization : MonoBehaviour
     {
         // get data and check the lowest difficulty on a completed level, if the level is not completed the value will be -1
         int[] data = Read();
-        // Starts at 2, the highest difficulty this check handles.
-        int lowest = 2;
+        // Starts at Hard, the highest difficulty this check handles.
+        int lowest = (int)Difficulty.Hard;
         // The last entry of the array is left out of the check.
         for (int i = 0; i < (data.Length - 1); i++)
         {
@@ -84,21 +84,21 @@ public class DifficultySerialization : MonoBehaviour
             return;
         }
 
-        // Each case falls through to the easier ones, so a lowest value of 2 unlocks all three
+        // Each case falls through to the easier ones, so a lowest value of Hard unlocks all three
         // achievements.
         switch (lowest)
         {
-            case 2:
+            case (int)Difficulty.Hard:
                 Debug.Log("Unlock achievement for superspy!");
                 SteamworksManager.Instance.UnlockAchievement("DIFFICULTY_HARD");
-                goto case 1;
+                goto case (int)Difficulty.Normal;
 
-            case 1:
+            case (int)Difficulty.Normal:
                 Debug.Log("Unlock achievement for normal!");
                 SteamworksManager.Instance.UnlockAchievement("DIFFICULTY_MEDIUM");
-                goto case 0;
+                goto case (int)Difficulty.Easy;
 
-            case 0:
+            case (int)Difficulty.Easy:
                 Debug.Log("Unlock achievement for casual!");
                 SteamworksManager.Instance.UnlockAchievement("DIFFICULTY_EASY");
                 break;

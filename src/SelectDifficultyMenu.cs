@@ -41,7 +41,7 @@ public class SelectDifficultyMenu : SimpleMenu<SelectDifficultyMenu>
 
     public void ApplyDifficulty()
     {
-        if(newTargetDifficulty < 0 || newTargetDifficulty > 2) return;
+        if(newTargetDifficulty < 0 || newTargetDifficulty > (int)Difficulty.Hard) return;
         
         ChangeDifficulty(newTargetDifficulty);
     }
@@ -70,11 +70,11 @@ public class SelectDifficultyMenu : SimpleMenu<SelectDifficultyMenu>
 
     private void ChangeDifficulty(int difficulty)
     {
-        // Values outside 0 to 2 fall back to 1.
-        if (difficulty < 0 || difficulty > 2)
+        // Values outside Easy to Hard fall back to Normal.
+        if (difficulty < 0 || difficulty > (int)Difficulty.Hard)
         {
             Debug.LogError("Invalid difficulty integer: " + difficulty + " Reset back to Normal difficulty.");
-            difficulty = 1;
+            difficulty = (int)Difficulty.Normal;
         }
         
         DifficultyHelper.SetDifficulty((Difficulty)difficulty);
