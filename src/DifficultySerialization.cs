@@ -22,12 +22,12 @@ public class DifficultySerialization : MonoBehaviour
     {
         int[] data = Read();
 
-        string stringg = string.Empty;
+        string dataText = string.Empty;
         foreach (int i in data)
         {
-            stringg += string.Format("{0}, ", i);
+            dataText += string.Format("{0}, ", i);
         }
-        Debug.Log(string.Format("Difficulty old data: {0}", stringg));
+        Debug.Log(string.Format("Difficulty old data: {0}", dataText));
 
         if (!PlayerPrefs.HasKey("Difficulty"))
         {
@@ -45,12 +45,12 @@ public class DifficultySerialization : MonoBehaviour
             data[level] = finishedDifficulty;
         }
 
-        stringg = string.Empty;
+        dataText = string.Empty;
         foreach (int i in data)
         {
-            stringg += string.Format("{0}, ", i);
+            dataText += string.Format("{0}, ", i);
         }
-        Debug.Log(string.Format("Difficulty old data: {0}", stringg));
+        Debug.Log(string.Format("Difficulty old data: {0}", dataText));
 
         Write(data);
 
