@@ -30,10 +30,10 @@ public class CollectibleSerialization : MonoBehaviour
         // record.
         if (currentData != null)
         {
-            foreach (var foundCollectibles in currentData.hiddenCollectibleData)
+            foreach (var unlockedCollectible in currentData.hiddenCollectibleData)
             {
                 // Already unlocked: no write, popup or achievement check.
-                if (foundCollectibles == collectible) return;
+                if (unlockedCollectible == collectible) return;
             }
         }
         else currentData = new CollectibleData();
@@ -67,9 +67,9 @@ public class CollectibleSerialization : MonoBehaviour
 
         if (currentData != null)
         {
-            foreach (var foundCollectibles in currentData.storyCollectibleData)
+            foreach (var unlockedCollectible in currentData.storyCollectibleData)
             {
-                if (foundCollectibles == collectible) return;
+                if (unlockedCollectible == collectible) return;
             }
         }
         else currentData = new CollectibleData();
@@ -98,16 +98,16 @@ public class CollectibleSerialization : MonoBehaviour
         // thrown.
         try
         {
-            CollectibleData folders;
+            CollectibleData collectibleData;
 
             using (var file = new StreamReader(path + "/collectibles.json"))
             using (var reader = new JsonTextReader(file))
             {
                 var serializer = new JsonSerializer();
-                folders = serializer.Deserialize<CollectibleData>(reader);
+                collectibleData = serializer.Deserialize<CollectibleData>(reader);
             }
 
-            return folders;
+            return collectibleData;
         }
         catch
         {
@@ -139,9 +139,9 @@ public class CollectibleSerialization : MonoBehaviour
         
         if (collectibleData == null) return false;
 
-        foreach (var character in collectibleData.hiddenCollectibleData)
+        foreach (var unlockedCollectible in collectibleData.hiddenCollectibleData)
         {
-            if (character == collectible) return true;
+            if (unlockedCollectible == collectible) return true;
         }
 
         return false;
@@ -161,9 +161,9 @@ public class CollectibleSerialization : MonoBehaviour
 
         if (collectibleData == null) return false;
 
-        foreach (var character in collectibleData.storyCollectibleData)
+        foreach (var unlockedCollectible in collectibleData.storyCollectibleData)
         {
-            if (character == collectible) return true;
+            if (unlockedCollectible == collectible) return true;
         }
 
         return false;
