@@ -123,11 +123,11 @@ public class Save
     {
         try
         {
-            using (StreamReader sw = new StreamReader(path + "/" + SceneManager.GetActiveScene().name + "_save.json"))
+            using (StreamReader file = new StreamReader(path + "/" + SceneManager.GetActiveScene().name + "_save.json"))
             {
                 JsonSerializer serializer = new JsonSerializer();
 
-                using (JsonTextReader reader = new JsonTextReader(sw))
+                using (JsonTextReader reader = new JsonTextReader(file))
                 {
                     // A file holding only a JSON null still returns true with saveData set to
                     // null.

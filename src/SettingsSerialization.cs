@@ -91,9 +91,9 @@ public static class SettingsSerialization
 
             // A missing file throws here, so first launch logs an error before defaults are
             // written.
-            using (StreamReader sw = new StreamReader(path + "/settings.json"))
+            using (StreamReader file = new StreamReader(path + "/settings.json"))
             {
-                using (JsonTextReader reader = new JsonTextReader(sw))
+                using (JsonTextReader reader = new JsonTextReader(file))
                 {
                     settingsData = serializer.Deserialize<SettingsData>(reader);
                 }
