@@ -17,8 +17,8 @@ public class ObjectiveCompleteTrigger : MonoBehaviour
             return;
 
         // Any collider under the player's root object counts as the player.
-        Player _player = other.transform.root.GetComponent<Player>();
-        if (!_player) {  return; }
+        Player player = other.transform.root.GetComponent<Player>();
+        if (!player) {  return; }
 
         ObjectiveSystem.instance.CheckObjectiveInfo(new ObjectiveInfo(objectiveId, nextObjectiveId));
         // Disabled after firing so the player only triggers it once.
