@@ -184,21 +184,21 @@ public class DialogueManager : MonoBehaviour
 
         yield return null;
 
-        foreach (var ac in dialogueSequence.dialogue)
+        foreach (var clip in dialogueSequence.dialogue)
         {
             // Each clip holds the line for its length plus the gap. For example, a 2 s clip with a
             // 0.15 s gap waits 2.15 s.
-            float curretClipDuration = ac.length + dialogueSequence.timeBetweenClips;
+            float currentClipDuration = clip.length + dialogueSequence.timeBetweenClips;
 
-            audioSource.clip = ac;
+            audioSource.clip = clip;
             audioSource.Play();
             if (SubtitleCanvas.instance)
             {
                 // The subtitle key is "Dialogue." followed by the clip asset name, so renaming a
                 // clip breaks its subtitle.
-                SubtitleCanvas.instance.ShowSubtitles("Dialogue." + ac.name);
+                SubtitleCanvas.instance.ShowSubtitles("Dialogue." + clip.name);
             }
-            yield return new WaitForSeconds(curretClipDuration);
+            yield return new WaitForSeconds(currentClipDuration);
         }
 
         if (SubtitleCanvas.instance)
