@@ -86,22 +86,22 @@ public class TargetIndicator : MonoBehaviour {
 
 	void SpawnIndicatorIcons() {
 		if (offScreenIcon) {
-			Image obj = new GameObject(transform.name + "OffScreenIcon").AddComponent<Image>();
-			obj.sprite = offScreenIcon;
-			obj.color = indicatorTint;
-			obj.GetComponent<RectTransform>().sizeDelta = new Vector2(size, size);
+			Image icon = new GameObject(transform.name + "OffScreenIcon").AddComponent<Image>();
+			icon.sprite = offScreenIcon;
+			icon.color = indicatorTint;
+			icon.GetComponent<RectTransform>().sizeDelta = new Vector2(size, size);
 			// Icons start hidden; LateUpdate decides which one shows.
-			obj.transform.SetParent(TargetIndicatorCanvas.instance.transform, false);
-			pointer = obj;
+			icon.transform.SetParent(TargetIndicatorCanvas.instance.transform, false);
+			pointer = icon;
 		}
 
 		if (onScreenIcon) {
-			Image obj = new GameObject(transform.name + "OnScreenIcon").AddComponent<Image>();
-			obj.sprite = onScreenIcon;
-			obj.color = indicatorTint;
-			obj.GetComponent<RectTransform>().sizeDelta = new Vector2(size, size);
-			obj.transform.SetParent(TargetIndicatorCanvas.instance.transform, false);
-			target = obj;
+			Image icon = new GameObject(transform.name + "OnScreenIcon").AddComponent<Image>();
+			icon.sprite = onScreenIcon;
+			icon.color = indicatorTint;
+			icon.GetComponent<RectTransform>().sizeDelta = new Vector2(size, size);
+			icon.transform.SetParent(TargetIndicatorCanvas.instance.transform, false);
+			target = icon;
 		}
 
 		if (pointer) {
@@ -169,16 +169,16 @@ public class TargetIndicator : MonoBehaviour {
 
 		// Pixel offset of the target from screen center, e.g. on 1920x1080 a target at (1500, 800)
 		// gives (540, 260).
-		Vector3 angle = cam.WorldToScreenPoint(transform.position) - new Vector3(screen.x * 0.5f, screen.y * 0.5f, 0f);
+		Vector3 screenOffset = cam.WorldToScreenPoint(transform.position) - new Vector3(screen.x * 0.5f, screen.y * 0.5f, 0f);
 
 		// An angle in degrees between camera forward and the direction to the target; above 90
 		// means the target is behind.
-		float dotProduct = Vector3.Angle(-cam.transform.forward, cam.transform.position - transform.position);
+		float angleToTarget = Vector3.Angle(-cam.transform.forward, cam.transform.position - transform.position);
 
-		float rawAngle = Mathf.Atan2(angle.y, angle.x) * Mathf.Rad2Deg;
+		float rawAngle = Mathf.Atan2(screenOffset.y, screenOffset.x) * Mathf.Rad2Deg;
 
 		// Behind the camera the pointer is turned 180 degrees. The result lies in (-360, 360).
-		float finalAngle = rawAngle + (dotProduct > 90.0f ? 180.0f : 0.0f);
+		float finalAngle = rawAngle + (angleToTarget > 90.0f ? 180.0f : 0.0f);
 		finalAngle %= 360.0f;
 
 		Vector4 screensize = Vector4.zero;
@@ -195,22 +195,22 @@ public class TargetIndicator : MonoBehaviour {
 				                           - screen.y * 0.5f + padding.y,
 				                           	screen.y * 0.5f - padding.y);
 	
-				onScreen = angle.x >= screensize.x && angle.x <= screensize.y && angle.y >= screensize.z && angle.y <= screensize.w;
+				onScreen = screenOffset.x >= screensize.x && screenOffset.x <= screensize.y && screenOffset.y >= screensize.z && screenOffset.y <= screensize.w;
 	
 				break;
 			case mode_enum.DISC:
-				onScreen = Mathf.Pow(angle.x, 2) + Mathf.Pow(angle.y, 2) < Mathf.Pow(radius, 2);
+				onScreen = Mathf.Pow(screenOffset.x, 2) + Mathf.Pow(screenOffset.y, 2) < Mathf.Pow(radius, 2);
 				break;
 		}
 		// With a fieldOfView below 90, this also drops behind-camera targets projected inside the
 		// bounds.
-		if (onScreen && dotProduct < cam.fieldOfView) {				//If we see the target
+		if (onScreen && angleToTarget < cam.fieldOfView) {				//If we see the target
 			if (target != null) {
 				target.gameObject.SetActive(true);
 				// Converts the center-based offset to canvas space; a centered pivot gives zero.
 				Vector2 offset = screen * 0.5f - new Vector2(	screen.x * target.transform.parent.GetComponent<RectTransform>().pivot.x,
 															 		screen.y * target.transform.parent.GetComponent<RectTransform>().pivot.y);
-				target.rectTransform.localPosition = angle * targetCanvasScaleFactor + new Vector3(offset.x, offset.y);
+				target.rectTransform.localPosition = screenOffset * targetCanvasScaleFactor + new Vector3(offset.x, offset.y);
 			}
 			if (pointer != null && pointer.gameObject.activeSelf) {
 				pointer.gameObject.SetActive(false);
@@ -221,7 +221,7 @@ public class TargetIndicator : MonoBehaviour {
 			Vector2 printPosition = new Vector2(0f, 0f);
 			switch (mode) {
 				case mode_enum.SCREEN:
-					percentage = ComputePointerPosition((dotProduct > 90.0f));
+					percentage = ComputePointerPosition((angleToTarget > 90.0f));
 					// E.g. percentage (0.5, 0.2) on 1920x1080 with a 30 px preferred icon size and
 					// padding 90 gives (900, 192).
 					printPosition = new Vector2((screen.x - pointer.preferredWidth - padding.x) * percentage.x,
