@@ -15,8 +15,8 @@ public class TransitionCircle : MonoBehaviour
     public RectTransform blackBarBot;
     private float startingSize;
     private float currentSize;
-    private float currentSize2;
-    private float currentSize3;
+    private float sideBarWidth;
+    private float topBottomBarHeight;
     private float t;
     private Vector2 newSize;
 
@@ -42,8 +42,8 @@ public class TransitionCircle : MonoBehaviour
         circleImage.sizeDelta = new Vector2(startingSize, startingSize);
         currentSize = startingSize;
         t = 0;
-        currentSize2 = 0;
-        currentSize3 = 0;
+        sideBarWidth = 0;
+        topBottomBarHeight = 0;
     }
 
     private void Update() 
@@ -57,16 +57,16 @@ public class TransitionCircle : MonoBehaviour
         circleImage.sizeDelta = newSize;
 
         // Bars grow toward half the starting size plus one.
-        currentSize2 = Mathf.Lerp(currentSize2, startingSize/2 + 1, t);
-        currentSize3 = Mathf.Lerp(currentSize3, startingSize/2 + 1, t);
+        sideBarWidth = Mathf.Lerp(sideBarWidth, startingSize/2 + 1, t);
+        topBottomBarHeight = Mathf.Lerp(topBottomBarHeight, startingSize/2 + 1, t);
 
-        newSize.x = currentSize2;
+        newSize.x = sideBarWidth;
         newSize.y = 0;
         blackBarLeft.sizeDelta = newSize;
         blackBarRight.sizeDelta = newSize;
 
         newSize.x = 0;
-        newSize.y = currentSize3;
+        newSize.y = topBottomBarHeight;
         blackBarTop.sizeDelta = newSize;
         blackBarBot.sizeDelta = newSize;
     }
