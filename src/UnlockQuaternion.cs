@@ -4,14 +4,14 @@ public class UnlockQuaternion : MonoBehaviour
 {
     void Start()
     {
-        LevelProgressData lData = LevelProgressSerialization.GetLevelProgressData();
+        LevelProgressData progressData = LevelProgressSerialization.GetLevelProgressData();
         // No saved progress means nothing to unlock.
-        if (lData == null) return;
+        if (progressData == null) return;
 
-        foreach (LevelProgress l in lData.levelProgressData)
+        foreach (LevelProgress levelProgress in progressData.levelProgressData)
         {
             // Stops at the first unlocked level whose name starts with CutsceneEnding.
-            if (l.levelName.StartsWith("CutsceneEnding") && l.unlocked)
+            if (levelProgress.levelName.StartsWith("CutsceneEnding") && levelProgress.unlocked)
             {
                 LevelProgressSerialization.ClearLevel("RocketScene");
                 LevelProgressSerialization.UnlockLevel("CutsceneQuaternionIntro");
