@@ -50,8 +50,8 @@ public static class OptionsSimpleDataSerialization
         float sfx = Mathf.Lerp(1f, 0f, optionsSimpleData.soundEffectsVolume / 100f);
         audioMixer.SetFloat("soundEffectsVolume", (sfx * sfx) * -80f);
 
-        float dg = Mathf.Lerp(1f, 0f, optionsSimpleData.dialogueVolume / 100f);
-        audioMixer.SetFloat("dialogueVolume", (dg * dg) * -80f);
+        float dialogue = Mathf.Lerp(1f, 0f, optionsSimpleData.dialogueVolume / 100f);
+        audioMixer.SetFloat("dialogueVolume", (dialogue * dialogue) * -80f);
 
         float banter = Mathf.Lerp(1f, 0f, optionsSimpleData.randomBanterVolume / 100f);
         audioMixer.SetFloat("banterVolume", (banter * banter) * -80f);
