@@ -76,10 +76,10 @@ public class Codex : SimpleMenu<Codex>
     /// </summary>
     void Update()
     {
-        IsButtonSelected();
+        KeepAButtonSelected();
     }
 
-    void IsButtonSelected()
+    void KeepAButtonSelected()
     {
         foreach (CodexButton btn in codexButtons)
         {
