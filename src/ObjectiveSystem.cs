@@ -191,10 +191,10 @@ public class ObjectiveSystem : MonoBehaviour
             var method = methodClass.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).First(m => m.GetCustomAttributes(typeof(ObjectiveCompletionMethodAttribute), true).Select(a => (ObjectiveCompletionMethodAttribute)a).Any(a => a.id == objectiveId));
 
             // Loop trough objects to find the correct class that has the method
-            foreach (var componentClass in FindObjectsOfType<InteractableItem>().Concat((Object[])FindObjectsOfType<Manager>()).Where(c => c.GetType() == methodClass))
+            foreach (var component in FindObjectsOfType<InteractableItem>().Concat((Object[])FindObjectsOfType<Manager>()).Where(c => c.GetType() == methodClass))
             {
                 // Invoke method in the current class
-                method.Invoke(componentClass, new object[] { });
+                method.Invoke(component, new object[] { });
             }
         }
 
