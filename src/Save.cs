@@ -70,11 +70,11 @@ public class Save
                     keycards = game.player.keycards,
                     floppies = game.player.floppies
                 },
-                completedObjectives = (from Objective x in ObjectiveSystem.instance.completedObjectives where x != null select new SaveData.ObjectiveSaveData { id = x.id }).ToList(),
-                failedObjectives = (from Objective x in ObjectiveSystem.instance.failedObjectives where x != null select new SaveData.ObjectiveSaveData { id = x.id }).ToList(),
-                currentObjectives = (from Objective x in ObjectiveSystem.instance.currentObjectives where x != null select new SaveData.ObjectiveSaveData { id = x.id }).ToList(),
-                objectivesToBeCompleted = (from ObjectiveInfo x in ObjectiveSystem.instance.objectivesToBeCompleted where x != null select new SaveData.ObjectiveTBCSaveData { id = x.objectiveToComplete, next = x.nextObjectiveId }).ToList(),
-                npcs = (from BaseNpcController x in game.aiDirectorInstance.npcs 
+                completedObjectives = (from x in ObjectiveSystem.instance.completedObjectives where x != null select new SaveData.ObjectiveSaveData { id = x.id }).ToList(),
+                failedObjectives = (from x in ObjectiveSystem.instance.failedObjectives where x != null select new SaveData.ObjectiveSaveData { id = x.id }).ToList(),
+                currentObjectives = (from x in ObjectiveSystem.instance.currentObjectives where x != null select new SaveData.ObjectiveSaveData { id = x.id }).ToList(),
+                objectivesToBeCompleted = (from x in ObjectiveSystem.instance.objectivesToBeCompleted where x != null select new SaveData.ObjectiveTBCSaveData { id = x.objectiveToComplete, next = x.nextObjectiveId }).ToList(),
+                npcs = (from x in game.aiDirectorInstance.npcs 
                         select new SaveData.NpcSaveData() {
                                                             // The current state is stored by FullName but the
                                                             // previous one by AssemblyQualifiedName, so the
