@@ -68,20 +68,20 @@ public class ChaptersMenuScroll : MonoBehaviour
             (InputSystem.instance.playerRewired.GetButtonDown("Menu Horizontal") ||
              InputSystem.instance.playerRewired.GetButtonDown("Menu Vertical")))
         {
-            var deselectThisFrame = false;
+            var anythingSelected = false;
             foreach (var button in chapterButtons)
             {
                 if (!button.isSelected) continue;
-                deselectThisFrame = true;
+                anythingSelected = true;
                 break;
             }
 
             if (btnBack.isSelected || btnStartChapter.isSelected || btnSelectDifficulty.isSelected)
             {
-                deselectThisFrame = true;
+                anythingSelected = true;
             }
 
-            if (!deselectThisFrame)
+            if (!anythingSelected)
             {
                 chapterButtons[0].Select();
             }
