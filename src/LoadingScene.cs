@@ -15,7 +15,7 @@ public class LoadingScene : MonoBehaviour
 
     AsyncOperation sceneLoad = null;
     private ScreenFade screenFade;
-    bool spacePressed = false;
+    bool selectPressed = false;
     [SerializeField] LoadingScreen[] loadingScreens;
 
     string sceneToLoad;
@@ -59,7 +59,7 @@ public class LoadingScene : MonoBehaviour
             // Let player press button to transition to next screen/ to remvoe some stutters
             if (InputSystem.instance && InputSystem.instance.playerRewired.GetButtonDown("Select"))
             {
-                spacePressed = true;
+                selectPressed = true;
             }
         }
 
@@ -93,7 +93,7 @@ public class LoadingScene : MonoBehaviour
         loadingReadyText.SetActive(true);
         loadingPanel.SetActive(false);
         // Held here until Update sees Select while the ready text is shown.
-        while (!spacePressed)
+        while (!selectPressed)
         {
             yield return null;
         }
