@@ -86,19 +86,19 @@ public class DifficultySerialization : MonoBehaviour
 
         // Each case falls through to the easier ones, so a lowest value of Hard unlocks all three
         // achievements.
-        switch (lowest)
+        switch ((Difficulty)lowest)
         {
-            case (int)Difficulty.Hard:
+            case Difficulty.Hard:
                 Debug.Log("Unlock achievement for superspy!");
                 SteamworksManager.Instance.UnlockAchievement("DIFFICULTY_HARD");
-                goto case (int)Difficulty.Normal;
+                goto case Difficulty.Normal;
 
-            case (int)Difficulty.Normal:
+            case Difficulty.Normal:
                 Debug.Log("Unlock achievement for normal!");
                 SteamworksManager.Instance.UnlockAchievement("DIFFICULTY_MEDIUM");
-                goto case (int)Difficulty.Easy;
+                goto case Difficulty.Easy;
 
-            case (int)Difficulty.Easy:
+            case Difficulty.Easy:
                 Debug.Log("Unlock achievement for casual!");
                 SteamworksManager.Instance.UnlockAchievement("DIFFICULTY_EASY");
                 break;
