@@ -207,10 +207,11 @@ public class TargetIndicator : MonoBehaviour {
 		if (onScreen && angleToTarget < cam.fieldOfView) {				//If we see the target
 			if (target != null) {
 				target.gameObject.SetActive(true);
-				// Converts the center-based offset to canvas space; a centered pivot gives zero.
+				// Converts the center-based offset to canvas space; a centered pivot gives zero. Pixels
+				// are divided by the canvas's scale factor into its units.
 				Vector2 offset = screen * 0.5f - new Vector2(	screen.x * target.transform.parent.GetComponent<RectTransform>().pivot.x,
 															 		screen.y * target.transform.parent.GetComponent<RectTransform>().pivot.y);
-				target.rectTransform.localPosition = screenOffset * targetCanvasScaleFactor + new Vector3(offset.x, offset.y);
+				target.rectTransform.localPosition = (screenOffset + new Vector3(offset.x, offset.y)) / targetCanvasScaleFactor;
 			}
 			if (pointer != null && pointer.gameObject.activeSelf) {
 				pointer.gameObject.SetActive(false);
@@ -242,7 +243,7 @@ public class TargetIndicator : MonoBehaviour {
 				if (float.IsInfinity(Mathf.Abs(printPosition.x)) || float.IsInfinity(Mathf.Abs(printPosition.y))) {
 					return;
 				}
-				pointer.rectTransform.localPosition = printPosition * pointerCanvasScaleFactor;
+				pointer.rectTransform.localPosition = printPosition / pointerCanvasScaleFactor;
 
 				if (!pointer.gameObject.activeSelf) {
 					pointer.gameObject.SetActive(true);
